@@ -1,0 +1,10 @@
+namespace vc.cppcli.modopts
+{
+	/// <summary>
+	/// Has no members, so it holds no data. Only the type itself is referenced.
+	/// </summary>
+	internal class IsChar32_t
+	{
+
+	}
+}
