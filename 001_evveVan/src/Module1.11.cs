@@ -109,7 +109,7 @@ internal partial class Module1 {
         return a;
     }
     internal static unsafe void CopyZipDirEntry(ZipDirEntry* a, ZipDirEntry* other) {
-        fba((DString*)a, (DString*)other);
+        AssignFrom((DString*)a, (DString*)other);
         eab((dtsFileDate*)((nint)a + 36), (dtsFileDate*)((nint)other + 36));
         *(long*)((nint)a + 48) = *(long*)((nint)other + 48);
         *(long*)((nint)a + 56) = *(long*)((nint)other + 56);
@@ -475,10 +475,10 @@ internal partial class Module1 {
         *(int*)((nint)a + 4) = aSize;
     }
     internal static unsafe long GetInputBufferSize(CInputStreamBuffer* a) {
-        return hyb((dtsInputStreamReader*)((nint)a + 80));
+        return GetReaderLength((dtsInputStreamReader*)((nint)a + 80));
     }
     internal static unsafe long GetInputBufferLength(CInputStreamBuffer* a) {
-        return hyb((dtsInputStreamReader*)((nint)a + 80));
+        return GetReaderLength((dtsInputStreamReader*)((nint)a + 80));
     }
     internal static unsafe sbyte* GetBufferData(CCharBufferBase* a) {
         return (sbyte*)*(int*)((nint)a + 24);

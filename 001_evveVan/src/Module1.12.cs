@@ -295,7 +295,7 @@ internal partial class Module1
 				*(int*)holder = 0;
 				if (table != null)
 				{
-					ghl(table);
+					FreeAllocatedBlocks(table);
 					delete(table, 56u);
 				}
 			}
@@ -379,7 +379,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void* BlockTableDestroy(MemAllocatorInternal.CAllocatedBlockTable* table, uint flags)
 	{
-		ghl(table);
+		FreeAllocatedBlocks(table);
 		if ((flags & 1) != 0)
 		{
 			delete(table, 56u);
@@ -609,9 +609,9 @@ internal partial class Module1
 
 	internal unsafe static void HttpAuthInfoCopy(HttpReader.CHttpAuthInfo* info, HttpReader.CHttpAuthInfo* other)
 	{
-		fba((DString*)info, (DString*)other);
-		fba((DString*)((byte*)info + 36), (DString*)((byte*)other + 36));
-		fba((DString*)((byte*)info + 72), (DString*)((byte*)other + 72));
+		AssignFrom((DString*)info, (DString*)other);
+		AssignFrom((DString*)((byte*)info + 36), (DString*)((byte*)other + 36));
+		AssignFrom((DString*)((byte*)info + 72), (DString*)((byte*)other + 72));
 		*((byte*)info + 108) = *((byte*)other + 108);
 		*((byte*)info + 109) = *((byte*)other + 109);
 		*((byte*)info + 110) = *((byte*)other + 110);
@@ -623,7 +623,7 @@ internal partial class Module1
 	{
 		*(int*)info = *(int*)other;
 		*(int*)((byte*)info + 4) = *(int*)((byte*)other + 4);
-		fba((DString*)((byte*)info + 8), (DString*)((byte*)other + 8));
+		AssignFrom((DString*)((byte*)info + 8), (DString*)((byte*)other + 8));
 		*(int*)((byte*)info + 44) = *(int*)((byte*)other + 44);
 	}
 
@@ -631,7 +631,7 @@ internal partial class Module1
 	{
 		*(int*)info = *(int*)other;
 		*(int*)((byte*)info + 4) = *(int*)((byte*)other + 4);
-		fba((DString*)((byte*)info + 8), (DString*)((byte*)other + 8));
+		AssignFrom((DString*)((byte*)info + 8), (DString*)((byte*)other + 8));
 		*(int*)((byte*)info + 44) = *(int*)((byte*)other + 44);
 		return info;
 	}
@@ -674,9 +674,9 @@ internal partial class Module1
 
 	internal unsafe static void HttpConnectSpecCopy(HttpReader.CHttpConnectSpec* spec, HttpReader.CHttpConnectSpec* other)
 	{
-		// Copies the string fields through fba and the plain fields by value. The proxy block at
+		// Copies the string fields through AssignFrom and the plain fields by value. The proxy block at
 		// offset 172 is copied field by field, in the same way as HttpProxyInfoCopy.
-		fba((DString*)spec, (DString*)other);
+		AssignFrom((DString*)spec, (DString*)other);
 		*(int*)((byte*)spec + 36) = *(int*)((byte*)other + 36);
 		*(int*)((byte*)spec + 36 + 4) = *(int*)((byte*)other + 36 + 4);
 		*(int*)((byte*)spec + 36 + 8) = *(int*)((byte*)other + 36 + 8);
@@ -687,9 +687,9 @@ internal partial class Module1
 		proxy = (byte*)spec + 172;
 		*(int*)proxy = *(int*)otherProxy;
 		*(int*)(proxy + 4) = *(int*)(otherProxy + 4);
-		fba((DString*)(proxy + 8), (DString*)(otherProxy + 8));
+		AssignFrom((DString*)(proxy + 8), (DString*)(otherProxy + 8));
 		*(int*)(proxy + 44) = *(int*)(otherProxy + 44);
-		fba((DString*)((byte*)spec + 224), (DString*)((byte*)other + 224));
+		AssignFrom((DString*)((byte*)spec + 224), (DString*)((byte*)other + 224));
 		*((byte*)spec + 220) = *((byte*)other + 220);
 	}
 
@@ -700,9 +700,9 @@ internal partial class Module1
 
 	internal unsafe static HttpReader.CProxySettings* ProxySettingsAssign(HttpReader.CProxySettings* settings, HttpReader.CProxySettings* other)
 	{
-		fba((DString*)settings, (DString*)other);
+		AssignFrom((DString*)settings, (DString*)other);
 		*(int*)((byte*)settings + 36) = *(int*)((byte*)other + 36);
-		fgn((DStringSet*)((byte*)settings + 40), (DStringSet*)((byte*)other + 40));
+		StringSetAssign((DStringSet*)((byte*)settings + 40), (DStringSet*)((byte*)other + 40));
 		*(int*)((byte*)settings + 140) = *(int*)((byte*)other + 140);
 		return settings;
 	}
@@ -749,11 +749,11 @@ internal partial class Module1
 	{
 		HttpConnectSpecCopy((HttpReader.CHttpConnectSpec*)spec, (HttpReader.CHttpConnectSpec*)other);
 		*(int*)((byte*)spec + 264) = *(int*)((byte*)other + 264);
-		fgn((DStringSet*)((byte*)spec + 396), (DStringSet*)((byte*)other + 396));
-		fgn((DStringSet*)((byte*)spec + 496), (DStringSet*)((byte*)other + 496));
+		StringSetAssign((DStringSet*)((byte*)spec + 396), (DStringSet*)((byte*)other + 396));
+		StringSetAssign((DStringSet*)((byte*)spec + 496), (DStringSet*)((byte*)other + 496));
 		*(long*)((byte*)spec + 280) = *(long*)((byte*)other + 280);
 		*(long*)((byte*)spec + 272) = *(long*)((byte*)other + 272);
-		fgn((DStringSet*)((byte*)spec + 296), (DStringSet*)((byte*)other + 296));
+		StringSetAssign((DStringSet*)((byte*)spec + 296), (DStringSet*)((byte*)other + 296));
 		*(int*)((byte*)spec + 288) = *(int*)((byte*)other + 288);
 		gpb((CHttpFormAuthInfo*)((byte*)spec + 596), (CHttpFormAuthInfo*)((byte*)other + 596));
 		*(int*)((byte*)spec + 260) = *(int*)((byte*)other + 260);

@@ -84,8 +84,8 @@ internal partial class Module1
     {
         *(int*)self = *(int*)other;
         *(int*)((nint)self + 4) = *(int*)((nint)other + 4);
-        fba((DString*)((nint)self + 8), (DString*)((nint)other + 8));
-        fgn((DStringSet*)((nint)self + 44), (DStringSet*)((nint)other + 44));
+        AssignFrom((DString*)((nint)self + 8), (DString*)((nint)other + 8));
+        StringSetAssign((DStringSet*)((nint)self + 44), (DStringSet*)((nint)other + 44));
     }
 
     internal static unsafe void gpf()
@@ -354,14 +354,14 @@ internal partial class Module1
 
     internal static unsafe void gqm(HttpReader.DownloadStatus* self, HttpReader.DownloadStatus* other)
     {
-        fba((DString*)self, (DString*)other);
+        AssignFrom((DString*)self, (DString*)other);
         *(int*)((nint)self + 36) = *(int*)((nint)other + 36);
         *(int*)((nint)self + 40) = *(int*)((nint)other + 40);
         *(long*)((nint)self + 48) = *(long*)((nint)other + 48);
         *(int*)((nint)self + 60) = *(int*)((nint)other + 60);
         *(int*)((nint)self + 56) = *(int*)((nint)other + 56);
         *(int*)((nint)self + 100) = *(int*)((nint)other + 100);
-        fba((DString*)((nint)self + 64), (DString*)((nint)other + 64));
+        AssignFrom((DString*)((nint)self + 64), (DString*)((nint)other + 64));
         *(int*)((nint)self + 108) = *(int*)((nint)other + 108);
     }
 
@@ -392,7 +392,7 @@ internal partial class Module1
 
     internal static unsafe HttpReader.CHttpCrawlSpec* gqr(HttpReader.CHttpCrawlSpec* self, HttpReader.CHttpCrawlSpec* other)
     {
-        glm(self, other);
+        HttpCrawlSpecCopy(self, other);
         return self;
     }
 
@@ -585,7 +585,7 @@ internal partial class Module1
                 offset = index * 744;
                 do
                 {
-                    glm((HttpReader.CHttpCrawlSpec*)(offset + *(int*)itemsField), (HttpReader.CHttpCrawlSpec*)defaultItem);
+                    HttpCrawlSpecCopy((HttpReader.CHttpCrawlSpec*)(offset + *(int*)itemsField), (HttpReader.CHttpCrawlSpec*)defaultItem);
                     index = index + 1;
                     offset = offset + 744;
                 }
@@ -866,7 +866,7 @@ internal partial class Module1
 
     internal static unsafe void gte(HttpReader.CHttpReader* self, HttpReader.CHttpConnectSpec* spec)
     {
-        gkz((HttpReader.CHttpConnectSpec*)((nint)self + 664), spec);
+        HttpConnectSpecCopy((HttpReader.CHttpConnectSpec*)((nint)self + 664), spec);
     }
 
     internal static unsafe void gtf(HttpReader.CHttpReader* self, long v)
@@ -1115,7 +1115,7 @@ internal partial class Module1
 
     internal static unsafe void gwv(HttpReader.CSpider* self, HttpReader.CHttpConnectSpec* spec)
     {
-        gkz((HttpReader.CHttpConnectSpec*)(*(int*)((nint)self + 1584) + 664), spec);
+        HttpConnectSpecCopy((HttpReader.CHttpConnectSpec*)(*(int*)((nint)self + 1584) + 664), spec);
     }
 
     internal static unsafe DUrl2* gxb(DUrl2* self, DUrl2* other)

@@ -18,7 +18,7 @@ internal partial class Module1
       mk* blocks = (mk*) ((IntPtr) (void*) array + 52);
       do
       {
-        iiu(*(int*) evn((ml*) blocks, index));
+        iiu(*(int*) PtrArrayElement((ml*) blocks, index));
         *(int*) hdf((ml*) blocks, index) = 0;
         index = index + 1;
       }
@@ -456,7 +456,7 @@ internal partial class Module1
     ikp(a, name, value ? 1 : 0);
   }
 
-  internal static unsafe int** hcq(ml* a, int i) => evn(a, i);
+  internal static unsafe int** hcq(ml* a, int i) => PtrArrayElement(a, i);
 
   internal static unsafe void hcs(mk* array) => hcr(array, 0);
 
@@ -601,7 +601,7 @@ internal partial class Module1
 
   internal static unsafe long hdq(CInputStreamBuffer* a)
   {
-    return hyb((dtsInputStreamReader*) ((IntPtr) (void*) a + 80));
+    return GetReaderLength((dtsInputStreamReader*) ((IntPtr) (void*) a + 80));
   }
 
   /// <summary>
@@ -1145,7 +1145,7 @@ internal partial class Module1
     DStringProperty* result,
     DStringProperty* other)
   {
-    fba((DString*) result, (DString*) other);
+    AssignFrom((DString*) result, (DString*) other);
     edo(result);
     return result;
   }
@@ -1187,9 +1187,9 @@ internal partial class Module1
     CFileTypeTableItem* other)
   {
     *(int*) ((IntPtr) (void*) item + 36) = *(int*) ((IntPtr) (void*) other + 36);
-    fgn((DStringSet*) ((IntPtr) (void*) item + 40), (DStringSet*) ((IntPtr) (void*) other + 40));
+    StringSetAssign((DStringSet*) ((IntPtr) (void*) item + 40), (DStringSet*) ((IntPtr) (void*) other + 40));
     *(int*) ((IntPtr) (void*) item + 140) = *(int*) ((IntPtr) (void*) other + 140);
-    fba((DString*) item, (DString*) other);
+    AssignFrom((DString*) item, (DString*) other);
     return item;
   }
 }

@@ -33,7 +33,7 @@ internal partial class Module1
 		{
 			hku((ls*)self, (ls*)other);
 		}
-		fba((DString*)((nint)self + 408), (DString*)((nint)other + 408));
+		AssignFrom((DString*)((nint)self + 408), (DString*)((nint)other + 408));
 		dvf((DString*)((nint)self + 372), *(int*)((nint)other + 372 + 32), *(int*)((nint)other + 372 + 24));
 	}
 
@@ -451,19 +451,19 @@ internal partial class Module1
 		}
 		*(long*)((nint)self + 56) = *(long*)((nint)self + 72);
 		*(int*)((nint)self + 52) = 0;
-		long streamLength = hyb((dtsInputStreamReader*)((nint)self + 80));
+		long streamLength = GetReaderLength((dtsInputStreamReader*)((nint)self + 80));
 		if (*(long*)((nint)self + 72) >= streamLength)
 		{
 			return false;
 		}
 		long toRead = *(int*)((nint)self + 28);
-		long length = hyb((dtsInputStreamReader*)((nint)self + 80));
+		long length = GetReaderLength((dtsInputStreamReader*)((nint)self + 80));
 		long position = *(long*)((nint)self + 72);
 		// Near the end of the stream, the read is cut to the bytes that remain, so it never runs
 		// past the length.
 		if (position + toRead >= length)
 		{
-			long endPosition = hyb((dtsInputStreamReader*)((nint)self + 80));
+			long endPosition = GetReaderLength((dtsInputStreamReader*)((nint)self + 80));
 			position = *(long*)((nint)self + 72);
 			long available = endPosition - position;
 			long bufferSize = *(int*)((nint)self + 28);

@@ -268,31 +268,6 @@ internal unsafe partial class Module1
             && SameInt(a, other, 648);
     }
 
-    /// <summary>
-    /// Offsets 0 and 4 are zeroed first so that AllocRetrievedFileTable does not free uninitialized
-    /// pointers.
-    /// </summary>
-    internal static dtsRetrievedFileTable* InitRetrievedFileTable(dtsRetrievedFileTable* table, int maxCount)
-    {
-        *IntAt(table, 0) = 0;
-        *IntAt(table, 4) = 0;
-        *IntAt(table, 8) = 0;
-        *IntAt(table, 12) = 0;
-        AllocRetrievedFileTable(table, maxCount);
-        return table;
-    }
-
-    internal static void CopyRetrievedFileTable(dtsRetrievedFileTable* table, dtsRetrievedFileTable* other)
-    {
-        *IntAt(table, 12) = *IntAt(other, 12);
-        int maxCount = *IntAt(other, 8);
-        AllocRetrievedFileTable(table, maxCount);
-        // All maxCount entries are copied as raw bytes over freshly constructed ones, whatever the
-        // value at offset 12.
-        memmove((void*)*IntAt(table, 0), (void*)*IntAt(other, 0), (uint)(maxCount * (int)RetrievedFileSize));
-        memmove((void*)*IntAt(table, 4), (void*)*IntAt(other, 4), (uint)(maxCount << 2));
-    }
-
     internal static void AllocRetrievedFileTable(dtsRetrievedFileTable* table, int maxSize)
     {
         // Both arrays are released before reallocating, so with maxSize 0 this only frees. The
@@ -345,11 +320,6 @@ internal unsafe partial class Module1
             *IntAt(table, 4) = (int)AllocateMemory(indexBytes);
         }
         *IntAt(table, 8) = maxSize;
-    }
-
-    internal static void FreeRetrievedFileTable(dtsRetrievedFileTable* table)
-    {
-        AllocRetrievedFileTable(table, 0);
     }
 
     /// <summary>
@@ -505,41 +475,21 @@ internal unsafe partial class Module1
         CopySized(info, other, 136);
     }
 
-    internal static void CopySearchReportJob(dtsSearchReportJob* job, dtsSearchReportJob* other)
-    {
-        CopySized(job, other, 152);
-    }
-
-    internal static void CopyCrashHandlerInfo(dtsCrashHandlerInfo* info, dtsCrashHandlerInfo* other)
-    {
-        CopySized(info, other, 368);
-    }
-
-    internal static void CopyIndexInfo(dtsIndexInfo* info, dtsIndexInfo* other)
-    {
-        CopySized(info, other, 452);
-    }
-
-    internal static void CopySearchProgressInfo(dtsSearchProgressInfo* info, dtsSearchProgressInfo* other)
-    {
-        CopySized(info, other, 56);
-    }
-
     internal static dtsUrlEncodeRequest* AssignUrlEncodeRequest(dtsUrlEncodeRequest* request, dtsUrlEncodeRequest* other)
     {
-        CopySized(request, other, 52);
+        CopyUrlEncodeRequest(request, other, 52);
         return request;
     }
 
     internal static dtsAutoUpdateSearchItemRequest* AssignAutoUpdateSearchItemRequest(dtsAutoUpdateSearchItemRequest* request, dtsAutoUpdateSearchItemRequest* other)
     {
-        CopySized(request, other, 29);
+        CopyAutoUpdateSearchItemRequest(request, other, 29);
         return request;
     }
 
     internal static void CopyIcuStatus(dtsIcuStatus* status, dtsIcuStatus* other)
     {
-        CopySized(status, other, 20);
+        CopyIcuStatus(status, other, 20);
     }
 
     internal static void CopySized(dtsIndexJob* dest, dtsIndexJob* source, int defaultSize)

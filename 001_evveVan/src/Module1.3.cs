@@ -499,8 +499,8 @@ internal partial class Module1
 
         eeh((DInputStreamBase*)ptr2, (dtsFileInfo*)((nint)a + 112));
         *(int*)((nint)ptr2 + 1912) = *(int*)((nint)a + 1912);
-        fba((DString*)((nint)ptr2 + 1916), (DString*)((nint)a + 1916));
-        fba((DString*)((nint)ptr2 + 1876), (DString*)((nint)a + 1876));
+        AssignFrom((DString*)((nint)ptr2 + 1916), (DString*)((nint)a + 1916));
+        AssignFrom((DString*)((nint)ptr2 + 1876), (DString*)((nint)a + 1876));
         dsb((eu*)((nint)ptr2 + 1996), *(int*)((nint)a + 2012), true);
         ebf(ptr2, *(sbyte**)((nint)a + 2000), *(int*)((nint)a + 2012));
         return ptr2;
@@ -807,7 +807,7 @@ internal partial class Module1
 
     internal unsafe static void eds(DInputStreamBase* a, dtsFileInfo* info)
     {
-        hxe(info, (dtsFileInfo*)((nint)a + 112));
+        CopyFileInfo(info, (dtsFileInfo*)((nint)a + 112));
     }
 
     internal unsafe static int edu(DFileInputStream* a)
@@ -935,7 +935,7 @@ internal partial class Module1
     internal unsafe static void eeh(DInputStreamBase* a, dtsFileInfo* info)
     {
         DInputStreamBase* ptr = (DInputStreamBase*)((nint)a + 112);
-        hxe((dtsFileInfo*)ptr, info);
+        CopyFileInfo((dtsFileInfo*)ptr, info);
         if (*(int*)((nint)a + 1984) >= 511)
         {
             sbyte* ptr2 = (sbyte*)info;

@@ -591,7 +591,7 @@ internal partial class Module1
         int _Ch
     )
     {
-        return ikk(_String, _Ch);
+        return FindNarrowChar(_String, _Ch);
     }
 
     internal unsafe static void CritSecDelete(
@@ -1135,7 +1135,7 @@ internal partial class Module1
         fbb((DString*)item, (DString*)source);
         fbb((DString*)((byte*)item + 116), (DString*)((byte*)source + 116));
         fbb((DString*)((byte*)item + 232), (DString*)((byte*)source + 232));
-        fgn((DStringSet*)((byte*)item + 348), (DStringSet*)((byte*)source + 348));
+        StringSetAssign((DStringSet*)((byte*)item + 348), (DStringSet*)((byte*)source + 348));
         item->fRecords = source->fRecords;
         item->fPosSensitive = source->fPosSensitive;
         item->fIfSensitive = source->fIfSensitive;
@@ -1165,8 +1165,8 @@ internal partial class Module1
                 {
                     CStemmingRule* rule = (CStemmingRule*)((byte*)table->fRules + offset);
                     rule->fCheckCorrectTransform = defaultRule->fCheckCorrectTransform;
-                    fba((DString*)((byte*)rule + 36), (DString*)((byte*)defaultRule + 36));
-                    fba((DString*)rule, (DString*)defaultRule);
+                    AssignFrom((DString*)((byte*)rule + 36), (DString*)((byte*)defaultRule + 36));
+                    AssignFrom((DString*)rule, (DString*)defaultRule);
                     index = index + 1;
                     offset = offset + 76;
                 } while (index < table->aSize);
@@ -1189,8 +1189,8 @@ internal partial class Module1
                 do
                 {
                     CUserThesaurusItem* item = (CUserThesaurusItem*)((byte*)table->fItem + offset);
-                    fba((DString*)item, (DString*)defaultItem);
-                    fgn((DStringSet*)((byte*)item + 36), (DStringSet*)((byte*)defaultItem + 36));
+                    AssignFrom((DString*)item, (DString*)defaultItem);
+                    StringSetAssign((DStringSet*)((byte*)item + 36), (DStringSet*)((byte*)defaultItem + 36));
                     index = index + 1;
                     offset = offset + 136;
                 } while (index < table->aSize);
@@ -1260,8 +1260,8 @@ internal partial class Module1
                 {
                     CStemmingRule* rule = (CStemmingRule*)((byte*)table->fRules + offset);
                     rule->fCheckCorrectTransform = defaultRule->fCheckCorrectTransform;
-                    fba((DString*)((byte*)rule + 36), (DString*)((byte*)defaultRule + 36));
-                    fba((DString*)rule, (DString*)defaultRule);
+                    AssignFrom((DString*)((byte*)rule + 36), (DString*)((byte*)defaultRule + 36));
+                    AssignFrom((DString*)rule, (DString*)defaultRule);
                     index = index + 1;
                     offset = offset + 76;
                 } while (index < table->aSize);
@@ -1297,8 +1297,8 @@ internal partial class Module1
                 do
                 {
                     CUserThesaurusItem* item = (CUserThesaurusItem*)((byte*)table->fItem + offset);
-                    fba((DString*)item, (DString*)defaultItem);
-                    fgn((DStringSet*)((byte*)item + 36), (DStringSet*)((byte*)defaultItem + 36));
+                    AssignFrom((DString*)item, (DString*)defaultItem);
+                    StringSetAssign((DStringSet*)((byte*)item + 36), (DStringSet*)((byte*)defaultItem + 36));
                     index = index + 1;
                     offset = offset + 136;
                 } while (index < table->aSize);
@@ -1448,8 +1448,8 @@ internal partial class Module1
     )
     {
         rule->fCheckCorrectTransform = other->fCheckCorrectTransform;
-        fba((DString*)((byte*)rule + 36), (DString*)((byte*)other + 36));
-        fba((DString*)rule, (DString*)other);
+        AssignFrom((DString*)((byte*)rule + 36), (DString*)((byte*)other + 36));
+        AssignFrom((DString*)rule, (DString*)other);
         return rule;
     }
 
@@ -1481,8 +1481,8 @@ internal partial class Module1
         CMacroTableItem* other
     )
     {
-        fba((DString*)item, (DString*)other);
-        fba((DString*)((byte*)item + 36), (DString*)((byte*)other + 36));
+        AssignFrom((DString*)item, (DString*)other);
+        AssignFrom((DString*)((byte*)item + 36), (DString*)((byte*)other + 36));
         return item;
     }
 }

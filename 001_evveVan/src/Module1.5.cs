@@ -22,8 +22,8 @@ internal unsafe partial class Module1
 				do
 				{
 					target = (CMacroTableItem*)(offset + *(int*)((nint)self + 8));
-					fba((DString*)target, (DString*)defaultName);
-					fba((DString*)((nint)target + 36), (DString*)defaultValue);
+					AssignFrom((DString*)target, (DString*)defaultName);
+					AssignFrom((DString*)((nint)target + 36), (DString*)defaultValue);
 					index++;
 					offset += 72;
 				}
@@ -34,16 +34,16 @@ internal unsafe partial class Module1
 
 	internal static CUserThesaurusItem* enk(CUserThesaurusItem* self, CUserThesaurusItem* other)
 	{
-		fba((DString*)self, (DString*)other);
-		fgn((DStringSet*)((nint)self + 36), (DStringSet*)((nint)other + 36));
+		AssignFrom((DString*)self, (DString*)other);
+		StringSetAssign((DStringSet*)((nint)self + 36), (DStringSet*)((nint)other + 36));
 		return self;
 	}
 
 	internal static CSplitRulesTableItem* enl(CSplitRulesTableItem* self, CSplitRulesTableItem* other)
 	{
-		fba((DString*)((nint)self + 4), (DString*)((nint)other + 4));
-		fba((DString*)((nint)self + 40), (DString*)((nint)other + 40));
-		fgn((DStringSet*)((nint)self + 76), (DStringSet*)((nint)other + 76));
+		AssignFrom((DString*)((nint)self + 4), (DString*)((nint)other + 4));
+		AssignFrom((DString*)((nint)self + 40), (DString*)((nint)other + 40));
+		StringSetAssign((DStringSet*)((nint)self + 76), (DStringSet*)((nint)other + 76));
 		*(int*)self = *(int*)other;
 		return self;
 	}
@@ -853,7 +853,7 @@ internal unsafe partial class Module1
 
 	internal unsafe static sbyte* strstr(sbyte* _String, sbyte* _SubString)
 	{
-		return ikn(_String, _SubString);
+		return FindNarrowSubstring(_String, _SubString);
 	}
 
 	internal static jg* egz(jg* self, sbyte* s)

@@ -224,7 +224,7 @@ internal unsafe partial class Module1
 		{
 			return -1;
 		}
-		sbyte* ptr = ikk(a->fStr, (int)c);
+		sbyte* ptr = strchr(a->fStr, (int)c);
 		if (ptr != null)
 		{
 			return (int)(ptr - a->fStr);
@@ -275,7 +275,7 @@ internal unsafe partial class Module1
 
 	internal static void TruncateAt(DString* a, sbyte* s)
 	{
-		sbyte* ptr = ikn(a->fStr, s);
+		sbyte* ptr = strstr(a->fStr, s);
 		if (ptr != null)
 		{
 			fbl(a, (int)(ptr - a->fStr));
@@ -284,7 +284,7 @@ internal unsafe partial class Module1
 
 	internal static void TruncateAt(DString* a, sbyte ch)
 	{
-		sbyte* ptr = ikk(a->fStr, (int)ch);
+		sbyte* ptr = strchr(a->fStr, (int)ch);
 		if (ptr != null)
 		{
 			fbl(a, (int)(ptr - a->fStr));
@@ -587,14 +587,14 @@ internal unsafe partial class Module1
 			toEnd++;
 		}
 		int toLen = (int)(toEnd - to);
-		char* p = ikv(a->fStr, from);
+		char* p = wcsstr(a->fStr, from);
 		while (p != null)
 		{
 			int pos = (int)(p - a->fStr);
 			fed(a, pos, fromLen);
 			fec(a, to, pos);
 			// As with the narrow version, the search resumes past the inserted text.
-			p = ikv(a->fStr + pos + toLen, from);
+			p = wcsstr(a->fStr + pos + toLen, from);
 		}
 	}
 
@@ -605,7 +605,7 @@ internal unsafe partial class Module1
 		{
 			fromEnd++;
 		}
-		char* p = ikv(a->fStr, from);
+		char* p = wcsstr(a->fStr, from);
 		if (p != null)
 		{
 			int pos = (int)(p - a->fStr);
@@ -676,7 +676,7 @@ internal unsafe partial class Module1
 	internal static void RemoveQueryString(DFilename* a)
 	{
 		// 63 is '?'; everything from it on is dropped.
-		sbyte* q = ikk(a->fStr, 63);
+		sbyte* q = strchr(a->fStr, 63);
 		if (q != null)
 		{
 			int pos = (int)(q - a->fStr);
@@ -774,11 +774,11 @@ internal unsafe partial class Module1
 		}
 		// Needs two leading separators, a third character that is not one, and another separator
 		// after the server name; "\\srv\x" qualifies, "\\srv" does not.
-		if (s[0] == 92 && s[1] == 92 && s[2] != 92 && ikk(s + 2, 92) != null)
+		if (s[0] == 92 && s[1] == 92 && s[2] != 92 && strchr(s + 2, 92) != null)
 		{
 			return true;
 		}
-		if (s[0] == 47 && s[1] == 47 && s[2] != 47 && ikk(s + 2, 47) != null)
+		if (s[0] == 47 && s[1] == 47 && s[2] != 47 && strchr(s + 2, 47) != null)
 		{
 			return true;
 		}

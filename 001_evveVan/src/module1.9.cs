@@ -52,7 +52,7 @@ internal partial class Module1
         if (c != 0)
         {
             sbyte* text = (sbyte*)*(int*)((byte*)a + 32);
-            sbyte* found = ikk(text, c);
+            sbyte* found = strchr(text, c);
             if (found != null && found - text >= 0)
                 return true;
         }
@@ -165,7 +165,7 @@ internal partial class Module1
         for (int i = 0; result == 0 && i < fhq(set); i++)
         {
             sbyte* pattern = fic(set, i);
-            if (ikk(pattern, '\\') == null && ikk(pattern, '/') == null)
+            if (strchr(pattern, '\\') == null && strchr(pattern, '/') == null)
                 result = frd(tail, pattern);
             else
                 result = frd(fullName, pattern);
@@ -628,7 +628,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The kind of copy differs by field: fba, fbb, or dvf with an explicit length from the source.
+    /// The kind of copy differs by field: AssignFrom, fbb, or dvf with an explicit length from the source.
     /// Plain flags and numbers are copied directly. ftb runs first on the destination before
     /// anything is written.
     /// </summary>
@@ -640,17 +640,17 @@ internal partial class Module1
         fum((DUrl*)a, (sbyte*)*(int*)(src + 32));
         *(dst + 448) = *(src + 448);
         *(int*)(dst + 452) = *(int*)(src + 452);
-        fba((DString*)(dst + 36), (DString*)(src + 36));
+        AssignFrom((DString*)(dst + 36), (DString*)(src + 36));
         dvf((DString*)(dst + 108), (sbyte*)*(int*)(src + 108 + 32), *(int*)(src + 108 + 24));
-        fba((DString*)(dst + 216), (DString*)(src + 216));
+        AssignFrom((DString*)(dst + 216), (DString*)(src + 216));
         *(int*)(dst + 456) = *(int*)(src + 456);
-        fba((DString*)(dst + 252), (DString*)(src + 252));
+        AssignFrom((DString*)(dst + 252), (DString*)(src + 252));
         *(int*)(dst + 444) = *(int*)(src + 444);
         dvf((DString*)(dst + 288), (sbyte*)*(int*)(src + 288 + 32), *(int*)(src + 288 + 24));
         fbb((DString*)(dst + 324), (DString*)(src + 324));
-        fba((DString*)(dst + 180), (DString*)(src + 180));
+        AssignFrom((DString*)(dst + 180), (DString*)(src + 180));
         dvf((DString*)(dst + 144), (sbyte*)*(int*)(src + 144 + 32), *(int*)(src + 144 + 24));
-        fba((DString*)(dst + 72), (DString*)(src + 72));
+        AssignFrom((DString*)(dst + 72), (DString*)(src + 72));
         *(dst + 440) = *(src + 440);
     }
 
@@ -688,7 +688,7 @@ internal partial class Module1
 
     internal static unsafe void ftg(Utilities.Url* a, DString* dest)
     {
-        fba(dest, (DString*)((byte*)a + 108));
+        AssignFrom(dest, (DString*)((byte*)a + 108));
         fbq(dest);
     }
 
@@ -708,7 +708,7 @@ internal partial class Module1
     {
         if (str == null)
             return null;
-        sbyte* found = ikk(str, ch);
+        sbyte* found = strchr(str, ch);
         if (found == null)
             found = str + CStrLen(str);
         return found;
@@ -819,13 +819,13 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool fvh(CWindowsEnvir* a)
     {
-        return egq((CWindowsVersionInfo*)a, 5, 1, 2);
+        return IsWindowsVersionAtLeast((CWindowsVersionInfo*)a, 5, 1, 2);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool fvi(CWindowsEnvir* a)
     {
-        return egq((CWindowsVersionInfo*)a, 5, 1, 1);
+        return IsWindowsVersionAtLeast((CWindowsVersionInfo*)a, 5, 1, 1);
     }
 
     private static unsafe int CStrLen(sbyte* s)

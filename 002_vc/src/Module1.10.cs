@@ -180,23 +180,9 @@ unsafe partial class Module1
         return a;
     }
 
-    [SpecialName]
-    internal static unsafe DFileDate* InitFileDateFrom(DFileDate* a, dtsFileDate* other)
-    {
-        *(short*) a = 0;
-        *(sbyte*) ((nint)a + 2) = 0;
-        *(sbyte*) ((nint)a + 3) = 0;
-        *(sbyte*) ((nint)a + 4) = 0;
-        *(sbyte*) ((nint)a + 5) = 0;
-        *(sbyte*) ((nint)a + 6) = 0;
-        // All seven bytes (a short plus five bytes) are zero before baw applies other.
-        baw((dtsFileDate*)a, other);
-        return a;
-    }
-
     internal static unsafe DFileDate* AssignFileDate(DFileDate* a, DFileDate* A_0)
     {
-        baw((dtsFileDate*)a, (dtsFileDate*)A_0);
+        CopyDate((dtsFileDate*)a, (dtsFileDate*)A_0);
         return a;
     }
 
@@ -211,9 +197,9 @@ unsafe partial class Module1
         // The 40-byte string at 28 ends at 68, where three 7-byte date records follow at 68, 75
         // and 82, ending at 89.
         strCopy((sbyte*)((nint)a + 28), (sbyte*)((nint)other + 28), 40);
-        baw((dtsFileDate*) ((nint)a + 68), (dtsFileDate*) ((nint)other + 68));
-        baw((dtsFileDate*) ((nint)a + 75), (dtsFileDate*) ((nint)other + 75));
-        baw((dtsFileDate*) ((nint)a + 82), (dtsFileDate*) ((nint)other + 82));
+        CopyDate((dtsFileDate*) ((nint)a + 68), (dtsFileDate*) ((nint)other + 68));
+        CopyDate((dtsFileDate*) ((nint)a + 75), (dtsFileDate*) ((nint)other + 75));
+        CopyDate((dtsFileDate*) ((nint)a + 82), (dtsFileDate*) ((nint)other + 82));
         *(sbyte*) ((nint)a + 89) = *(sbyte*) ((nint)other + 89);
         *(sbyte*) ((nint)a + 90) = *(sbyte*) ((nint)other + 90);
         *(int*) ((nint)a + 92) = *(int*) ((nint)other + 92);

@@ -134,44 +134,6 @@ internal partial class Module1
 		return GetCount((DStringSet*)a);
 	}
 
-	/// <summary>
-	/// Space, or tab through carriage return (9 to 13).
-	/// </summary>
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool _IsSpace(sbyte c)
-	{
-		return c <= 32 && (c == 32 || (c >= 9 && c <= 13));
-	}
-
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool strIsBlank(sbyte* p)
-	{
-		if (p != null)
-		{
-			sbyte b = *p;
-			if (b != 0)
-			{
-				// A first byte above 32 or negative (a byte 128 or higher) is not blank.
-				if (b <= 32 && b >= 0)
-				{
-					do
-					{
-						if (!_IsSpace(b))
-						{
-							return false;
-						}
-						p++;
-						b = *p;
-					}
-					while (b != 0);
-					return true;
-				}
-				return false;
-			}
-		}
-		return true;
-	}
-
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsBlank(DString* a)
 	{
@@ -186,57 +148,6 @@ internal partial class Module1
 	internal static unsafe int GetError(DFileInputStream* a)
 	{
 		return GetError((DFile*)((nint)a + 1888));
-	}
-
-	/// <summary>
-	/// Growth rule: at least double the old size, then round mid-range sizes up to a fixed step.
-	/// For example, (100, 150) gives 200, (300, 310) gives 1024, (700, 800) gives 2048, (1500,
-	/// 1600) gives 4096 and (5000, 5100) gives 10000. An old size of zero or less returns newSize
-	/// unchanged.
-	/// </summary>
-	internal static int CalcReallocSize(int oldSize, int newSize)
-	{
-		if (oldSize > 0)
-		{
-			int num = oldSize * 2;
-			int num2;
-			if (newSize >= num)
-			{
-				num2 = newSize;
-			}
-			else
-			{
-				num2 = num;
-			}
-			newSize = num2;
-			// Sizes up to 512 keep the doubled value. Larger ones snap to 1024, 2048 or at least
-			// 4096.
-			if (newSize > 512)
-			{
-				if (newSize < 1024)
-				{
-					newSize = 1024;
-				}
-				else if (newSize < 2048)
-				{
-					newSize = 2048;
-				}
-				else
-				{
-					int num3;
-					if (newSize >= 4096)
-					{
-						num3 = newSize;
-					}
-					else
-					{
-						num3 = 4096;
-					}
-					newSize = num3;
-				}
-			}
-		}
-		return newSize;
 	}
 
 	internal static unsafe void Append(DString* a, sbyte* s, int bytes)
@@ -762,65 +673,6 @@ internal partial class Module1
 		FreeBuffer(a);
 	}
 
-	internal static unsafe int swcslen(char* s)
-	{
-		if (s != null)
-		{
-			char* ptr = s;
-			if (*s != 0)
-			{
-				do
-				{
-					ptr++;
-				}
-				while (*ptr != 0);
-			}
-			return (int)(ptr - s);
-		}
-		return 0;
-	}
-
-	/// <summary>
-	/// A negative len means the text is NUL-terminated. The result is true when every char is at
-	/// most 127; empty text is true.
-	/// </summary>
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool strIsLowChars(char* s, int len)
-	{
-		if (len < 0)
-		{
-			char* ptr = s;
-			if (*s != 0)
-			{
-				do
-				{
-					ptr++;
-				}
-				while (*ptr != 0);
-			}
-			len = (int)(ptr - s);
-		}
-		int num = 0;
-		if (0 < len)
-		{
-			while (true)
-			{
-				if (*s <= 127)
-				{
-					s++;
-					num++;
-					if (num >= len)
-					{
-						break;
-					}
-					continue;
-				}
-				return false;
-			}
-		}
-		return true;
-	}
-
 	internal static unsafe int GetLength(CConvertedDotNetString* a)
 	{
 		return *(int*)((nint)a + 16);
@@ -871,11 +723,6 @@ internal partial class Module1
 			return 1;
 		}
 		return 0;
-	}
-
-	internal static unsafe int GetJobState(DJobBase* a)
-	{
-		return *(int*)((nint)a + 92);
 	}
 
 	internal static unsafe void AssignSet(DStringSet* a, DStringSet* other)

@@ -32,7 +32,7 @@ internal partial class Module1 {
             return -1;
         }
         sbyte* buffer = (sbyte*)*(int*)((nint)str + 12);
-        sbyte* found = dnf(buffer, (int)c);
+        sbyte* found = strchr(buffer, (int)c);
         if (found != null) {
             return (int)(found - buffer);
         }
@@ -77,7 +77,7 @@ internal partial class Module1 {
 
     internal static unsafe void RemoveFirstChar(DString* str, sbyte ch) {
         sbyte* buffer = (sbyte*)*(int*)((nint)str + 12);
-        sbyte* found = dnf(buffer, (int)ch);
+        sbyte* found = strchr(buffer, (int)ch);
         if (found != null) {
             bkj(str, (int)(found - buffer));
         }
@@ -187,24 +187,6 @@ internal partial class Module1 {
         return atoi((sbyte*)*(int*)((nint)str + 12));
     }
 
-    internal static unsafe void AppendDate(DString* str, int y, int m, int d, sbyte sep) {
-        // The year is written with 4 digits, and the month and day with 2 each.
-        bls(str, y, 4);
-        bav(str, sep);
-        bls(str, m, 2);
-        bav(str, sep);
-        bls(str, d, 2);
-    }
-
-    internal static unsafe void AppendTime(DString* str, int h, int m, int s) {
-        bls(str, h, 2);
-        // Character 58 is a colon, so the result reads hh:mm:ss.
-        bav(str, 58);
-        bls(str, m, 2);
-        bav(str, 58);
-        bls(str, s, 2);
-    }
-
     internal static unsafe void ReleaseBuffer(DWString* str) {
         ban((WideBuffer*)((nint)str + 12));
     }
@@ -296,14 +278,14 @@ internal partial class Module1 {
         while (to[toLength] != 0) {
             toLength++;
         }
-        char* found = dnd((char*)*(int*)str, from);
+        char* found = wcsstr((char*)*(int*)str, from);
         while (found != null) {
             int pos = (int)(found - (char*)*(int*)str);
             bms(str, pos, fromLength);
             bmr(str, to, pos);
             // The search resumes after the inserted text so replacement text is never rescanned;
             // the position is rebuilt from the current buffer, which the edits may have moved.
-            found = dnd((char*)*(int*)str + pos + toLength, from);
+            found = wcsstr((char*)*(int*)str + pos + toLength, from);
         }
     }
 
@@ -312,7 +294,7 @@ internal partial class Module1 {
         while (from[fromLength] != 0) {
             fromLength++;
         }
-        char* found = dnd((char*)*(int*)str, from);
+        char* found = wcsstr((char*)*(int*)str, from);
         if (found != null) {
             int pos = (int)(found - (char*)*(int*)str);
             bms(str, pos, fromLength);
@@ -376,7 +358,7 @@ internal partial class Module1 {
 
     internal static unsafe void StripQuery(DFilename* fileName) {
         sbyte* buffer = (sbyte*)*(int*)((nint)fileName + 12);
-        sbyte* found = dnf(buffer, 63);
+        sbyte* found = strchr(buffer, 63);
         if (found != null) {
             int pos = (int)(found - buffer);
             // The offset of a found character is never negative, so this test always passes.
@@ -441,28 +423,6 @@ internal partial class Module1 {
         bnw(fileName, path);
     }
 
-    internal static unsafe int IsUncPath(sbyte* path) {
-        if (path == null || *path == 0) {
-            return 0;
-        }
-        int length = 0;
-        while (path[length] != 0) {
-            length++;
-        }
-        if (length < 4) {
-            return 0;
-        }
-        if (path[0] == 92 && path[1] == 92) {
-            // Three leading backslashes are rejected. Otherwise a second backslash after the
-            // server name is required, as in "\\\\s\\x".
-            if (path[2] == 92) {
-                return 0;
-            }
-            return dnf(path + 2, 92) != null ? 1 : 0;
-        }
-        return 0;
-    }
-
     internal static unsafe int IsUncPathWide(char* path) {
         if (path == null || *path == 0) {
             return 0;
@@ -486,39 +446,6 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool HasPathSeparator(DFilename* fileName) {
         return ContainsChar((DString*)fileName, (sbyte)92) || ContainsChar((DString*)fileName, (sbyte)47);
-    }
-
-    internal static unsafe int IsDrivePath(sbyte* path) {
-        if (path == null || *path == 0) {
-            return 0;
-        }
-        int length = 0;
-        while (path[length] != 0) {
-            length++;
-        }
-        if (length < 3) {
-            return 0;
-        }
-        int first = path[0];
-        // A negative first byte, meaning a byte of 128 or more, is treated as a letter here; the
-        // wide version accepts only ASCII letters.
-        bool isLetter = (first >= 65 && first <= 90) || (first >= 97 && first <= 122) || first < 0;
-        if (isLetter && path[1] == 58 && (path[2] == 92 || path[2] == 47)) {
-            return 1;
-        }
-        return 0;
-    }
-
-    internal static unsafe int IsRelativePath(sbyte* path) {
-        // A path starting with a separator is treated as rooted and not relative. Only the narrow
-        // and wide drive and UNC checks are tried after this.
-        if (*path == 92 || *path == 47) {
-            return 0;
-        }
-        if (IsDrivePath(path) == 0 && IsUncPath(path) == 0 && boe(path) == 0) {
-            return 1;
-        }
-        return 0;
     }
 
     internal static unsafe int IsDrivePathWide(char* path) {
@@ -593,10 +520,6 @@ internal partial class Module1 {
         return *(int*)((nint)fileName + 36);
     }
 
-    internal static unsafe void Clear(TokenizedFilename* fileName) {
-        bpy((DStringSet*)fileName);
-    }
-
     internal static unsafe int StartsWithParentPrefix(sbyte* p) {
         if (p[0] == 46 && p[1] == 46 && (p[2] == 92 || p[2] == 47)) {
             return 1;
@@ -644,7 +567,7 @@ internal partial class Module1 {
             bool quoted = false;
             // Only items containing the delimiter are quoted, and only when a quote character is
             // given; quotes inside items are not escaped.
-            if (dnf(bql(set, i), (int)delimiter) != null) {
+            if (strchr(bql(set, i), (int)delimiter) != null) {
                 quoted = true;
                 if (quote != 0) {
                     bav(dest, quote);

@@ -29,9 +29,9 @@ internal partial class Module1 {
             NarrowPairStore* h = (NarrowPairStore*)((byte*)a + 20);
             do {
                 f = GetStringAt((DStringSet*)((byte*)a + 40), b * 2);
-                *GetPairSlot((NarrowPairStore*)a, b) = f;
+                *GetNarrowVectorSlot((NarrowPairStore*)a, b) = f;
                 d = GetStringAt((DStringSet*)((byte*)a + 40), b * 2 + 1);
-                *GetPairSlot(h, b) = d;
+                *GetNarrowVectorSlot(h, b) = d;
                 b = b + 1;
             } while (b < *(int*)((byte*)a + 76));
         }
@@ -49,7 +49,7 @@ internal partial class Module1 {
     internal static unsafe int FindKeyIndex(DStringMap* a, sbyte* aName, int which) {
         int b = 0;
         while (b < *(int*)((byte*)a + 76)) {
-            if (Ascii_stricmp(*GetPairSlot((NarrowPairStore*)a, b), aName) == 0) {
+            if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, b), aName) == 0) {
                 if (which == 0) {
                     return b;
                 }
@@ -65,9 +65,9 @@ internal partial class Module1 {
     internal static unsafe sbyte* FindValue(DStringMap* a, sbyte* aName, int which) {
         int b = 0;
         while (b < *(int*)((byte*)a + 76)) {
-            if (Ascii_stricmp(*GetPairSlot((NarrowPairStore*)a, b), aName) == 0) {
+            if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, b), aName) == 0) {
                 if (which == 0) {
-                    return *GetPairSlot((NarrowPairStore*)((byte*)a + 20), b);
+                    return *GetNarrowVectorSlot((NarrowPairStore*)((byte*)a + 20), b);
                 }
                 which = which - 1;
             }
@@ -80,8 +80,8 @@ internal partial class Module1 {
         int c = 0;
         if (0 < *(int*)((byte*)a + 76)) {
             do {
-                if (Ascii_stricmp(*GetPairSlot((NarrowPairStore*)a, c), aName) == 0) {
-                    b = *GetPairSlot((NarrowPairStore*)((byte*)a + 20), c);
+                if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, c), aName) == 0) {
+                    b = *GetNarrowVectorSlot((NarrowPairStore*)((byte*)a + 20), c);
                     if (b != null) {
                         sbyte* d = b;
                         if (*b != 0) {
@@ -104,8 +104,8 @@ internal partial class Module1 {
         int b = 0;
         if (0 < *(int*)((byte*)a + 76)) {
             do {
-                if (Ascii_stricmp(*GetPairSlot((NarrowPairStore*)a, b), aName) == 0) {
-                    sbyte** c = GetPairSlot((NarrowPairStore*)((byte*)a + 20), b);
+                if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, b), aName) == 0) {
+                    sbyte** c = GetNarrowVectorSlot((NarrowPairStore*)((byte*)a + 20), b);
                     AddString(s, *c, -1);
                 }
                 b = b + 1;
@@ -113,10 +113,10 @@ internal partial class Module1 {
         }
     }
     internal static unsafe sbyte* GetKeyAt(DStringMap* a, int i) {
-        return *GetPairSlot((NarrowPairStore*)a, i);
+        return *GetNarrowVectorSlot((NarrowPairStore*)a, i);
     }
     internal static unsafe sbyte* GetValueAt(DStringMap* a, int i) {
-        return *GetPairSlot((NarrowPairStore*)((byte*)a + 20), i);
+        return *GetNarrowVectorSlot((NarrowPairStore*)((byte*)a + 20), i);
     }
     internal static unsafe int CountKey(DStringMap* a, sbyte* name) {
         int b;
@@ -124,7 +124,7 @@ internal partial class Module1 {
         b = 0;
         if (0 < *(int*)((byte*)a + 76)) {
             do {
-                sbyte** d = GetPairSlot((NarrowPairStore*)a, b);
+                sbyte** d = GetNarrowVectorSlot((NarrowPairStore*)a, b);
                 if (Ascii_stricmp(name, *d) == 0) {
                     c = c + 1;
                 }
@@ -316,7 +316,7 @@ internal partial class Module1 {
             return null;
         }
         sbyte* a;
-        sbyte* b = (sbyte*)SearchChar(str, ch);
+        sbyte* b = (sbyte*)strchr(str, ch);
         if (b == null) {
             a = str;
             if (*str != 0) {
@@ -329,100 +329,6 @@ internal partial class Module1 {
             b = (int)(a - str) + str;
         }
         return b;
-    }
-    /// <summary>
-    /// len counts the terminator: at most len-1 characters are copied and the result always ends in
-    /// 0. For example, "hello" with len 4 gives "hel". A null source yields an empty string only
-    /// when len is positive.
-    /// </summary>
-    internal static unsafe void strCopy(sbyte* s, sbyte* t, int len) {
-        if (t != null) {
-            if (s != null) {
-                sbyte a = *t;
-                if (a != 0) {
-                    sbyte b;
-                    // The source is read through s plus this fixed distance, so only one pointer
-                    // moves.
-                    int c = (int)((nint)t - (nint)s);
-                    do {
-                        int d = len;
-                        len = len - 1;
-                        if (d <= 1) {
-                            break;
-                        }
-                        *s = a;
-                        s = s + 1;
-                        b = *(sbyte*)(c + s);
-                        a = b;
-                    } while (b != 0);
-                }
-                *s = 0;
-            }
-        } else if (s != null && len > 0) {
-            *s = 0;
-        }
-    }
-    internal static unsafe void strCopy(char* s, char* t, int len) {
-        if (t != null) {
-            if (s != null) {
-                ushort a = *(ushort*)t;
-                if (a != 0) {
-                    ushort b;
-                    // Wide version of the same rule: at most len-1 characters are copied, and the
-                    // result is always terminated.
-                    int c = (int)((nint)t - (nint)s);
-                    do {
-                        int d = len;
-                        len = len - 1;
-                        if (d <= 1) {
-                            break;
-                        }
-                        *(ushort*)s = a;
-                        s = s + 1;
-                        b = *(ushort*)((byte*)s + c);
-                        a = b;
-                    } while (b != 0);
-                }
-                *(short*)s = 0;
-            }
-        } else if (s != null && len > 0) {
-            *(short*)s = 0;
-        }
-    }
-    /// <summary>
-    /// The 64-bit product avoids overflow. For example, 100000*50000/1000 = 5000000, which a 32-bit
-    /// product would wrap. Any zero input returns 0, and this also avoids division by zero.
-    /// </summary>
-    internal static int ScaleValue(int num, int denom, int scale) {
-        if (denom != 0 && scale != 0 && num != 0) {
-            return (int)((long)num * (long)scale / denom);
-        }
-        return 0;
-    }
-    internal static int ScaleValue64(long num, long denom, int scale) {
-        if (denom != 0L && scale != 0 && num != 0L) {
-            // The quotient is truncated to int. A result above int range wraps.
-            return (int)(scale * num / denom);
-        }
-        return 0;
-    }
-    internal static unsafe void debugLogIgnore(sbyte* A_0) {
-    }
-    internal static unsafe void debugLogIgnore(char* A_0) {
-    }
-    internal static unsafe void debugLogIgnore(sbyte* A_0, long A_1) {
-    }
-    internal static unsafe void debugLogIgnore(char* A_0, long A_1) {
-    }
-    internal static unsafe void debugLogIgnore(sbyte* A_0, sbyte* A_1) {
-    }
-    internal static unsafe void debugLogIgnore(sbyte* A_0, sbyte* A_1, sbyte* A_2) {
-    }
-    internal static unsafe void debugLogIgnore(sbyte* A_0, char* A_1) {
-    }
-    internal static unsafe void debugLogIgnore(sbyte* A_0, long A_1, long A_2) {
-    }
-    internal static unsafe void debugLogIgnore(char* A_0, char* A_1, char* A_2) {
     }
     internal static unsafe void ReleaseNarrowVector(NarrowPairStore* a) {
         void* b = *(void**)((byte*)a + 8);
@@ -629,32 +535,8 @@ internal partial class Module1 {
         }
         return a;
     }
-    internal static int MaxIntValue() {
-        return 2147483647;
-    }
     internal static unsafe uint MaxSizeValue(NativeBuffer24* a) {
         return 2147483647U;
-    }
-    internal static unsafe void* AllocateAligned(uint _Bytes) {
-        uint a;
-        void* b;
-        // Over-allocates by 35 bytes: up to 31 to round the address up to 32 and 4 more to store
-        // the raw pointer just below the aligned block. If the addition wraps (the sum is not
-        // larger than _Bytes), the request is reported as a bad array length.
-        uint c = _Bytes + 35;
-        if (c <= _Bytes) {
-            ReportBadArrayLength();
-        }
-        a = (uint)@new(c);
-        if (a == 0u) {
-            _invoke_watson(null, null, null, 0u, 0u);
-        }
-        // Rounds up to a 32-byte boundary. For example, a raw 0x1004 becomes 0x1004+35 = 0x1027,
-        // masked to 0x1020. The raw pointer goes in the 4 bytes at 0x101C, which always lie inside
-        // the block, so the release path can find the address to free.
-        b = (void*)((a + 35 & unchecked(4294967264)));
-        *((uint*)b - 1) = a;
-        return b;
     }
     internal static unsafe void* AllocateRaw(uint _Bytes) {
         return (void*)@new(_Bytes);
@@ -756,39 +638,8 @@ internal partial class Module1 {
     internal static unsafe sbyte* GetUrlText(DUrl* a) {
         return *(sbyte**)((byte*)a + 12);
     }
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool strIsBlank(char* p) {
-        // A null or empty string counts as blank. Only space and tab through carriage return
-        // (9..13) count as whitespace.
-        if (p != null) {
-            ushort a = *(ushort*)p;
-            while (a != 0) {
-                if (a > 32u) {
-                    return false;
-                }
-                if (a != 32 && (a < 9u || a > 13u)) {
-                    return false;
-                }
-                p = p + 1;
-                a = *(ushort*)p;
-            }
-        }
-        return true;
-    }
     internal static unsafe sbyte** GetNarrowVectorData(NarrowPairStore* a) {
         return *(sbyte***)((byte*)a + 8);
-    }
-    internal static unsafe int sstrlen(sbyte* s) {
-        if (s != null) {
-            sbyte* a = s;
-            if (*s != 0) {
-                do {
-                    a = a + 1;
-                } while (*a != 0);
-            }
-            return (int)(a - s);
-        }
-        return 0;
     }
     internal static unsafe DWString* AppendNarrowChar(DWString* a, sbyte c) {
         PutChar(a, (char)c);
@@ -802,16 +653,10 @@ internal partial class Module1 {
         return a;
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool Ascii_IsAlpha(int c) {
-        // Negative values, meaning bytes with the high bit set, count as letters, so non-ASCII
-        // text is not split as punctuation.
-        return (c >= 65 && c <= 90) || (c >= 97 && c <= 122) || c < 0;
-    }
-    [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool ContainsChar(DString* a, sbyte c) {
         // A zero character always reports false; it is not taken as the terminator.
         if (c != 0) {
-            sbyte* d = (sbyte*)SearchChar(*(sbyte**)((byte*)a + 12), c);
+            sbyte* d = (sbyte*)strchr(*(sbyte**)((byte*)a + 12), c);
             if (d != null && d - *(sbyte**)((byte*)a + 12) >= 0) {
                 return true;
             }
@@ -824,61 +669,18 @@ internal partial class Module1 {
     internal static unsafe char* GetBufferData(TCFilenameBuf* a) {
         return *(char**)a;
     }
-    internal static unsafe uint GetCurrentDirectory(uint nBufferLength, char* lpBuffer) {
-        return GetCurrentDirectoryW(nBufferLength, lpBuffer);
-    }
     internal static unsafe void ReleaseFileNameBuffer(TCFilenameBuf* a) {
         FreeMemory(*(void**)a);
         *(char**)a = null;
-    }
-    /// <summary>
-    /// Folds only 'a'..'z' to upper case. (byte)(c+159) is 0..25 exactly when c is 97..122. Bytes
-    /// outside ASCII compare by their signed value.
-    /// </summary>
-    internal static unsafe int Ascii_stricmp(sbyte* a, sbyte* b) {
-        sbyte c = *a;
-        sbyte d = *b;
-        while (c != 0) {
-            int f;
-            sbyte h, i;
-            if (d == 0) {
-                return 1;
-            }
-            if ((byte)(c + 159) <= 25u) {
-                i = (sbyte)(c - 32);
-            } else {
-                i = c;
-            }
-            if ((byte)(d + 159) <= 25u) {
-                h = (sbyte)(d - 32);
-            } else {
-                h = d;
-            }
-            f = i - h;
-            if (f != 0) {
-                return f;
-            }
-            a = a + 1;
-            b = b + 1;
-            c = *a;
-            d = *b;
-        }
-        // At the end of a: ~(-1) gives 0 when b also ended (equal). Otherwise it returns -1 (a is
-        // a prefix of b). The earlier return 1 covers b ending first.
-        int m = -1;
-        if (d == 0) {
-            m = ~m;
-        }
-        return m;
     }
     internal static unsafe int TestFileNameAttrA(DFilename* a) {
         return IsAbsolutePath(*(sbyte**)((byte*)a + 12));
     }
     internal static unsafe int TestFileNameAttrB(DFilename* a) {
-        return IsUncPath(*(sbyte**)((byte*)a + 12));
+        return IsUncPath(*(sbyte**)((byte*)a + 12)) ? 1 : 0;
     }
     internal static unsafe int TestFileNameAttrC(DFilename* a) {
-        return IsDrivePath(*(sbyte**)((byte*)a + 12));
+        return IsDrivePath(*(sbyte**)((byte*)a + 12)) ? 1 : 0;
     }
     internal static int IsPathSeparatorNarrow(sbyte c) {
         int a = 0;
@@ -886,21 +688,6 @@ internal partial class Module1 {
             a = 1;
         }
         return a;
-    }
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool IsUnicodeSpace(int ch) {
-        // No-break space, the Unicode spaces 8192..8202, medium mathematical space and ideographic
-        // space.
-        if (ch == 160) {
-            return true;
-        }
-        if ((uint)(ch - 8192) <= 10u) {
-            return true;
-        }
-        if (ch == 8287) {
-            return true;
-        }
-        return ch == 12288;
     }
     internal static unsafe DWString* AppendWideChar(DWString* a, [MarshalAs(UnmanagedType.U2)] char wc) {
         PutChar(a, wc);
@@ -918,9 +705,6 @@ internal partial class Module1 {
     internal static unsafe DWString* AppendWideString(DWString* a, char* ws) {
         AppendWideText(a, ws);
         return a;
-    }
-    internal static unsafe char* wcsstr(char* _String, char* _SubStr) {
-        return SearchSubstringWide(_String, _SubStr);
     }
     internal static unsafe int GetWideCount(WideBuffer* a) {
         return *(int*)a;
@@ -980,41 +764,12 @@ internal partial class Module1 {
             }
         }
     }
-    internal static unsafe void Ascii_strupr(sbyte* s) {
-        sbyte a = *s;
-        if (a != 0) {
-            do {
-                sbyte b;
-                if ((byte)(a + 159) <= 25u) {
-                    b = (sbyte)(a - 32);
-                } else {
-                    b = a;
-                }
-                *s = b;
-                s = s + 1;
-                a = *s;
-            } while (a != 0);
-        }
-    }
     internal static unsafe sbyte* GetNumericImageText(NumImage* a) {
         return (sbyte*)a;
     }
     internal static unsafe DString* AppendByte(DString* a, byte c) {
         PutChar(a, (sbyte)c);
         return a;
-    }
-    internal static unsafe sbyte* strstr(sbyte* _String, sbyte* _SubString) {
-        return (sbyte*)SearchSubstring(_String, _SubString);
-    }
-    internal static unsafe sbyte* strchr(sbyte* _String, int _Ch) {
-        return (sbyte*)SearchChar(_String, _Ch);
-    }
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool Ascii_IsSpace(int c) {
-        if (c > 32) {
-            return false;
-        }
-        return c == 32 || (c >= 9 && c <= 13);
     }
     internal static unsafe int GetWideLength2(DWString* a) {
         return *(int*)((byte*)a + 8);

@@ -2,40 +2,6 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool _IsSpace([MarshalAs(UnmanagedType.U2)] char c)
-    {
-        // Any character above 32 is rejected at once. Only space and the codes 9 to 13 count as
-        // space.
-        if (c > 32)
-            return false;
-        return c == ' ' || (c >= 9 && c <= 13);
-    }
-
-    internal static sbyte AsciiToUpper(sbyte ch)
-    {
-        // Only ASCII 'a'..'z' change. Negative bytes pass through unchanged.
-        if (ch >= 'a' && ch <= 'z')
-            return (sbyte)(ch - 32);
-        return ch;
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool Ascii_IsDigit(int c)
-    {
-        // Values below '0' wrap around to a large uint, so one comparison checks both bounds. For
-        // example, '/' gives 0xFFFFFFFF.
-        return (uint)(c - '0') <= 9u;
-    }
-
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool Ascii_IsXDigit(int c)
-    {
-        if ((uint)(c - '0') <= 9u)
-            return true;
-        return (c >= 'a' && c <= 'f') || (c >= 'A' && c <= 'F');
-    }
-
     internal static unsafe dtsFileSpec* CopyFileSpec(dtsFileSpec* a, dtsFileSpec* other)
     {
         memmove((void*)a, (void*)other, 1568u);
@@ -119,17 +85,6 @@ internal partial class Module1
         }
     }
 
-    /// <summary>
-    /// The upper bound is applied last, so if lowBound exceeds highBound the result is highBound.
-    /// </summary>
-    internal static unsafe void ClampValue(int* val, int lowBound, int highBound)
-    {
-        if (*val < lowBound)
-            *val = lowBound;
-        if (*val > highBound)
-            *val = highBound;
-    }
-
     internal static unsafe void ClampOptions(dtsOptions* a)
     {
         byte* p = (byte*)a;
@@ -144,11 +99,6 @@ internal partial class Module1
         // Zero is kept as zero. Any other value is clamped to 3..1024, so 2 becomes 3.
         if (*(int*)(p + 6740) != 0)
             ClampValue((int*)(p + 6740), 3, 1024);
-    }
-
-    internal static unsafe void CopyOptions(dtsOptions* a, dtsOptions* other)
-    {
-        CopyOptions(a, other, 6988);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -422,7 +372,7 @@ internal partial class Module1
             // product that fits in a uint. Larger counts request uint.MaxValue bytes rather than
             // letting the multiplication wrap around to a small block.
             uint fileBytes = (uint)aMaxSize <= 5402474u ? (uint)aMaxSize * 795u : uint.MaxValue;
-            dtsRetrievedFile* block = (dtsRetrievedFile*)Allocate(fileBytes);
+            dtsRetrievedFile* block = (dtsRetrievedFile*)AllocateMemory(fileBytes);
             dtsRetrievedFile* table = null;
             bool constructed = false;
             try
@@ -452,7 +402,7 @@ internal partial class Module1
             // 1073741823 * 4 = 4,294,967,292 still fits in a uint. Beyond that the request
             // saturates to uint.MaxValue instead of wrapping.
             uint indexBytes = (uint)aMaxSize <= 1073741823u ? (uint)(aMaxSize << 2) : uint.MaxValue;
-            *(void**)(x + 4) = Allocate(indexBytes);
+            *(void**)(x + 4) = AllocateMemory(indexBytes);
         }
         *(int*)(x + 8) = aMaxSize;
     }
@@ -467,22 +417,6 @@ internal partial class Module1
         *(int*)((byte*)a + 12) = 0;
     }
 
-    internal static unsafe void CopyIndexProgressInfo(dtsIndexProgressInfo* a, dtsIndexProgressInfo* other)
-    {
-        // After copying 287 bytes, the ints at 8, 12, 16, 56-68 and the unaligned 247 are always
-        // zero in the copy, whatever the source held.
-        CopyIndexProgressInfo(a, other, 287);
-        byte* x = (byte*)a;
-        *(int*)(x + 8) = 0;
-        *(int*)(x + 12) = 0;
-        *(int*)(x + 16) = 0;
-        *(int*)(x + 247) = 0;
-        *(int*)(x + 56) = 0;
-        *(int*)(x + 60) = 0;
-        *(int*)(x + 64) = 0;
-        *(int*)(x + 68) = 0;
-    }
-
     internal static unsafe void ReleaseMapHits(dtsMapHitsJob* a)
     {
         byte* x = (byte*)a;
@@ -490,11 +424,6 @@ internal partial class Module1
         ReleaseMemory(*(void**)(x + 40));
         *(int*)(x + 40) = 0;
         *(int*)(x + 44) = 0;
-    }
-
-    internal static unsafe void CopySearchResultsItem(dtsSearchResultsItem* a, dtsSearchResultsItem* other)
-    {
-        CopySearchResultsItem(a, other, 190);
     }
 
     /// <summary>
@@ -590,26 +519,10 @@ internal partial class Module1
         return *(int*)a == *(int*)other ? 1 : 0;
     }
 
-    internal static unsafe dtsFileMapEntry* CopyFileMapEntry(dtsFileMapEntry* a, dtsFileMapEntry* other)
-    {
-        memmove((void*)a, (void*)other, 32u);
-        return a;
-    }
-
     internal static unsafe dtsFileMapEntry* DuplicateFileMapEntry(dtsFileMapEntry* a, dtsFileMapEntry* other)
     {
         memmove((void*)a, (void*)other, 32u);
         return a;
-    }
-
-    internal static unsafe void CopyExtractionOptions(dtsExtractionOptions* a, dtsExtractionOptions* other)
-    {
-        CopyExtractionOptions(a, other, 52);
-    }
-
-    internal static unsafe void CopyOutputInfo(dtsOutputInfo* a, dtsOutputInfo* other)
-    {
-        CopyOutputInfo(a, other, 136);
     }
 
     internal static unsafe void CopySearchReportJob(dtsSearchReportJob* a, dtsSearchReportJob* other)

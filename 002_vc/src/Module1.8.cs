@@ -109,8 +109,8 @@ internal partial class Module1
 		}
 		// The two dates are taken from offsets 16 and 23 of the reader, 7 bytes apart, and written
 		// 7 bytes apart in the target.
-		CopyFileDate((dtsFileDate*)((byte*)fi + 1028), (dtsFileDate*)((byte*)a + 16));
-		CopyFileDate((dtsFileDate*)((byte*)fi + 1035), (dtsFileDate*)((byte*)a + 23));
+		CopyDate((dtsFileDate*)((byte*)fi + 1028), (dtsFileDate*)((byte*)a + 16));
+		CopyDate((dtsFileDate*)((byte*)fi + 1035), (dtsFileDate*)((byte*)a + 23));
 		dtsInputStream* stream = (dtsInputStream*)((byte*)a + 4);
 		// A 64-bit size at or below zero is treated as unset, and the 32-bit size at offset 8 is
 		// used instead.

@@ -71,7 +71,7 @@ internal unsafe partial class Module1
 
     internal static dtsFileDate* AssignFileDateTime(dtsFileDate* a, dtsFileDate* other)
     {
-        CopyFileDate(a, other);
+        CopyDate(a, other);
         return a;
     }
 
@@ -83,7 +83,7 @@ internal unsafe partial class Module1
         *((sbyte*)a + 4) = 0;
         *((sbyte*)a + 5) = 0;
         *((sbyte*)a + 6) = 0;
-        CopyFileDate((dtsFileDate*)a, other);
+        CopyDate((dtsFileDate*)a, other);
         return a;
     }
 
@@ -327,8 +327,8 @@ internal unsafe partial class Module1
         }
 
         SetInputStreamSize(dest, b);
-        CopyFileDate((dtsFileDate*)((INT32*)dest + 3), (dtsFileDate*)((byte*)a + 1076));
-        CopyFileDate((dtsFileDate*)((byte*)dest + 19), (dtsFileDate*)((byte*)a + 1083));
+        CopyDate((dtsFileDate*)((INT32*)dest + 3), (dtsFileDate*)((byte*)a + 1076));
+        CopyDate((dtsFileDate*)((byte*)dest + 19), (dtsFileDate*)((byte*)a + 1083));
         *(INT32*)((byte*)dest + 46) = (INT32)GetBuffer((DStringSet*)((INT32*)a + 1));
         *(INT32*)((byte*)dest + 62) = *((INT32*)a + 458);
         *(INT32*)((byte*)dest + 58) = *((INT32*)a + 462);
@@ -522,8 +522,8 @@ internal unsafe partial class Module1
         DStringProperty* d = (DStringProperty*)((byte*)a + 76);
         AssignPropertyText(d, (sbyte*)*(INT32*)stream);
         RefreshProperty(d);
-        CopyFileDate((dtsFileDate*)((byte*)a + 24), (dtsFileDate*)((byte*)stream + 12));
-        CopyFileDate((dtsFileDate*)((byte*)a + 31), (dtsFileDate*)((byte*)stream + 19));
+        CopyDate((dtsFileDate*)((byte*)a + 24), (dtsFileDate*)((byte*)stream + 12));
+        CopyDate((dtsFileDate*)((byte*)a + 31), (dtsFileDate*)((byte*)stream + 19));
         // A positive 64-bit size wins. Zero or a negative value falls back to the 32-bit field.
         c = *(INT64*)((byte*)stream + 86);
         if (c > 0L)
@@ -753,12 +753,12 @@ internal unsafe partial class Module1
 
     internal static void GetLastAccessDate(DFile* a, dtsFileDate* d)
     {
-        CopyFileDate(d, (dtsFileDate*)((byte*)a + 71));
+        CopyDate(d, (dtsFileDate*)((byte*)a + 71));
     }
 
     internal static void GetCreationDate(DFile* a, dtsFileDate* d)
     {
-        CopyFileDate(d, (dtsFileDate*)((byte*)a + 64));
+        CopyDate(d, (dtsFileDate*)((byte*)a + 64));
     }
 
     internal static INT32 GetMemoryLength(DMemoryInputStream* a)
@@ -833,37 +833,6 @@ internal unsafe partial class Module1
         return a;
     }
 
-    /// <summary>
-    /// This returns the first case-insensitive match. It returns null when either string is null or
-    /// empty.
-    /// </summary>
-    internal static sbyte* stristr(sbyte* s, sbyte* sub)
-    {
-        if (sub == null || *sub == 0 || s == null || *s == 0)
-        {
-            return null;
-        }
-
-        sbyte* a = sub;
-        do
-        {
-            a++;
-        } while (*a != 0);
-
-        int b = (int)(a - sub);
-        do
-        {
-            if (_strnicmp(s, sub, (uint)b) == 0)
-            {
-                return s;
-            }
-
-            s++;
-        } while (*s != 0);
-
-        return null;
-    }
-
     internal static sbyte* strrstr(sbyte* text, sbyte* sub)
     {
         if (sub == null || *sub == 0 || text == null || *text == 0)
@@ -896,118 +865,6 @@ internal unsafe partial class Module1
         }
 
         return null;
-    }
-
-    /// <summary>
-    /// A null pointer counts as blank, and so does an empty string.
-    /// </summary>
-    internal static INT32 wcsIsBlank(char* p)
-    {
-        if (p == null)
-        {
-            return 1;
-        }
-
-        for (; *p != 0; p++)
-        {
-            char a = *p;
-            if (a != ' ' && (a < 9 || a > 13))
-            {
-                return 0;
-            }
-        }
-
-        return 1;
-    }
-
-    /// <summary>
-    /// cch counts wide characters, so the byte count is doubled: 5 characters move 10 bytes.
-    /// Overlapping ranges are allowed.
-    /// </summary>
-    internal static void wcsmove(char* dest, char* source, INT32 cch)
-    {
-        memmove((void*)dest, (void*)source, (uint)(cch << 1));
-    }
-
-    /// <summary>
-    /// buffSize counts wide characters including the terminator. At most buffSize-1 characters are
-    /// copied, and the return value leaves out the terminator. For example, buffSize 4 with "hello"
-    /// gives "hel" and returns 3. A buffSize of 0 writes nothing.
-    /// </summary>
-    internal static INT32 AsciiToUnicode(char* dest, sbyte* aSource, INT32 buffSize)
-    {
-        byte* a;
-        INT32 b = 0;
-        a = (byte*)aSource;
-        if (*(byte*)aSource != 0)
-        {
-            while (buffSize > 1)
-            {
-                *(INT16*)dest = *a;
-                dest = (char*)dest + 1;
-                a = (byte*)a + 1;
-                buffSize--;
-                b++;
-                if (*a == 0)
-                {
-                    break;
-                }
-            }
-        }
-
-        if (buffSize > 0)
-        {
-            *(INT16*)dest = 0;
-        }
-
-        return b;
-    }
-
-    /// <summary>
-    /// Characters at or above 128 become '?' (63). The size rules match AsciiToUnicode: at most
-    /// buffSize-1 bytes plus a terminator when buffSize is above 0.
-    /// </summary>
-    internal static INT32 UnicodeToAscii(sbyte* aDest, char* source, INT32 buffSize)
-    {
-        ushort a;
-        byte* b;
-        int c = 0;
-        b = (byte*)aDest;
-        a = *(UINT16*)source;
-        if (a != 0)
-        {
-            while (buffSize > 1)
-            {
-                int d;
-                char f = (char)a;
-                if (f < 128u)
-                {
-                    d = (byte)f;
-                }
-                else
-                {
-                    d = 63;
-                }
-
-                *(sbyte*)b = (sbyte)d;
-                b = (byte*)b + 1;
-                source = (char*)source + 1;
-                buffSize--;
-                c++;
-                a = *(UINT16*)source;
-                if (a == 0)
-                {
-                    break;
-                }
-            }
-        }
-
-        if (buffSize > 0)
-        {
-            *(sbyte*)b = 0;
-        }
-
-        return c;
     }
 
     internal static StreamBase* AppendStringTo(StreamBase* @out, DString* s)

@@ -1,93 +1,7 @@
 using System.Runtime.InteropServices;
 
-namespace evveVan.Spider4
-{
-	internal partial class Module1
+	internal unsafe partial class Module1
 	{
-		/// <summary>
-		/// Copies a size-versioned structure whose first int holds its byte size, with 0 meaning
-		/// defaultSize. Only min(dest size, source size) bytes move, so a newer, larger source
-		/// never overruns an older destination. Example: dest 40, source 56 copies 40 bytes.
-		/// </summary>
-		internal unsafe static void CopySearchReportJob(dtsSearchReportJob* dest, dtsSearchReportJob* source, int defaultSize)
-		{
-			int destSize = *(int*)dest;
-			int destCount = (destSize == 0) ? defaultSize : destSize;
-			int sourceSize = *(int*)source;
-			int sourceCount = (sourceSize == 0) ? defaultSize : sourceSize;
-			int count = (destCount <= sourceCount) ? destCount : sourceCount;
-			// The memmove overwrites the destination's own size field with the source's, so the
-			// original value is restored on the next line.
-			Module1.memmove((void*)dest, (void*)source, (uint)count);
-			*(int*)dest = destSize;
-		}
-
-		internal unsafe static void CopyCrashHandlerInfo(dtsCrashHandlerInfo* dest, dtsCrashHandlerInfo* source, int defaultSize)
-		{
-			int destSize = *(int*)dest;
-			int destCount = (destSize == 0) ? defaultSize : destSize;
-			int sourceSize = *(int*)source;
-			int sourceCount = (sourceSize == 0) ? defaultSize : sourceSize;
-			int count = (destCount <= sourceCount) ? destCount : sourceCount;
-			Module1.memmove((void*)dest, (void*)source, (uint)count);
-			*(int*)dest = destSize;
-		}
-
-		internal unsafe static void CopyIndexInfo(dtsIndexInfo* dest, dtsIndexInfo* source, int defaultSize)
-		{
-			int destSize = *(int*)dest;
-			int destCount = (destSize == 0) ? defaultSize : destSize;
-			int sourceSize = *(int*)source;
-			int sourceCount = (sourceSize == 0) ? defaultSize : sourceSize;
-			int count = (destCount <= sourceCount) ? destCount : sourceCount;
-			Module1.memmove((void*)dest, (void*)source, (uint)count);
-			*(int*)dest = destSize;
-		}
-
-		internal unsafe static void CopySearchProgressInfo(dtsSearchProgressInfo* dest, dtsSearchProgressInfo* source, int defaultSize)
-		{
-			int destSize = *(int*)dest;
-			int destCount = (destSize == 0) ? defaultSize : destSize;
-			int sourceSize = *(int*)source;
-			int sourceCount = (sourceSize == 0) ? defaultSize : sourceSize;
-			int count = (destCount <= sourceCount) ? destCount : sourceCount;
-			Module1.memmove((void*)dest, (void*)source, (uint)count);
-			*(int*)dest = destSize;
-		}
-
-		internal unsafe static void CopyUrlEncodeRequest(dtsUrlEncodeRequest* dest, dtsUrlEncodeRequest* source, int defaultSize)
-		{
-			int destSize = *(int*)dest;
-			int destCount = (destSize == 0) ? defaultSize : destSize;
-			int sourceSize = *(int*)source;
-			int sourceCount = (sourceSize == 0) ? defaultSize : sourceSize;
-			int count = (destCount <= sourceCount) ? destCount : sourceCount;
-			Module1.memmove((void*)dest, (void*)source, (uint)count);
-			*(int*)dest = destSize;
-		}
-
-		internal unsafe static void CopyAutoUpdateSearchItemRequest(dtsAutoUpdateSearchItemRequest* dest, dtsAutoUpdateSearchItemRequest* source, int defaultSize)
-		{
-			int destSize = *(int*)dest;
-			int destCount = (destSize == 0) ? defaultSize : destSize;
-			int sourceSize = *(int*)source;
-			int sourceCount = (sourceSize == 0) ? defaultSize : sourceSize;
-			int count = (destCount <= sourceCount) ? destCount : sourceCount;
-			Module1.memmove((void*)dest, (void*)source, (uint)count);
-			*(int*)dest = destSize;
-		}
-
-		internal unsafe static void CopyIcuStatus(dtsIcuStatus* dest, dtsIcuStatus* source, int defaultSize)
-		{
-			int destSize = *(int*)dest;
-			int destCount = (destSize == 0) ? defaultSize : destSize;
-			int sourceSize = *(int*)source;
-			int sourceCount = (sourceSize == 0) ? defaultSize : sourceSize;
-			int count = (destCount <= sourceCount) ? destCount : sourceCount;
-			Module1.memmove((void*)dest, (void*)source, (uint)count);
-			*(int*)dest = destSize;
-		}
-
 		/// <summary>
 		/// Zeroes only the three ints at offsets 36, 40 and 44; the rest of the structure is left
 		/// as it was.
@@ -106,47 +20,6 @@ namespace evveVan.Spider4
 			*(int*)((byte*)location + 8) = 0;
 			*(int*)((byte*)location + 12) = 0;
 			return location;
-		}
-
-		/// <summary>
-		/// Bounded copy of a NUL-terminated string; len counts the terminator, so at most len-1
-		/// characters are copied and the result is always terminated when s is non-null. Example:
-		/// len 4 and "abcdef" gives "abc". When t is null, s is emptied only if len &gt; 0.
-		/// </summary>
-		internal unsafe static void dtsStrCopy(sbyte* s, sbyte* t, int len)
-		{
-			if (t != null)
-			{
-				if (s != null)
-				{
-					sbyte* src = t;
-					sbyte ch = *src;
-					if (ch != 0)
-					{
-						do
-						{
-							// The count is tested before it is decremented, so a len of 1 or less
-							// stores only the terminator.
-							int remaining = len;
-							len--;
-							if (remaining <= 1)
-							{
-								break;
-							}
-							*s = ch;
-							s++;
-							src++;
-							ch = *src;
-						}
-						while (ch != 0);
-					}
-					*s = 0;
-				}
-			}
-			else if (s != null && len > 0)
-			{
-				*s = 0;
-			}
 		}
 
 		/// <summary>
@@ -218,39 +91,6 @@ namespace evveVan.Spider4
 		{
 			Module1.CopyInputStream(target, other, 74);
 			return target;
-		}
-
-		/// <summary>
-		/// Stores the 64-bit size at offset 86. The 32-bit field at offset 8 gets 0 when the size
-		/// does not fit in an int, so readers must prefer the 64-bit value when it is nonzero.
-		/// </summary>
-		internal unsafe static void SetInputStreamSize(dtsInputStream* stream, long s)
-		{
-			*(long*)((byte*)stream + 86) = s;
-			if (s > 2147483647L)
-			{
-				*(int*)((byte*)stream + 8) = 0;
-				return;
-			}
-			*(int*)((byte*)stream + 8) = (int)s;
-		}
-
-		/// <summary>
-		/// A stream counts as valid only when both of its function pointers at offsets 30 and 34
-		/// pass IsBadCodePtr.
-		/// </summary>
-		internal unsafe static int IsInputStreamValid(dtsInputStream* stream)
-		{
-			int result;
-			if (Module1.IsBadCodePtr(*(int*)((byte*)stream + 30)) == 0 && Module1.IsBadCodePtr(*(int*)((byte*)stream + 34)) == 0)
-			{
-				result = 1;
-			}
-			else
-			{
-				result = 0;
-			}
-			return result;
 		}
 
 		internal unsafe static dtsFileInfo* AssignFileInfo(dtsFileInfo* target, dtsFileInfo* other)
@@ -476,11 +316,6 @@ namespace evveVan.Spider4
 			*(long*)((byte*)reader + 146) = 0L;
 		}
 
-		internal unsafe static dtsInputStream* GetReaderStream(dtsInputStreamReader* reader)
-		{
-			return (dtsInputStream*)((byte*)reader + 4);
-		}
-
 		/// <summary>
 		/// The 64-bit size wins when it is positive; otherwise the 32-bit size is used.
 		/// </summary>
@@ -513,11 +348,6 @@ namespace evveVan.Spider4
 		internal unsafe static dtsFileDate* GetReaderModifiedDate(dtsInputStreamReader* reader)
 		{
 			return (dtsFileDate*)((byte*)reader + 23);
-		}
-
-		internal unsafe static long GetReaderPosition(dtsInputStreamReader* reader)
-		{
-			return *(long*)((byte*)reader + 146);
 		}
 
 		/// <summary>
@@ -657,19 +487,6 @@ namespace evveVan.Spider4
 		internal unsafe static void AssignDataSourceFileInfo(dtsDataSourceFileInfo* target, dtsDataSourceFileInfo* other)
 		{
 			Module1.CopyDataSourceFileInfo(target, other, 74);
-		}
-
-		/// <summary>
-		/// Accepts p only when its first int matches the read/write interface tag; any other
-		/// pointer gives null.
-		/// </summary>
-		internal unsafe static dtsReadWriteStreamInterface* AsReadWriteStream(void* p)
-		{
-			if (p != null && *(int*)p == 1920234351)
-			{
-				return (dtsReadWriteStreamInterface*)p;
-			}
-			return null;
 		}
 
 		/// <summary>
@@ -863,16 +680,16 @@ namespace evveVan.Spider4
 
 		internal unsafe static void SetConnectSpec(CWinHttpSession* session, HttpReader.CHttpConnectSpec* cs)
 		{
-			Module1.gkz((HttpReader.CHttpConnectSpec*)((byte*)session + 300), cs);
+			Module1.HttpConnectSpecCopy((HttpReader.CHttpConnectSpec*)((byte*)session + 300), cs);
 		}
 
 		internal unsafe static void CopyResponseFields(CHttpReaderWH* reader)
 		{
-			Module1.fba((DString*)((byte*)reader + 208), (DString*)((byte*)reader + 1108));
-			Module1.fba((DString*)((byte*)reader + 84), (DString*)((byte*)reader + 1000));
-			Module1.fba((DString*)((byte*)reader + 120), (DString*)((byte*)reader + 1036));
-			Module1.fba((DString*)((byte*)reader + 156), (DString*)((byte*)reader + 1072));
-			Module1.fba((DString*)((byte*)reader + 248), (DString*)((byte*)reader + 1224));
+			Module1.AssignFrom((DString*)((byte*)reader + 208), (DString*)((byte*)reader + 1108));
+			Module1.AssignFrom((DString*)((byte*)reader + 84), (DString*)((byte*)reader + 1000));
+			Module1.AssignFrom((DString*)((byte*)reader + 120), (DString*)((byte*)reader + 1036));
+			Module1.AssignFrom((DString*)((byte*)reader + 156), (DString*)((byte*)reader + 1072));
+			Module1.AssignFrom((DString*)((byte*)reader + 248), (DString*)((byte*)reader + 1224));
 			*(int*)((byte*)reader + 320) = *(int*)((byte*)reader + 1144);
 		}
 
@@ -1171,4 +988,3 @@ namespace evveVan.Spider4
 			return p;
 		}
 	}
-}
