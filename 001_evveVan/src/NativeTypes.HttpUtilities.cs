@@ -1,0 +1,25 @@
+using System.Runtime.InteropServices;
+
+// URL and file name helpers used by the crawler (module1.9.cs, Module1.4.cs, Spider4/Module1.cs).
+namespace Utilities
+{
+	/// <summary>
+	/// DUrl text +0 (data pointer +32), DStrings +36..+324, bytes +440/+448, ints +444/+452/+456
+	/// (fta, ftd, ftf, fth, fuc); minimum.
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, Size = 460)]
+	internal unsafe struct Url
+	{
+	}
+
+	/// <summary>A DFilename: the code uses it only as a DString at +0 (fqa, FilenameInitWithRoot).</summary>
+	[StructLayout(LayoutKind.Sequential, Size = 36)]
+	internal unsafe struct Filename
+	{
+	}
+
+	/// <summary>Bits OR-ed into Url +452 (fth); the code names no value.</summary>
+	internal enum UrlSecurityFlags
+	{
+	}
+}
