@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using g;
+using std;
 using System.Runtime.InteropServices;
 using System.Security.Permissions;
 using System.Runtime.ConstrainedExecution;
@@ -18,7 +19,7 @@ unsafe partial class Module1
     internal static unsafe int AddSearchResultsItem(dtsSearchResults* a, sbyte* indexRetrievedFrom, int docId, int hitCount, int* hits)
     {
         *(int*) ((nint)a + 24) = 0;
-        return dtsSR_AddItem(*(int*)((nint)a + 4), indexRetrievedFrom, docId, hitCount, hits);
+        return dtsSR_AddItem((void*)*(int*)((nint)a + 4), indexRetrievedFrom, docId, hitCount, hits);
     }
 
     internal static unsafe void debugLog(sbyte* s)
@@ -82,7 +83,7 @@ unsafe partial class Module1
         uint handle = (uint)(*(int*)a);
         if (handle != 0u)
         {
-            dtsJO_Free(handle);
+            dtsJO_Free((void*)handle);
             *(int*)a = 0;
         }
     }
@@ -94,10 +95,10 @@ unsafe partial class Module1
         // left without an owner.
         if (handle != 0u)
         {
-            dtsJO_Free(handle);
+            dtsJO_Free((void*)handle);
             *(int*)a = 0;
         }
-        *(int*)a = dtsJO_Create(options);
+        *(int*)a = (int)dtsJO_Create(options);
     }
 
     internal static unsafe void GetJobOptions(dtsJobOptions* a, dtsOptions* options)
@@ -106,7 +107,7 @@ unsafe partial class Module1
         // With no handle, options is left untouched.
         if (handle != 0u)
         {
-            dtsJO_GetOptions(handle, options);
+            dtsJO_GetOptions((void*)handle, options);
         }
     }
 
@@ -134,7 +135,7 @@ unsafe partial class Module1
         int num = *(int*)((nint)other + 4);
         if (num != 0)
         {
-            memmove(*(int*)a, *(int*)other, (uint)(num / 32 + 1));
+            memmove((void*)*(int*)a, (void*)*(int*)other, (uint)(num / 32 + 1));
         }
         return a;
     }
@@ -147,7 +148,7 @@ unsafe partial class Module1
         int num = *(int*)((nint)other + 4);
         if (num != 0)
         {
-            memmove(*(int*)a, *(int*)other, (uint)(num / 32 + 1));
+            memmove((void*)*(int*)a, (void*)*(int*)other, (uint)(num / 32 + 1));
         }
     }
 
@@ -209,8 +210,8 @@ unsafe partial class Module1
         strCopy((sbyte*) ((nint)a + 96), (sbyte*) ((nint)other + 96), 32);
         DStringProperty* dest = (DStringProperty *) ((nint)a + 460);
         AssignStringIfDifferent((DString *)dest, (DString *)((nint)other + 460));
-        // axh runs on the destination after the string assignment, so it sees the new value.
-        axh((DStringProperty *)dest);
+        // RefreshProperty runs on the destination after the string assignment, so it sees the new value.
+        RefreshProperty((DStringProperty *)dest);
         *(sbyte*) ((nint)a + 456) = *(sbyte*) ((nint)other + 456);
     }
 
@@ -294,7 +295,7 @@ unsafe partial class Module1
     {
         // The engine handle is always released. The 8-byte block (4-byte handle, flag byte at
         // offset 4, padding) is freed only when bit 0 of _DelCore is set.
-        dtsWLB_Free(*(int*)a);
+        dtsWLB_Free((void*)*(int*)a);
         if ((_DelCore & 1) != 0)
         {
             delete((void*)a, 8u);
@@ -306,75 +307,75 @@ unsafe partial class Module1
 
     internal static unsafe void SetWordListFlags(dtsWordListBuilder* a, int wordListBuilderFlags)
     {
-        dtsWLB_SetFlags(*(int*)a, wordListBuilderFlags);
+        dtsWLB_SetFlags((void*)*(int*)a, wordListBuilderFlags);
     }
 
     internal static unsafe void GetWordListField(dtsWordListBuilder* a, int iWord, sbyte* buf, int bufSize)
     {
-        dtsWLB_GetField(*(int*)a, iWord, buf, bufSize);
+        dtsWLB_GetField((void*)*(int*)a, iWord, buf, bufSize);
     }
 
     internal static unsafe void GetWordListWord(dtsWordListBuilder* a, int iWord, sbyte* buf, int bufSize, int* count, int* docCount)
     {
-        dtsWLB_GetWord2(*(int*)a, iWord, buf, bufSize, count, docCount);
+        dtsWLB_GetWord2((void*)*(int*)a, iWord, buf, bufSize, count, docCount);
     }
 
     internal static unsafe void FreeWordListBuilder(dtsWordListBuilder* a)
     {
-        dtsWLB_Free(*(int*)a);
+        dtsWLB_Free((void*)*(int*)a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool SortWordList(dtsWordListBuilder* a, int sortFlags)
     {
-        return dtsWLB_Sort(*(int*)a, sortFlags);
+        return dtsWLB_Sort((void*)*(int*)a, sortFlags);
     }
 
     internal static unsafe void ListWordListFields(dtsWordListBuilder* a, int maxCount)
     {
-        dtsWLB_ListFields(*(int*)a, maxCount);
+        dtsWLB_ListFields((void*)*(int*)a, maxCount);
     }
 
     internal static unsafe void SetWordListSearchFilter(dtsWordListBuilder* a, void* hFilter)
     {
-        dtsWLB_SetSearchFilter(*(int*)a, hFilter);
+        dtsWLB_SetSearchFilter((void*)*(int*)a, hFilter);
     }
 
     internal static unsafe void ListWordListFieldValues(dtsWordListBuilder* a, sbyte* fieldName, sbyte* toMatch, int maxWords)
     {
-        dtsWLB_ListFieldValues(*(int*)a, fieldName, toMatch, maxWords);
+        dtsWLB_ListFieldValues((void*)*(int*)a, fieldName, toMatch, maxWords);
     }
 
     internal static unsafe void ListMatchingWords(dtsWordListBuilder* a, sbyte* toMatch, int maxWords, int searchFlags, int fuzziness)
     {
-        dtsWLB_ListMatchingWords(*(int*)a, toMatch, maxWords, searchFlags, fuzziness);
+        dtsWLB_ListMatchingWords((void*)*(int*)a, toMatch, maxWords, searchFlags, fuzziness);
     }
 
     internal static unsafe int GetWordListCount(dtsWordListBuilder* a)
     {
-        return dtsWLB_GetCount(*(int*)a);
+        return dtsWLB_GetCount((void*)*(int*)a);
     }
 
     internal static unsafe void ListWords(dtsWordListBuilder* a, sbyte* cursorWord, int aRange)
     {
-        dtsWLB_ListWords(*(int*)a, cursorWord, aRange);
+        dtsWLB_ListWords((void*)*(int*)a, cursorWord, aRange);
     }
 
     internal static unsafe void CloseWordListIndex(dtsWordListBuilder* a)
     {
         // The open flag at offset 4 is cleared whatever the close does.
-        dtsWLB_CloseIndex(*(int*)a);
+        dtsWLB_CloseIndex((void*)*(int*)a);
         *(sbyte*) ((nint)a + 4) = 0;
     }
 
     internal static unsafe int GetWordListLastError(dtsWordListBuilder* a)
     {
-        return dtsWLB_GetLastError(*(int*)a);
+        return dtsWLB_GetLastError((void*)*(int*)a);
     }
 
     internal static unsafe int OpenWordListIndex(dtsWordListBuilder* a, sbyte* indexPath)
     {
-        int result = dtsWLB_OpenIndex(*(int*)a, indexPath);
+        int result = dtsWLB_OpenIndex((void*)*(int*)a, indexPath);
         // The engine returns 0 on success, so the flag at offset 4 is 1 only for a successful
         // open.
         byte succeeded = result == 0 ? (byte)1 : (byte)0;
@@ -387,7 +388,7 @@ unsafe partial class Module1
     /// </summary>
     internal static unsafe dtsWordListBuilder* InitWordListBuilder(dtsWordListBuilder* a)
     {
-        *(int*)a = dtsWLB_Alloc();
+        *(int*)a = (int)dtsWLB_Alloc();
         *(sbyte*) ((nint)a + 4) = 0;
         return a;
     }
@@ -734,10 +735,10 @@ unsafe partial class Module1
     [SecurityCritical]
     internal static unsafe ValueType GetLockHandle()
     {
-        // Returns a boxed GCHandle, or null when awn is null.
-        if (awn != null)
+        // Returns a boxed GCHandle, or null when AtExitLock is null.
+        if (AtExitLock != null)
         {
-            var value = new IntPtr(awn);
+            var value = new IntPtr(AtExitLock);
             return (ValueType)GCHandle.FromIntPtr(value);
         }
         return null;
@@ -747,7 +748,7 @@ unsafe partial class Module1
     [SecurityCritical]
     internal static unsafe void SetLockObject(object value)
     {
-        awn = 0;
+        AtExitLock = null;
         ded(value);
     }
 
@@ -768,17 +769,17 @@ unsafe partial class Module1
             // The first reference creates the lock object and resets the count, so the count is 1
             // after the first call.
             SetLockObject(new object());
-            awo = 0;
+            AtExitLockRefCount = 0;
         }
-        awo = awo + 1;
+        AtExitLockRefCount = AtExitLockRefCount + 1;
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     internal static void ReleaseLockRef()
     {
-        awo = awo - 1;
-        if (awo == 0)
+        AtExitLockRefCount = AtExitLockRefCount - 1;
+        if (AtExitLockRefCount == 0)
         {
             // def runs when the count drops to zero.
             def();
@@ -863,8 +864,8 @@ unsafe partial class Module1
                 {
                     // Both ends are kept encoded, decoded here for use, and re-encoded before
                     // leaving.
-                    delegate*<void>* begin = (delegate*<void>*)DecodePointer(*(int*)__ponexitbegin_e);
-                    delegate*<void>* end = (delegate*<void>*)DecodePointer(*(int*)__ponexitend_e);
+                    delegate*<void>* begin = (delegate*<void>*)DecodePointer((void*)*(int*)__ponexitbegin_e);
+                    delegate*<void>* end = (delegate*<void>*)DecodePointer((void*)*(int*)__ponexitend_e);
                     int usedBytes = (int)((nint)end - (nint)begin);
                     // Grows once every slot is used. With 32 slots and 128 bytes used, 31 < 32, so
                     // the list grows.
@@ -918,8 +919,8 @@ unsafe partial class Module1
                     *(int*)end = (int)(void*)func;
                     end = (delegate*<void>*)((nint)end + 4);
                     result = func;
-                    *(int*)__ponexitbegin_e = EncodePointer((void*)begin);
-                    *(int*)__ponexitend_e = EncodePointer((void*)end);
+                    *(int*)__ponexitbegin_e = (int)EncodePointer((void*)begin);
+                    *(int*)__ponexitend_e = (int)EncodePointer((void*)end);
                 }
                 catch (OutOfMemoryException)
                 {

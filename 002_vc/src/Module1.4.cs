@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using std;
 
 internal partial class Module1 {
     /// <summary>
