@@ -430,7 +430,7 @@ namespace evveVan.Engine
     public unsafe void MakePdfHighlightFile()
     {
       DSearchResults* dsearchResultsPtr = this.m_results;
-      Module1.dtsSR_MakePdfHighlightFile(dsearchResultsPtr->response->response, dsearchResultsPtr->currentDoc, 0, 0);
+      Module1.dtsSR_MakePdfHighlightFile((void*) *(int*) ((IntPtr) dsearchResultsPtr + 4), dsearchResultsPtr->currentDoc, (sbyte*) null, (sbyte*) null);
       GC.KeepAlive((object) this);
     }
 
@@ -504,7 +504,7 @@ namespace evveVan.Engine
         DSearchResults* sameResults = results = this.m_results;
         // With no document selected (currentDoc of -1 or less), a null pointer is passed.
         // MakeNetArray reads nothing from it when docHitCount is zero.
-        int[] netArray = Converters.MakeNetArray(results->currentDoc <= -1 ? (int*) null : &results->sortedHitList, sameResults->docHitCount);
+        int[] netArray = Converters.MakeNetArray(results->currentDoc <= -1 ? (int*) null : results->sortedHitList, sameResults->docHitCount);
         GC.KeepAlive((object) this);
         return netArray;
       }
