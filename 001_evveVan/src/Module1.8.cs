@@ -33,20 +33,20 @@ internal partial class Module1
 		// Accepts an extension with or without its leading dot.
 		if (c != '.')
 		{
-			WStringAppendChar((DWString*)a, '.');
+			eho((DWString*)a, '.');
 		}
-		WStringAppend((DWString*)a, ext);
+		ehm((DWString*)a, ext);
 	}
 
 	internal static unsafe void AddPathComponent(DWFilename* a, char* s)
 	{
 		sbyte separator = 92;
-		int type = *(int*)((byte*)a + 20);
+		char* name = *(char**)((byte*)a + 20);
 		// DOS and UNC names keep the backslash, web types use a forward slash, and any other type
 		// falls back to a backslash.
-		if (!IsDosStyle(type) && !IsUncStyle(type))
+		if (!IsDrivePath(name) && !IsUncPath(name))
 		{
-			if (IsWebType(type))
+			if (IsWebType(name))
 			{
 				separator = 47;
 			}
@@ -63,10 +63,10 @@ internal partial class Module1
 			// not empty, so joining never doubles slashes or adds a leading one.
 			if (last != '\\' && last != '/' && *(int*)((byte*)a + 24) > 0)
 			{
-				WStringAppendChar((DWString*)a, (char)separator);
+				eho((DWString*)a, (char)separator);
 			}
 		}
-		WStringAppend((DWString*)a, s);
+		ehm((DWString*)a, s);
 	}
 
 	internal static unsafe DStringSet* StringSetAssign(DStringSet* a, DStringSet* other)
@@ -101,7 +101,7 @@ internal partial class Module1
 				num = 3;
 			}
 			newLen = num;
-			CharBufferRealloc((CharBuffer*)a, newLen, *(int*)((byte*)a + 96));
+			dur((ji*)a, newLen, *(int*)((byte*)a + 96));
 			*(int*)((byte*)a + 20) = *(int*)((byte*)a + 12);
 			*(int*)((byte*)a + 92) = *(int*)((byte*)a + 8);
 			StringSetBuildTables(a);
@@ -151,14 +151,14 @@ internal partial class Module1
 
 	internal static unsafe void StringSetFreeBuffer(DStringSet* a)
 	{
-		CharBufferFree((CharBuffer*)a);
+		dvl((ji*)a);
 		*(int*)((byte*)a + 20) = *(int*)((byte*)a + 12);
 		*(int*)((byte*)a + 92) = *(int*)((byte*)a + 8);
 	}
 
 	internal static unsafe int StringSetDataLength(DStringSet* a)
 	{
-		return *(int*)((byte*)a + 24);
+		return *(int*)((byte*)a + 96);
 	}
 
 	internal static unsafe sbyte* StringSetData(DStringSet* a)
@@ -168,7 +168,7 @@ internal partial class Module1
 
 	internal static unsafe int StringSetCount(DStringSet* a)
 	{
-		return *(int*)((byte*)a + 96);
+		return *(int*)((byte*)a + 24);
 	}
 
 	internal static unsafe DStringMap* StringMapAssign(DStringMap* a, DStringMap* other)
@@ -205,7 +205,7 @@ internal partial class Module1
 	{
 		for (int num = 0; num < *(int*)((byte*)a + 140); num++)
 		{
-			if (Ascii_stricmp(*StringPtrStorageAt((StringPtrStorage*)a, num), aName) == 0)
+			if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, num), aName) == 0)
 			{
 				// Names and values are stored alternately in the underlying set, so pair i starts
 				// at index 2i. Removing the same index twice drops the name and then the value
@@ -255,7 +255,7 @@ internal partial class Module1
 	{
 		for (int num = 0; num < *(int*)((byte*)a + 140); num++)
 		{
-			if (Ascii_stricmp(*StringPtrStorageAt((StringPtrStorage*)a, num), aName) == 0)
+			if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, num), aName) == 0)
 			{
 				// which selects the nth case-insensitive match, counting from zero; -1 or null
 				// means fewer matches exist.
@@ -273,11 +273,11 @@ internal partial class Module1
 	{
 		for (int num = 0; num < *(int*)((byte*)a + 140); num++)
 		{
-			if (Ascii_stricmp(*StringPtrStorageAt((StringPtrStorage*)a, num), aName) == 0)
+			if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, num), aName) == 0)
 			{
 				if (which == 0)
 				{
-					return *StringPtrStorageAt((StringPtrStorage*)((byte*)a + 20), num);
+					return *GetNarrowVectorSlot((NarrowPairStore*)((byte*)a + 20), num);
 				}
 				which--;
 			}
@@ -293,9 +293,9 @@ internal partial class Module1
 			sbyte* ptr;
 			do
 			{
-				if (Ascii_stricmp(*StringPtrStorageAt((StringPtrStorage*)a, num), aName) == 0)
+				if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, num), aName) == 0)
 				{
-					ptr = *StringPtrStorageAt((StringPtrStorage*)((byte*)a + 20), num);
+					ptr = *GetNarrowVectorSlot((NarrowPairStore*)((byte*)a + 20), num);
 					if (ptr != null)
 					{
 						sbyte* ptr2 = ptr;
@@ -308,11 +308,11 @@ internal partial class Module1
 							while (*ptr2 != 0);
 						}
 						int aCount = (int)(ptr2 - ptr);
-						StringAppend(s, ptr, aCount);
+						dve(s, ptr, aCount);
 					}
 					// A space follows every matching value, including a null one, so the output
 					// keeps one separator per match and ends with a trailing space.
-					StringAppendChar(s, 32);
+					dtp(s, 32);
 				}
 				num++;
 			}
@@ -327,9 +327,9 @@ internal partial class Module1
 		{
 			do
 			{
-				if (Ascii_stricmp(*StringPtrStorageAt((StringPtrStorage*)a, num), aName) == 0)
+				if (Ascii_stricmp(*GetNarrowVectorSlot((NarrowPairStore*)a, num), aName) == 0)
 				{
-					sbyte** ptr = StringPtrStorageAt((StringPtrStorage*)((byte*)a + 20), num);
+					sbyte** ptr = GetNarrowVectorSlot((NarrowPairStore*)((byte*)a + 20), num);
 					StringSetAdd(s, *ptr, -1);
 				}
 				num++;
@@ -340,12 +340,12 @@ internal partial class Module1
 
 	internal static unsafe sbyte* StringMapName(DStringMap* a, int i)
 	{
-		return *StringPtrStorageAt((StringPtrStorage*)a, i);
+		return *GetNarrowVectorSlot((NarrowPairStore*)a, i);
 	}
 
 	internal static unsafe sbyte* StringMapValue(DStringMap* a, int i)
 	{
-		return *StringPtrStorageAt((StringPtrStorage*)((byte*)a + 20), i);
+		return *GetNarrowVectorSlot((NarrowPairStore*)((byte*)a + 20), i);
 	}
 
 	internal static unsafe int StringMapCount(DStringMap* a, sbyte* name)
@@ -356,7 +356,7 @@ internal partial class Module1
 		{
 			do
 			{
-				sbyte** value = StringPtrStorageAt((StringPtrStorage*)a, num);
+				sbyte** value = GetNarrowVectorSlot((NarrowPairStore*)a, num);
 				if (Ascii_stricmp(name, *value) == 0)
 				{
 					num2++;
@@ -394,7 +394,7 @@ internal partial class Module1
 				num = 3;
 			}
 			newLen = num;
-			WCharBufferRealloc((WCharBuffer*)a, newLen, *(int*)((byte*)a + 96));
+			WCharBufferReserve((WCharBuffer*)a, newLen, *(int*)((byte*)a + 96));
 			*(int*)((byte*)a + 84) = *(int*)((byte*)a + 12);
 			*(int*)((byte*)a + 92) = *(int*)((byte*)a + 8);
 			WStringSetBuildTables(a);
@@ -412,7 +412,7 @@ internal partial class Module1
 
 	internal static unsafe int WStringSetDataLength(DWStringSet* a)
 	{
-		return *(int*)((byte*)a + 88);
+		return *(int*)((byte*)a + 96);
 	}
 
 	internal static unsafe char* WStringSetData(DWStringSet* a)
@@ -422,13 +422,13 @@ internal partial class Module1
 
 	internal static unsafe int WStringSetCount(DWStringSet* a)
 	{
-		return *(int*)((byte*)a + 96);
+		return *(int*)((byte*)a + 88);
 	}
 
 	internal static unsafe int IsWebUrl(DUrl* a)
 	{
 		int result;
-		if (IsWebType(*(int*)((byte*)a + 32)))
+		if (IsWebType(*(sbyte**)((byte*)a + 32)))
 		{
 			result = 1;
 		}
@@ -528,7 +528,7 @@ internal partial class Module1
 		uint num = *(uint*)((byte*)a + 8);
 		if (num != 0U)
 		{
-			DeleteArray(num);
+			delete((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 		*(int*)a = 0;
@@ -540,7 +540,7 @@ internal partial class Module1
 		uint num = *(uint*)((byte*)a + 8);
 		if (num != 0U)
 		{
-			DeleteArray(num);
+			delete((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 		*(int*)a = 0;
@@ -701,7 +701,7 @@ internal partial class Module1
 		uint num = *(uint*)((byte*)a + 8);
 		if (num != 0U)
 		{
-			DeleteArray(num);
+			delete((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 	}
@@ -711,7 +711,7 @@ internal partial class Module1
 		uint num = *(uint*)((byte*)a + 8);
 		if (num != 0U)
 		{
-			DeleteArray(num);
+			delete((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 	}
@@ -721,7 +721,7 @@ internal partial class Module1
 		uint num = *(uint*)((byte*)a + 8);
 		if (num != 0U)
 		{
-			DeleteArray(num);
+			delete((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 		*(ushort**)((byte*)a + 8) = tempNewArray;
@@ -792,7 +792,7 @@ internal partial class Module1
 		uint num = *(uint*)((byte*)a + 8);
 		if (num != 0U)
 		{
-			DeleteArray(num);
+			delete((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 		*(sbyte***)((byte*)a + 8) = tempNewArray;
@@ -877,7 +877,7 @@ internal partial class Module1
 		{
 			ThrowBadArrayLength();
 		}
-		void* block = OperatorNew(num);
+		void* block = AllocateMemory(num);
 		if (block == null)
 		{
 			_invoke_watson(null, null, null, 0U, 0U);
@@ -893,7 +893,7 @@ internal partial class Module1
 
 	internal static unsafe void* AllocateDefault(uint _Bytes)
 	{
-		return OperatorNew(_Bytes);
+		return AllocateMemory(_Bytes);
 	}
 
 	internal static unsafe void* Allocate(uint _Bytes)
@@ -909,7 +909,7 @@ internal partial class Module1
 		}
 		else
 		{
-			result = OperatorNew(_Bytes);
+			result = AllocateMemory(_Bytes);
 		}
 		return result;
 	}
@@ -932,7 +932,7 @@ internal partial class Module1
 		}
 		else
 		{
-			ptr = OperatorNew(_Count);
+			ptr = AllocateMemory(_Count);
 		}
 		return (sbyte*)ptr;
 	}
@@ -1193,13 +1193,13 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsUncStyle(DFilename* a)
 	{
-		return IsUncStyle(*(int*)((byte*)a + 32));
+		return IsUncPath(*(sbyte**)((byte*)a + 32));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static unsafe bool IsDosStyle(DFilename* a)
 	{
-		return IsDosStyle(*(int*)((byte*)a + 32));
+		return IsDrivePath(*(sbyte**)((byte*)a + 32));
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
