@@ -69,20 +69,48 @@ internal unsafe struct dtsSearchResultsItem
 }
 
 /// <summary>
-/// Report settings given to dtsSR_MakeReport; copied as 152 bytes by default.
+/// Report settings given to dtsSR_MakeReport; copied as 152 bytes by default. DSearchReportJob
+/// holds it at +724 (its output pointer at +764, flags at +768, count at +772, ints at +800 and
+/// +804, its item bit vector right after it at +876). Flag 4 reports every item; without it, the
+/// items whose bit is set in selectedBits (32 per int) are reported. contextWords words are shown
+/// on each side of each hit.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Size = 152)]
+[StructLayout(LayoutKind.Explicit, Size = 152)]
 internal unsafe struct dtsSearchReportJob
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
+    [FieldOffset(40)] public dtsOutputInfo* output;
+    [FieldOffset(44)] public int flags;
+    [FieldOffset(48)] public int contextWords;
+    [FieldOffset(84)] public int* selectedBits;
+    [FieldOffset(88)] public int selectedBitCount;
 }
 
 /// <summary>
 /// Output target: callback at +16, its context at +20, output format at +24, 64-bit maximum at
-/// +60. DOutputBase holds it at +420.
+/// +60. DOutputBase holds it at +420; a job record points to it at its +40. Output goes to the
+/// callback when one is set, else to outputFile. The seven strings are the pointers DOutputBase's
+/// string properties (+144 to +368) keep current.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Size = 136)]
+[StructLayout(LayoutKind.Explicit, Size = 136)]
 internal unsafe struct dtsOutputInfo
 {
+    [FieldOffset(4)] public sbyte* outputFile;
+    /// <summary>
+    /// Called as delegate*&lt;void*, sbyte*, int, void&gt; with callbackData, the bytes and their
+    /// count, once per piece of output.
+    /// </summary>
+    [FieldOffset(16)] public int callback;
+    [FieldOffset(20)] public void* callbackData;
+    [FieldOffset(24)] public int outputFormat;
+    [FieldOffset(28)] public sbyte* beforeHit;
+    [FieldOffset(32)] public sbyte* afterHit;
+    [FieldOffset(36)] public sbyte* header;
+    [FieldOffset(40)] public sbyte* footer;
+    [FieldOffset(44)] public sbyte* htmlHead;
+    [FieldOffset(48)] public sbyte* baseHRef;
+    [FieldOffset(52)] public sbyte* docTypeTag;
+    [FieldOffset(60)] public long maxSize;
 }
 
 /// <summary>
@@ -94,68 +122,94 @@ internal unsafe struct dtsExtractionOptions
 }
 
 /// <summary>
-/// The code shows no field and no size.
+/// Convert job given to dtssConvertFile2. DFileConvertJob holds it at +724, so its flags are at
+/// +760, output pointer at +764, input type at +768, doc id at +772, detected type at +780,
+/// extraction options pointer at +792 and cache handle at +800; it ends before the extraction
+/// options at +844. The input is inputFile, else inputText (inputTextLength bytes), else
+/// inputStream. hits are word positions counting from 0.
 /// </summary>
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(LayoutKind.Explicit, Size = 120)]
 internal unsafe struct dtsFileConvertJob2
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
+    [FieldOffset(8)] public sbyte* inputFile;
+    [FieldOffset(12)] public sbyte* inputText;
+    [FieldOffset(16)] public int inputTextLength;
+    [FieldOffset(20)] public dtsInputStream* inputStream;
+    [FieldOffset(24)] public int* hits;
+    [FieldOffset(28)] public int hitCount;
+    [FieldOffset(40)] public dtsOutputInfo* output;
+    [FieldOffset(44)] public int typeId;
+    [FieldOffset(56)] public int detectedTypeId;
 }
 
 /// <summary>
-/// The code shows no field and no size.
+/// Path conversion request; the code shows no other field and no size.
 /// </summary>
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(LayoutKind.Explicit, Size = 8)]
 internal unsafe struct dtsConvertPathRequest
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
 }
 
 /// <summary>
-/// The code shows no field and no size.
+/// Index listing job; the code shows no other field and no size.
 /// </summary>
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(LayoutKind.Explicit, Size = 8)]
 internal unsafe struct dtsListIndexJob
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
 }
 
 /// <summary>
-/// Index job; copied as 2768 bytes by default.
+/// Index job; copied as 2768 bytes by default. Error info pointer at +4, as in every job record.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Size = 2768)]
+[StructLayout(LayoutKind.Explicit, Size = 2768)]
 internal unsafe struct dtsIndexJob
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
 }
 
 /// <summary>
-/// Search job; DSearchJob holds it at +464.
+/// Search job; DSearchJob holds it at +464. Error info pointer at +4, as in every job record.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Size = 3254)]
+[StructLayout(LayoutKind.Explicit, Size = 3254)]
 internal unsafe struct dtsSearchJob
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
 }
 
 /// <summary>
-/// Merge job, at +184 of DIndexMergeJob: target at +40, clear flag at +48, result at +52, +56
-/// set by SetMergeJobSlot. The size covers these fields only.
+/// Merge job, at +184 of DIndexMergeJob: error info pointer at +4, target at +40, clear flag at
+/// +48, result at +52 (nonzero = failed), +56 set by SetMergeJobSlot. The size covers these
+/// fields only.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Size = 60)]
+[StructLayout(LayoutKind.Explicit, Size = 60)]
 internal unsafe struct dtsIndexMergeJob
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
+    [FieldOffset(52)] public int result;
 }
 
 /// <summary>
-/// Verify job, at +176 of DIndexVerifyJob: result at +40. The size covers that field only.
+/// Verify job, at +176 of DIndexVerifyJob: error info pointer at +4, result at +40 (nonzero =
+/// failed). The size covers these fields only.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Size = 44)]
+[StructLayout(LayoutKind.Explicit, Size = 44)]
 internal unsafe struct dtsIndexVerifyJob
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
+    [FieldOffset(40)] public int result;
 }
 
 /// <summary>
-/// Hit-map job: block pointer at +40, its count at +44. The size covers these fields only.
+/// Hit-map job: error info pointer at +4, block pointer at +40, its count at +44. The size covers
+/// these fields only.
 /// </summary>
-[StructLayout(LayoutKind.Sequential, Size = 48)]
+[StructLayout(LayoutKind.Explicit, Size = 48)]
 internal unsafe struct dtsMapHitsJob
 {
+    [FieldOffset(4)] public dtsErrorInfo* errorInfo;
 }
 
 /// <summary>
@@ -267,27 +321,35 @@ public unsafe struct dtsIndexCache
 }
 
 /// <summary>
-/// The code shows no field and no size.
+/// Counters of an index cache, filled by dtsIndexCache_GetStatus.
 /// </summary>
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(LayoutKind.Sequential, Size = 12)]
 internal unsafe struct dtsIndexCacheStatus
 {
+    public int openIndexCount;
+    public int inUseCount;
+    public int hitCount;
 }
 
 /// <summary>
-/// The code shows no field and no size.
+/// Times of an index cache, set by dtsIndexCache_SetOptions.
 /// </summary>
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct dtsIndexCacheOptions
 {
+    public int autoReopenTime;
+    public int autoCloseTime;
 }
 
 /// <summary>
-/// The code shows no field and no size.
+/// Engine version, filled by dtssVersionEx.
 /// </summary>
-[StructLayout(LayoutKind.Sequential)]
+[StructLayout(LayoutKind.Sequential, Size = 12)]
 internal unsafe struct dtsVersionInfo
 {
+    public int majorVersion;
+    public int minorVersion;
+    public int build;
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 368)]

@@ -739,7 +739,7 @@ namespace evveVan.Engine
     {
       dtsErrorInfo* pErrorInfo = this.pErrorInfo;
       if (pErrorInfo != (dtsErrorInfo*) null)
-        Module1.AddErrorMessage(pErrorInfo, -1, s, (sbyte*) 0, 0);
+        Module1.AddErrorMessage(pErrorInfo, -1, s, (sbyte*) 0, (sbyte*) 0);
       GC.KeepAlive((object) this);
     }
 
@@ -754,7 +754,7 @@ namespace evveVan.Engine
       if (pOptions != (DOptions*) null)
       {
         DOptions* dtsOptionsPtr = (DOptions*) pOptions;
-        Module1.DestroyOptions(dtsOptionsPtr);
+        Module1.DestroyOptions(dtsOptionsPtr, 0U);
         Module1.delete((void*) dtsOptionsPtr, 7436U);
         this.pOptions = (DOptions*) 0;
       }
