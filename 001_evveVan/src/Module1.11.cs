@@ -207,7 +207,7 @@ internal partial class Module1 {
         dvn((DString*)((nint)a + 24));
     }
     internal static unsafe void NormalizeZipPath(CZipDirectoryReader* a, DString* n) {
-        ewx(n, (sbyte)92, (sbyte)47);
+        DStringReplaceChar(n, (sbyte)92, (sbyte)47);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool SameName(sbyte* a, sbyte* b) {
@@ -360,7 +360,7 @@ internal partial class Module1 {
     internal static unsafe void FreePointerArray(os* a) {
         uint b = (uint)(*(int*)((nint)a + 12));
         if (b != 0u) {
-            iiu(b);
+            delete((void*)b);
             *(int*)((nint)a + 12) = 0;
         }
     }
@@ -468,7 +468,7 @@ internal partial class Module1 {
     internal static unsafe void ReplacePointerArrayStorage(os* a, int aSize, ZipDirEntry** tempNewArray) {
         uint b = (uint)(*(int*)((nint)a + 12));
         if (b != 0u) {
-            iiu(b);
+            delete((void*)b);
             *(int*)((nint)a + 12) = 0;
         }
         *(int*)((nint)a + 12) = (int)tempNewArray;
@@ -861,12 +861,12 @@ internal partial class Module1 {
                 } else {
                     c = (sbyte**)((nint)a + 12);
                 }
-                iiu(*(int*)c);
+                delete((void*)*(int*)c);
                 b = b + 1;
             } while (b < *(int*)((nint)a + 4));
         }
         gjq((pd*)a);
-        eyw((lt*)((nint)a + 20));
+        eny((lt*)((nint)a + 20));
         *(int*)((nint)a + 40) = 0;
         *(int*)((nint)a + 44) = 0;
         *(int*)((nint)a + 48) = 0;

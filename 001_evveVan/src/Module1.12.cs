@@ -189,7 +189,7 @@ internal partial class Module1
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
 		{
-			iiu((void*)data);
+			delete((void*)data);
 			*(int*)((byte*)array + 8) = 0;
 		}
 		*(int*)array = 0;
@@ -392,7 +392,7 @@ internal partial class Module1
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
 		{
-			iiu((void*)data);
+			delete((void*)data);
 			*(int*)((byte*)array + 8) = 0;
 		}
 	}
@@ -428,7 +428,7 @@ internal partial class Module1
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
 		{
-			iiu((void*)data);
+			delete((void*)data);
 			*(int*)((byte*)array + 8) = 0;
 		}
 		*(int*)((byte*)array + 8) = (int)tempNewArray;
@@ -440,7 +440,7 @@ internal partial class Module1
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
 		{
-			iiu((void*)data);
+			delete((void*)data);
 			*(int*)((byte*)array + 8) = 0;
 		}
 		*(int*)((byte*)array + 8) = (int)tempNewArray;
@@ -452,7 +452,7 @@ internal partial class Module1
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
 		{
-			iiu((void*)data);
+			delete((void*)data);
 			*(int*)((byte*)array + 8) = 0;
 		}
 	}
@@ -817,7 +817,7 @@ internal partial class Module1
 		// Indexes outside 0..count-1 return null instead of a string.
 		if (i >= 0 && i < *(int*)(strings + 108))
 		{
-			result = (sbyte*)*(int*)etg((ma*)(strings + 56), i);
+			result = (sbyte*)*(int*)gmx((pl*)(strings + 56), i);
 		}
 		else
 		{
@@ -934,7 +934,7 @@ internal partial class Module1
 			pp* segments = (pp*)((byte*)array + 52);
 			do
 			{
-				iiu((void*)(*(int*)FileDatePtrArrayAt(segments, i)));
+				delete((void*)(*(int*)FileDatePtrArrayAt(segments, i)));
 				*(int*)FileDatePtrArrayAtGrow(segments, i) = 0;
 				i++;
 			}
@@ -951,7 +951,7 @@ internal partial class Module1
 		uint data = (uint)(*(int*)((byte*)array + 12));
 		if (data != 0)
 		{
-			iiu((void*)data);
+			delete((void*)data);
 			*(int*)((byte*)array + 12) = 0;
 		}
 	}
@@ -1210,7 +1210,7 @@ internal partial class Module1
 		uint data = (uint)(*(int*)((byte*)array + 12));
 		if (data != 0)
 		{
-			iiu((void*)data);
+			delete((void*)data);
 			*(int*)((byte*)array + 12) = 0;
 		}
 		*(int*)((byte*)array + 12) = (int)tempNewArray;

@@ -18,7 +18,7 @@ internal partial class Module1
 
         // Length (+40) and read position (+44) are set only after geq has taken the buffer, so the
         // reader always starts at the beginning of the new text.
-        geq((CCharBufferBase*)self, text, size, false);
+        AttachBuffer((CCharBufferBase*)self, text, size, false);
         *(int*)((nint)self + 40) = size;
         *(int*)((nint)self + 44) = 0;
     }
@@ -139,7 +139,7 @@ internal partial class Module1
 
     internal static unsafe short gpj(CReader* self)
     {
-        return gfu(self);
+        return ReadInt16(self);
     }
 
     /// <summary>
@@ -379,9 +379,9 @@ internal partial class Module1
     {
         gky((HttpReader.CHttpConnectSpec*)self);
         *(int*)((nint)self + 264) = 0;
-        fhp((DStringSet*)((nint)self + 396));
-        fhp((DStringSet*)((nint)self + 496));
-        fhp((DStringSet*)((nint)self + 296));
+        StringSetClear((DStringSet*)((nint)self + 396));
+        StringSetClear((DStringSet*)((nint)self + 496));
+        StringSetClear((DStringSet*)((nint)self + 296));
         *(int*)((nint)self + 288) = 0;
         *(long*)((nint)self + 272) = 0L;
         *(long*)((nint)self + 280) = 0L;
@@ -564,7 +564,7 @@ internal partial class Module1
         uint items = (uint)(*(int*)((nint)self + 8));
         if (items != 0u)
         {
-            god(items, 3u);
+            god((HttpReader.CHttpCrawlSpec*)items, 3u);
             *(int*)((nint)self + 8) = 0;
         }
     }
@@ -646,7 +646,7 @@ internal partial class Module1
         // either way, so repeated calls are harmless.
         if (buffer != 0u && *(byte*)((nint)self + 8) != 0)
         {
-            iiu(buffer);
+            delete((void*)buffer);
         }
 
         *(int*)((nint)self + 4) = 0;
@@ -960,13 +960,13 @@ internal partial class Module1
 
         // Each filter holds three string sets at +0, +100 and +200, and both filters are emptied.
         firstFilter = (CFilenameFilter*)((nint)self + 784);
-        fhp((DStringSet*)firstFilter);
-        fhp((DStringSet*)((nint)firstFilter + 100));
-        fhp((DStringSet*)((nint)firstFilter + 200));
+        StringSetClear((DStringSet*)firstFilter);
+        StringSetClear((DStringSet*)((nint)firstFilter + 100));
+        StringSetClear((DStringSet*)((nint)firstFilter + 200));
         secondFilter = (CFilenameFilter*)((nint)self + 1088);
-        fhp((DStringSet*)secondFilter);
-        fhp((DStringSet*)((nint)secondFilter + 100));
-        fhp((DStringSet*)((nint)secondFilter + 200));
+        StringSetClear((DStringSet*)secondFilter);
+        StringSetClear((DStringSet*)((nint)secondFilter + 100));
+        StringSetClear((DStringSet*)((nint)secondFilter + 200));
     }
 
     internal static unsafe void gug(HttpReader.CWebFilter* self, DStringSet* f)
@@ -1011,7 +1011,7 @@ internal partial class Module1
         // -1 means the open failed. The read-open flag at byte 1 is set only on success.
         if (hol((CFileInputStream*)fileStream, fileName) != -1)
         {
-            hnz((CInputStreamBuffer*)buffer, hxy((dtsInputStreamReader*)fileStream), 0);
+            hnz((CInputStreamBuffer*)buffer, GetReaderStream((dtsInputStreamReader*)fileStream), 0);
             *(sbyte*)((nint)self + 1) = 1;
             return true;
         }
@@ -1058,7 +1058,7 @@ internal partial class Module1
 
     internal static unsafe int gvf(HttpReader.CWebDataSource* self, sbyte* s)
     {
-        return ffo(s) ? 1 : 0;
+        return IsAbsolutePath(s);
     }
 
     internal static unsafe void gvg(HttpReader.CWebDataSource* self, dtsDataSource* dest)
@@ -1120,7 +1120,7 @@ internal partial class Module1
 
     internal static unsafe DUrl2* gxb(DUrl2* self, DUrl2* other)
     {
-        fum((DUrl*)self, *(int*)((nint)other + 32));
+        fum((DUrl*)self, (sbyte*)*(int*)((nint)other + 32));
         return self;
     }
 
@@ -1149,7 +1149,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool gxd(sbyte* s)
     {
-        return !ffo(s);
+        return IsAbsolutePath(s) == 0;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]

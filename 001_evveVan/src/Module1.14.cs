@@ -18,7 +18,7 @@ internal partial class Module1
       mk* blocks = (mk*) ((IntPtr) (void*) array + 52);
       do
       {
-        iiu(*(int*) PtrArrayElement((ml*) blocks, index));
+        delete((void*)*(int*) PtrArrayElement((ml*) blocks, index));
         *(int*) hdf((ml*) blocks, index) = 0;
         index = index + 1;
       }
@@ -81,7 +81,7 @@ internal partial class Module1
     uint data;
     if ((data = (uint) *(int*) ((IntPtr) (void*) array + 12)) == 0U)
       return;
-    iiu(data);
+    delete((void*)data);
     *(int*) ((IntPtr) (void*) array + 12) = 0;
   }
 
@@ -203,7 +203,7 @@ internal partial class Module1
     uint data;
     if ((data = (uint) *(int*) ((IntPtr) (void*) array + 12)) != 0U)
     {
-      iiu(data);
+      delete((void*)data);
       *(int*) ((IntPtr) (void*) array + 12) = 0;
     }
     *(int*) ((IntPtr) (void*) array + 12) = (int) tempNewArray;
@@ -217,9 +217,9 @@ internal partial class Module1
     CFilenameFilter* result,
     CFilenameFilter* aFilenameFilter)
   {
-    fgm((DStringSet*) result, (DStringSet*) aFilenameFilter);
-    fgm((DStringSet*) ((IntPtr) (void*) result + 100), (DStringSet*) ((IntPtr) (void*) aFilenameFilter + 100));
-    fgm((DStringSet*) ((IntPtr) (void*) result + 200), (DStringSet*) ((IntPtr) (void*) aFilenameFilter + 200));
+    StringSetAssign((DStringSet*) result, (DStringSet*) aFilenameFilter);
+    StringSetAssign((DStringSet*) ((IntPtr) (void*) result + 100), (DStringSet*) ((IntPtr) (void*) aFilenameFilter + 100));
+    StringSetAssign((DStringSet*) ((IntPtr) (void*) result + 200), (DStringSet*) ((IntPtr) (void*) aFilenameFilter + 200));
     *(int*) ((IntPtr) (void*) result + 300) = *(int*) ((IntPtr) (void*) aFilenameFilter + 300);
   }
 
@@ -255,8 +255,8 @@ internal partial class Module1
     // bytes. fzo then fixes the final length at the sum.
     int length = nLength1 + nLength2;
     char* charGap0 = fzf(strResult, length);
-    hem((void*) charGap0, (uint) (nLength1 * 2), (void*) psz1, (uint) (nLength1 * 2));
-    hem((void*) ((IntPtr) (void*) charGap0 + 2 * nLength1), size2 = (uint) (nLength2 * 2), (void*) psz2, size2);
+    gsq((void*) charGap0, (uint) (nLength1 * 2), (void*) psz1, (uint) (nLength1 * 2));
+    gsq((void*) ((IntPtr) (void*) charGap0 + 2 * nLength1), size2 = (uint) (nLength2 * 2), (void*) psz2, size2);
     fzo(strResult, length);
   }
 
@@ -376,7 +376,7 @@ internal partial class Module1
 
   internal static unsafe DUrl* hch(DUrl* a, DUrl* other)
   {
-    fum(a, *(int*) ((IntPtr) (void*) other + 32));
+    fum(a, (sbyte*) *(int*) ((IntPtr) (void*) other + 32));
     return a;
   }
 
@@ -483,7 +483,7 @@ internal partial class Module1
     uint data;
     if ((data = (uint) *(int*) ((IntPtr) (void*) a + 12)) == 0U)
       return;
-    iiu(data);
+    delete((void*)data);
     *(int*) ((IntPtr) (void*) a + 12) = 0;
   }
 
@@ -496,7 +496,7 @@ internal partial class Module1
     uint data;
     if ((data = (uint) *(int*) ((IntPtr) (void*) a + 12)) != 0U)
     {
-      iiu(data);
+      delete((void*)data);
       *(int*) ((IntPtr) (void*) a + 12) = 0;
     }
     *(int*) ((IntPtr) (void*) a + 12) = (int) tempNewArray;
@@ -595,7 +595,7 @@ internal partial class Module1
     CInputFileBuffer* stream = (CInputFileBuffer*) ((IntPtr) (void*) a + 240);
     if (hol((CFileInputStream*) stream, filename) == -1)
       return -1;
-    hnz((CInputStreamBuffer*) a, hxy((dtsInputStreamReader*) stream), 0);
+    hnz((CInputStreamBuffer*) a, GetReaderStream((dtsInputStreamReader*) stream), 0);
     return 0;
   }
 
@@ -639,9 +639,9 @@ internal partial class Module1
   /// </summary>
   internal static unsafe void hek(CFilenameFilter* a)
   {
-    fhp((DStringSet*) a);
-    fhp((DStringSet*) ((IntPtr) (void*) a + 100));
-    fhp((DStringSet*) ((IntPtr) (void*) a + 200));
+    StringSetClear((DStringSet*) a);
+    StringSetClear((DStringSet*) ((IntPtr) (void*) a + 100));
+    StringSetClear((DStringSet*) ((IntPtr) (void*) a + 200));
   }
 
   internal static unsafe int DeleteFile(char* lpFileName) => DeleteFileW(lpFileName);
@@ -979,7 +979,7 @@ internal partial class Module1
   [SpecialName]
   internal static unsafe DBitVector* hin(DBitVector* result, DBitVector* other)
   {
-    hiq(result, *(int*) ((IntPtr) (void*) other + 4));
+    cje(result, *(int*) ((IntPtr) (void*) other + 4));
     int count;
     if ((count = *(int*) ((IntPtr) (void*) other + 4)) != 0)
       memmove((void*) *(int*) (void*) result, (void*) *(int*) (void*) other, (uint) (count / 32 + 1));
@@ -988,7 +988,7 @@ internal partial class Module1
 
   internal static unsafe void hio(DBitVector* vector, DBitVector* other)
   {
-    hiq(vector, *(int*) ((IntPtr) (void*) other + 4));
+    cje(vector, *(int*) ((IntPtr) (void*) other + 4));
     int count;
     if ((count = *(int*) ((IntPtr) (void*) other + 4)) == 0)
       return;

@@ -12,10 +12,10 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static CXmlSearchResultsItem* hjz(CXmlSearchResultsItem* self, CXmlSearchResultsItem* other)
 	{
-		dvf((DString*)self, *(int*)((nint)other + 32), *(int*)((nint)other + 24));
+		dvf((DString*)self, *(sbyte**)((nint)other + 32), *(int*)((nint)other + 24));
 		*(int*)((nint)self + 108) = *(int*)((nint)other + 108);
-		dvf((DString*)((nint)self + 36), *(int*)((nint)other + 36 + 32), *(int*)((nint)other + 36 + 24));
-		dvf((DString*)((nint)self + 72), *(int*)((nint)other + 72 + 32), *(int*)((nint)other + 72 + 24));
+		dvf((DString*)((nint)self + 36), *(sbyte**)((nint)other + 36 + 32), *(int*)((nint)other + 36 + 24));
+		dvf((DString*)((nint)self + 72), *(sbyte**)((nint)other + 72 + 32), *(int*)((nint)other + 72 + 24));
 		return self;
 	}
 
@@ -34,7 +34,7 @@ internal partial class Module1
 			hku((ls*)self, (ls*)other);
 		}
 		AssignFrom((DString*)((nint)self + 408), (DString*)((nint)other + 408));
-		dvf((DString*)((nint)self + 372), *(int*)((nint)other + 372 + 32), *(int*)((nint)other + 372 + 24));
+		dvf((DString*)((nint)self + 372), *(sbyte**)((nint)other + 372 + 32), *(int*)((nint)other + 372 + 24));
 	}
 
 	internal unsafe static void hkd(uj* self)
@@ -518,7 +518,7 @@ internal partial class Module1
 		if (filled > 0)
 		{
 			long filledLength = *(int*)((nint)self + 40);
-			*(long*)((nint)self + 72) = hyg((dtsInputStreamReader*)((nint)self + 80)) + filledLength;
+			*(long*)((nint)self + 72) = GetReaderPosition((dtsInputStreamReader*)((nint)self + 80)) + filledLength;
 			return true;
 		}
 		*(sbyte*)((nint)self + 49) = 1;
@@ -594,7 +594,7 @@ internal partial class Module1
 		{
 			return (char)hqq((CReader*)(*(int*)((nint)self + 56)));
 		}
-		return (char)gfu(*(int*)((nint)self + 56));
+		return (char)ReadInt16((CReader*)(*(int*)((nint)self + 56)));
 	}
 
 	internal unsafe static void hpa(ace* self, ace* other)
@@ -1372,13 +1372,13 @@ internal partial class Module1
 
 	internal unsafe static dtsIndexJob* hru(dtsIndexJob* self, dtsIndexJob* other)
 	{
-		hus(self, other, 2768);
+		CopySized(self, other, 2768);
 		return self;
 	}
 
 	internal unsafe static dtsSearchJob* hrx(dtsSearchJob* self, dtsSearchJob* other)
 	{
-		huv(self, other, 3254);
+		CopySized(self, other, 3254);
 		return self;
 	}
 

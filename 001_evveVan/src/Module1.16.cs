@@ -274,12 +274,12 @@ internal unsafe partial class Module1
         // value at offset 12 is left untouched.
         if (*IntAt(table, 0) != 0)
         {
-            FreeMemory((void*)*IntAt(table, 0));
+            ReleaseMemory((void*)*IntAt(table, 0));
             *IntAt(table, 0) = 0;
         }
         if (*IntAt(table, 4) != 0)
         {
-            FreeMemory((void*)*IntAt(table, 4));
+            ReleaseMemory((void*)*IntAt(table, 4));
             *IntAt(table, 4) = 0;
         }
         if (maxSize != 0)
@@ -308,7 +308,7 @@ internal unsafe partial class Module1
                 {
                     // Field 0 was already cleared above, so the table never points at this block
                     // when construction throws.
-                    FreeMemory(files, fileBytes);
+                    ReleaseSized((void*)files, fileBytes);
                     throw;
                 }
             }
@@ -348,7 +348,7 @@ internal unsafe partial class Module1
     internal static void ReleaseMapHitsJob(dtsMapHitsJob* job)
     {
         // Both fields are cleared so the job no longer refers to the freed block.
-        FreeMemory((void*)*IntAt(job, 40));
+        ReleaseMemory((void*)*IntAt(job, 40));
         *IntAt(job, 40) = 0;
         *IntAt(job, 44) = 0;
     }

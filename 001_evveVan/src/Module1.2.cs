@@ -30,7 +30,7 @@ partial class Module1
         buffer = (uint)(*(int*)((nint)a + 8));
         if (buffer != 0u)
         {
-            iiu(buffer);
+            delete((void*)buffer);
             *(int*)((nint)a + 8) = 0;
         }
     }
@@ -46,7 +46,7 @@ partial class Module1
         buffer = (uint)(*(int*)((nint)a + 8));
         if (buffer != 0u)
         {
-            iiu(buffer);
+            delete((void*)buffer);
             *(int*)((nint)a + 8) = 0;
         }
         *(int*)((nint)a + 8) = (int)tempNewArray;
@@ -305,7 +305,7 @@ partial class Module1
         buffer = (uint)(*(int*)((nint)a + 4));
         if (buffer != 0u && *(byte*)((nint)a + 8) != 0)
         {
-            iiu(buffer);
+            delete((void*)buffer);
         }
         *(int*)((nint)a + 4) = 0;
         *(sbyte*)((nint)a + 8) = 0;
@@ -553,7 +553,7 @@ partial class Module1
     {
         int found;
         
-        if (fbg(a, substr, 0) < 0)
+        if (Find(a, substr, 0) < 0)
         {
             found = 0;
         }
@@ -932,7 +932,7 @@ partial class Module1
         dwl(a, access);
         if (*(int*)((nint)a + 8) != -1)
         {
-            dxf(a);
+            RefreshFileInfo(a);
         }
         fba((DString*)((nint)a + 120), aName);
     }
@@ -945,7 +945,7 @@ partial class Module1
         dwl(a, access);
         if (*(int*)((nint)a + 8) != -1)
         {
-            dxf(a);
+            RefreshFileInfo(a);
         }
     }
 
@@ -1021,7 +1021,7 @@ partial class Module1
 
     /// <summary>
     /// The extra call on the name buffer at offset 152 is made only when offset 13 and the write
-    /// flag are both set and the name contains the aoa marker. The state flags are cleared
+    /// flag are both set and the name contains TempFileMarker. The state flags are cleared
     /// afterwards in every case.
     /// </summary>
     internal static unsafe void dwp(DFile* a)
@@ -1029,11 +1029,11 @@ partial class Module1
         sbyte* marker;
         int found;
         
-        dxn(a);
+        CloseFileHandle(a);
         if (*(byte*)((nint)a + 13) != 0 && *(byte*)((nint)a + 32) != 0)
         {
-            marker = aoa;
-            if (fbg((DString*)((nint)a + 120), marker, 0) < 0)
+            marker = TempFileMarker;
+            if (Find((DString*)((nint)a + 120), marker, 0) < 0)
             {
                 found = 0;
             }
@@ -1043,7 +1043,7 @@ partial class Module1
             }
             if ((byte)found != 0)
             {
-                dxx(*(int*)((nint)a + 152));
+                RemoveFile(*(sbyte**)((nint)a + 152));
             }
         }
         *(sbyte*)((nint)a + 29) = (sbyte)0;
@@ -1080,7 +1080,7 @@ partial class Module1
             {
                 return -1;
             }
-            written = dxh(a, buf, len);
+            written = WriteBytesCore(a, buf, len);
             if (written >= 0)
             {
                 *(long*)((nint)a + 48) = *(long*)((nint)a + 48) + written;
@@ -1134,7 +1134,7 @@ partial class Module1
     {
         int result;
         
-        dxn(a);
+        CloseFileHandle(a);
         bool saved = *(byte*)((nint)a + 34) != 0;
         *(sbyte*)((nint)a + 34) = 0;
         dxb(a);
@@ -1151,7 +1151,7 @@ partial class Module1
     internal static unsafe bool dxz(sbyte* fn)
     {
         int exists;
-        if (dxs(fn) != uint.MaxValue)
+        if (ReadFileAttributes(fn) != uint.MaxValue)
         {
             exists = 1;
         }
@@ -1172,7 +1172,7 @@ partial class Module1
         uint attributes;
         uint notDirectory;
         
-        attributes = dxs(fn);
+        attributes = ReadFileAttributes(fn);
         if (attributes == uint.MaxValue)
         {
             return false;
@@ -1238,7 +1238,7 @@ partial class Module1
 
     internal static unsafe void dyr(DString* s)
     {
-        dyp(s);
+        fcd(s);
         dyq(s);
     }
 
@@ -1256,7 +1256,7 @@ partial class Module1
     /// Strips one trailing backslash only when the length is above 3, so a root such as "C:\" keeps
     /// it while "C:\dir\" becomes "C:\dir".
     /// </summary>
-    internal static unsafe void dyq(DWString* s)
+    internal static unsafe void dyq(DString* s)
     {
         if (*(int*)((nint)s + 24) > 3 && dyy(s) == '\\')
         {

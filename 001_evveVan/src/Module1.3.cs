@@ -391,7 +391,7 @@ internal partial class Module1
         DInputStreamBase* ptr = (DInputStreamBase*)((nint)a + 112);
         *(DInputStreamBase**)dest = ptr;
         *(int*)((nint)dest + 42) = (int)((nint)a + 624);
-        if (!strIsBlank(*(int*)((nint)a + 1908)))
+        if (!strIsBlank(*(sbyte**)((nint)a + 1908)))
         {
             *(int*)((nint)dest + 4) = *(int*)((nint)a + 1908);
         }
@@ -414,12 +414,12 @@ internal partial class Module1
             num2 = *(int*)((nint)ptr2 + 1024);
         }
 
-        hxa(dest, num2);
+        SetInputStreamSize(dest, num2);
         // Copies the two 7-byte date records, which are adjacent on both sides (offsets 12/19 and
         // 1140/1147).
         eab((dtsFileDate*)((nint)dest + 12), (dtsFileDate*)((nint)a + 1140));
         eab((dtsFileDate*)((nint)dest + 19), (dtsFileDate*)((nint)a + 1147));
-        *(int*)((nint)dest + 46) = fid((DStringSet*)((nint)a + 4));
+        *(int*)((nint)dest + 46) = (int)StringSetData((DStringSet*)((nint)a + 4));
         *(int*)((nint)dest + 62) = *(int*)((nint)a + 1912);
         *(int*)((nint)dest + 58) = *(int*)((nint)a + 1948);
         *(int*)((nint)dest + 50) = *(int*)((nint)a + 1952);
@@ -581,7 +581,7 @@ internal partial class Module1
 
     internal unsafe static void eck(DDataSourceFileInfo* a, dtsDataSourceFileInfo* other)
     {
-        hyu((dtsDataSourceFileInfo*)a, other);
+        CopyDataSourceFileInfo((dtsDataSourceFileInfo*)a, other);
         DStringProperty* ptr = (DStringProperty*)((nint)a + 76);
         edm(ptr, *(sbyte**)((nint)other + 4));
         edo(ptr);
@@ -798,11 +798,11 @@ internal partial class Module1
 
     internal unsafe static void edq(dtsErrorInfo* a)
     {
-        iiu(*(sbyte**)((nint)a + 8));
-        iiu(*(sbyte**)((nint)a + 12));
-        iiu(*(sbyte**)((nint)a + 16));
-        iiu(*(sbyte**)((nint)a + 20));
-        iiu(*(sbyte**)((nint)a + 24));
+        delete(*(sbyte**)((nint)a + 8));
+        delete(*(sbyte**)((nint)a + 12));
+        delete(*(sbyte**)((nint)a + 16));
+        delete(*(sbyte**)((nint)a + 20));
+        delete(*(sbyte**)((nint)a + 24));
     }
 
     internal unsafe static void eds(DInputStreamBase* a, dtsFileInfo* info)
@@ -907,13 +907,13 @@ internal partial class Module1
 
     internal unsafe static sbyte* eed(DStringSetProperty* a)
     {
-        return fid((DStringSet*)a);
+        return StringSetData((DStringSet*)a);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool eee(DString* a)
     {
-        return strIsBlank(*(int*)((nint)a + 32));
+        return strIsBlank(*(sbyte**)((nint)a + 32));
     }
 
     internal unsafe static long eef(dtsFileInfo* a)
@@ -1033,7 +1033,7 @@ internal partial class Module1
     {
         if (bcj != null && (*(byte*)((nint)bcj + 1546) != 0))
         {
-            ikj(bcj, s, a, b);
+            efj(bcj, s, a, b);
         }
     }
 

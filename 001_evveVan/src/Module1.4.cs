@@ -93,7 +93,7 @@ internal partial class Module1
         uint data = (uint)array->mData;
         if (data != 0)
         {
-            iiu((void*)data);
+            delete((void*)data);
             array->mData = null;
         }
         array->aSizeAndFlag = 0;
@@ -116,7 +116,7 @@ internal partial class Module1
         uint data = (uint)array->mData;
         if (data != 0)
         {
-            iiu((void*)data);
+            delete((void*)data);
             array->mData = null;
         }
     }
@@ -125,7 +125,7 @@ internal partial class Module1
         kp* array
     )
     {
-        ehg(array);
+        LongArrayFreeData(array);
     }
 
     /// <summary>
@@ -141,7 +141,7 @@ internal partial class Module1
         uint data = (uint)array->mData;
         if (data != 0)
         {
-            iiu((void*)data);
+            delete((void*)data);
             array->mData = null;
         }
         array->mData = tempNewArray;
@@ -625,13 +625,13 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The buffer is freed through iiu and the pointer nulled, so a second call passes null to iiu.
+    /// The buffer is freed through delete and the pointer nulled, so a second call passes null to delete.
     /// </summary>
     internal unsafe static void FilenameBufFree(
         TCFilenameBuf* buf
     )
     {
-        iiu((void*)buf->pw);
+        delete((void*)buf->pw);
         buf->pw = null;
     }
 
@@ -657,15 +657,14 @@ internal partial class Module1
     )
     {
         ejb(filename);
-        fez((DFilename*)filename, root);
+        fba((DString*)filename, root);
     }
 
     internal unsafe static void FilenameDestroy(
         Utilities.Filename* filename
     )
     {
-        ejh(filename);
-        fev((DFilename*)filename);
+        dvm((DString*)filename);
     }
 
     internal unsafe static int UniformIntNext(
@@ -1023,7 +1022,7 @@ internal partial class Module1
         {
             do
             {
-                TCIndexMapping* mapping = (TCIndexMapping*)(nint)esm((ls*)library, index);
+                TCIndexMapping* mapping = (TCIndexMapping*)(nint)eso((ls*)library, index);
                 char* path = (char*)(nint)mapping->IndexPath;
                 if (_wcsicmp(aPath, path) == 0)
                     return index;
@@ -1043,7 +1042,7 @@ internal partial class Module1
         {
             do
             {
-                TCIndexMapping* mapping = (TCIndexMapping*)(nint)esm((ls*)library, index);
+                TCIndexMapping* mapping = (TCIndexMapping*)(nint)eso((ls*)library, index);
                 char* name = (char*)(nint)mapping->IndexName;
                 if (_wcsicmp(aName, name) == 0)
                     return index;
@@ -1060,7 +1059,7 @@ internal partial class Module1
         uint map = (uint)fieldSet->fMap;
         if (map != 0)
         {
-            iiu((void*)map);
+            delete((void*)map);
             fieldSet->fMap = null;
         }
         fieldSet->fMapSize = 0;

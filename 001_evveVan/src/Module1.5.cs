@@ -86,7 +86,7 @@ internal unsafe partial class Module1
 		{
 			char* name = (char*)(*(int*)((nint)e + 20));
 			char* path = (char*)(*(int*)((nint)e + 52));
-			if (ele(self, name) != -1 || eld(self, path) != -1)
+			if (FindIndexByName(self, name) != -1 || FindIndexByPath(self, path) != -1)
 			{
 				return -1;
 			}
@@ -163,7 +163,7 @@ internal unsafe partial class Module1
 		uint data = (uint)(*(int*)((nint)self + 8));
 		if (data != 0)
 		{
-			iiu(data);
+			delete((void*)data);
 			*(int*)((nint)self + 8) = 0;
 		}
 	}
@@ -173,7 +173,7 @@ internal unsafe partial class Module1
 		uint data = (uint)(*(int*)((nint)self + 8));
 		if (data != 0)
 		{
-			iiu(data);
+			delete((void*)data);
 			*(int*)((nint)self + 8) = 0;
 		}
 		*(int*)self = 0;
@@ -218,12 +218,12 @@ internal unsafe partial class Module1
 
 	internal static sbyte*** eop(ly* self, int aSize)
 	{
-		return eoo((lx*)((nint)self + 56), aSize);
+		return (sbyte***)StringPtrAllocate((StringPtrAllocator*)((nint)self + 56), aSize);
 	}
 
 	internal static void eos(ly* self, int aSize, sbyte*** tempNewArray, [MarshalAs(UnmanagedType.U1)] bool aShouldDelete)
 	{
-		eor((ly*)self);
+		StringPtrArrayRelease((StringPtrArray*)self);
 		*(int*)((nint)self + 8) = (int)tempNewArray;
 		*(int*)self = aSize;
 		*(bool*)((nint)self + 17) = aShouldDelete;
@@ -231,9 +231,9 @@ internal unsafe partial class Module1
 
 	internal static void eov(ly* self, int newSize)
 	{
-		if (!eot(self, newSize))
+		if (!StringPtrArrayTryReserve((StringPtrArray*)self, newSize))
 		{
-			eou(self, newSize);
+			StringPtrArrayGrow((StringPtrArray*)self, newSize);
 		}
 	}
 
@@ -409,7 +409,7 @@ internal unsafe partial class Module1
 		{
 			return (int*)((nint)self + 16);
 		}
-		epv((me*)self, i);
+		gdz((os*)self, i);
 		return (int*)(*(int*)((nint)self + 12));
 	}
 
@@ -426,7 +426,7 @@ internal unsafe partial class Module1
 		uint data = (uint)(*(int*)((nint)self + 12));
 		if (data != 0)
 		{
-			iiu(data);
+			delete((void*)data);
 			*(int*)((nint)self + 12) = 0;
 		}
 		*(int*)((nint)self + 12) = (int)tempNewArray;
@@ -435,9 +435,9 @@ internal unsafe partial class Module1
 
 	internal static void eqd(me* self, int newSize)
 	{
-		if (!eqb(self, newSize))
+		if (!gee((os*)self, newSize))
 		{
-			eqc(self, newSize);
+			geg((os*)self, newSize);
 		}
 	}
 
@@ -537,12 +537,12 @@ internal unsafe partial class Module1
 
 	internal static sbyte* eqs(Arenas.CMemAllocatorMT* self, int size)
 	{
-		return eqr(self, size);
+		return eps(self, size);
 	}
 
 	internal static sbyte* eqt(Arenas.CMemAllocatorMT* self, int size)
 	{
-		return eqr(self, size);
+		return eps(self, size);
 	}
 
 	internal static void eqx(me* self, int index)
@@ -554,7 +554,7 @@ internal unsafe partial class Module1
 		uint data = (uint)(*(int*)((nint)self + 12));
 		if (data != 0)
 		{
-			iiu(data);
+			delete((void*)data);
 			*(int*)((nint)self + 12) = 0;
 		}
 	}
@@ -657,7 +657,7 @@ internal unsafe partial class Module1
 		{
 			return (sbyte**)((nint)self + 16);
 		}
-		erq((md*)self, i);
+		gdz((os*)self, i);
 		return (sbyte**)(*(int*)((nint)self + 12));
 	}
 
@@ -670,7 +670,7 @@ internal unsafe partial class Module1
 		uint data = (uint)(*(int*)((nint)self + 12));
 		if (data != 0)
 		{
-			iiu(data);
+			delete((void*)data);
 			*(int*)((nint)self + 12) = 0;
 		}
 	}
@@ -683,7 +683,7 @@ internal unsafe partial class Module1
 		uint data = (uint)(*(int*)((nint)self + 12));
 		if (data != 0)
 		{
-			iiu(data);
+			delete((void*)data);
 			*(int*)((nint)self + 12) = 0;
 		}
 		*(int*)((nint)self + 12) = (int)tempNewArray;
@@ -692,9 +692,9 @@ internal unsafe partial class Module1
 
 	internal static void erp(md* self, int newSize)
 	{
-		if (!ern((md*)self, newSize))
+		if (!gee((os*)self, newSize))
 		{
-			ero((md*)self, newSize);
+			geg((os*)self, newSize);
 		}
 	}
 
@@ -750,12 +750,12 @@ internal unsafe partial class Module1
 
 	internal static IndexLibraryEntry* esd(CIndexLibrary* self, int i)
 	{
-		return esm((ls*)self, i);
+		return eso((ls*)self, i);
 	}
 
 	internal static void ese(CXmlMaker* self, sbyte* fn)
 	{
-		eib((DFilename*)((nint)self + 372), fn);
+		fba((DString*)((nint)self + 372), fn);
 	}
 
 	internal static void esh(ls* self)
@@ -975,7 +975,7 @@ internal unsafe partial class Module1
 	{
 		if (i >= 0 && i < *(int*)((nint)self + 108))
 		{
-			return (sbyte*)(*(int*)etg((ma*)((nint)self + 56), i));
+			return (sbyte*)(*(int*)gmx((pl*)((nint)self + 56), i));
 		}
 		return null;
 	}
@@ -985,7 +985,7 @@ internal unsafe partial class Module1
 		sbyte* result;
 		if (i >= 0 && i < *(int*)((nint)self + 108))
 		{
-			result = (sbyte*)(*(int*)etg((ma*)((nint)self + 56), i));
+			result = (sbyte*)(*(int*)gmx((pl*)((nint)self + 56), i));
 		}
 		else
 		{
@@ -1009,7 +1009,7 @@ internal unsafe partial class Module1
 		int value;
 		if (index < *(int*)((nint)values + 108))
 		{
-			value = *(int*)etg((ma*)((nint)values + 56), index);
+			value = *(int*)gmx((pl*)((nint)values + 56), index);
 		}
 		else
 		{
@@ -1139,7 +1139,7 @@ internal unsafe partial class Module1
 				sbyte* name;
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)etg((ma*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)gmx((pl*)((nint)names + 56), index));
 				}
 				else
 				{
@@ -1148,7 +1148,7 @@ internal unsafe partial class Module1
 				sbyte* value;
 				if (index >= 0 && index < *(int*)((nint)values + 108))
 				{
-					value = (sbyte*)(*(int*)etg((ma*)((nint)values + 56), index));
+					value = (sbyte*)(*(int*)gmx((pl*)((nint)values + 56), index));
 				}
 				else
 				{
@@ -1156,8 +1156,8 @@ internal unsafe partial class Module1
 				}
 				if (!strIsBlank(name) && !strIsBlank(value))
 				{
-					fhi((DStringSet*)dest, name, -1);
-					fhi((DStringSet*)dest, value, -1);
+					StringSetAdd((DStringSet*)dest, name, -1);
+					StringSetAdd((DStringSet*)dest, value, -1);
 				}
 				index++;
 			}
@@ -1180,7 +1180,7 @@ internal unsafe partial class Module1
 				sbyte* name;
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)etg((ma*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)gmx((pl*)((nint)names + 56), index));
 				}
 				else
 				{
@@ -1189,7 +1189,7 @@ internal unsafe partial class Module1
 				sbyte* value;
 				if (index >= 0 && index < *(int*)((nint)values + 108))
 				{
-					value = (sbyte*)(*(int*)etg((ma*)((nint)values + 56), index));
+					value = (sbyte*)(*(int*)gmx((pl*)((nint)values + 56), index));
 				}
 				else
 				{
@@ -1197,7 +1197,7 @@ internal unsafe partial class Module1
 				}
 				if (!strIsBlank(value) && _stricmp(fieldName, name) == 0)
 				{
-					fhi((DStringSet*)dest, value, -1);
+					StringSetAdd((DStringSet*)dest, value, -1);
 				}
 				index++;
 			}
@@ -1220,7 +1220,7 @@ internal unsafe partial class Module1
 			{
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)etg((ma*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)gmx((pl*)((nint)names + 56), index));
 				}
 				else
 				{
@@ -1310,11 +1310,11 @@ internal unsafe partial class Module1
 		DStringBuilder* builder = (DStringBuilder*)((nint)self + 44);
 		DStringBuilder* result;
 		dtp((DString*)((nint)builder + 184), 60);
-		exq(builder);
+		BuilderFlush(builder);
 		sbyte* xmlName = eum(fieldName, (DString*)((nint)self + 332));
-		result = evs(builder, xmlName);
+		result = BuilderAppend(builder, xmlName);
 		dtp((DString*)((nint)result + 184), 62);
-		exq(result);
+		BuilderFlush(result);
 		*(int*)((nint)self + 368) = *(int*)((nint)self + 368) + 1;
 		if (strIsBlank((sbyte*)(*(int*)((nint)self + 40))))
 		{
@@ -1328,15 +1328,15 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void eus(CXmlMaker* self, DStringSet* fieldSet)
 	{
-		if (1 < fhq(fieldSet))
+		if (1 < StringSetDataLength(fieldSet))
 		{
 			int index = 1;
 			do
 			{
-				esc(self, fic(fieldSet, index - 1), fic(fieldSet, index));
+				XmlMakerAddField(self, StringSetItem(fieldSet, index - 1), StringSetItem(fieldSet, index));
 				index += 2;
 			}
-			while (index < fhq(fieldSet));
+			while (index < StringSetDataLength(fieldSet));
 		}
 	}
 

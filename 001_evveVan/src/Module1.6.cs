@@ -528,7 +528,7 @@ internal unsafe partial class Module1
 
     internal static sbyte** StringArrayItem(ma* a, int i)
     {
-        return eyr(a, i);
+        return (sbyte**)gmx((pl*)a, i);
     }
 
     internal static DStringBuilder* BuilderAppend(DStringBuilder* a, sbyte c)
@@ -672,7 +672,7 @@ internal unsafe partial class Module1
             }
             else
             {
-                copy = eyo(a, len);
+                copy = eps(a, len);
             }
             if (copy != null)
             {
@@ -889,7 +889,7 @@ internal unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool FilenameCheck(DFilename* a)
     {
-        return eyl((sbyte*)(*(int*)((byte*)a + 32)));
+        return IsWebType((sbyte*)(*(int*)((byte*)a + 32)));
     }
 
     /// <summary>
@@ -937,7 +937,7 @@ internal unsafe partial class Module1
         StringArrayReserve(a, *(int*)((byte*)a + 52) + 1);
         *(int*)((byte*)a + 52) = *(int*)((byte*)a + 52) + 1;
         int count = *(int*)((byte*)a + 52);
-        *(int*)eyr(a, count - 1) = *(int*)v;
+        *(int*)gmx((pl*)a, count - 1) = *(int*)v;
     }
 
     /// <summary>
@@ -970,7 +970,7 @@ internal unsafe partial class Module1
 
     internal static void IntArrayRelease(lt* a)
     {
-        eyw(a);
+        eny(a);
     }
 
     internal static int* IntArrayItem(lt* a, int i)
@@ -1116,27 +1116,27 @@ internal unsafe partial class Module1
     }
 
     /// <summary>
-    /// Negative indexes go to eow. Otherwise capacity is raised, eou runs when eot fails, then the
-    /// count is extended to i + 1, so the returned slot is always within the count.
+    /// Negative indexes are reported. Otherwise capacity is raised when the try-reserve fails, then
+    /// the count is extended to i + 1, so the returned slot is always within the count.
     /// </summary>
     internal static sbyte*** PtrPtrArrayItemGrow(ly* a, int i)
     {
         if (i < 0)
         {
-            eow(a, i);
+            StringPtrArrayBadIndex((StringPtrArray*)a, i);
             return (sbyte***)(*(int*)((byte*)a + 8));
         }
         if (i >= *(int*)a)
         {
             int size = i + 1;
-            if (!eot(a, size))
+            if (!StringPtrArrayTryReserve((StringPtrArray*)a, size))
             {
-                eou(a, size);
+                StringPtrArrayGrow((StringPtrArray*)a, size);
             }
         }
         if (i >= *(int*)((byte*)a + 4))
         {
-            eox(a, i + 1);
+            StringPtrArraySetCount((StringPtrArray*)a, i + 1);
         }
         return (sbyte***)((byte*)(i * 4) + (long)(*(int*)((byte*)a + 8)));
     }
@@ -1163,9 +1163,9 @@ internal unsafe partial class Module1
             int blocksNeeded;
             int blockSize = *(int*)((byte*)a + 48);
             blocksNeeded = (newSize + blockSize - 1) / blockSize - *(int*)((byte*)a + 60);
-            if (!ezr(a, blocksNeeded))
+            if (!gnn((pl*)a, blocksNeeded))
             {
-                ezs(a, *(int*)((byte*)a + 48) * blocksNeeded);
+                goc((pl*)a, *(int*)((byte*)a + 48) * blocksNeeded);
             }
         }
     }
@@ -1187,7 +1187,7 @@ internal unsafe partial class Module1
 
     internal static void StringArrayRelease(ma* a)
     {
-        ezw(a, 0);
+        hah((pl*)a, 0);
     }
 
     /// <summary>
@@ -1204,7 +1204,7 @@ internal unsafe partial class Module1
             }
             else
             {
-                ezw(a, 0);
+                hah((pl*)a, 0);
             }
         }
         *(int*)((byte*)a + 52) = 0;
@@ -1219,7 +1219,7 @@ internal unsafe partial class Module1
         uint oldBuffer = (uint)(*(int*)((byte*)a + 8));
         if (oldBuffer != 0)
         {
-            iiu(oldBuffer);
+            delete((void*)oldBuffer);
             *(int*)((byte*)a + 8) = 0;
         }
         *(int*)((byte*)a + 8) = (int)tempNewArray;

@@ -418,7 +418,7 @@ internal unsafe partial class Module1
 
 	internal static DString* AppendInt(DString* a, int i)
 	{
-		dto(a, i);
+		dzy(a, i);
 		return a;
 	}
 
@@ -543,7 +543,7 @@ internal unsafe partial class Module1
 		// requested.
 		if (a->fChars <= newLen)
 		{
-			fkr((mz*)a, newLen + 1, a->fLen);
+			WCharBufferReserve((WCharBuffer*)a, newLen + 1, a->fLen);
 			fpi(a);
 		}
 	}
@@ -555,7 +555,7 @@ internal unsafe partial class Module1
 		{
 			return true;
 		}
-		if (!fkq((mz*)a, newLen + 1, a->fLen + 1))
+		if (!WCharBufferReserve((WCharBuffer*)a, newLen + 1, a->fLen + 1))
 		{
 			return false;
 		}
@@ -844,7 +844,7 @@ internal unsafe partial class Module1
 		{
 			return false;
 		}
-		return !IsDrivePath(s) && !IsUncPath(s) && !eyl(s);
+		return !IsDrivePath(s) && !IsUncPath(s) && !IsWebType(s);
 	}
 
 	internal static bool IsDrivePath(char* s)
@@ -873,7 +873,7 @@ internal unsafe partial class Module1
 		{
 			return false;
 		}
-		return !IsDrivePath(s) && !IsUncPath(s) && !eyl(s);
+		return !IsDrivePath(s) && !IsUncPath(s) && !IsWebType(s);
 	}
 
 	internal static bool IsDotDot(sbyte* s)
@@ -917,6 +917,6 @@ internal unsafe partial class Module1
 
 	internal static void Clear(TokenizedFilename* a)
 	{
-		fhn((DStringSet*)a);
+		StringSetClear((DStringSet*)a);
 	}
 }

@@ -158,7 +158,7 @@ internal partial class Module1
 
 	internal static unsafe int StringSetDataLength(DStringSet* a)
 	{
-		return *(int*)((byte*)a + 96);
+		return *(int*)((byte*)a + 24);
 	}
 
 	internal static unsafe sbyte* StringSetData(DStringSet* a)
@@ -168,7 +168,7 @@ internal partial class Module1
 
 	internal static unsafe int StringSetCount(DStringSet* a)
 	{
-		return *(int*)((byte*)a + 24);
+		return *(int*)((byte*)a + 96);
 	}
 
 	internal static unsafe DStringMap* StringMapAssign(DStringMap* a, DStringMap* other)
@@ -412,7 +412,7 @@ internal partial class Module1
 
 	internal static unsafe int WStringSetDataLength(DWStringSet* a)
 	{
-		return *(int*)((byte*)a + 96);
+		return *(int*)((byte*)a + 88);
 	}
 
 	internal static unsafe char* WStringSetData(DWStringSet* a)
@@ -422,7 +422,7 @@ internal partial class Module1
 
 	internal static unsafe int WStringSetCount(DWStringSet* a)
 	{
-		return *(int*)((byte*)a + 88);
+		return *(int*)((byte*)a + 96);
 	}
 
 	internal static unsafe int IsWebUrl(DUrl* a)
@@ -658,7 +658,7 @@ internal partial class Module1
 						num8 = num2;
 					}
 					int size = num8;
-					memmove((void*)ptr, num7, (uint)(size << 1));
+					memmove((void*)ptr, (void*)num7, (uint)(size << 1));
 				}
 				// The old buffer is released only after its contents have been copied out, since
 				// the copy reads from it.

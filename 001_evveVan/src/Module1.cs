@@ -640,9 +640,9 @@ internal unsafe partial class Module1
     }
     internal static void dqd(fb* self) { dom(&self->array); }
     /// <summary>
-    /// dqs runs only when dqp reports false.
+    /// The array grows only when its capacity is short of newSize.
     /// </summary>
-    internal static void dqe(ey* self, int newSize) { if (!dqp(self, (long)newSize)) dqs(self, newSize); }
+    internal static void dqe(ey* self, int newSize) { if (!StringPtrArrayTryReserve((StringPtrArray*)self, newSize)) StringPtrArrayGrow((StringPtrArray*)self, newSize); }
     internal static bool dqg(ek* self)
     {
         int hasAllocator = (self->pAlloc == null) ? 0 : 1;
@@ -665,10 +665,10 @@ internal unsafe partial class Module1
         *((sbyte*)self + 12) = 0;
         self->pData = null;
     }
-    internal static sbyte*** dra(ey* self, int aSize) { return drh((eo*)&self->internalInfo, aSize); }
+    internal static sbyte*** dra(ey* self, int aSize) { return (sbyte***)StringPtrAllocate((StringPtrAllocator*)&self->internalInfo, aSize); }
     internal static void drb(ey* self, int aSize, sbyte*** tempNewArray, bool aShouldDelete)
     {
-        dqf(self);
+        StringPtrArrayRelease((StringPtrArray*)self);
         self->data = tempNewArray;
         self->allocatedSize = aSize;
         *(bool*)((sbyte*)self + 17) = aShouldDelete;

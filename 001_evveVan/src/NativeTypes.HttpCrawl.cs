@@ -12,6 +12,44 @@ using System.Runtime.InteropServices;
 [StructLayout(LayoutKind.Sequential, Size = 768)]
 public unsafe struct CrawlList
 {
+	/// <summary>
+	/// Constructs an empty list in memory with room for capacity specs.
+	/// </summary>
+	internal static CrawlList* Construct(CrawlList* memory, int capacity)
+	{
+		byte* p = (byte*)memory;
+		for (int i = 0; i < 768; i++)
+		{
+			p[i] = 0;
+		}
+		if (capacity > 0)
+		{
+			byte* items = (byte*)Module1.@new((uint)capacity * 744u + 4u);
+			for (int i = 0; i < capacity * 744 + 4; i++)
+			{
+				items[i] = 0;
+			}
+			// A new[] array: god finds the item count in the 4 bytes before the first item.
+			*(int*)items = capacity;
+			Module1.grt((pn*)memory, capacity, (HttpReader.CHttpCrawlSpec*)(items + 4));
+		}
+		return memory;
+	}
+
+	/// <summary>
+	/// Scalar deleting destructor: empties the specs and, when bit 1 of flags is set, frees the
+	/// 768 bytes.
+	/// </summary>
+	internal static void* Destroy(CrawlList* list, uint flags)
+	{
+		Module1.grp((pn*)list);
+		Module1.gqq((HttpReader.CHttpCrawlSpec*)((byte*)list + 16));
+		if ((flags & 1u) != 0u)
+		{
+			Module1.delete(list, 768u);
+		}
+		return list;
+	}
 }
 
 /// <summary>Operator new and sized delete of Module1, for native objects the managed classes own.</summary>

@@ -31,7 +31,7 @@ internal partial class Module1
     {
         // Appends one byte at a time until the terminator; s must be zero-terminated.
         for (; *s != 0; s++)
-            fps(a, *s);
+            dtp(a, *s);
     }
 
     internal static unsafe void fcm(DString* a)
@@ -42,7 +42,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool fau(DString* a)
     {
-        return fau((sbyte*)*(int*)((byte*)a + 32), *(int*)((byte*)a + 24));
+        return IsPlainText((sbyte*)*(int*)((byte*)a + 32), *(int*)((byte*)a + 24));
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -138,8 +138,8 @@ internal partial class Module1
 
     internal static unsafe HINSTANCE__* fqi(sbyte* fn)
     {
-        // Returns null without calling fqb when ffr reports true for the name.
-        if (ffr(fn))
+        // A relative name is not loaded, so no search path can pick up another module.
+        if (IsRelativePath(fn))
             return null;
         return fqb(fn);
     }
@@ -162,9 +162,9 @@ internal partial class Module1
     internal static unsafe int fqt(sbyte* fullName, sbyte* tail, DStringSet* set)
     {
         int result = 0;
-        for (int i = 0; result == 0 && i < fhq(set); i++)
+        for (int i = 0; result == 0 && i < StringSetDataLength(set); i++)
         {
-            sbyte* pattern = fic(set, i);
+            sbyte* pattern = StringSetItem(set, i);
             if (strchr(pattern, '\\') == null && strchr(pattern, '/') == null)
                 result = frd(tail, pattern);
             else
@@ -179,9 +179,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void fqu(CFilenameFilter* a, DStringSet* includes)
     {
-        fhp((DStringSet*)a);
-        for (int i = 0; i < fhq(includes); i++)
-            fqy(a, fic(includes, i));
+        StringSetClear((DStringSet*)a);
+        for (int i = 0; i < StringSetDataLength(includes); i++)
+            fqy(a, StringSetItem(includes, i));
     }
 
     /// <summary>
@@ -189,22 +189,22 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void fqv(CFilenameFilter* a, DStringSet* includes)
     {
-        fhp((DStringSet*)((byte*)a + 200));
-        for (int i = 0; i < fhq(includes); i++)
-            fqw(a, fic(includes, i));
+        StringSetClear((DStringSet*)((byte*)a + 200));
+        for (int i = 0; i < StringSetDataLength(includes); i++)
+            fqw(a, StringSetItem(includes, i));
     }
 
     /// <summary>
-    /// Copies s into tmp and applies the backslash step; when the flag at offset 300 is set, the
-    /// text is also passed through the DString step before the buffer is returned. The result
+    /// Copies s into tmp and turns its slashes into backslashes; when the flag at offset 300 is set,
+    /// the text is also lower-cased before the buffer is returned. The result
     /// points into tmp, so it stays valid only while tmp is unchanged.
     /// </summary>
     internal static unsafe sbyte* fqz(CFilenameFilter* a, sbyte* s, DFilename* tmp)
     {
-        eib(tmp, s);
+        fba((DString*)tmp, s);
         ffl(tmp, (sbyte)'\\');
         if (*(int*)((byte*)a + 300) != 0)
-            fbd((DString*)tmp);
+            ToLower((DString*)tmp);
         return (sbyte*)*(int*)((byte*)tmp + 32);
     }
 
@@ -214,9 +214,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void fra(CFilenameFilter* a, DStringSet* excludes)
     {
-        fhp((DStringSet*)((byte*)a + 100));
-        for (int i = 0; i < fhq(excludes); i++)
-            fqx(a, fic(excludes, i));
+        StringSetClear((DStringSet*)((byte*)a + 100));
+        for (int i = 0; i < StringSetDataLength(excludes); i++)
+            fqx(a, StringSetItem(excludes, i));
     }
 
     internal static int frc(sbyte c)
@@ -766,7 +766,7 @@ internal partial class Module1
 
     internal static unsafe int fuk(DUrl* a)
     {
-        return ffo((sbyte*)*(int*)((byte*)a + 32)) ? 1 : 0;
+        return IsAbsolutePath((sbyte*)*(int*)((byte*)a + 32));
     }
 
     /// <summary>
@@ -774,8 +774,8 @@ internal partial class Module1
     /// </summary>
     internal static unsafe sbyte* ful(DStringSet* a)
     {
-        if (fhq(a) > 0)
-            return fic(a, fhq(a) - 1);
+        if (StringSetDataLength(a) > 0)
+            return StringSetItem(a, StringSetDataLength(a) - 1);
         return null;
     }
 

@@ -275,7 +275,7 @@ unsafe partial class Module1
 
     internal static unsafe void DestroyStringSetSlot(StringSetSlot* a)
     {
-        dbt(a);
+        ClearStringSet(a);
     }
 
     internal static unsafe NumImage* FormatNumber(NumImage* a, uint v)

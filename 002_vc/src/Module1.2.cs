@@ -214,7 +214,7 @@ internal partial class Module1
 		void* num = *(void**)((nint)a + 12);
 		if (num != null && *(sbyte*)((nint)a + 16) != 0)
 		{
-			des(num);
+			ReleaseMemory(num);
 			*(sbyte*)((nint)a + 16) = 0;
 		}
 		*(int*)((nint)a + 12) = 0;
@@ -471,7 +471,7 @@ internal partial class Module1
 		void* num = *(void**)((nint)a + 8);
 		if (num != null)
 		{
-			des(num);
+			ReleaseMemory(num);
 			*(int*)((nint)a + 8) = 0;
 		}
 	}
@@ -503,7 +503,7 @@ internal partial class Module1
 		void* num = *(void**)((nint)a + 8);
 		if (num != null)
 		{
-			des(num);
+			ReleaseMemory(num);
 			*(int*)((nint)a + 8) = 0;
 		}
 		*(DJobBase***)((nint)a + 8) = tempNewArray;
@@ -585,7 +585,7 @@ internal partial class Module1
 		void* num = *(void**)((nint)a + 4);
 		if (num != null && *(sbyte*)((nint)a + 8) != 0)
 		{
-			des(num);
+			ReleaseMemory(num);
 		}
 		*(int*)((nint)a + 4) = 0;
 		*(sbyte*)((nint)a + 8) = 0;
@@ -661,7 +661,7 @@ internal partial class Module1
 		void* num = *(void**)((nint)a + 4);
 		if (num != null && *(sbyte*)((nint)a + 8) != 0)
 		{
-			des(num);
+			ReleaseMemory(num);
 		}
 		*(int*)((nint)a + 4) = 0;
 		*(sbyte*)((nint)a + 8) = 0;

@@ -69,7 +69,7 @@ internal partial class Module1 {
 
     internal static unsafe void RemoveSubstring(DString* str, sbyte* text) {
         sbyte* buffer = (sbyte*)*(int*)((nint)str + 12);
-        sbyte* found = dne(buffer, text);
+        sbyte* found = strstr(buffer, text);
         if (found != null) {
             bkj(str, (int)(found - buffer));
         }
@@ -188,7 +188,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe void ReleaseBuffer(DWString* str) {
-        ban((WideBuffer*)((nint)str + 12));
+        FreeBuffer((WideBuffer*)((nint)str + 12));
     }
 
     internal static unsafe char* ToBSTR(DWString* str) {
@@ -306,7 +306,7 @@ internal partial class Module1 {
         // Characters are added one at a time until the length reaches len. A string already at or
         // beyond len is left unchanged.
         while (*(int*)((nint)str + 4) < len) {
-            bwr(str, c);
+            PutChar(str, c);
         }
     }
 
@@ -316,7 +316,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe DWString* ReserveWide(DWString* str, int i) {
-        bnc(str, i);
+        EnsureCapacity(str, i);
         return str;
     }
 
@@ -409,13 +409,13 @@ internal partial class Module1 {
     internal static unsafe void SetExtension(DFilename* fileName, sbyte* ext) {
         // A dot is added only when ext lacks one, so "txt" and ".txt" both give one dot.
         if (*ext != 46) {
-            bav((DString*)fileName, 46);
+            AppendCharacter((DString*)fileName, 46);
         }
         int length = 0;
         while (ext[length] != 0) {
             length++;
         }
-        ayb((DString*)fileName, ext, length);
+        AppendRaw((DString*)fileName, ext, length);
     }
 
     internal static unsafe void AssignPathAndTail(DFilename* fileName, DString* path, DString* tail) {
@@ -471,7 +471,7 @@ internal partial class Module1 {
         if (*path == '\\' || *path == '/') {
             return 0;
         }
-        if (IsDrivePathWide(path) == 0 && IsUncPathWide(path) == 0 && boe(path) == 0) {
+        if (IsDrivePathWide(path) == 0 && IsUncPathWide(path) == 0 && !IsWebType(path)) {
             return 1;
         }
         return 0;
@@ -511,7 +511,7 @@ internal partial class Module1 {
 
     internal static unsafe sbyte* GetComponent(TokenizedFilename* fileName, int iPos) {
         if (iPos >= 0 && iPos < *(int*)fileName) {
-            return bql((DStringSet*)fileName, iPos);
+            return GetStringAt((DStringSet*)fileName, iPos);
         }
         return null;
     }
@@ -529,7 +529,7 @@ internal partial class Module1 {
 
     internal static unsafe void SetExtensionWide(DWFilename* fileName, char* ext) {
         if (*ext != '.') {
-            bwr((DWString*)fileName, '.');
+            PutChar((DWString*)fileName, '.');
         }
         AppendWideText((DWString*)fileName, ext);
     }
@@ -540,8 +540,8 @@ internal partial class Module1 {
             return false;
         }
         for (int i = 0; i < *(int*)set; i++) {
-            byte* mine = (byte*)bql(set, i);
-            byte* theirs = (byte*)bql(other, i);
+            byte* mine = (byte*)GetStringAt(set, i);
+            byte* theirs = (byte*)GetStringAt(other, i);
             int k = 0;
             // Unsigned bytes are compared up to the first difference or the shared terminator, so
             // two sets are equal only with the same count and identical items in order.
@@ -562,27 +562,27 @@ internal partial class Module1 {
         }
         for (int i = 0; i < *(int*)set; i++) {
             if (i > 0) {
-                bav(dest, delimiter);
+                AppendCharacter(dest, delimiter);
             }
             bool quoted = false;
             // Only items containing the delimiter are quoted, and only when a quote character is
             // given; quotes inside items are not escaped.
-            if (strchr(bql(set, i), (int)delimiter) != null) {
+            if (strchr(GetStringAt(set, i), (int)delimiter) != null) {
                 quoted = true;
                 if (quote != 0) {
-                    bav(dest, quote);
+                    AppendCharacter(dest, quote);
                 }
             }
-            sbyte* item = bql(set, i);
+            sbyte* item = GetStringAt(set, i);
             if (item != null) {
                 int length = 0;
                 while (item[length] != 0) {
                     length++;
                 }
-                ayb(dest, item, length);
+                AppendRaw(dest, item, length);
             }
             if (quoted && quote != 0) {
-                bav(dest, quote);
+                AppendCharacter(dest, quote);
             }
         }
     }
@@ -607,8 +607,8 @@ internal partial class Module1 {
         // Blank names or values are skipped entirely, so the set always gains a whole pair or
         // nothing.
         if (!strIsBlank(name) && !strIsBlank(value)) {
-            bau(set, name, -1);
-            bau(set, value, -1);
+            AddString(set, name, -1);
+            AddString(set, value, -1);
         }
     }
 
@@ -621,7 +621,7 @@ internal partial class Module1 {
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool TryGetValue(DStringSet* set, sbyte* name, DString* value) {
-        int nameIndex = bqe(set, name);
+        int nameIndex = IndexOfIgnoreCase(set, name);
         if (nameIndex < 0) {
             return false;
         }
@@ -631,12 +631,12 @@ internal partial class Module1 {
         if (valueIndex >= *(int*)set) {
             return false;
         }
-        bjy(value, bql(set, valueIndex));
+        AssignString(value, GetStringAt(set, valueIndex));
         return true;
     }
 
     internal static unsafe int GetIntAt(DStringSet* set, int i) {
-        sbyte* item = bql(set, i);
+        sbyte* item = GetStringAt(set, i);
         // A blank item gives -1. Other text goes to atoi, so text that is not a number gives 0.
         if (strIsBlank(item)) {
             return -1;
@@ -647,7 +647,7 @@ internal partial class Module1 {
     internal static unsafe void ReleaseStorage(DStringSet* set) {
         sbyte* buffer = (sbyte*)*(int*)((nint)set + 12);
         if (buffer != null) {
-            des(buffer);
+            ReleaseMemory(buffer);
             *(int*)((nint)set + 12) = 0;
         }
     }
@@ -658,7 +658,7 @@ internal partial class Module1 {
 
     internal static unsafe int FindSortedIndex(DStringSet* set, sbyte* text) {
         for (int i = 0; i < *(int*)set; i++) {
-            byte* item = (byte*)bql(set, i);
+            byte* item = (byte*)GetStringAt(set, i);
             byte* wanted = (byte*)text;
             int k = 0;
             // This is an exact byte comparison done as a linear scan. It does not use a sorted
@@ -675,7 +675,7 @@ internal partial class Module1 {
 
     internal static unsafe int IndexOfIgnoreCase(DStringSet* set, sbyte* text) {
         for (int i = 0; i < *(int*)set; i++) {
-            if (Ascii_stricmp(text, bql(set, i)) == 0) {
+            if (Ascii_stricmp(text, GetStringAt(set, i)) == 0) {
                 return i;
             }
         }
@@ -689,7 +689,7 @@ internal partial class Module1 {
         }
         for (int i = 0; i < *(int*)set; i++) {
             // This tests whether text is a prefix of the item. Empty text matches the first item.
-            if (strncmp(text, bql(set, i), (uint)length) == 0) {
+            if (strncmp(text, GetStringAt(set, i), (uint)length) == 0) {
                 return i;
             }
         }
@@ -702,7 +702,7 @@ internal partial class Module1 {
             length++;
         }
         for (int i = *(int*)set - 1; i >= 0; i--) {
-            if (strncmp(text, bql(set, i), (uint)length) == 0) {
+            if (strncmp(text, GetStringAt(set, i), (uint)length) == 0) {
                 return i;
             }
         }
@@ -715,7 +715,7 @@ internal partial class Module1 {
             length++;
         }
         for (int i = 0; i < *(int*)set; i++) {
-            if (_strnicmp(text, bql(set, i), (uint)length) == 0) {
+            if (_strnicmp(text, GetStringAt(set, i), (uint)length) == 0) {
                 return i;
             }
         }
@@ -732,7 +732,7 @@ internal partial class Module1 {
 
     internal static unsafe void AppendSet(DStringSet* set, DStringSet* other) {
         for (int i = 0; i < *(int*)other; i++) {
-            bau(set, bql(other, i), -1);
+            AddString(set, GetStringAt(other, i), -1);
         }
     }
 
@@ -754,9 +754,9 @@ internal partial class Module1 {
         // and a repeated add replaces the old value.
         RemoveKey(map, aName);
         DStringSet* pairs = (DStringSet*)((nint)map + 40);
-        bau(pairs, aName, -1);
+        AddString(pairs, aName, -1);
         // The value is added with an explicit length, while the name above uses -1.
-        bau(pairs, aValue, valueLen);
+        AddString(pairs, aValue, valueLen);
         // Tables are rebuilt last, after both halves of the pair are in place, so they never index
         // a half-added entry.
         BuildTables(map);
@@ -766,7 +766,7 @@ internal partial class Module1 {
         // Only the first entry whose name matches without regard to ASCII case is removed; the
         // method returns right after it.
         for (int i = 0; i < *(int*)((nint)map + 76); i++) {
-            if (Ascii_stricmp((sbyte*)*(int*)bsj((NarrowPairStore*)map, i), aName) == 0) {
+            if (Ascii_stricmp((sbyte*)*(int*)GetNarrowVectorSlot((NarrowPairStore*)map, i), aName) == 0) {
                 DStringSet* pairs = (DStringSet*)((nint)map + 40);
                 bqi(pairs, i * 2);
                 // Each entry is stored as two adjacent items, name at 2*i and value at 2*i+1, so

@@ -91,11 +91,11 @@ internal partial class Module1 {
                             } while (*d != 0);
                         }
                         int f = (int)(d - b);
-                        AppendChars(s, b, f);
+                        AppendRaw(s, b, f);
                     }
                     // A space follows every matching entry, even one with a null value, so the
                     // output keeps one separator per match.
-                    PutChar(s, 0x20);
+                    AppendCharacter(s, 0x20);
                 }
                 c = c + 1;
             } while (c < *(int*)((byte*)a + 76));
@@ -165,7 +165,7 @@ internal partial class Module1 {
             memmove((void*)d, (void*)i, (uint)(*(int*)((byte*)a + 8) << 1));
             d[*(int*)((byte*)a + 8)] = '\0';
             *(char**)((byte*)a + 12) = d;
-            FreeMemory((void*)i);
+            ReleaseMemory((void*)i);
             *(int*)a = 0;
             *(int*)((byte*)a + 8) = 1;
             b = *(char**)((byte*)a + 12);
@@ -334,7 +334,7 @@ internal partial class Module1 {
     internal static unsafe void ReleaseNarrowVector(NarrowPairStore* a) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
         *(int*)a = 0;
@@ -343,7 +343,7 @@ internal partial class Module1 {
     internal static unsafe void ReleaseWideVector(WidePointerVector* a) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
         *(int*)a = 0;
@@ -352,7 +352,7 @@ internal partial class Module1 {
     internal static unsafe void ReleaseWideCharVector(WideCharVector* a) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
         *(int*)a = 0;
@@ -432,7 +432,7 @@ internal partial class Module1 {
                 // owning flag is set.
                 memmove((void*)d, (void*)c, (uint)(dataCount << 1));
             }
-            ClearWideBuffer(a);
+            FreeBuffer(a);
             *(char**)((byte*)a + 4) = d;
             *(int*)a = b;
             *(sbyte*)((byte*)a + 8) = 1;
@@ -441,21 +441,21 @@ internal partial class Module1 {
     internal static unsafe void FreeNarrowBuffer(NarrowPairStore* a) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
     }
     internal static unsafe void FreeWideBuffer(WidePointerVector* a) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
     }
     internal static unsafe void FreeWideCharBuffer(WideCharVector* a) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
     }
@@ -466,7 +466,7 @@ internal partial class Module1 {
     internal static unsafe void ReplaceWideCharBuffer(WideCharVector* a, int aSize, ushort* tempNewArray) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
         *(ushort**)((byte*)a + 8) = tempNewArray;
@@ -482,7 +482,7 @@ internal partial class Module1 {
     internal static unsafe void ReplaceWideVectorBuffer(WidePointerVector* a, int aSize, char** tempNewArray) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
         *(char***)((byte*)a + 8) = tempNewArray;
@@ -491,7 +491,7 @@ internal partial class Module1 {
     internal static unsafe void ReplaceNarrowVectorBuffer(NarrowPairStore* a, int aSize, sbyte** tempNewArray) {
         void* b = *(void**)((byte*)a + 8);
         if (b != null) {
-            FreeMemory(b);
+            ReleaseMemory(b);
             *(void**)((byte*)a + 8) = null;
         }
         *(sbyte***)((byte*)a + 8) = tempNewArray;
@@ -615,7 +615,7 @@ internal partial class Module1 {
     /// pData.
     /// </summary>
     internal static unsafe void AttachWideBuffer(WideBuffer* a, char* pData, int aCount, [MarshalAs(UnmanagedType.U1)] bool shouldDelete) {
-        ClearWideBuffer(a);
+        FreeBuffer(a);
         *(char**)((byte*)a + 4) = pData;
         *(int*)a = aCount;
         *(bool*)((byte*)a + 8) = shouldDelete;
@@ -671,7 +671,7 @@ internal partial class Module1 {
         return *(char**)a;
     }
     internal static unsafe void ReleaseFileNameBuffer(TCFilenameBuf* a) {
-        FreeMemory(*(void**)a);
+        ReleaseMemory(*(void**)a);
         *(char**)a = null;
     }
     internal static unsafe int TestFileNameAttrA(DFilename* a) {
@@ -728,7 +728,7 @@ internal partial class Module1 {
         sbyte b = *s;
         if (b != 0) {
             do {
-                AppendSingleChar(a, b);
+                AppendCharacter(a, b);
                 s = s + 1;
                 b = *s;
             } while (b != 0);
@@ -769,7 +769,7 @@ internal partial class Module1 {
         return (sbyte*)a;
     }
     internal static unsafe DString* AppendByte(DString* a, byte c) {
-        PutChar(a, (sbyte)c);
+        AppendCharacter(a, (sbyte)c);
         return a;
     }
     internal static unsafe int GetWideLength2(DWString* a) {

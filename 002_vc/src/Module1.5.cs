@@ -241,7 +241,7 @@ internal partial class Module1
 
     internal static unsafe void CopyOptionsV2(dtsOptions2* a, dtsOptions2* other)
     {
-        CopyOptionsV2(a, other, 908);
+        CopyOptions2(a, other, 908);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -382,7 +382,7 @@ internal partial class Module1
                     byte* item = (byte*)block;
                     for (uint remaining = (uint)aMaxSize; remaining > 0u; remaining--)
                     {
-                        ccg((dtsRetrievedFile*)item);
+                        ConstructRetrievedFile((dtsRetrievedFile*)item);
                         item += 795;
                     }
                     table = block;

@@ -188,21 +188,21 @@ internal partial class Module1
 	/// pairs must be kept exactly.
 	/// </summary>
 	internal static unsafe void CopyOptionsFrom(DOptions* a,dtsOptions* other){
-	bxv((dtsOptions*)a,other);
-	bix((DStringProperty*)((byte*)a+6988),(sbyte*)((byte*)other+268));
-	bix((DStringProperty*)((byte*)a+7020),(sbyte*)((byte*)other+1296));
-	bix((DStringProperty*)((byte*)a+7052),(sbyte*)((byte*)other+784));
-	bix((DStringProperty*)((byte*)a+7084),(sbyte*)((byte*)other+1820));
-	bix((DStringProperty*)((byte*)a+7116),(sbyte*)((byte*)other+8));
-	bix((DStringProperty*)((byte*)a+7244),(sbyte*)((byte*)other+3880));
-	bix((DStringProperty*)((byte*)a+7276),(sbyte*)((byte*)other+4392));
-	bix((DStringProperty*)((byte*)a+7340),(sbyte*)((byte*)other+4904));
-	bix((DStringProperty*)((byte*)a+7308),(sbyte*)((byte*)other+5416));
-	bix((DStringProperty*)((byte*)a+7212),(sbyte*)((byte*)other+3360));
-	bix((DStringProperty*)((byte*)a+7148),(sbyte*)((byte*)other+2336));
-	bix((DStringProperty*)((byte*)a+7180),(sbyte*)((byte*)other+2848));
-	bix((DStringProperty*)((byte*)a+7372),(sbyte*)((byte*)other+5948));
-	bix((DStringProperty*)((byte*)a+7404),(sbyte*)((byte*)other+6752));
+	CopyOptions((dtsOptions*)a,other);
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+6988),(sbyte*)((byte*)other+268));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7020),(sbyte*)((byte*)other+1296));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7052),(sbyte*)((byte*)other+784));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7084),(sbyte*)((byte*)other+1820));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7116),(sbyte*)((byte*)other+8));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7244),(sbyte*)((byte*)other+3880));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7276),(sbyte*)((byte*)other+4392));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7340),(sbyte*)((byte*)other+4904));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7308),(sbyte*)((byte*)other+5416));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7212),(sbyte*)((byte*)other+3360));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7148),(sbyte*)((byte*)other+2336));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7180),(sbyte*)((byte*)other+2848));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7372),(sbyte*)((byte*)other+5948));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+7404),(sbyte*)((byte*)other+6752));
 }
 
 	internal static unsafe int GetOptionsFlags(DOptions* a){
@@ -218,21 +218,21 @@ internal partial class Module1
 	/// the record copy runs after the strings rather than before.
 	/// </summary>
 	internal static unsafe void CopyOptions2From(DOptions2* a,dtsOptions* other){
-	bix((DStringProperty*)((byte*)a+908),(sbyte*)((byte*)other+268));
-	bix((DStringProperty*)((byte*)a+940),(sbyte*)((byte*)other+1296));
-	bix((DStringProperty*)((byte*)a+972),(sbyte*)((byte*)other+784));
-	bix((DStringProperty*)((byte*)a+1004),(sbyte*)((byte*)other+1820));
-	bix((DStringProperty*)((byte*)a+1036),(sbyte*)((byte*)other+8));
-	bix((DStringProperty*)((byte*)a+1164),(sbyte*)((byte*)other+3880));
-	bix((DStringProperty*)((byte*)a+1196),(sbyte*)((byte*)other+4392));
-	bix((DStringProperty*)((byte*)a+1260),(sbyte*)((byte*)other+4904));
-	bix((DStringProperty*)((byte*)a+1228),(sbyte*)((byte*)other+5416));
-	bix((DStringProperty*)((byte*)a+1132),(sbyte*)((byte*)other+3360));
-	bix((DStringProperty*)((byte*)a+1068),(sbyte*)((byte*)other+2336));
-	bix((DStringProperty*)((byte*)a+1100),(sbyte*)((byte*)other+2848));
-	bix((DStringProperty*)((byte*)a+1292),(sbyte*)((byte*)other+5948));
-	bix((DStringProperty*)((byte*)a+1324),(sbyte*)((byte*)other+6752));
-	bxy((dtsOptions2*)a,other);
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+908),(sbyte*)((byte*)other+268));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+940),(sbyte*)((byte*)other+1296));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+972),(sbyte*)((byte*)other+784));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1004),(sbyte*)((byte*)other+1820));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1036),(sbyte*)((byte*)other+8));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1164),(sbyte*)((byte*)other+3880));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1196),(sbyte*)((byte*)other+4392));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1260),(sbyte*)((byte*)other+4904));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1228),(sbyte*)((byte*)other+5416));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1132),(sbyte*)((byte*)other+3360));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1068),(sbyte*)((byte*)other+2336));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1100),(sbyte*)((byte*)other+2848));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1292),(sbyte*)((byte*)other+5948));
+	SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+1324),(sbyte*)((byte*)other+6752));
+	CopyOptionsToV2((dtsOptions2*)a,other);
 }
 
 	internal static unsafe int GetOptions2Flags(DOptions2* a){
@@ -313,8 +313,8 @@ internal partial class Module1
 	*((int*)((byte*)a+484))=0;
 	uint p;
 	if((p=(uint)(*((int*)((byte*)a+4))))!=0){
-		dtsSR_GetSearchRequest(p,*((int*)((byte*)a+508)),*((int*)((byte*)a+504)));
-		bix((DStringProperty*)((byte*)a+452),(sbyte*)(*((int*)((byte*)a+508))));
+		dtsSR_GetSearchRequest((void*)p,(sbyte*)*((int*)((byte*)a+508)),*((int*)((byte*)a+504)));
+		SetPropertyValueAndRefresh((DStringProperty*)((byte*)a+452),(sbyte*)(*((int*)((byte*)a+508))));
 		*((int*)((byte*)a+24))=0;
 		RefreshSearchResultCounts((dtsSearchResults*)a,0);
 	}
@@ -329,8 +329,8 @@ internal partial class Module1
 	/// an object to itself reads a handle that has already been freed.
 	/// </summary>
 	internal static unsafe DSearchResults* AssignSearchResults(DSearchResults* a,DSearchResults* other){
-	dtsSR_Free(*((int*)((byte*)a+4)));
-	*((int*)((byte*)a+4))=dtsSR_Copy(*((int*)((byte*)other+4)));
+	dtsSR_Free((void*)*((int*)((byte*)a+4)));
+	*((int*)((byte*)a+4))=(int)dtsSR_Copy((void*)*((int*)((byte*)other+4)));
 	RefreshSearchResults(a);
 	return a;
 }
@@ -340,14 +340,14 @@ internal partial class Module1
 	// Builds the highlight file for the current item; after a refresh that is -1 until an item is
 	// selected.
 	int n=*((int*)((byte*)a+488));
-	p=dtsSR_MakePdfWebHighlightFile(*((int*)((byte*)a+4)),n,0);
+	p=dtsSR_MakePdfWebHighlightFile((void*)*((int*)((byte*)a+4)),n,(sbyte*)0);
 	clh(dest,p,1);
 }
 
 	internal static unsafe void GetSearchSelections(DSearchResults* a,DIntArray* dest){
-	void*p=dtsSR_GetSelections(*((int*)((byte*)a+4)));
+	void*p=dtsSR_GetSelections((void*)*((int*)((byte*)a+4)));
 	if(p!=null) cla(dest,p,1);
-	else ckt((IntBuffer*)dest);
+	else FreeIntBuffer((IntBuffer*)dest);
 }
 
 	/// <summary>
@@ -356,7 +356,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void EnsureSearchFieldsLoaded(DSearchResults* a){
 	if(*((byte*)a+517)==0){
-		bpr((DStringSet*)((byte*)a+520),*((int*)((byte*)a+207)),-1);
+		bpr((DStringSet*)((byte*)a+520),*((sbyte**)((byte*)a+207)),-1);
 		*((sbyte*)a+517)=(sbyte)1;
 	}
 }
@@ -373,26 +373,26 @@ internal partial class Module1
 		if(n> -1){
 			// The set stores names and values in alternating slots, so the value sits at n+1.
 			// Missing names return -1 and leave dest unchanged.
-			AssignStringIfDifferent(dest,bql((DStringSet*)((byte*)a+556),n+1));
+			AssignString(dest,GetStringAt((DStringSet*)((byte*)a+556),n+1));
 			return 0;
 		}
 		return-1;
 	}
 	if(*((byte*)a+517)==0){
-		bpr((DStringSet*)((byte*)a+520),*((int*)((byte*)a+207)),-1);
+		bpr((DStringSet*)((byte*)a+520),*((sbyte**)((byte*)a+207)),-1);
 		*((sbyte*)a+517)=(sbyte)1;
 	}
 	pr=(DSearchResults*)((byte*)a+520);
-	n=bqe((DStringSet*)pr,fieldName);
+	n=IndexOfIgnoreCase((DStringSet*)pr,fieldName);
 	if(n> -1){
-		AssignStringIfDifferent(dest,bql((DStringSet*)pr,n+1));
+		AssignString(dest,GetStringAt((DStringSet*)pr,n+1));
 		return 0;
 	}
 	return-1;
 }
 
 	internal static unsafe sbyte* GetSearchItemTitle(dtsSearchResultsItem* item,int fPdfTitleAsName,int fHtmlTitleAsName){
-	return byy(item,fPdfTitleAsName,fHtmlTitleAsName);
+	return GetDisplayName(item,fPdfTitleAsName,fHtmlTitleAsName);
 }
 
 	/// <summary>
@@ -517,7 +517,7 @@ internal partial class Module1
 	/// SetOutputModeTwo.
 	/// </summary>
 	internal static unsafe void UpdateOutputLimits(DOutputBase* a){
-	if(!strIsBlank(*((int*)((byte*)a+380))))
+	if(!strIsBlank(*((sbyte**)((byte*)a+380))))
 		*((int*)((byte*)a+556))=0;
 	int m=*((int*)((byte*)a+556)),bufLen;
 	if(m!=0){
@@ -527,8 +527,8 @@ internal partial class Module1
 	if(m==1){
 		// In mode 1 the buffer holds the requested length capped at 65536; a zero or negative
 		// request gives 65536. Example: 100000 gives 65536, and 500 gives 500.
-		if((bufLen=*((int*)((byte*)a+560)))>0) axs((DString*)((byte*)a+400),(bufLen > 65536)?65536 : bufLen);
-		else axs((DString*)((byte*)a+400),65536);
+		if((bufLen=*((int*)((byte*)a+560)))>0) Reserve((DString*)((byte*)a+400),(bufLen > 65536)?65536 : bufLen);
+		else Reserve((DString*)((byte*)a+400),65536);
 	}
 }
 
@@ -556,7 +556,7 @@ internal partial class Module1
 	/// Replaces the hit list rather than appending to it; a count of 0 or less leaves it empty.
 	/// </summary>
 	internal static unsafe void SetConvertHitsPrimary(DFileConvertJob* a,int*hits,int ct){
-	ckt((IntBuffer*)((byte*)a+3208));
+	FreeIntBuffer((IntBuffer*)((byte*)a+3208));
 	if(0<ct){
 		int*p=hits;
 		for(int i=ct;i>0;i--){
@@ -568,7 +568,7 @@ internal partial class Module1
 }
 
 	internal static unsafe void SetConvertHitsSecondary(DFileConvertJob* a,int*hits,int ct){
-	ckt((IntBuffer*)((byte*)a+3228));
+	FreeIntBuffer((IntBuffer*)((byte*)a+3228));
 	if(0<ct){
 		int*p=hits;
 		for(int i=ct;i>0;i--){
@@ -682,7 +682,7 @@ internal partial class Module1
 	uint p;
 	if((p=(uint)(*((int*)((byte*)a+8))))!=0){
 		*((int*)((byte*)a+8))=0;
-		CloseHandle(p);
+		CloseHandle((void*)p);
 	}
 	*((int*)((byte*)a+0))=0;
 }
@@ -707,7 +707,7 @@ internal partial class Module1
 	uint p;
 	if((p=(uint)(*((int*)((byte*)a+8))))!=0){
 		*((int*)((byte*)a+8))=0;
-		CloseHandle(p);
+		CloseHandle((void*)p);
 	}
 }
 

@@ -9,16 +9,16 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void CopyCrashHandlerInfo(DCrashHandlerInfo* info, dtsCrashHandlerInfo* other)
     {
-        bzp((dtsCrashHandlerInfo*)(info), other);
-        if (strIsBlank(*(int*)((nint)(other) + 348)))
+        CopyCrashHandlerInfo((dtsCrashHandlerInfo*)(info), other);
+        if (strIsBlank(*(sbyte**)((nint)(other) + 348)))
         {
-            bix((DStringProperty*)((nint)(info) + 368), ((sbyte*)((nint)(other) + 92)));
+            SetPropertyValueAndRefresh((DStringProperty*)((nint)(info) + 368), ((sbyte*)((nint)(other) + 92)));
         }
         else
         {
-            bix((DStringProperty*)((nint)(info) + 368), *(int*)((nint)(other) + 348));
+            SetPropertyValueAndRefresh((DStringProperty*)((nint)(info) + 368), *(sbyte**)((nint)(other) + 348));
         }
-        bix((DStringProperty*)((nint)(info) + 400), *(int*)((nint)(other) + 352));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(info) + 400), *(sbyte**)((nint)(other) + 352));
     }
 
 
@@ -234,7 +234,7 @@ internal partial class Module1
                         *(int*)filter = 0;
                         // The field is zeroed before the free so the handle is never passed to
                         // dtsSF_Free twice.
-                        dtsSF_Free(toFree);
+                        dtsSF_Free((void*)toFree);
                     }
                     delete((void*)(filter), 4);
                 }
@@ -285,7 +285,7 @@ internal partial class Module1
         {
             uint toFree = nativeHandle;
             *(int*)filter = 0;
-            dtsSF_Free(toFree);
+            dtsSF_Free((void*)toFree);
         }
         if (((flags & 1u) != 0u))
         {
@@ -302,7 +302,7 @@ internal partial class Module1
     internal static unsafe void SortSearchResults(DSearchResults* results, int aflags, sbyte* userField)
     {
         *(int*)((nint)(results) + 488) = -1;
-        dtsSR_Sort(*(int*)((nint)(results) + 4), aflags, userField);
+        dtsSR_Sort((void*)*(int*)((nint)(results) + 4), aflags, userField);
     }
 
 
@@ -313,7 +313,7 @@ internal partial class Module1
         {
             uint toFree = nativeHandle;
             *(int*)filter = 0;
-            dtsSF_Free(toFree);
+            dtsSF_Free((void*)toFree);
         }
     }
 
@@ -325,7 +325,7 @@ internal partial class Module1
         {
             uint toFree = nativeHandle;
             *(int*)filter = 0;
-            dtsSF_Free(toFree);
+            dtsSF_Free((void*)toFree);
         }
     }
 
@@ -389,13 +389,13 @@ internal partial class Module1
     internal static unsafe void SetStringPropertyFromHandle(DStringProperty* property, void* hStr, int fReleaseHandle)
     {
         clh((DString*)(property), hStr, fReleaseHandle);
-        axh(property);
+        RefreshProperty(property);
     }
 
 
     internal static unsafe void MakeSearchReport(dtsSearchResults* results, dtsSearchReportJob* aJob)
     {
-        dtsSR_MakeReport(*(int*)((nint)(results) + 4), aJob);
+        dtsSR_MakeReport((void*)*(int*)((nint)(results) + 4), aJob);
     }
 
 
@@ -432,7 +432,7 @@ internal partial class Module1
 
     internal static unsafe void SetJobError(DJobBase* job, int msgCode, sbyte* msg, sbyte* arg1, sbyte* arg2)
     {
-        cac((dtsErrorInfo*)((nint)(job) + 8), msgCode, msg, arg1, arg2);
+        AddErrorMessage((dtsErrorInfo*)((nint)(job) + 8), msgCode, msg, arg1, arg2);
     }
 
 
@@ -441,7 +441,7 @@ internal partial class Module1
         uint bits = (uint)(*(int*)(vector));
         if ((bits != (uint)0))
         {
-            des(bits);
+            ReleaseMemory((void*)bits);
             *(int*)vector = 0;
         }
         *(int*)((nint)(vector) + 4) = 0;
@@ -511,7 +511,7 @@ internal partial class Module1
 
     internal static unsafe void* UrlEncodeSearchResultItem(dtsSearchResults* results, int iItem, int maxLen, int aflags)
     {
-        return dtsSR_UrlEncodeItem2(*(int*)((nint)(results) + 4), iItem, maxLen, aflags);
+        return dtsSR_UrlEncodeItem2((void*)*(int*)((nint)(results) + 4), iItem, maxLen, aflags);
     }
 
 
@@ -538,7 +538,7 @@ internal partial class Module1
         uint data = (uint)(*(int*)((nint)(buffer) + 8));
         if ((data != (uint)0))
         {
-            des(data);
+            ReleaseMemory((void*)data);
             *(int*)((nint)(buffer) + 8) = 0;
         }
         *(int*)buffer = 0;
@@ -693,9 +693,9 @@ internal partial class Module1
     {
         if ((*(int*)(filter) == 0))
         {
-            *(int*)filter = dtsSF_Alloc();
+            *(int*)filter = (int)dtsSF_Alloc();
         }
-        return dtsSF_AddIndex(*(int*)(filter), indexPath);
+        return dtsSF_AddIndex((void*)*(int*)(filter), indexPath);
     }
 
 
@@ -707,7 +707,7 @@ internal partial class Module1
 
     internal static unsafe dtsSearchFilter* AllocateSearchFilter(dtsSearchFilter* filter)
     {
-        *(int*)filter = dtsSF_Alloc();
+        *(int*)filter = (int)dtsSF_Alloc();
         return filter;
     }
 
@@ -745,7 +745,7 @@ internal partial class Module1
 
     internal static unsafe void CopyStringSetItem(DStringSetProperty* property, int i, DString* dest)
     {
-        bjy(dest, bql((DStringSet*)(property), i));
+        AssignString(dest, GetStringAt((DStringSet*)(property), i));
     }
 
 
@@ -758,7 +758,7 @@ internal partial class Module1
         int index = 0;
         while ((index < GetCount((DStringSet*)(property))))
         {
-            if ((_stricmp(fn, bql((DStringSet*)(property), index)) == 0))
+            if ((_stricmp(fn, GetStringAt((DStringSet*)(property), index)) == 0))
             {
                 return index;
             }
@@ -770,7 +770,7 @@ internal partial class Module1
 
     internal static unsafe void ResetIntBuffer(IntBuffer* buffer)
     {
-        ckt(buffer);
+        FreeIntBuffer(buffer);
     }
 
 
@@ -779,7 +779,7 @@ internal partial class Module1
         uint data = (uint)(*(int*)((nint)(buffer) + 8));
         if ((data != (uint)0))
         {
-            des(data);
+            ReleaseMemory((void*)data);
             *(int*)((nint)(buffer) + 8) = 0;
         }
     }
@@ -793,7 +793,7 @@ internal partial class Module1
         uint data = (uint)(*(int*)((nint)(buffer) + 8));
         if ((data != (uint)0))
         {
-            des(data);
+            ReleaseMemory((void*)data);
             *(int*)((nint)(buffer) + 8) = 0;
         }
         *(int*)((nint)(buffer) + 8) = (int)tempNewArray;
@@ -803,25 +803,25 @@ internal partial class Module1
 
     internal static unsafe void* GetSearchResultsSelections(dtsSearchResults* results)
     {
-        return dtsSR_GetSelections(*(int*)((nint)(results) + 4));
+        return dtsSR_GetSelections((void*)*(int*)((nint)(results) + 4));
     }
 
 
     internal static unsafe sbyte* GetStringSetItem(DStringSetProperty* property, int i)
     {
-        return bql((DStringSet*)(property), i);
+        return GetStringAt((DStringSet*)(property), i);
     }
 
 
     internal static unsafe int GetSearchResultDocInfoStrings(dtsSearchResults* results, int iItem, sbyte* buf, int bufSize)
     {
-        return dtsSR_GetDocInfoStrings(*(int*)((nint)(results) + 4), iItem, buf, bufSize);
+        return dtsSR_GetDocInfoStrings((void*)*(int*)((nint)(results) + 4), iItem, buf, bufSize);
     }
 
 
     internal static unsafe int GetSearchResultDocInfo(dtsSearchResults* results, int iItem, dtsSearchResultsItem* item)
     {
-        return dtsSR_GetDocInfo(*(int*)((nint)(results) + 4), iItem, item);
+        return dtsSR_GetDocInfo((void*)*(int*)((nint)(results) + 4), iItem, item);
     }
 
 
@@ -838,14 +838,14 @@ internal partial class Module1
 
     internal static unsafe void* MakePdfWebHighlightFile(dtsSearchResults* results, int iItem, sbyte* tempFilename)
     {
-        return dtsSR_MakePdfWebHighlightFile(*(int*)((nint)(results) + 4), iItem, tempFilename);
+        return dtsSR_MakePdfWebHighlightFile((void*)*(int*)((nint)(results) + 4), iItem, tempFilename);
     }
 
 
     internal static unsafe DStringProperty* AssignStringProperty(DStringProperty* property, DStringProperty* other)
     {
         AssignStringIfDifferent((DString*)(property), (DString*)(other));
-        axh(property);
+        RefreshProperty(property);
         return property;
     }
 
@@ -855,8 +855,8 @@ internal partial class Module1
         if (((fForceUpdate != 0) 
                     || (*(int*)((nint)(results) + 24) == 0)))
         {
-            dtsSR_GetCounts(*(int*)((nint)(results) + 4), ((int*)((nint)(results) + 12)), ((int*)((nint)(results) + 16)), ((int*)((nint)(results) + 20)));
-            dtsSR_GetSearchFlags(*(int*)((nint)(results) + 4), ((int*)((nint)(results) + 36)), ((int*)((nint)(results) + 40)));
+            dtsSR_GetCounts((void*)*(int*)((nint)(results) + 4), ((int*)((nint)(results) + 12)), ((int*)((nint)(results) + 16)), ((int*)((nint)(results) + 20)));
+            dtsSR_GetSearchFlags((void*)*(int*)((nint)(results) + 4), ((int*)((nint)(results) + 36)), ((int*)((nint)(results) + 40)));
         }
         *(int*)((nint)(results) + 24) = 1;
     }
@@ -864,7 +864,7 @@ internal partial class Module1
 
     internal static unsafe void GetSearchRequestText(dtsSearchResults* results, sbyte* dest, int maxLen)
     {
-        dtsSR_GetSearchRequest(*(int*)((nint)(results) + 4), dest, maxLen);
+        dtsSR_GetSearchRequest((void*)*(int*)((nint)(results) + 4), dest, maxLen);
     }
 
 
@@ -876,7 +876,7 @@ internal partial class Module1
     {
         if ((*(int*)((nint)(results) + 8) != 0))
         {
-            dtsSR_Free(*(int*)((nint)(results) + 4));
+            dtsSR_Free((void*)*(int*)((nint)(results) + 4));
         }
         *(int*)((nint)(results) + 4) = 0;
         *(int*)((nint)(results) + 8) = 0;
@@ -886,7 +886,7 @@ internal partial class Module1
 
     internal static unsafe void SortNativeSearchResults(dtsSearchResults* results, int aflags, sbyte* userField)
     {
-        dtsSR_Sort(*(int*)((nint)(results) + 4), aflags, userField);
+        dtsSR_Sort((void*)*(int*)((nint)(results) + 4), aflags, userField);
     }
 
 
@@ -932,21 +932,21 @@ internal partial class Module1
 
     internal static unsafe void CopySearchOptions(DOptions2* options, dtsOptions2* other)
     {
-        bya((dtsOptions2*)(options), other);
-        bix((DStringProperty*)((nint)(options) + 908), *(int*)((nint)(other) + 268));
-        bix((DStringProperty*)((nint)(options) + 940), *(int*)((nint)(other) + 280));
-        bix((DStringProperty*)((nint)(options) + 972), *(int*)((nint)(other) + 276));
-        bix((DStringProperty*)((nint)(options) + 1004), *(int*)((nint)(other) + 296));
-        bix((DStringProperty*)((nint)(options) + 1036), ((sbyte*)((nint)(other) + 8)));
-        bix((DStringProperty*)((nint)(options) + 1164), *(int*)((nint)(other) + 320));
-        bix((DStringProperty*)((nint)(options) + 1196), *(int*)((nint)(other) + 324));
-        bix((DStringProperty*)((nint)(options) + 1260), *(int*)((nint)(other) + 332));
-        bix((DStringProperty*)((nint)(options) + 1228), *(int*)((nint)(other) + 336));
-        bix((DStringProperty*)((nint)(options) + 1132), *(int*)((nint)(other) + 312));
-        bix((DStringProperty*)((nint)(options) + 1068), *(int*)((nint)(other) + 304));
-        bix((DStringProperty*)((nint)(options) + 1100), *(int*)((nint)(other) + 308));
-        bix((DStringProperty*)((nint)(options) + 1292), *(int*)((nint)(other) + 356));
-        bix((DStringProperty*)((nint)(options) + 1324), *(int*)((nint)(other) + 328));
+        CopyOptionsV2((dtsOptions2*)(options), other);
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 908), *(sbyte**)((nint)(other) + 268));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 940), *(sbyte**)((nint)(other) + 280));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 972), *(sbyte**)((nint)(other) + 276));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1004), *(sbyte**)((nint)(other) + 296));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1036), ((sbyte*)((nint)(other) + 8)));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1164), *(sbyte**)((nint)(other) + 320));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1196), *(sbyte**)((nint)(other) + 324));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1260), *(sbyte**)((nint)(other) + 332));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1228), *(sbyte**)((nint)(other) + 336));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1132), *(sbyte**)((nint)(other) + 312));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1068), *(sbyte**)((nint)(other) + 304));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1100), *(sbyte**)((nint)(other) + 308));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1292), *(sbyte**)((nint)(other) + 356));
+        SetPropertyValueAndRefresh((DStringProperty*)((nint)(options) + 1324), *(sbyte**)((nint)(other) + 328));
     }
 
 
@@ -955,7 +955,7 @@ internal partial class Module1
         uint data = (uint)(*(int*)((nint)(reader) + 908));
         if ((data != (uint)0))
         {
-            des(data);
+            ReleaseMemory((void*)data);
             *(int*)((nint)(reader) + 908) = 0;
             *(int*)((nint)(reader) + 912) = 0;
         }
@@ -967,7 +967,7 @@ internal partial class Module1
         uint data = (uint)(*(int*)((nint)(reader) + 908));
         if ((data != (uint)0))
         {
-            des(data);
+            ReleaseMemory((void*)data);
             *(int*)((nint)(reader) + 908) = 0;
             *(int*)((nint)(reader) + 912) = 0;
         }

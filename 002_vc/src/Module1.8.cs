@@ -382,18 +382,18 @@ internal partial class Module1
 
 	internal unsafe static void ResetBufferHandle(BufferHandle* a)
 	{
-		ReleaseBuffer(a);
+		ReleaseStream(a);
 	}
 
 	/// <summary>
-	/// Clears the owned pointer and flag before releasing, so ReleaseBuffer sees nothing to free.
+	/// Clears the owned pointer and flag before releasing, so ReleaseStream sees nothing to free.
 	/// Then it takes p, and sets the ownership flag only when p is non-null.
 	/// </summary>
 	internal unsafe static BufferHandle* AssignInputStreamBase(BufferHandle* a, DInputStreamBase* p)
 	{
 		*(sbyte*)((byte*)a + 4) = 0;
 		*(int*)a = 0;
-		ReleaseBuffer(a);
+		ReleaseStream(a);
 		*(int*)a = (int)p;
 		*(sbyte*)((byte*)a + 4) = (sbyte)((p != null) ? 1 : 0);
 		return a;
@@ -436,7 +436,7 @@ internal partial class Module1
 
 	internal unsafe static void CopyExtractionOptions(DExtractionOptions* a, DExtractionOptions* other)
 	{
-		CopyExtractionOptions(a, (dtsExtractionOptions*)((byte*)other + 264));
+		CopyExtractionOptions((dtsExtractionOptions*)((byte*)a + 264), (dtsExtractionOptions*)((byte*)other + 264));
 	}
 
 	internal unsafe static dtsExtractionOptions* GetExtractionOptions(DExtractionOptions* a)
@@ -449,7 +449,7 @@ internal partial class Module1
 		// After the options are copied in at offset 844, the pointer at 792 is set to point into
 		// the job itself, at offset 1108. Copying the job by bytes would leave that pointer aimed
 		// at the old object.
-		CopyExtractionOptions((DExtractionOptions*)((byte*)a + 844), (dtsExtractionOptions*)((byte*)opts + 264));
+		CopyExtractionOptions((DExtractionOptions*)((byte*)a + 844), opts);
 		*(int*)((byte*)a + 792) = (int)((byte*)a + 1108);
 	}
 
@@ -530,13 +530,13 @@ internal partial class Module1
 
 	internal unsafe static DStringProperty* GetSearchProperty(DSearchResults* a)
 	{
-		UpdateSearchProperties(a);
+		LoadDocDetails(a);
 		return (DStringProperty*)((byte*)a + 596);
 	}
 
 	internal unsafe static string GetPropertyText(DStringProperty* a)
 	{
-		return ToManagedString((DString*)a);
+		return MakeManagedString((DString*)a);
 	}
 
 	/// <summary>
@@ -562,7 +562,7 @@ internal partial class Module1
 		{
 			if (*(byte*)a != 0)
 			{
-				dtsIndexCache_Free(num);
+				dtsIndexCache_Free((void*)num);
 			}
 			*(int*)((byte*)a + 4) = 0;
 			*(sbyte*)a = 0;
@@ -574,7 +574,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((byte*)a + 4));
 		if (num != 0)
 		{
-			dtsIndexCache_GetStatus(num, status);
+			dtsIndexCache_GetStatus((void*)num, status);
 		}
 	}
 
@@ -583,7 +583,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((byte*)a + 4));
 		if (num != 0)
 		{
-			dtsIndexCache_SetOptions(num, options);
+			dtsIndexCache_SetOptions((void*)num, options);
 		}
 	}
 
@@ -594,7 +594,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((byte*)a + 4));
 		if (num != 0)
 		{
-			bool result = dtsIndexCache_CloseIndex(num, filenamePattern) != 0;
+			bool result = dtsIndexCache_CloseIndex((void*)num, filenamePattern) != 0;
 			return result;
 		}
 		return false;
@@ -603,7 +603,7 @@ internal partial class Module1
 	internal unsafe static void* GetOpenIndexes(dtsIndexCache* a)
 	{
 		uint num = (uint)(*(int*)((byte*)a + 4));
-		return (num != 0) ? ((void*)dtsIndexCache_GetOpenIndexes(num)) : null;
+		return (num != 0) ? ((void*)dtsIndexCache_GetOpenIndexes((void*)num)) : null;
 	}
 
 	internal unsafe static void ResetIndexCache(dtsIndexCache* a)
@@ -619,7 +619,7 @@ internal partial class Module1
 		{
 			if (*(byte*)a != 0)
 			{
-				dtsIndexCache_Free(num);
+				dtsIndexCache_Free((void*)num);
 			}
 			*(int*)((byte*)a + 4) = 0;
 			*(sbyte*)a = 0;
@@ -637,7 +637,7 @@ internal partial class Module1
 		{
 			if (*(byte*)a != 0)
 			{
-				dtsIndexCache_Free(num);
+				dtsIndexCache_Free((void*)num);
 			}
 			*(int*)((byte*)a + 4) = 0;
 			*(sbyte*)a = 0;
@@ -679,15 +679,15 @@ internal partial class Module1
 			// from unfilled data.
 			if (*(int*)((byte*)a + 692) != 0)
 			{
-				CopyIndexProgress((InternalApiIndexJob.CIndexProgressWithBuffers*)a, (dtsIndexProgressInfo*)other);
+				CopyFrom((InternalApiIndexJob.CIndexProgressWithBuffers*)a, (dtsIndexProgressInfo*)other);
 			}
 			if (*(int*)((byte*)a + 696) != 0)
 			{
-				CopyMergeStatus((InternalApiIndexJob.CMergeStatusWithBuffers*)((byte*)a + 428), (dtsMergeStatusInfo*)((byte*)other + 428));
+				CopyFrom((InternalApiIndexJob.CMergeStatusWithBuffers*)((byte*)a + 428), (dtsMergeStatusInfo*)((byte*)other + 428));
 			}
 			if (*(int*)((byte*)a + 700) != 0)
 			{
-				CopyVerifyStatus((InternalApiIndexJob.CVerifyStatusWithBuffers*)((byte*)a + 560), (dtsVerifyStatusInfo*)((byte*)other + 560));
+				CopyFrom((InternalApiIndexJob.CVerifyStatusWithBuffers*)((byte*)a + 560), (dtsVerifyStatusInfo*)((byte*)other + 560));
 			}
 			*(int*)((byte*)a + 704) = *(int*)((byte*)other + 704);
 		}
@@ -732,7 +732,7 @@ internal partial class Module1
 		// filled, and dest is left untouched on false.
 		if (*(byte*)((byte*)a + 230) != 0)
 		{
-			AssignString(dest, *(int*)((byte*)a + 232 + 12), *(int*)((byte*)a + 232 + 4));
+			AssignString(dest, *(sbyte**)((byte*)a + 232 + 12), *(int*)((byte*)a + 232 + 4));
 		}
 		return *(byte*)((byte*)a + 230) != 0;
 	}
@@ -742,7 +742,7 @@ internal partial class Module1
 	{
 		if (*(byte*)((byte*)a + 4840 + 230) != 0)
 		{
-			AssignString(dest, *(int*)((byte*)a + 4840 + 232 + 12), *(int*)((byte*)a + 4840 + 232 + 4));
+			AssignString(dest, *(sbyte**)((byte*)a + 4840 + 232 + 12), *(int*)((byte*)a + 4840 + 232 + 4));
 		}
 		return *(byte*)((byte*)a + 4840 + 230) != 0;
 	}
@@ -790,7 +790,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)((byte*)a + 8));
 		if (num != 0)
 		{
-			FreeJobArray(num);
+			ReleaseMemory((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 		*(int*)a = 0;

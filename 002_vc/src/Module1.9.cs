@@ -154,7 +154,7 @@ internal partial class Module1
 		// The count is read again on every pass. A match requires equal bytes up to and including
 		// the terminator, and the index of the first match is returned, or -1 if none matches.
 		while (num < GetCount((DStringSet*)a)) {
-			sbyte* ptr = bql((DStringSet*)a, num);
+			sbyte* ptr = GetStringAt((DStringSet*)a, num);
 			byte* left = (byte*)s;
 			byte* right = (byte*)ptr;
 			while (*left == *right) {
@@ -284,7 +284,7 @@ internal partial class Module1
 
 	internal static unsafe int SetIndexPathUtf8(DIndexInfo* a, sbyte* utf8Path)
 	{
-		bix((DStringProperty*)((byte*)a + 460), utf8Path);
+		SetPropertyValueAndRefresh((DStringProperty*)((byte*)a + 460), utf8Path);
 		return cvs(a);
 	}
 
@@ -472,7 +472,7 @@ internal partial class Module1
 		// second clear does nothing.
 		uint num = (uint)(*(int*)((byte*)a + 8));
 		if (num != 0U) {
-			des(num);
+			ReleaseMemory((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 		*(int*)a = 0;
@@ -493,7 +493,7 @@ internal partial class Module1
 	{
 		uint num = (uint)(*(int*)((byte*)a + 8));
 		if (num != 0U) {
-			des(num);
+			ReleaseMemory((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 	}
@@ -504,7 +504,7 @@ internal partial class Module1
 		// the new buffer and frees it on the next clear or replace.
 		uint num = (uint)(*(int*)((byte*)a + 8));
 		if (num != 0U) {
-			des(num);
+			ReleaseMemory((void*)num);
 			*(int*)((byte*)a + 8) = 0;
 		}
 		*(int*)((byte*)a + 8) = (int)tempNewArray;
@@ -513,12 +513,12 @@ internal partial class Module1
 
 	internal static unsafe void* GetFilterIndexPath(dtsSearchFilter* a, int iIndex)
 	{
-		return dtsSF_GetIndexPath(*(int*)a, iIndex);
+		return dtsSF_GetIndexPath((void*)*(int*)a, iIndex);
 	}
 
 	internal static unsafe void* GetFilterItems(dtsSearchFilter* a, int iIndex)
 	{
-		return dtsSF_GetItems(*(int*)a, iIndex);
+		return dtsSF_GetItems((void*)*(int*)a, iIndex);
 	}
 
 	internal static unsafe int WriteFilter(dtsSearchFilter* a, sbyte* name)
@@ -526,7 +526,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)a);
 		int result;
 		if (num != 0U) {
-			result = dtsSF_Write(num, name);
+			result = dtsSF_Write((void*)num, name);
 		} else {
 			// With no filter allocated the call returns -1 and dtsSF_Write is not called.
 			result = -1;
@@ -540,7 +540,7 @@ internal partial class Module1
 		if (num != 0U) {
 			uint num2 = num;
 			*(int*)a = 0;
-			dtsSF_Free(num2);
+			dtsSF_Free((void*)num2);
 		}
 		// The old filter is freed before reading, so on failure the slot holds 0 rather than the
 		// stale filter.
@@ -557,22 +557,22 @@ internal partial class Module1
 
 	internal static unsafe int FilterEquals(dtsSearchFilter* a, dtsSearchFilter* other)
 	{
-		return dtsSF_Equals(*(int*)a, *(int*)other);
+		return dtsSF_Equals((void*)*(int*)a, (void*)*(int*)other);
 	}
 
 	internal static unsafe void FilterOr(dtsSearchFilter* a, dtsSearchFilter* other)
 	{
-		dtsSF_Or(*(int*)a, *(int*)other);
+		dtsSF_Or((void*)*(int*)a, (void*)*(int*)other);
 	}
 
 	internal static unsafe void FilterAndNot(dtsSearchFilter* a, dtsSearchFilter* other)
 	{
-		dtsSF_AndNot(*(int*)a, *(int*)other);
+		dtsSF_AndNot((void*)*(int*)a, (void*)*(int*)other);
 	}
 
 	internal static unsafe void FilterAnd(dtsSearchFilter* a, dtsSearchFilter* other)
 	{
-		dtsSF_And(*(int*)a, *(int*)other);
+		dtsSF_And((void*)*(int*)a, (void*)*(int*)other);
 	}
 
 	internal static unsafe dtsSearchJob* GetSearchJobBase(DSearchJob* a)
@@ -587,7 +587,7 @@ internal partial class Module1
 		uint num = (uint)(*(int*)a);
 		// Every filter selection call does nothing when no native filter is allocated.
 		if (num != 0U) {
-			dtsSF_SelectItemsBySearch(num, iIndex, searchJob, fSelected);
+			dtsSF_SelectItemsBySearch((void*)num, iIndex, searchJob, fSelected);
 		}
 	}
 
@@ -600,7 +600,7 @@ internal partial class Module1
 	{
 		uint num = (uint)(*(int*)a);
 		if (num != 0U) {
-			dtsSF_SetSelections(num, iIndex, idList, idCount, fSelected);
+			dtsSF_SetSelections((void*)num, iIndex, idList, idCount, fSelected);
 		}
 	}
 
@@ -608,7 +608,7 @@ internal partial class Module1
 	{
 		uint num = (uint)(*(int*)a);
 		if (num != 0U) {
-			dtsSF_SelectItems(num, iIndex, firstId, lastId, fSelected);
+			dtsSF_SelectItems((void*)num, iIndex, firstId, lastId, fSelected);
 		}
 	}
 
@@ -616,7 +616,7 @@ internal partial class Module1
 	{
 		uint num = (uint)(*(int*)a);
 		if (num != 0U) {
-			dtsSF_SelectNone(num, iIndex);
+			dtsSF_SelectNone((void*)num, iIndex);
 		}
 	}
 
@@ -624,7 +624,7 @@ internal partial class Module1
 	{
 		uint num = (uint)(*(int*)a);
 		if (num != 0U) {
-			dtsSF_SelectAll(num, iIndex);
+			dtsSF_SelectAll((void*)num, iIndex);
 		}
 	}
 
@@ -636,22 +636,22 @@ internal partial class Module1
 		if (num != 0U) {
 			uint num2 = num;
 			*(int*)a = 0;
-			dtsSF_Free(num2);
+			dtsSF_Free((void*)num2);
 		}
-		*(int*)a = (int)dtsSF_Copy(*(int*)other);
+		*(int*)a = (int)dtsSF_Copy((void*)*(int*)other);
 	}
 
 	[SpecialName]
 	internal static unsafe dtsSearchFilter* AssignFilterCopy(dtsSearchFilter* a, dtsSearchFilter* other)
 	{
 		*(int*)a = 0;
-		*(int*)a = (int)dtsSF_Copy(*(int*)other);
+		*(int*)a = (int)dtsSF_Copy((void*)*(int*)other);
 		return a;
 	}
 
 	internal static unsafe int GetFilterIndexCount(dtsSearchFilter* a)
 	{
-		return dtsSF_GetIndexCount(*(int*)a);
+		return dtsSF_GetIndexCount((void*)*(int*)a);
 	}
 
 	internal static unsafe void DestroySearchJobStatus(SearchJobStatus* a)
@@ -696,7 +696,7 @@ internal partial class Module1
 	{
 		NetSearchJob* ptr = (NetSearchJob*)((byte*)a + 4052);
 		if (ReadStatusHandler((StatusHandlerSlot*)ptr) != null) {
-			GetStatusHandler((StatusHandlerSlot*)ptr).OnSearchingFile(blp(@file));
+			GetStatusHandler((StatusHandlerSlot*)ptr).OnSearchingFile(MakeManagedString(@file));
 		}
 	}
 
@@ -704,7 +704,7 @@ internal partial class Module1
 	{
 		NetSearchJob* ptr = (NetSearchJob*)((byte*)a + 4052);
 		if (ReadStatusHandler((StatusHandlerSlot*)ptr) != null) {
-			GetStatusHandler((StatusHandlerSlot*)ptr).OnSearchingIndex(blp(indexPath));
+			GetStatusHandler((StatusHandlerSlot*)ptr).OnSearchingIndex(MakeManagedString(indexPath));
 		}
 	}
 
@@ -1001,7 +1001,7 @@ internal partial class Module1
 	{
 		// This returns true for any index count of 0 or more. Only a negative count gives false,
 		// so a filter with zero indexes still counts as having indexes.
-		return (byte)((dtsSF_GetIndexCount(*(int*)a) < 0) ? 0 : 1) != 0;
+		return (byte)((dtsSF_GetIndexCount((void*)*(int*)a) < 0) ? 0 : 1) != 0;
 	}
 
 	internal static unsafe int IsFilterAllocated(dtsSearchFilter* a)
@@ -1048,7 +1048,7 @@ internal partial class Module1
 
 	internal static unsafe void UnionResults(dtsSearchResults* a, dtsSearchResults* other)
 	{
-		dtsSR_UnionWith(*(int*)((byte*)a + 4), *(int*)((byte*)other + 4));
+		dtsSR_UnionWith((void*)*(int*)((byte*)a + 4), (void*)*(int*)((byte*)other + 4));
 		// A union or intersection changes the native result set, so the cached counts must be
 		// refreshed before anyone reads them.
 		RefreshSearchResultCounts(a, 1);
@@ -1056,7 +1056,7 @@ internal partial class Module1
 
 	internal static unsafe void IntersectResults(dtsSearchResults* a, dtsSearchResults* A, dtsSearchResults* B)
 	{
-		dtsSR_IntersectionOf(*(int*)((byte*)a + 4), *(int*)((byte*)A + 4), *(int*)((byte*)B + 4));
+		dtsSR_IntersectionOf((void*)*(int*)((byte*)a + 4), (void*)*(int*)((byte*)A + 4), (void*)*(int*)((byte*)B + 4));
 		RefreshSearchResultCounts(a, 1);
 	}
 
@@ -1070,7 +1070,7 @@ internal partial class Module1
 				}
 				// Each byte is widened to a char on its own. No code page conversion is done, so
 				// this only suits single-byte text.
-				bwr(a, (char)b);
+				PutChar(a, (char)b);
 				s += 1;
 				if (s == null) {
 					break;
@@ -1087,35 +1087,35 @@ internal partial class Module1
 
 	internal static unsafe void MakePdfHighlightFile(dtsSearchResults* a, int iItem, sbyte* fn, sbyte* tempFilename)
 	{
-		dtsSR_MakePdfHighlightFile(*(int*)((byte*)a + 4), iItem, fn, tempFilename);
+		dtsSR_MakePdfHighlightFile((void*)*(int*)((byte*)a + 4), iItem, fn, tempFilename);
 	}
 
 	internal static unsafe int UrlEncodeResultsItem(dtsSearchResults* a, int iItem, sbyte* dest, int maxLen)
 	{
-		return dtsSR_UrlEncodeItem(*(int*)((byte*)a + 4), iItem, dest, maxLen);
+		return dtsSR_UrlEncodeItem((void*)*(int*)((byte*)a + 4), iItem, dest, maxLen);
 	}
 
 	internal static unsafe int UrlDecodeResultsItem(dtsSearchResults* a, sbyte* str)
 	{
-		int result = dtsSR_UrlDecodeItem(*(int*)((byte*)a + 4), str);
+		int result = dtsSR_UrlDecodeItem((void*)*(int*)((byte*)a + 4), str);
 		RefreshSearchResultCounts(a, 1);
 		return result;
 	}
 
 	internal static unsafe void* SerializeResultsItemXml(dtsSearchResults* a, int iItem)
 	{
-		return dtsSR_SerializeAsXml(*(int*)((byte*)a + 4), iItem);
+		return dtsSR_SerializeAsXml((void*)*(int*)((byte*)a + 4), iItem);
 	}
 
 	internal static unsafe void DeserializeResultsFromXml(dtsSearchResults* a, sbyte* s)
 	{
-		dtsSR_SerializeFromXml(*(int*)((byte*)a + 4), s);
+		dtsSR_SerializeFromXml((void*)*(int*)((byte*)a + 4), s);
 		*(int*)((byte*)a + 24) = 0;
 	}
 
 	internal static unsafe void DeserializeSearchResultsFromXml(DSearchResults* a, sbyte* s)
 	{
-		dtsSR_SerializeFromXml(*(int*)((byte*)a + 4), s);
+		dtsSR_SerializeFromXml((void*)*(int*)((byte*)a + 4), s);
 		*(int*)((byte*)a + 24) = 0;
 		// The DSearchResults form also rebuilds its own view after loading.
 		RefreshSearchResults(a);
@@ -1123,12 +1123,12 @@ internal partial class Module1
 
 	internal static unsafe void SetResultsSortKey(dtsSearchResults* a, int iItem, sbyte* key)
 	{
-		dtsSR_SetSortKey(*(int*)((byte*)a + 4), iItem, key);
+		dtsSR_SetSortKey((void*)*(int*)((byte*)a + 4), iItem, key);
 	}
 
 	internal static unsafe int AddResultsItems(dtsSearchResults* a, sbyte* indexRetrievedFrom, int count, int* docIds)
 	{
 		*(int*)((byte*)a + 24) = 0;
-		return dtsSR_AddItems(*(int*)((byte*)a + 4), indexRetrievedFrom, count, docIds);
+		return dtsSR_AddItems((void*)*(int*)((byte*)a + 4), indexRetrievedFrom, count, docIds);
 	}
 }

@@ -31,7 +31,7 @@ internal unsafe partial class Module1
         INT32 handle_;
 
         handle_ = *((INT32*)a + 2);
-        DFile_destructor(a);
+        ResetFile(a);
         return (void*)handle_;
     }
 
@@ -263,7 +263,7 @@ internal unsafe partial class Module1
 
     internal static DString* CopyStringContent(DString* a, DString* ds)
     {
-        AppendBytes(a, (sbyte*)*((INT32*)ds + 3), *((INT32*)ds + 1));
+        AppendRaw(a, (sbyte*)*((INT32*)ds + 3), *((INT32*)ds + 1));
         return a;
     }
 
@@ -341,7 +341,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void AppendBuffer(DMemoryInputStream* a, sbyte* pData, INT32 bytes)
     {
-        ReserveBuffer((ByteBuffer*)((INT32*)a + 471), bytes, true);
+        Allocate((ByteBuffer*)((INT32*)a + 471), bytes, true);
         memmove((void*)*((INT32*)a + 472), (void*)pData, (uint)bytes);
         SetBytesRead(a, bytes);
         *((INT32*)a + 458) = 0;
@@ -377,7 +377,7 @@ internal unsafe partial class Module1
         // without owning it. ReleaseBuffer will not free pData, and the caller must keep that
         // memory alive while the stream reads from it.
         ByteBuffer* b = (ByteBuffer*)((INT32*)a + 471);
-        ReleaseBuffer(b);
+        FreeBuffer(b);
         *((INT32*)b + 1) = (INT32)pData;
         *(INT32*)b = bytes;
         *((sbyte*)b + 8) = 0;
@@ -414,13 +414,13 @@ internal unsafe partial class Module1
 
         // The clone receives the file info, error code, error text and the string at slot 453, and
         // then a private copy of the buffered bytes.
-        CloneInputStreamBaseGuts((DInputStreamBase*)b, (dtsFileInfo*)((INT32*)a + 12));
+        SetFileInfo((DInputStreamBase*)b, (dtsFileInfo*)((INT32*)a + 12));
         *((INT32*)b + 458) = *((INT32*)a + 458);
         AssignStringIfDifferent((DString*)((INT32*)b + 459), (DString*)((INT32*)a + 459));
         AssignStringIfDifferent((DString*)((INT32*)b + 453), (DString*)((INT32*)a + 453));
         // Reserving the full source length first lets AppendBuffer copy everything into one
         // allocation.
-        ReserveBuffer((ByteBuffer*)((INT32*)b + 471), *((INT32*)a + 475), true);
+        Allocate((ByteBuffer*)((INT32*)b + 471), *((INT32*)a + 475), true);
         AppendBuffer(b, (sbyte*)*((INT32*)a + 472), *((INT32*)a + 475));
         return b;
     }
@@ -509,10 +509,10 @@ internal unsafe partial class Module1
         CopyDataSourceFileInfo((dtsDataSourceFileInfo*)a, other);
         DStringProperty* b;
         DStringProperty* c = (DStringProperty*)((byte*)a + 76);
-        AssignPropertyText(c, (sbyte*)*((INT32*)other + 1));
+        AssignString((DString*)c, (sbyte*)*((INT32*)other + 1));
         RefreshProperty(c);
         b = (DStringProperty*)((byte*)a + 108);
-        AssignPropertyText(b, (sbyte*)*((INT32*)other + 5));
+        AssignString((DString*)b, (sbyte*)*((INT32*)other + 5));
         RefreshProperty(b);
     }
 
@@ -520,7 +520,7 @@ internal unsafe partial class Module1
     {
         long b, c;
         DStringProperty* d = (DStringProperty*)((byte*)a + 76);
-        AssignPropertyText(d, (sbyte*)*(INT32*)stream);
+        AssignString((DString*)d, (sbyte*)*(INT32*)stream);
         RefreshProperty(d);
         CopyDate((dtsFileDate*)((byte*)a + 24), (dtsFileDate*)((byte*)stream + 12));
         CopyDate((dtsFileDate*)((byte*)a + 31), (dtsFileDate*)((byte*)stream + 19));
@@ -586,14 +586,14 @@ internal unsafe partial class Module1
     {
         // Clearing the holder's pointer here means the holder will not delete this stream later.
         // The caller now owns it and must free it.
-        DeleteMemoryStream(a);
+        ReleaseMemoryStream(a);
     }
 
     internal static MemoryStreamHolder* AttachMemoryStream(MemoryStreamHolder* a, DMemoryInputStream* p)
     {
         *((sbyte*)a + 4) = 0;
         *(INT32*)a = 0;
-        DeleteMemoryStream(a);
+        ReleaseMemoryStream(a);
         *(INT32*)a = (INT32)p;
         *((sbyte*)a + 4) = (sbyte)(p == null ? 0 : 1);
         return a;
@@ -611,14 +611,14 @@ internal unsafe partial class Module1
 
     internal static void ResetFileStream(FileStreamHolder* a)
     {
-        DeleteFileStream(a);
+        ReleaseFileStream(a);
     }
 
     internal static FileStreamHolder* AttachFileStream(FileStreamHolder* a, DFileInputStream* p)
     {
         *((sbyte*)a + 4) = 0;
         *(INT32*)a = 0;
-        DeleteFileStream(a);
+        ReleaseFileStream(a);
         *(INT32*)a = (INT32)p;
         *((sbyte*)a + 4) = (sbyte)(p == null ? 0 : 1);
         return a;
@@ -630,7 +630,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void SetBufferOwned(ByteBuffer* a, sbyte* pData, INT32 aCount, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
     {
-        ReleaseBuffer(a);
+        FreeBuffer(a);
         *((INT32*)a + 1) = (INT32)pData;
         *(INT32*)a = aCount;
         *(bool*)((byte*)a + 8) = shouldDelete;
@@ -638,7 +638,7 @@ internal unsafe partial class Module1
 
     internal static void ResetBuffer(ByteBuffer* a)
     {
-        ReleaseBuffer(a);
+        FreeBuffer(a);
     }
 
     /// <summary>
@@ -651,7 +651,7 @@ internal unsafe partial class Module1
         *((sbyte*)a + 8) = 0;
         if (aSize > 0)
         {
-            ReserveBuffer(a, aSize, true);
+            Allocate(a, aSize, true);
         }
 
         return a;
@@ -724,12 +724,12 @@ internal unsafe partial class Module1
 
     internal static void SetPropertyValue(DStringProperty* a, sbyte* s)
     {
-        AssignPropertyText(a, s);
+        AssignString((DString*)a, s);
     }
 
     internal static DStringProperty* SetPropertyValueAndRefresh(DStringProperty* a, sbyte* other)
     {
-        AssignPropertyText(a, other);
+        AssignString((DString*)a, other);
         RefreshProperty(a);
         return a;
     }
@@ -739,11 +739,11 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void FreeErrorInfo(dtsErrorInfo* a)
     {
-        xfree((void*)*((INT32*)a + 2));
-        xfree((void*)*((INT32*)a + 3));
-        xfree((void*)*((INT32*)a + 4));
-        xfree((void*)*((INT32*)a + 5));
-        xfree((void*)*((INT32*)a + 6));
+        ReleaseMemory((void*)*((INT32*)a + 2));
+        ReleaseMemory((void*)*((INT32*)a + 3));
+        ReleaseMemory((void*)*((INT32*)a + 4));
+        ReleaseMemory((void*)*((INT32*)a + 5));
+        ReleaseMemory((void*)*((INT32*)a + 6));
     }
 
     internal static void CopyStreamFileInfo(DInputStreamBase* a, dtsFileInfo* info)

@@ -311,7 +311,7 @@ using System.Runtime.InteropServices;
 			}
 			else
 			{
-				Module1.hxc((dtsInputStream*)((byte*)reader + 4));
+				Module1.cmr((dtsInputStream*)((byte*)reader + 4));
 			}
 			*(long*)((byte*)reader + 146) = 0L;
 		}
@@ -951,7 +951,7 @@ using System.Runtime.InteropServices;
 			uint handle = (uint)(*(int*)tempFile);
 			if (handle != 0U)
 			{
-				Module1.heg(handle);
+				Module1.heg((CWriterToFile*)handle);
 				Module1.ied((acw*)tempFile);
 			}
 			*(int*)((byte*)writer + 440) = (int)memoryPart;
