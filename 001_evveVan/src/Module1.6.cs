@@ -1454,7 +1454,7 @@ internal unsafe partial class Module1
 
     internal static std.mu* WriteDString(std.mu* @out, DString* s)
     {
-        fjz(@out, (sbyte*)(*(int*)((byte*)s + 32)));
+        WriteString((StreamBase*)@out, (sbyte*)(*(int*)((byte*)s + 32)));
         return @out;
     }
 }

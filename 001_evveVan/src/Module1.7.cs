@@ -10,7 +10,7 @@ internal unsafe partial class Module1
 	{
 		// fLen counts wide characters, so shifting left by one gives the byte count; a length of 3
 		// copies 6 bytes.
-		iiw(@out, ws->fStr, (uint)(ws->fLen << 1));
+		WriteWString((StreamBase*)@out, ws->fStr, (uint)(ws->fLen << 1));
 		return @out;
 	}
 

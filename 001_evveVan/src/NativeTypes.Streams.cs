@@ -162,6 +162,9 @@ internal unsafe struct CWriter64_to_Stream
     public int rawBufferSize;
     public long streamPos;
     public byte bReallyUsed;
+    /// <summary>The window's bytes, written to pStream at streamPos by dmh.</summary>
+    public sbyte* buffer;
+    public StreamBase* pStream;
 }
 
 [StructLayout(LayoutKind.Sequential)]
