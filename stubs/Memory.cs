@@ -342,4 +342,18 @@ internal unsafe partial class Module1
 	{
 		abort();
 	}
+
+	/// <summary>
+	/// The vector destructor iterator: runs destructor on each of the count elements of size bytes
+	/// from ptr, last element first.
+	/// </summary>
+	internal static void __ehvec_dtor(void* ptr, uint size, uint count, delegate*<void*, void> destructor)
+	{
+		byte* element = (byte*)ptr + size * count;
+		while (count-- > 0)
+		{
+			element -= size;
+			destructor(element);
+		}
+	}
 }

@@ -338,4 +338,30 @@ internal unsafe partial class Module1
 	{
 		return FindResourceW(hModule, lpName, lpType);
 	}
+
+	/// <summary>
+	/// FindResourceW gives no resource handle, so any hResInfo is invalid: null with error 6.
+	/// </summary>
+	internal static void* LoadResource(HINSTANCE__* hModule, HRSRC__* hResInfo)
+	{
+		lastErrorCode = 6;
+		return null;
+	}
+
+	/// <summary>
+	/// As in Win32, the data pointer is the handle LoadResource returned.
+	/// </summary>
+	internal static void* LockResource(void* hResData)
+	{
+		return hResData;
+	}
+
+	/// <summary>
+	/// As LoadResource: no resource handle is valid here, so 0 with error 6.
+	/// </summary>
+	internal static uint SizeofResource(HINSTANCE__* hModule, HRSRC__* hResInfo)
+	{
+		lastErrorCode = 6;
+		return 0;
+	}
 }
