@@ -865,7 +865,7 @@ internal partial class Module1 {
                 b = b + 1;
             } while (b < *(int*)((nint)a + 4));
         }
-        gjq((pd*)a);
+        StringArrayClear((pd*)a);
         eny((lt*)((nint)a + 20));
         *(int*)((nint)a + 40) = 0;
         *(int*)((nint)a + 44) = 0;
@@ -933,7 +933,7 @@ internal partial class Module1 {
     internal static unsafe sbyte* AllocateMemory(CMemAllocator* a, int size) {
         sbyte* b;
         CMemAllocator* c = (CMemAllocator*)((nint)a + 88);
-        gjd((pg*)c);
+        BlockTableGetOrCreate((pg*)c);
         b = ghn(*(int*)c, size);
         if (b != null) {
             *(int*)((nint)a + 8) = *(int*)((nint)a + 8) + size;

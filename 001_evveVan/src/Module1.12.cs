@@ -323,7 +323,7 @@ internal partial class Module1
 
 	internal unsafe static void StringArrayCleanup(pd* array)
 	{
-		gjq(array);
+		StringArrayClear(array);
 	}
 
 	internal unsafe static int StringArrayCount(pd* array)

@@ -48,7 +48,7 @@ internal partial class Module1
             length = 0;
         }
 
-        fay(self, ws, length);
+        eaj(self, ws, length);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]

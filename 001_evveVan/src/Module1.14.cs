@@ -297,7 +297,7 @@ internal partial class Module1
   internal static unsafe void hby(DUrl* url)
   {
     int position;
-    if ((position = fbh((DString*) url, (sbyte) 35)) <= -1)
+    if ((position = FindChar((DString*) url, (sbyte) 35)) <= -1)
       return;
     fbl((DString*) url, position);
   }

@@ -416,7 +416,7 @@ internal unsafe partial class Module1
             name = fileName;
         // Only names holding both '>' and '|' are cut after the last '|'. For example, "x>y|z"
         // becomes "z".
-        if (FindChar(name, GreaterThanChar) != null && FindChar(name, PipeChar) != null)
+        if (strchr(name, GreaterThanChar) != null && strchr(name, PipeChar) != null)
             name = (sbyte*)strrchr(name, PipeChar) + 1;
 
         // A title is used only if it is not blank and differs, ignoring case, from the full file

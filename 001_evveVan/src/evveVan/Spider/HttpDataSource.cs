@@ -86,7 +86,7 @@ namespace evveVan.Spider {
             }
         }
 
-        public sealed override void Dispose() {
+        public void Dispose() {
             Dispose(true);
             GC.SuppressFinalize(this);
             GC.KeepAlive(this);

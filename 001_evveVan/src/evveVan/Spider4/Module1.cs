@@ -139,7 +139,7 @@ using System.Runtime.InteropServices;
 					// With no name given, the name comes from htj for the id; a null result leaves
 					// the field empty.
 					int remaining = 40;
-					sbyte* typeName = Module1.htj(aTypeId);
+					sbyte* typeName = Module1.bza(aTypeId);
 					sbyte* dest = (sbyte*)((byte*)info + 1558);
 					if (typeName != null)
 					{
@@ -837,7 +837,7 @@ using System.Runtime.InteropServices;
 
 		internal unsafe static void CloseFile(CFile* file)
 		{
-			Module1.dwf((DFile*)((byte*)file + 8));
+			Module1.dwp((DFile*)((byte*)file + 8));
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]

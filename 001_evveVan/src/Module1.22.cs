@@ -1,0 +1,281 @@
+using System.Runtime.InteropServices;
+
+// The crawler's string hash table, site list and object lifetimes (Module1.13): CStringHashTable
+// keeps its nodes in insertion order in the pl at +176 and chains them per bucket; a node (12
+// bytes) holds the next node of its bucket at +0, its own copy of the key at +4 and the value at
+// +8. The bucket heads are an array of (bucket count at +36) node pointers at +44.
+internal partial class Module1
+{
+	/// <summary>
+	/// Makes the table empty with aSize buckets (7919 from gtl). Nodes and buckets of an earlier
+	/// table are freed; a table never built must be zeroed first.
+	/// </summary>
+	internal unsafe static void gtm(CStringHashTable* self, int aSize)
+	{
+		pl* nodes = (pl*)((byte*)self + 176);
+		CStringHashTable.HashNode** buckets = *(CStringHashTable.HashNode***)((byte*)self + 44);
+		if (buckets != null)
+		{
+			gts(self);
+			delete(buckets);
+		}
+		if (*(int*)((byte*)nodes + 48) <= 0)
+		{
+			*(int*)((byte*)nodes + 48) = 1024;
+		}
+		*((byte*)nodes + 120) = 1;
+		*((byte*)nodes + 121) = 1;
+		buckets = (CStringHashTable.HashNode**)@new((uint)aSize * 4u);
+		for (int i = 0; i < aSize; i++)
+		{
+			buckets[i] = null;
+		}
+		*(CStringHashTable.HashNode***)((byte*)self + 44) = buckets;
+		*(int*)((byte*)self + 36) = aSize;
+	}
+
+	/// <summary>
+	/// Removes every entry; the buckets stay allocated.
+	/// </summary>
+	internal unsafe static void gts(CStringHashTable* self)
+	{
+		gzk((pl*)((byte*)self + 176));
+		CStringHashTable.HashNode** buckets = *(CStringHashTable.HashNode***)((byte*)self + 44);
+		if (buckets != null)
+		{
+			for (int i = *(int*)((byte*)self + 36) - 1; i >= 0; i--)
+			{
+				buckets[i] = null;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Sets the value of key s: an existing entry keeps its place, a new one (with its own copy of
+	/// the key) goes after the others.
+	/// </summary>
+	internal unsafe static void glh(CStringHashTable* self, sbyte* s, int value)
+	{
+		CStringHashTable.HashNode** head = *(CStringHashTable.HashNode***)((byte*)self + 44) + StringHashTableBucket(self, s);
+		int length = sstrlen(s);
+		for (byte* node = (byte*)*head; node != null; node = *(byte**)node)
+		{
+			if (strncmp(*(sbyte**)(node + 4), s, (uint)length + 1u) == 0)
+			{
+				*(int*)(node + 8) = value;
+				return;
+			}
+		}
+		sbyte* key = (sbyte*)@new((uint)length + 1u);
+		memmove(key, s, (uint)length + 1u);
+		byte* added = (byte*)@new(12u);
+		*(CStringHashTable.HashNode**)added = *head;
+		*(sbyte**)(added + 4) = key;
+		*(int*)(added + 8) = value;
+		*head = (CStringHashTable.HashNode*)added;
+		HashNodeSegArrayAppend((pl*)((byte*)self + 176), (CStringHashTable.HashNode**)&added);
+	}
+
+	private unsafe static void DeleteHashNode(CStringHashTable.HashNode* node)
+	{
+		if (node != null)
+		{
+			delete(*(void**)((byte*)node + 4));
+			delete(node, 12u);
+		}
+	}
+
+	/// <summary>
+	/// Destroys the cache's members: the url table at +384 (gvv) with its buckets.
+	/// </summary>
+	internal unsafe static void gvu(HttpReader.CWebCache* self)
+	{
+		CStringHashTable* urls = (CStringHashTable*)((byte*)self + 384);
+		gts(urls);
+		hah((pl*)((byte*)urls + 176), 0);
+		delete(*(void**)((byte*)urls + 44));
+		*(int*)((byte*)urls + 44) = 0;
+	}
+
+	/// <summary>
+	/// Empties the connect spec: its strings, timeouts, credentials and proxy.
+	/// </summary>
+	internal unsafe static void gky(HttpReader.CHttpConnectSpec* self)
+	{
+		dvm((DString*)self);
+		HttpTimeoutInfoClear((HttpReader.CHttpTimeoutInfo*)((byte*)self + 36));
+		byte* auth = (byte*)self + 52;
+		dvm((DString*)auth);
+		dvm((DString*)(auth + 36));
+		dvm((DString*)(auth + 72));
+		*(auth + 108) = 0;
+		*(auth + 109) = 0;
+		*(auth + 110) = 0;
+		*(int*)(auth + 112) = 0;
+		*(int*)(auth + 116) = 0;
+		byte* proxy = (byte*)self + 172;
+		*(int*)proxy = 0;
+		*(int*)(proxy + 4) = 0;
+		dvm((DString*)(proxy + 8));
+		*(int*)(proxy + 44) = 0;
+		*((byte*)self + 220) = 0;
+		dvm((DString*)((byte*)self + 224));
+	}
+
+	internal unsafe static void gpc(CHttpFormAuthInfo* self)
+	{
+		*(int*)self = 0;
+		*(int*)((byte*)self + 4) = 0;
+		dvm((DString*)((byte*)self + 8));
+		StringSetClear((DStringSet*)((byte*)self + 44));
+	}
+
+	/// <summary>
+	/// Vector deleting destructor of the site list's items (grp): bit 2 of flags empties the whole
+	/// new[] array (its count precedes it), otherwise one spec; bit 1 frees the memory.
+	/// </summary>
+	internal unsafe static void* god(HttpReader.CHttpCrawlSpec* items, uint flags)
+	{
+		if ((flags & 2u) != 0u)
+		{
+			int* header = (int*)items - 1;
+			for (int i = *header - 1; i >= 0; i--)
+			{
+				gqq((HttpReader.CHttpCrawlSpec*)((byte*)items + i * 744));
+			}
+			if ((flags & 1u) != 0u)
+			{
+				delete(header);
+			}
+			return header;
+		}
+		gqq(items);
+		if ((flags & 1u) != 0u)
+		{
+			delete(items, 744u);
+		}
+		return items;
+	}
+
+	/// <summary>
+	/// Appends a copy of item to the site list (capacity +0, count +4, items +8), growing the
+	/// items as CalcReallocSize does.
+	/// </summary>
+	internal unsafe static void grh(pn* self, HttpReader.CHttpCrawlSpec* item)
+	{
+		int count = *(int*)((byte*)self + 4);
+		if (count >= *(int*)self)
+		{
+			int size = CalcReallocSize(*(int*)self, count + 1);
+			byte* items = AllocateBlock(size, 744, true, false);
+			byte* old = *(byte**)((byte*)self + 8);
+			for (int i = 0; i < count; i++)
+			{
+				HttpCrawlSpecCopy((HttpReader.CHttpCrawlSpec*)(items + i * 744), (HttpReader.CHttpCrawlSpec*)(old + i * 744));
+			}
+			grt(self, size, (HttpReader.CHttpCrawlSpec*)items);
+			grs(self);
+		}
+		HttpCrawlSpecCopy((HttpReader.CHttpCrawlSpec*)(*(int*)((byte*)self + 8) + count * 744), item);
+		*(int*)((byte*)self + 4) = count + 1;
+	}
+
+	/// <summary>
+	/// Releases the owned reader (the holder's flag at +4); every reader comes from
+	/// CreateWinHttpReader, so it is a 1888-byte CHttpReaderWH.
+	/// </summary>
+	internal unsafe static void grq(pq* self)
+	{
+		HttpReader.CHttpReader* reader = *(HttpReader.CHttpReader**)self;
+		if (*((byte*)self + 4) != 0 && reader != null)
+		{
+			*(int*)self = 0;
+			DestroyHttpReader(reader);
+			delete(reader, 1888u);
+		}
+		*(int*)self = 0;
+		*((byte*)self + 4) = 0;
+	}
+
+	/// <summary>
+	/// Hands the spider's reader to its filter (which fetches through it) and gives the reader the
+	/// spider's abort checker.
+	/// </summary>
+	internal unsafe static void gqv(HttpReader.CSpider* self)
+	{
+		HttpReader.CHttpReader* reader = gqu(self);
+		gui((HttpReader.CWebFilter*)((byte*)self + 1592), reader);
+		if (reader != null)
+		{
+			gqo(reader, *(CAbortChecker**)((byte*)self + 2988));
+		}
+	}
+
+	/// <summary>
+	/// Copies the reader's download status out. Nothing in the code runs a download on another
+	/// thread, so the copy needs no lock.
+	/// </summary>
+	internal unsafe static void gqn(HttpReader.DownloadStatusTS* self, HttpReader.DownloadStatus* status)
+	{
+		gqm(status, (HttpReader.DownloadStatus*)self);
+	}
+
+	/// <summary>
+	/// Constructs a CHttpReaderWH in memory: every string, spec and status empty, no handles.
+	/// </summary>
+	internal unsafe static CHttpReaderWH* ibz(CHttpReaderWH* memory)
+	{
+		byte* p = (byte*)memory;
+		for (int i = 0; i < 1888; i++)
+		{
+			p[i] = 0;
+		}
+		return memory;
+	}
+
+	/// <summary>
+	/// Prepares the reader for a new request: the response fields (+84..+320), the WinHttp-side
+	/// response copies and error codes (+1000..+1296) and the numbers of the download status.
+	/// </summary>
+	internal unsafe static void ial(HttpReader.CHttpReader* self)
+	{
+		byte* p = (byte*)self;
+		dvm((DString*)(p + 84));
+		dvm((DString*)(p + 120));
+		dvm((DString*)(p + 156));
+		dvm((DString*)(p + 208));
+		dvm((DString*)(p + 248));
+		*(int*)(p + 320) = 0;
+		gql((HttpReader.DownloadStatus*)(p + 328));
+		dvm((DString*)(p + 1000));
+		dvm((DString*)(p + 1036));
+		dvm((DString*)(p + 1072));
+		dvm((DString*)(p + 1108));
+		dvm((DString*)(p + 1224));
+		*(int*)(p + 1144) = 0;
+		*(int*)(p + 1148) = 0;
+		*(int*)(p + 1184) = 0;
+		*(int*)(p + 1260) = 0;
+		*(int*)(p + 1296) = 0;
+	}
+
+	/// <summary>
+	/// Frees what a reader holds (grq deletes it afterwards).
+	/// </summary>
+	private unsafe static void DestroyHttpReader(HttpReader.CHttpReader* reader)
+	{
+		ial(reader);
+		byte* p = (byte*)reader;
+		dvm((DString*)(p + 328));
+		dvm((DString*)(p + 328 + 64));
+		gky((HttpReader.CHttpConnectSpec*)(p + 664));
+	}
+
+	/// <summary>
+	/// A session is ready once its connect handle (+564) is open.
+	/// </summary>
+	internal unsafe static int ibq(CWinHttpSession* session)
+	{
+		return (*(int*)((byte*)session + 564) != 0) ? 1 : 0;
+	}
+}
