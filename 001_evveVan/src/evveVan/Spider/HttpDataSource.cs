@@ -62,6 +62,20 @@ namespace evveVan.Spider {
             return b;
         }
 
+        // Until the sites of a crawl reach a native CWebDataSource (the crawl job), pDataSource
+        // stays null: no crawl starts, there is nothing to clean up and no page to hand out.
+        protected unsafe void StartCrawl() {
+            if (pDataSource != null) Module1.gra(pDataSource);
+        }
+
+        protected unsafe void CleanupSpider() {
+            pDataSource = (HttpReader.CWebDataSource*) 0;
+        }
+
+        public override Boolean GetNextDoc() {
+            return false;
+        }
+
         protected unsafe static DateTime MakeNetDate(dtsFileDate *fd) {
             try {
                 ushort year = *(ushort *)(fd);
