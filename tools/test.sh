@@ -8,6 +8,6 @@ RUNNER=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
 MONO_CFG_DIR=/opt/mono32/root/etc /opt/mono32/root/usr/bin/mono-sgen "$RUNNER/xunit.console.x86.exe" \
   tests/bin/Debug/net48/evveVanNetApi4.Tests.dll -noshadow -parallel none "$@" | tee /tmp/evvevan-tests.log
 PIPESTATUS0=${PIPESTATUS[0]}
-sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' /tmp/evvevan-tests.log | tail -1 |
-  { read t e f s; [ -n "$t" ] && echo "$((t-f-s)) passed, $((f+e)) failed, $s skipped"; true; }
+sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' /tmp/evvevan-tests.log |
+  awk 'END { if (NF == 4) print $1-$3-$4 " passed, " $2+$3 " failed, " $4 " skipped" }'
 exit $PIPESTATUS0
