@@ -276,33 +276,43 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// DFileConvertJob constructor (3404 bytes, zeroed first). The job part: marker (+4), error
-	/// record (+8, as large as a NetJobBase's), output record (+420) and idle state through
-	/// ResetOutputBase. The string properties keep the engine record's pointers current: the
-	/// output file (+368) and the seven output strings (+144 to +336, in the order of their
-	/// fields +28 to +52 of the output record), and the input file (+564). The engine record at
-	/// +724 gets its size, the error record and the output record.
+	/// DFileConvertJob constructor (3404 bytes): the output job part (ConstructOutputJob) with the
+	/// dtsFileConvertJob2 as its engine record at +724, and the input file property (+564) bound
+	/// to that record's input file pointer.
 	/// </summary>
 	internal static unsafe CInternalApiConvertJob* ConstructConvertJob(CInternalApiConvertJob* a)
 	{
-		byte* p = (byte*)a;
-		for (int i = 0; i < 3404; i++)
+		byte* p = ConstructOutputJob((byte*)a, 3404, sizeof(dtsFileConvertJob2));
+		SetStringPropertyPointer((DStringProperty*)(p + 564), (sbyte**)(p + 724 + 8));
+		return a;
+	}
+
+	/// <summary>
+	/// The part the output jobs (convert, search report) share: size bytes zeroed, the job marker
+	/// (+4), the error record (+8, as large as a NetJobBase's), the output record (+420) and idle
+	/// state through ResetOutputBase, the seven output strings (+144 to +336, in the order of
+	/// their fields +28 to +52 of the output record) and the output file (+368) bound to the
+	/// output record's pointers, and the engine record at +724 with its size, the error record and
+	/// the output record.
+	/// </summary>
+	internal static unsafe byte* ConstructOutputJob(byte* p, int size, int recordSize)
+	{
+		for (int i = 0; i < size; i++)
 		{
 			p[i] = 0;
 		}
 		*(int*)(p + 4) = 1126240820;
 		ConstructErrorInfo((dtsErrorInfo*)(p + 8), 100, 8192);
-		ResetOutputBase((DOutputBase*)a);
+		ResetOutputBase((DOutputBase*)p);
 		for (int i = 0; i < 7; i++)
 		{
 			SetStringPropertyPointer((DStringProperty*)(p + 144 + i * 32), (sbyte**)(p + 420 + 28 + i * 4));
 		}
 		SetStringPropertyPointer((DStringProperty*)(p + 368), (sbyte**)(p + 420 + 4));
-		*(int*)(p + 724) = sizeof(dtsFileConvertJob2);
+		*(int*)(p + 724) = recordSize;
 		*(int*)(p + 728) = (int)(p + 8);
 		*(int*)(p + 764) = (int)(p + 420);
-		SetStringPropertyPointer((DStringProperty*)(p + 564), (sbyte**)(p + 724 + 8));
-		return a;
+		return p;
 	}
 
 	/// <summary>

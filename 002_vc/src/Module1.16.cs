@@ -5,30 +5,12 @@ using System.Threading;
 internal partial class Module1
 {
 	/// <summary>
-	/// DSearchReportJob constructor (884 bytes, zeroed first), as ConstructConvertJob builds its
-	/// job part: marker (+4), error record (+8), idle output base (+420) through ResetOutputBase,
-	/// the output strings (+144 to +336) and the output file (+368) bound to the output record's
-	/// pointers. The dtsSearchReportJob at +724 gets its size, the error record and the output
-	/// record; the item bit vector at +876 starts empty.
+	/// DSearchReportJob constructor (884 bytes): the output job part (ConstructOutputJob) with the
+	/// dtsSearchReportJob as its engine record at +724; the item bit vector at +876 starts empty.
 	/// </summary>
 	internal static unsafe DSearchReportJob* ConstructSearchReportJob(DSearchReportJob* a)
 	{
-		byte* p = (byte*)a;
-		for (int i = 0; i < 884; i++)
-		{
-			p[i] = 0;
-		}
-		*(int*)(p + 4) = 1126240820;
-		ConstructErrorInfo((dtsErrorInfo*)(p + 8), 100, 8192);
-		ResetOutputBase((DOutputBase*)a);
-		for (int i = 0; i < 7; i++)
-		{
-			SetStringPropertyPointer((DStringProperty*)(p + 144 + i * 32), (sbyte**)(p + 420 + 28 + i * 4));
-		}
-		SetStringPropertyPointer((DStringProperty*)(p + 368), (sbyte**)(p + 420 + 4));
-		*(int*)(p + 724) = sizeof(dtsSearchReportJob);
-		*(int*)(p + 728) = (int)(p + 8);
-		*(int*)(p + 764) = (int)(p + 420);
+		ConstructOutputJob((byte*)a, 884, sizeof(dtsSearchReportJob));
 		return a;
 	}
 
