@@ -24,4 +24,24 @@ internal class ApiInitializer
     {
         return bOK;
     }
+
+    /// <summary>
+    /// The module's start: runs when the library loads, which builds the instance.
+    /// </summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Start()
+    {
+        Loaded();
+    }
+}
+
+namespace System.Runtime.CompilerServices
+{
+    /// <summary>
+    /// net48 lacks this attribute; the compiler recognises it by name.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
 }

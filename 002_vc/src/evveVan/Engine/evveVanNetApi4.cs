@@ -271,6 +271,19 @@ namespace evveVan.Engine
     private int m_minorVersion;
     private int m_build;
 
+    /// <summary>
+    /// Reads the engine's version once, as dtssVersionEx reports it.
+    /// </summary>
+    public unsafe Server()
+    {
+      ApiObjectCounter.OnCreate(ApiObjectCounter.ApiObjectType.otServer);
+      dtsVersionInfo info = default(dtsVersionInfo);
+      Module1.dtssVersionEx(&info);
+      this.m_majorVersion = info.majorVersion;
+      this.m_minorVersion = info.minorVersion;
+      this.m_build = info.build;
+    }
+
     private void ReleaseServer()
     {
       ApiObjectCounter.OnDelete(ApiObjectCounter.ApiObjectType.otServer);
@@ -419,6 +432,29 @@ namespace evveVan.Engine
   {
     protected unsafe DSearchResults* m_results;
     protected SearchResultsItem m_currentItem;
+
+    public SearchResults()
+    {
+      ApiObjectCounter.OnCreate(ApiObjectCounter.ApiObjectType.otSearchResults);
+      this.Empty();
+    }
+
+    /// <summary>
+    /// Adds the document docId of the index at indexPath, with its hit offsets, to the list.
+    /// Returns false when the engine added nothing.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool AddItem(string indexPath, int docId, int[] hits)
+    {
+      byte[] path = System.Text.Encoding.UTF8.GetBytes((indexPath ?? string.Empty) + "\0");
+      int[] hitList = hits ?? new int[0];
+      int added;
+      fixed (byte* pathPtr = path)
+      fixed (int* hitPtr = hitList)
+        added = Module1.AddSearchResultsItem((dtsSearchResults*) this.m_results, (sbyte*) pathPtr, docId, hitList.Length, hitPtr);
+      GC.KeepAlive((object) this);
+      return added > 0;
+    }
 
     private void ReleaseResults()
     {
@@ -802,6 +838,18 @@ namespace evveVan.Engine
     protected int m_hitCount;
     protected int m_openIndexCount;
     protected unsafe dtsIndexCache* pCache;
+
+    /// <summary>
+    /// A cache that keeps at most maxCount indexes open.
+    /// </summary>
+    public unsafe IndexCache(int maxCount)
+    {
+      ApiObjectCounter.OnCreate(ApiObjectCounter.ApiObjectType.otIndexCache);
+      this.m_maxCount = maxCount;
+      dtsIndexCache* allocated = (dtsIndexCache*) Module1.@new(8U);
+      this.pCache = allocated != (dtsIndexCache*) null ? Module1.InitIndexCache(allocated, maxCount, 0) : (dtsIndexCache*) 0;
+      this.updateOptions();
+    }
 
     private void ReleaseCache()
     {

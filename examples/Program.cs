@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using evveVan.Engine;
+
+namespace evveVanExample
+{
+    /// <summary>
+    /// The library's jobs on the command line's input: files make a result list (whole numbers
+    /// among the arguments are the hit offsets given to each file's item).
+    /// </summary>
+    static partial class Program
+    {
+        static void Main(string[] args)
+        {
+            using (Server server = new Server())
+                Console.WriteLine("Engine version {0}.{1} build {2}", server.MajorVersion, server.MinorVersion, server.Build);
+            List<string> files = new List<string>();
+            List<int> hits = new List<int>();
+            foreach (string arg in args)
+            {
+                int hit;
+                if (int.TryParse(arg, out hit))
+                    hits.Add(hit);
+                else
+                    files.Add(arg);
+            }
+            using (SearchResults results = new SearchResults())
+            {
+                foreach (string file in files)
+                    results.AddItem(file, 0, hits.ToArray());
+                for (int i = 0; results.GetNthDoc(i); i++)
+                {
+                    SearchResultsItem item = results.CurrentItem;
+                    Console.WriteLine("{0}: \"{1}\", {2} bytes, hits {3}", results.DocName, item.Title, item.Size, string.Join(" ", results.DocHits));
+                }
+            }
+        }
+    }
+}
