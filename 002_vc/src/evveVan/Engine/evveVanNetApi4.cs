@@ -343,6 +343,27 @@ namespace evveVan.Engine
     {
     }
 
+    /// <summary>
+    /// Takes the messages of a native error record (count +36; codes +8, texts +12, first
+    /// arguments +16, second arguments +20), replacing what the tables held. Null gives none.
+    /// </summary>
+    internal unsafe void Load(dtsErrorInfo* info)
+    {
+      int count = info != (dtsErrorInfo*) null ? *(int*) ((IntPtr) info + 36) : 0;
+      this.MessageTable = new StringCollection();
+      this.Arg1Table = new StringCollection();
+      this.Arg2Table = new StringCollection();
+      this.MessageCodeTable = new int[count];
+      for (int i = 0; i < count; ++i)
+      {
+        this.MessageCodeTable[i] = (*(int**) ((IntPtr) info + 8))[i];
+        this.MessageTable.Add(Converters.MakeNetString((*(sbyte***) ((IntPtr) info + 12))[i]));
+        this.Arg1Table.Add(Converters.MakeNetString((*(sbyte***) ((IntPtr) info + 16))[i]));
+        this.Arg2Table.Add(Converters.MakeNetString((*(sbyte***) ((IntPtr) info + 20))[i]));
+      }
+      this.m_count = count;
+    }
+
     public int Count
     {
       get
