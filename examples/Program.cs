@@ -33,6 +33,15 @@ namespace evveVanExample
                     SearchResultsItem item = results.CurrentItem;
                     Console.WriteLine("{0}: \"{1}\", {2} bytes, hits {3}", results.DocName, item.Title, item.Size, string.Join(" ", results.DocHits));
                 }
+                using (SearchReportJob report = results.NewSearchReportJob())
+                {
+                    report.OutputToString = true;
+                    report.SetContextWords(2, false);
+                    if (report.Execute())
+                        Console.Write(report.OutputString);
+                    else
+                        Console.WriteLine("Report failed: {0}", report.Errors.Message(0));
+                }
             }
         }
     }

@@ -72,8 +72,8 @@ internal unsafe struct dtsSearchResultsItem
 /// Report settings given to dtsSR_MakeReport; copied as 152 bytes by default. DSearchReportJob
 /// holds it at +724 (its output pointer at +764, flags at +768, count at +772, ints at +800 and
 /// +804, its item bit vector right after it at +876). Flag 4 reports every item; without it, the
-/// items whose bit is set in selectedBits (32 per int) are reported. contextWords words are shown
-/// on each side of each hit.
+/// items whose bit is set in that bit vector (32 per int) are reported. contextWords words are
+/// shown on each side of each hit.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 152)]
 internal unsafe struct dtsSearchReportJob
@@ -82,8 +82,6 @@ internal unsafe struct dtsSearchReportJob
     [FieldOffset(40)] public dtsOutputInfo* output;
     [FieldOffset(44)] public int flags;
     [FieldOffset(48)] public int contextWords;
-    [FieldOffset(84)] public int* selectedBits;
-    [FieldOffset(88)] public int selectedBitCount;
 }
 
 /// <summary>

@@ -18,6 +18,10 @@ namespace evveVan.Engine
     private int m_outputStringMaxSize;
     private string m_outputString;
     private unsafe DSearchReportJob* m_reportJob;
+    /// <summary>
+    /// The report settings, in the order they were made, applied to each new native job.
+    /// </summary>
+    private readonly System.Collections.Generic.List<Action<IntPtr>> m_reportSettings = new System.Collections.Generic.List<Action<IntPtr>>();
 
     /// <summary>
     /// NetJobBase only stores the name and never reads it, so none is given.
@@ -34,6 +38,47 @@ namespace evveVan.Engine
     public void SetResults(SearchResults results)
     {
       this.m_results = results;
+    }
+
+    /// <summary>
+    /// Shows words words on each side of each hit; exact asks for exactly that many.
+    /// </summary>
+    public unsafe void SetContextWords(int words, [MarshalAs(UnmanagedType.U1)] bool exact)
+    {
+      this.m_reportSettings.Add(job => Module1.SetSearchReportCount((DSearchReportJob*) job, words, exact ? 1 : 0));
+    }
+
+    /// <summary>
+    /// Sets the report's first-N count to n (a count mode: it replaces SetContextWords and
+    /// SetModeFlag).
+    /// </summary>
+    public unsafe void SetFirstN(int n)
+    {
+      this.m_reportSettings.Add(job => Module1.SetSearchReportFirstN((DSearchReportJob*) job, n));
+    }
+
+    /// <summary>
+    /// Sets the report's mode flag (a count mode: it replaces SetContextWords and SetFirstN).
+    /// </summary>
+    public unsafe void SetModeFlag()
+    {
+      this.m_reportSettings.Add(job => Module1.SetSearchReportModeFlag((DSearchReportJob*) job));
+    }
+
+    /// <summary>
+    /// Reports every item of the results (the default).
+    /// </summary>
+    public unsafe void SelectAll()
+    {
+      this.m_reportSettings.Add(job => Module1.EnableSearchReportFlag((DSearchReportJob*) job));
+    }
+
+    /// <summary>
+    /// Reports the items first to last (counted from 0) and those of earlier ranges, not all.
+    /// </summary>
+    public unsafe void SelectItems(int first, int last)
+    {
+      this.m_reportSettings.Add(job => Module1.MarkSearchReportRange((DSearchReportJob*) job, first, last));
     }
 
     public OutputFormats OutputFormat
@@ -100,7 +145,7 @@ namespace evveVan.Engine
     }
 
     /// <summary>
-    /// Reports every item of the results. A non-blank OutputFile takes precedence over
+    /// Reports the items and with the settings chosen (every item by default). A non-blank OutputFile takes precedence over
     /// OutputToString (UpdateOutputLimits). Returns false when no results are set, when they hold
     /// no native list, or when the job's error info records an error.
     /// </summary>
@@ -131,11 +176,14 @@ namespace evveVan.Engine
       if (this.m_outputToString)
         Module1.SetOutputMaxLength((DOutputBase*) job, this.m_outputStringMaxSize);
       Module1.EnableSearchReportFlag(job);
+      foreach (Action<IntPtr> setting in this.m_reportSettings)
+        setting((IntPtr) job);
       Module1.InitSearchReportOutput(job);
       Module1.cdf((DJobBase*) job);
       Module1.MakeSearchReport((dtsSearchResults*) results, &job->report);
       int failed = Module1.GetErrorInfoCode(Module1.GetJobErrorInfo((DJobBase*) job)) > 0 ? 1 : 0;
       Module1.MarkJobCompleted((DJobBase*) job, failed);
+      this.Errors.Load(Module1.GetJobErrorInfo((DJobBase*) job));
       if (this.m_outputToString)
         this.m_outputString = Module1.MakeManagedString((DString*) ((IntPtr) job + 400));
       GC.KeepAlive((object) this);

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace evveVan.Engine
@@ -40,6 +41,30 @@ namespace evveVan.Engine
 
   public abstract partial class NetJobBase
   {
+    /// <summary>
+    /// Starts Execute in a thread of its own. False when a run is already going on.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public bool ExecuteInThread()
+    {
+      if (!this.SetExecuting(true))
+        return false;
+      this.bDone = false;
+      this.executingDelegate = new NetJobBase.ExecuteDelegate(this.Execute);
+      this.asrExecutingResult = this.executingDelegate.BeginInvoke((AsyncCallback) null, (object) null);
+      return true;
+    }
+
+    /// <summary>
+    /// True when the run started by ExecuteInThread has ended, waiting up to waitMilliseconds for
+    /// it (Timeout.Infinite waits until it ends).
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public bool IsThreadDone(int waitMilliseconds)
+    {
+      return this.IsThreadDoneWaitImp(waitMilliseconds);
+    }
+
     /// <summary>
     /// Waits for a job running in its thread to end, then destroys the native job (its error
     /// record and strings) and forgets it.
