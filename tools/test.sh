@@ -4,6 +4,7 @@ set -e
 cd "$(dirname "$0")/.."
 bash .ci/install-mono32.sh
 dotnet build tests/evveVanNetApi4.Tests.csproj -nologo -v q -clp:ErrorsOnly
+dotnet build examples/evveVanExample.csproj -nologo -v q -clp:ErrorsOnly
 RUNNER=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
 MONO_CFG_DIR=/opt/mono32/root/etc /opt/mono32/root/usr/bin/mono-sgen "$RUNNER/xunit.console.x86.exe" \
   tests/bin/Debug/net48/evveVanNetApi4.Tests.dll -noshadow -parallel none "$@" | tee /tmp/evvevan-tests.log
