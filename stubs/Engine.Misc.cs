@@ -2,8 +2,8 @@
 // cache, options and job options, search filters, word lists, and the jobs that need an index
 // (indexing, searching, merging, verifying, listing, path conversion, hit maps, index info). The
 // engine itself is not rebuilt. It keeps what it is handed; it has no index, so an index cache
-// holds no open index and a word list stays empty; a job it cannot do fails with a message in
-// the job's error info.
+// holds only the index paths conversions name (dtssConvertFile2) and a word list stays empty; a
+// job it cannot do fails with a message in the job's error info.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -210,6 +210,51 @@ internal unsafe partial class Module1
 		internal readonly List<string> OpenIndexes = new List<string>();
 		internal int InUseCount;
 		internal int HitCount;
+	}
+
+	/// <summary>
+	/// Opens index path in the cache of handle for a job: a hit when it is open already, else it is
+	/// added, closing the one opened first when MaxCount are open; the cache then counts one more
+	/// index in use. Null (nothing done) for an unknown handle or a blank path.
+	/// </summary>
+	private static EngineIndexCache EngineOpenCachedIndex(int handle, string path)
+	{
+		EngineIndexCache cache = EngineGetHandle<EngineIndexCache>(handle);
+		if (cache == null || string.IsNullOrWhiteSpace(path))
+		{
+			return null;
+		}
+		lock (cache)
+		{
+			if (cache.OpenIndexes.Contains(path))
+			{
+				cache.HitCount++;
+			}
+			else
+			{
+				if (cache.OpenIndexes.Count >= cache.MaxCount && cache.OpenIndexes.Count > 0)
+				{
+					cache.OpenIndexes.RemoveAt(0);
+				}
+				cache.OpenIndexes.Add(path);
+			}
+			cache.InUseCount++;
+		}
+		return cache;
+	}
+
+	/// <summary>
+	/// Ends a job's use of the index EngineOpenCachedIndex opened in cache (null: nothing).
+	/// </summary>
+	private static void EngineReleaseCachedIndex(EngineIndexCache cache)
+	{
+		if (cache != null)
+		{
+			lock (cache)
+			{
+				cache.InUseCount--;
+			}
+		}
 	}
 
 	/// <summary>

@@ -277,13 +277,14 @@ internal partial class Module1
 
 	/// <summary>
 	/// DFileConvertJob constructor (3404 bytes): the output job part (ConstructOutputJob) with the
-	/// dtsFileConvertJob2 as its engine record at +724, and the input file property (+564) bound
-	/// to that record's input file pointer.
+	/// dtsFileConvertJob2 as its engine record at +724, and the input file (+564) and index
+	/// retrieved from (+628) properties bound to that record's input file and index path pointers.
 	/// </summary>
 	internal static unsafe CInternalApiConvertJob* ConstructConvertJob(CInternalApiConvertJob* a)
 	{
 		byte* p = ConstructOutputJob((byte*)a, 3404, sizeof(dtsFileConvertJob2));
 		SetStringPropertyPointer((DStringProperty*)(p + 564), (sbyte**)(p + 724 + 8));
+		SetStringPropertyPointer((DStringProperty*)(p + 628), (sbyte**)(p + 724 + 80));
 		return a;
 	}
 

@@ -26,7 +26,7 @@ internal unsafe struct DOutputBase
 /// <summary>
 /// A DOutputBase; DStringProperty +564 (input file), +596 (alphabet), +628 (index retrieved from);
 /// dtsFileConvertJob2 +724 (flags +760, input type +768, doc id +772, detected type +780,
-/// extraction options pointer +792, cache handle +800); DExtractionOptions +844; hit lists +3208
+/// extraction options pointer +792, cache handle +800, index path +804); DExtractionOptions +844; hit lists +3208
 /// and +3228. FileConverter allocates it as 3404 bytes.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 3404)]

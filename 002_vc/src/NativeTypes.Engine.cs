@@ -124,9 +124,10 @@ internal unsafe struct dtsExtractionOptions
 /// <summary>
 /// Convert job given to dtssConvertFile2. DFileConvertJob holds it at +724, so its flags are at
 /// +760, output pointer at +764, input type at +768, doc id at +772, detected type at +780,
-/// extraction options pointer at +792 and cache handle at +800; it ends before the extraction
-/// options at +844. The input is inputFile, else inputText (inputTextLength bytes), else
-/// inputStream. hits are word positions counting from 0.
+/// extraction options pointer at +792, cache handle at +800 and index path at +804 (the index
+/// retrieved from property +628 is bound to it); it ends before the extraction options at +844.
+/// The input is inputFile, else inputText (inputTextLength bytes), else inputStream. hits are word
+/// positions counting from 0.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 120)]
 internal unsafe struct dtsFileConvertJob2
@@ -141,6 +142,8 @@ internal unsafe struct dtsFileConvertJob2
     [FieldOffset(40)] public dtsOutputInfo* output;
     [FieldOffset(44)] public int typeId;
     [FieldOffset(56)] public int detectedTypeId;
+    [FieldOffset(76)] public int cacheHandle;
+    [FieldOffset(80)] public sbyte* indexRetrievedFrom;
 }
 
 /// <summary>
