@@ -33,6 +33,15 @@ namespace evveVanExample
                     SearchResultsItem item = results.CurrentItem;
                     Console.WriteLine("{0}: \"{1}\", {2} bytes, hits {3}", results.DocName, item.Title, item.Size, string.Join(" ", results.DocHits));
                 }
+                if (results.Count > 0)
+                    using (FileConverter converter = new FileConverter())
+                    {
+                        converter.SetInputItem(results, 0);
+                        converter.OutputToString = true;
+                        converter.BeforeHit = "[";
+                        converter.AfterHit = "]";
+                        Console.WriteLine(converter.Execute() ? converter.OutputString : "Conversion failed: " + converter.Errors.Message(0));
+                    }
             }
         }
     }
