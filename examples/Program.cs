@@ -42,6 +42,15 @@ namespace evveVanExample
                     else
                         Console.WriteLine("Report failed: {0}", report.Errors.Message(0));
                 }
+                if (results.Count > 0)
+                    using (FileConverter converter = new FileConverter())
+                    {
+                        converter.SetInputItem(results, 0);
+                        converter.OutputToString = true;
+                        converter.BeforeHit = "[";
+                        converter.AfterHit = "]";
+                        Console.WriteLine(converter.Execute() ? converter.OutputString : "Conversion failed: " + converter.Errors.Message(0));
+                    }
             }
         }
     }
