@@ -90,7 +90,14 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void gvu(HttpReader.CWebCache* self)
 	{
-		CStringHashTable* urls = (CStringHashTable*)((byte*)self + 384);
+		DestroyStringHashTable((CStringHashTable*)((byte*)self + 384));
+	}
+
+	/// <summary>
+	/// Frees the table's nodes and buckets.
+	/// </summary>
+	internal unsafe static void DestroyStringHashTable(CStringHashTable* urls)
+	{
 		gts(urls);
 		hah((pl*)((byte*)urls + 176), 0);
 		delete(*(void**)((byte*)urls + 44));
@@ -212,16 +219,19 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Copies the reader's download status out. Nothing in the code runs a download on another
-	/// thread, so the copy needs no lock.
+	/// Copies the reader's download status out, under its critical section (+112), since the
+	/// crawl thread updates it.
 	/// </summary>
 	internal unsafe static void gqn(HttpReader.DownloadStatusTS* self, HttpReader.DownloadStatus* status)
 	{
+		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((byte*)self + 112));
 		gqm(status, (HttpReader.DownloadStatus*)self);
+		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((byte*)self + 112));
 	}
 
 	/// <summary>
-	/// Constructs a CHttpReaderWH in memory: every string, spec and status empty, no handles.
+	/// Constructs a CHttpReaderWH in memory: every string, spec and status empty, no handles; the
+	/// download status's critical section (+440) ready.
 	/// </summary>
 	internal unsafe static CHttpReaderWH* ibz(CHttpReaderWH* memory)
 	{
@@ -230,12 +240,14 @@ internal partial class Module1
 		{
 			p[i] = 0;
 		}
+		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)(p + 440));
 		return memory;
 	}
 
 	/// <summary>
 	/// Prepares the reader for a new request: the response fields (+84..+320), the WinHttp-side
-	/// response copies and error codes (+1000..+1296) and the numbers of the download status.
+	/// response copies and error codes (+1000..+1296) and the item's numbers of the download
+	/// status (its total, +48, runs on over the crawl).
 	/// </summary>
 	internal unsafe static void ial(HttpReader.CHttpReader* self)
 	{
@@ -246,7 +258,12 @@ internal partial class Module1
 		dvm((DString*)(p + 208));
 		dvm((DString*)(p + 248));
 		*(int*)(p + 320) = 0;
-		gql((HttpReader.DownloadStatus*)(p + 328));
+		EnterCriticalSection((_RTL_CRITICAL_SECTION*)(p + 440));
+		*(int*)(p + 328 + 36) = 0;
+		*(int*)(p + 328 + 40) = 0;
+		*(int*)(p + 328 + 100) = 0;
+		*(int*)(p + 328 + 108) = 0;
+		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(p + 440));
 		dvm((DString*)(p + 1000));
 		dvm((DString*)(p + 1036));
 		dvm((DString*)(p + 1072));
@@ -269,6 +286,12 @@ internal partial class Module1
 		dvm((DString*)(p + 328));
 		dvm((DString*)(p + 328 + 64));
 		gky((HttpReader.CHttpConnectSpec*)(p + 664));
+		CloseSessionHandles((CWinHttpSession*)(p + 1316));
+		if (*(uint*)(p + 1316) != 0u)
+		{
+			WinHttpCloseHandle(*(uint*)(p + 1316));
+		}
+		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)(p + 440));
 	}
 
 	/// <summary>

@@ -179,7 +179,7 @@ internal partial class Module1
 	private unsafe static sbyte* UrlFilterRejects(CFilenameFilter* filter, sbyte* url, DFilename* name)
 	{
 		sbyte* full = fqz(filter, url, name);
-		sbyte* tail = strrchr(full, '/');
+		sbyte* tail = strrchr(full, '\\');
 		tail = (tail != null) ? tail + 1 : full;
 		if (StringSetDataLength((DStringSet*)filter) > 0 && fqt(full, tail, (DStringSet*)filter) == 0)
 		{
@@ -193,33 +193,27 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Starts a crawl: what an earlier crawl left is dropped (the cache's url table, the spider's
-	/// url count, both delivery cursors), the spider takes the first site's filters and connect
-	/// spec, and the crawling flag (+6720) is set. The site's string sets are taken in the order
-	/// WebSite declares them: include +296, exclude +396, server +496. Fetching the pages is the
-	/// driver's work; the code holds no driver.
+	/// Starts a crawl: what an earlier crawl left is dropped (its thread, the cache's url table,
+	/// the spider's url count, both delivery cursors, the download status, the abort flag), the
+	/// crawling flag (+6720) is set and the crawl thread started (Module1.30), which takes each
+	/// site's string sets in the order WebSite declares them: include +296, exclude +396, server
+	/// +496.
 	/// </summary>
 	internal unsafe static void gxt(HttpReader.CWebDataSource* self)
 	{
 		byte* source = (byte*)self;
 		HttpReader.CSpider* spider = (HttpReader.CSpider*)(source + 2528);
+		JoinCrawlThread(self);
 		gts((CStringHashTable*)(source + 504 + 384));
 		*(int*)((byte*)spider + 704) = 0;
 		gym(self);
 		*(int*)(source + 6736) = -1;
-		pn* sites = (pn*)(source + 5952);
-		if (gri(sites) > 0)
+		if (gqu(spider) != null)
 		{
-			HttpReader.CHttpCrawlSpec* spec = grj(sites, 0);
-			HttpReader.CWebFilter* filter = (HttpReader.CWebFilter*)((byte*)spider + 1592);
-			gug(filter, (DStringSet*)((byte*)spec + 296));
-			guh(filter, (DStringSet*)((byte*)spec + 396));
-			guj(filter, (DStringSet*)((byte*)spec + 496));
-			if (gqu(spider) != null)
-			{
-				gwv(spider, (HttpReader.CHttpConnectSpec*)spec);
-			}
+			gql((HttpReader.DownloadStatus*)((byte*)gqu(spider) + 328));
 		}
+		*(int*)(*(byte**)((byte*)spider + 2988) + 16) = 0;
 		*(source + 6720) = 1;
+		StartCrawlThread(self);
 	}
 }

@@ -163,12 +163,15 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// -1, no next document: no data source in the library hands out documents (the web source's
-	/// crawl-to-document step is absent in the port).
+	/// The web data source's next-document step (WebSourceNextDoc): 0 when pData now holds the
+	/// next page downloaded; -1 when the crawl has ended and every page was handed out, or when
+	/// pData is not a web (extended) data source.
 	/// </summary>
 	private static unsafe int NextDocDataSourceCallback(void* pData)
 	{
-		return -1;
+		DDataSourceBase2* source = AsExtendedDataSource(pData);
+		int errorCode;
+		return (source != null && WebSourceNextDoc((HttpReader.CWebDataSource*)source, &errorCode) >= 0) ? 0 : -1;
 	}
 
 	/// <summary>

@@ -62,18 +62,112 @@ namespace evveVan.Spider {
             return b;
         }
 
-        // Until the sites of a crawl reach a native CWebDataSource (the crawl job), pDataSource
-        // stays null: no crawl starts, there is nothing to clean up and no page to hand out.
+        /// <summary>
+        /// Adds a copy of the site's settings to the sites the next crawl (Rewind) visits.
+        /// </summary>
+        public unsafe void AddSite(WebSite site) {
+            byte* spec = (byte*) NativeHeap.New(744u);
+            for (int i = 0; i < 744; i++) spec[i] = 0;
+            SetSpecString(spec, site.Url);
+            for (int i = 0; i < 4; i++) *(int*)(spec + 36 + 4 * i) = site.PageTimeoutSeconds * 1000;
+            AuthenticationInfo auth = site.Authentication ?? new AuthenticationInfo();
+            SetSpecString(spec + 52, auth.User);
+            SetSpecString(spec + 52 + 36, auth.Password);
+            SetSpecString(spec + 52 + 72, auth.Domain);
+            spec[52 + 108] = (byte)(auth.HaveData ? 1 : 0);
+            spec[52 + 109] = (byte)(auth.AllowBasicAuthentication ? 1 : 0);
+            spec[52 + 110] = (byte)(auth.AllowIntranetAutologon ? 1 : 0);
+            // The proxy's access type (+172) as WinHttpOpen takes it: 3 for a named proxy.
+            if (site.Proxy != null && site.Proxy.HaveData) {
+                *(int*)(spec + 172) = 3;
+                SetSpecString(spec + 172 + 8, site.Proxy.Server);
+            }
+            SetSpecString(spec + 224, site.UserAgent);
+            *(int*)(spec + 260) = site.CrawlDepth;
+            *(int*)(spec + 264) = site.MaxItemsToIndex;
+            *(long*)(spec + 272) = site.MaxSizeToIndex;
+            *(long*)(spec + 280) = site.SiteTimeoutSeconds;
+            *(int*)(spec + 288) = site.WaitBetweenPagesMillis;
+            *(int*)(spec + 292) = site.IgnoreRobotsTxt ? 1 : 0;
+            SetSpecSet(spec + 296, site.IncludeFilters, " ,;\t\r\n");
+            SetSpecSet(spec + 396, site.ExcludeFilters, " ,;\t\r\n");
+            SetSpecSet(spec + 496, site.ServerFilters, " ,;\t\r\n");
+            FormAuthenticationInfo form = site.FormAuthentication ?? new FormAuthenticationInfo();
+            *(int*)(spec + 596) = form.HaveData ? 1 : 0;
+            *(int*)(spec + 600) = form.AuthenticateViaPost ? 1 : 0;
+            SetSpecString(spec + 604, form.FormAuthenticationUrl);
+            SetSpecSet(spec + 640, form.FormAuthenticationData, "&");
+            Module1.grh((pn*) crawlList, (HttpReader.CHttpCrawlSpec*) spec);
+            Module1.god((HttpReader.CHttpCrawlSpec*) spec, 1u);
+        }
+
+        private static unsafe void SetSpecString(byte* s, string value) {
+            fixed (char* w = value ?? "") Module1.fay((DString*) s, w);
+        }
+
+        private static unsafe void SetSpecSet(byte* set, string value, string separators) {
+            IntPtr text = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(value ?? "");
+            IntPtr seps = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(separators);
+            Module1.esy((DStringSet*) set, (sbyte*) text, (sbyte*) seps, (sbyte) '"', 0);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(text);
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(seps);
+        }
+
+        // Each crawl runs on a new native CWebDataSource built from the sites added, CacheFolder
+        // and LinkTraceFilename; the one of an earlier crawl is freed first.
         protected unsafe void StartCrawl() {
-            if (pDataSource != null) Module1.gra(pDataSource);
+            CleanupSpider();
+            pDataSource = Module1.CreateWebDataSource(crawlList, CacheFolder, LinkTraceFilename);
+            Module1.gra(pDataSource);
         }
 
         protected unsafe void CleanupSpider() {
+            if (pDataSource != null) Module1.DestroyWebDataSource(pDataSource);
             pDataSource = (HttpReader.CWebDataSource*) 0;
         }
 
-        public override Boolean GetNextDoc() {
-            return false;
+        /// <summary>
+        /// Hands out the next page the crawl downloaded, waiting while the crawl runs; false once
+        /// it has ended and every page was handed out.
+        /// </summary>
+        public override unsafe Boolean GetNextDoc() {
+            if (pDataSource == null) return false;
+            int errorCode;
+            int index = Module1.WebSourceNextDoc(pDataSource, &errorCode);
+            if (index < 0) return false;
+            byte* info = (byte*)pDataSource + 8;
+            DocName = new string(*(sbyte**)(info + 76 + 32));
+            DocDisplayName = DocName;
+            WasDocError = errorCode != 0;
+            DocError = (errorCode == 0) ? null : (errorCode < 1000) ? "HTTP status " + errorCode : "Download error " + errorCode;
+            HaveDocBytes = errorCode == 0;
+            DocBytes = HaveDocBytes ? System.IO.File.ReadAllBytes(Module1.CachePagePath(pDataSource, index)) : null;
+            DocText = null;
+            DocModifiedDate = MakeNetDate((dtsFileDate*)(info + 24));
+            DocCreatedDate = MakeNetDate((dtsFileDate*)(info + 31));
+            return true;
+        }
+
+        /// <summary>
+        /// The crawl's progress: the reader's download status and the pages counted so far.
+        /// </summary>
+        public unsafe CrawlStatus GetCrawlStatus() {
+            CrawlStatus status = new CrawlStatus();
+            System.Threading.Monitor.Enter(this);
+            if (pDataSource != null) {
+                byte* s = stackalloc byte[112];
+                for (int i = 0; i < 112; i++) s[i] = 0;
+                Module1.gqx(pDataSource, (HttpReader.DownloadStatus*) s);
+                status.CurrentUrl = (((DString*) s)->fStr != null) ? new string(((DString*) s)->fStr) : "";
+                status.CurrentItemSize = *(int*)(s + 36);
+                status.CurrentItemBytesDownloaded = *(int*)(s + 40);
+                status.TotalBytesDownloaded = *(long*)(s + 48);
+                status.TotalItemsDownloaded = *(int*)((byte*)pDataSource + 2528 + 704);
+                status.IsCrawling = *((byte*)pDataSource + 6720) != 0;
+                Module1.dvn((DString*) s);
+            }
+            System.Threading.Monitor.Exit(this);
+            return status;
         }
 
         protected unsafe static DateTime MakeNetDate(dtsFileDate *fd) {

@@ -22,11 +22,7 @@ namespace evveVan.Spider
         public AuthenticationInfo Authentication;
         public FormAuthenticationInfo FormAuthentication;
 
-        /// <summary>
-        /// Proxy and the two authentication objects stay null on this path, so Copy would
-        /// dereference null before they are assigned.
-        /// </summary>
-        public WebSite(WebSite other) {
+        public WebSite(WebSite other) : this() {
             Copy(other);
         }
 

@@ -1,0 +1,323 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
+using System.Threading;
+
+// The crawl (Module1.13's CWebDataSource and CSpider): gxt starts it on its own thread, which
+// crawls every site of the source (+5952) in turn through the spider's reader. A site's queue is
+// a CCrawlList (its CStringHashTable +120 holds each URL once, in the order found, with its depth
+// as the value; +480 is the cursor of the URL being fetched). Each page fetched goes into the
+// page folder and the cache's url table (gvv), which the next-document step reads.
+internal partial class Module1
+{
+	/// <summary>href and src attributes of a tag, quoted or not.</summary>
+	private static readonly Regex LinkAttribute = new Regex("(?:^|\\s)(?:href|src)\\s*=\\s*(?:\"([^\"]*)\"|'([^']*)'|([^\\s\"'>]+))", RegexOptions.IgnoreCase);
+
+	/// <summary>
+	/// Starts the crawl thread of the source, which clears the crawling flag when it ends.
+	/// </summary>
+	private unsafe static void StartCrawlThread(HttpReader.CWebDataSource* self)
+	{
+		IntPtr block = (IntPtr)self;
+		Thread thread = new Thread(() => RunCrawlThread(block));
+		thread.IsBackground = true;
+		*(int*)((byte*)self + 5616) = (int)AddHandle(thread);
+		thread.Start();
+	}
+
+	private unsafe static void RunCrawlThread(IntPtr block)
+	{
+		byte* s = (byte*)block;
+		HttpReader.CSpider* spider = (HttpReader.CSpider*)(s + 2528);
+		CAbortChecker* checker = *(CAbortChecker**)((byte*)spider + 2988);
+		pn* sites = (pn*)(s + 5952);
+		try
+		{
+			for (int i = 0; i < gri(sites) && gsy(checker) == 0; i++)
+			{
+				CrawlSite((HttpReader.CWebDataSource*)s, grj(sites, i));
+			}
+		}
+		finally
+		{
+			EnterCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
+			*(s + 6720) = 0;
+			LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
+		}
+	}
+
+	/// <summary>
+	/// Crawls one site: its filters go to the spider's filter and its connect spec to the reader;
+	/// its form authentication is sent first; then, from its URL, pages are fetched and their
+	/// links followed down to its depth (+260), within its item count (+264), page size (+272),
+	/// site time (+280, seconds) and the wait between pages (+288), keeping out of robots.txt's
+	/// Disallow paths unless +292 is set.
+	/// </summary>
+	private unsafe static void CrawlSite(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec)
+	{
+		byte* sp = (byte*)spec;
+		HttpReader.CSpider* spider = (HttpReader.CSpider*)((byte*)self + 2528);
+		HttpReader.CWebFilter* filter = (HttpReader.CWebFilter*)((byte*)spider + 1592);
+		CAbortChecker* checker = *(CAbortChecker**)((byte*)spider + 2988);
+		CHttpReaderWH* reader = (CHttpReaderWH*)gqu(spider);
+		Uri start;
+		if (reader == null || !Uri.TryCreate(HttpText((DString*)sp), UriKind.Absolute, out start))
+		{
+			return;
+		}
+		gug(filter, (DStringSet*)(sp + 296));
+		guh(filter, (DStringSet*)(sp + 396));
+		guj(filter, (DStringSet*)(sp + 496));
+		gwv(spider, (HttpReader.CHttpConnectSpec*)spec);
+		SendFormAuthentication(reader, sp + 596);
+		List<string> disallowed = (*(int*)(sp + 292) != 0) ? null : ReadRobotsTxt(reader, start, HttpText((DString*)(sp + 224)));
+		byte* list = (byte*)@new(484u);
+		for (int i = 0; i < 484; i++)
+		{
+			list[i] = 0;
+		}
+		CStringHashTable* queue = (CStringHashTable*)(list + 120);
+		gtl(queue);
+		*(int*)(list + 480) = -1;
+		glh(queue, ((DString*)sp)->fStr, 0);
+		ulong began = GetTickCount64();
+		int items = 0;
+		while (*(int*)(list + 480) + 1 < gtn(queue) && gsy(checker) == 0)
+		{
+			if ((*(long*)(sp + 280) > 0L && (long)(GetTickCount64() - began) > *(long*)(sp + 280) * 1000L)
+				|| (*(int*)(sp + 264) > 0 && items >= *(int*)(sp + 264)))
+			{
+				break;
+			}
+			int index = ++*(int*)(list + 480);
+			sbyte* url = gtp(queue, index);
+			int depth = gto(queue, index);
+			if (index > 0 && *(int*)(sp + 288) > 0)
+			{
+				Sleep((uint)*(int*)(sp + 288));
+			}
+			byte* data;
+			int size;
+			int code = HttpReaderFetch(reader, url, null, &data, &size);
+			string page = new string(url);
+			if (IsRedirectStatus(code))
+			{
+				CrawlAddLink(self, spec, queue, start, page, HttpText((DString*)((byte*)reader + 120)), depth, disallowed);
+			}
+			else if (code < 200 || code > 299 || *(long*)(sp + 272) <= 0L || size <= *(long*)(sp + 272))
+			{
+				if (code < 0)
+				{
+					// The reader's error (ReportReaderError into the status's +100).
+					code = (*(int*)((byte*)reader + 328 + 100) > 0) ? *(int*)((byte*)reader + 328 + 100) : 12030;
+				}
+				CrawlRecordPage(self, url, (code >= 200 && code <= 299) ? 0 : code, data, size, HttpText((DString*)((byte*)reader + 156)));
+				items++;
+				string type = HttpText((DString*)((byte*)reader + 84));
+				if (code >= 200 && code <= 299 && depth < *(int*)(sp + 260) && (type.Length == 0 || type.IndexOf("html", StringComparison.OrdinalIgnoreCase) >= 0))
+				{
+					CrawlLinks(self, spec, queue, start, page, data, size, depth + 1, disallowed);
+				}
+			}
+			if (data != null)
+			{
+				delete(data);
+			}
+		}
+		DestroyStringHashTable(queue);
+		delete(list, 484u);
+	}
+
+	/// <summary>
+	/// Writes the page into the page folder as the next page of the cache (its Last-Modified as
+	/// the file's time when the server sent one), then records it in the cache's url table and
+	/// counts it (gxk), under the source's guard.
+	/// </summary>
+	private unsafe static void CrawlRecordPage(HttpReader.CWebDataSource* self, sbyte* url, int errorCode, byte* data, int size, string lastModified)
+	{
+		byte* s = (byte*)self;
+		CStringHashTable* urls = (CStringHashTable*)(s + 504 + 384);
+		if (StringHashTableHas(urls, url))
+		{
+			return;
+		}
+		if (errorCode == 0)
+		{
+			string path = CachePagePath(self, gtn(urls));
+			byte[] bytes = new byte[size];
+			Marshal.Copy((IntPtr)data, bytes, 0, size);
+			File.WriteAllBytes(path, bytes);
+			DateTime modified;
+			if (DateTime.TryParse(lastModified, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal, out modified))
+			{
+				File.SetLastWriteTimeUtc(path, modified);
+			}
+		}
+		EnterCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
+		gvv((HttpReader.CWebCache*)(s + 504), url, errorCode);
+		gxk((HttpReader.CSpider*)(s + 2528), url);
+		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
+	}
+
+	/// <summary>
+	/// Queues the href and src links of the page's tags (through the CHtmlTagIterator) at depth.
+	/// </summary>
+	private unsafe static void CrawlLinks(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec, CStringHashTable* queue, Uri start, string page, byte* data, int size, int depth, List<string> disallowed)
+	{
+		CHtmlTagIterator* tags = stackalloc CHtmlTagIterator[1];
+		CTextSegment3* tag = stackalloc CTextSegment3[1];
+		HtmlTagIteratorInit(tags);
+		gpk(tags, (sbyte*)data, size);
+		while (!gpl(tags) && gpm(tags))
+		{
+			if (gpo(tags, tag))
+			{
+				foreach (Match link in LinkAttribute.Matches(new string(gqf(tag), 0, gqg(tag))))
+				{
+					string target = link.Groups[1].Success ? link.Groups[1].Value : link.Groups[2].Success ? link.Groups[2].Value : link.Groups[3].Value;
+					CrawlAddLink(self, spec, queue, start, page, target, depth, disallowed);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Queues link (relative ones resolved against page) unless it is queued already, is not
+	/// http(s), is refused by the spider's filters (gxe), lies on another server than the site's
+	/// when the site has no ServerFilters, or robots.txt disallows it; a link queued is written to
+	/// the link trace file (the CLinkTraceOutput's name, +5524 +36) when one is set.
+	/// </summary>
+	private unsafe static void CrawlAddLink(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec, CStringHashTable* queue, Uri start, string page, string link, int depth, List<string> disallowed)
+	{
+		Uri target;
+		if (!Uri.TryCreate(new Uri(page), System.Net.WebUtility.HtmlDecode(link.Trim()), out target) || (target.Scheme != "http" && target.Scheme != "https"))
+		{
+			return;
+		}
+		string url = target.GetLeftPart(UriPartial.Query);
+		if ((StringSetDataLength((DStringSet*)((byte*)spec + 496)) == 0 && target.Authority != start.Authority)
+			|| (disallowed != null && disallowed.Exists(path => target.PathAndQuery.StartsWith(path, StringComparison.Ordinal))))
+		{
+			return;
+		}
+		IntPtr text = Marshal.StringToHGlobalAnsi(url);
+		DString why = default;
+		if (!StringHashTableHas(queue, (sbyte*)text) && gxe((HttpReader.CSpider*)((byte*)self + 2528), (sbyte*)text, &why))
+		{
+			glh(queue, (sbyte*)text, depth);
+			DWString* trace = (DWString*)((byte*)self + 5524 + 36);
+			if (trace->fStr != null && trace->fLen > 0)
+			{
+				File.AppendAllText(new string(trace->fStr), page + "\t" + url + Environment.NewLine);
+			}
+		}
+		dvn(&why);
+		Marshal.FreeHGlobal(text);
+	}
+
+	/// <summary>
+	/// Whether the table holds the key s.
+	/// </summary>
+	private unsafe static bool StringHashTableHas(CStringHashTable* self, sbyte* s)
+	{
+		byte* node = *(byte**)(*(CStringHashTable.HashNode***)((byte*)self + 44) + StringHashTableBucket(self, s));
+		for (; node != null; node = *(byte**)node)
+		{
+			if (strncmp(*(sbyte**)(node + 4), s, (uint)sstrlen(s) + 1u) == 0)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Sends the site's form authentication (a copy of the spec's CHttpFormAuthInfo: HaveData +0,
+	/// post +4, URL +8, data +44 as name=value items) to its URL, when it has data.
+	/// </summary>
+	private unsafe static void SendFormAuthentication(CHttpReaderWH* reader, byte* specForm)
+	{
+		byte* form = stackalloc byte[144];
+		for (int i = 0; i < 144; i++)
+		{
+			form[i] = 0;
+		}
+		gpb((CHttpFormAuthInfo*)form, (CHttpFormAuthInfo*)specForm);
+		DStringSet* items = (DStringSet*)(form + 44);
+		if (*(int*)form != 0 && !strIsBlank(((DString*)(form + 8))->fStr))
+		{
+			string data = "";
+			for (int i = 0; i < StringSetCount(items); i++)
+			{
+				data += ((i > 0) ? "&" : "") + new string(StringSetItem(items, i));
+			}
+			string url = HttpText((DString*)(form + 8));
+			bool post = *(int*)(form + 4) != 0;
+			IntPtr target = Marshal.StringToHGlobalAnsi(post ? url : url + (url.Contains("?") ? "&" : "?") + data);
+			IntPtr body = Marshal.StringToHGlobalAnsi(data);
+			byte* answer;
+			int size;
+			HttpReaderFetch(reader, (sbyte*)target, post ? (sbyte*)body : null, &answer, &size);
+			if (answer != null)
+			{
+				delete(answer);
+			}
+			Marshal.FreeHGlobal(target);
+			Marshal.FreeHGlobal(body);
+		}
+		DestroyStringSet(items);
+		dvn((DString*)(form + 8));
+	}
+
+	/// <summary>
+	/// The Disallow paths of the site's robots.txt that apply to agent: those of the groups
+	/// naming it when there are any, otherwise those of the "*" groups.
+	/// </summary>
+	private unsafe static List<string> ReadRobotsTxt(CHttpReaderWH* reader, Uri start, string agent)
+	{
+		List<string> mine = new List<string>(), others = new List<string>();
+		IntPtr url = Marshal.StringToHGlobalAnsi(start.GetLeftPart(UriPartial.Authority) + "/robots.txt");
+		byte* data;
+		int size;
+		int code = HttpReaderFetch(reader, (sbyte*)url, null, &data, &size);
+		Marshal.FreeHGlobal(url);
+		if (data == null)
+		{
+			return others;
+		}
+		string text = (code >= 200 && code <= 299) ? new string((sbyte*)data, 0, size) : "";
+		delete(data);
+		bool named = false, forMe = false, forAll = false, inRules = false;
+		foreach (string raw in text.Split('\n'))
+		{
+			string line = raw.Split('#')[0].Trim();
+			int colon = line.IndexOf(':');
+			if (colon < 0)
+			{
+				continue;
+			}
+			string field = line.Substring(0, colon).Trim().ToLowerInvariant(), value = line.Substring(colon + 1).Trim();
+			if (field == "user-agent")
+			{
+				if (inRules)
+				{
+					forMe = forAll = inRules = false;
+				}
+				forAll |= value == "*";
+				forMe |= value != "*" && value.Length > 0 && agent.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
+				named |= forMe;
+			}
+			else
+			{
+				inRules = true;
+				if (field == "disallow" && value.Length > 0)
+				{
+					(forMe ? mine : forAll ? others : new List<string>()).Add(value);
+				}
+			}
+		}
+		return named ? mine : others;
+	}
+}
