@@ -2,7 +2,7 @@
 // reader's fetch makes (WinHttpOpen, WinHttpConnect, WinHttpOpenRequest, WinHttpSetTimeouts,
 // WinHttpSetCredentials, WinHttpSendRequest, WinHttpReceiveResponse, WinHttpQueryHeaders,
 // WinHttpReadData, WinHttpCloseHandle), on System.Net's HttpWebRequest with AllowAutoRedirect off:
-// the reader follows redirects itself. WinHttp handles are entries of the stand-ins' handle table,
+// the reader follows redirects itself. A session keeps the cookies of its responses. WinHttp handles are entries of the stand-ins' handle table,
 // like the other handles, and closing one disposes of what it holds.
 using System;
 using System.IO;
@@ -133,6 +133,7 @@ internal unsafe partial class Module1
 			web.UserAgent = request.Parent.Parent.Agent;
 			web.Proxy = (request.Parent.Parent.Proxy != null) ? new WebProxy(request.Parent.Parent.Proxy) : null;
 			web.Credentials = request.Credential;
+			web.PreAuthenticate = request.Credential != null;
 			web.CookieContainer = request.Parent.Parent.Cookies;
 			if (request.Timeouts != null)
 			{

@@ -287,10 +287,7 @@ internal partial class Module1
 		dvm((DString*)(p + 328 + 64));
 		gky((HttpReader.CHttpConnectSpec*)(p + 664));
 		CloseSessionHandles((CWinHttpSession*)(p + 1316));
-		if (*(uint*)(p + 1316) != 0u)
-		{
-			WinHttpCloseHandle(*(uint*)(p + 1316));
-		}
+		HttpReaderNewSession((CHttpReaderWH*)reader);
 		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)(p + 440));
 	}
 

@@ -71,6 +71,7 @@ internal partial class Module1
 		guh(filter, (DStringSet*)(sp + 396));
 		guj(filter, (DStringSet*)(sp + 496));
 		gwv(spider, (HttpReader.CHttpConnectSpec*)spec);
+		HttpReaderNewSession(reader);
 		SendFormAuthentication(reader, sp + 596);
 		List<string> disallowed = (*(int*)(sp + 292) != 0) ? null : ReadRobotsTxt(reader, start, HttpText((DString*)(sp + 224)));
 		byte* list = (byte*)@new(484u);

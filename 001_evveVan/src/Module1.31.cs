@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
 	/// <summary>
-	/// Fetches url with the reader's connect spec (+664: user agent +224, timeouts +36,
+	/// Fetches url (the download status's current URL, +328 +0) with the reader's connect spec (+664: user agent +224, timeouts +36,
 	/// credentials +52, proxy +172): GET, or POST of postData when it is not null. The body goes
 	/// to a new buffer (*data, freed with delete by the caller) of *size bytes. Returns the HTTP
 	/// status; -1 when no response came (the reader's error is reported). A 401/403/407 answer is
@@ -24,7 +24,9 @@ internal partial class Module1
 		*data = null;
 		*size = 0;
 		ResetHttpReader((HttpReader.CHttpReader*)reader);
-		SetHttpReaderString((HttpReader.CHttpReader*)reader, url);
+		EnterCriticalSection((_RTL_CRITICAL_SECTION*)(r + 440));
+		fba((DString*)(r + 328), url);
+		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(r + 440));
 		byte* parts = stackalloc byte[4 * 36];
 		for (int i = 0; i < 4 * 36; i++)
 		{
@@ -49,6 +51,20 @@ internal partial class Module1
 			ReportReaderError(reader);
 		}
 		return status;
+	}
+
+	/// <summary>
+	/// Closes the reader's WinHttp session, so that the next fetch opens one (with its cookies)
+	/// for the connect spec given since.
+	/// </summary>
+	internal unsafe static void HttpReaderNewSession(CHttpReaderWH* reader)
+	{
+		uint* session = (uint*)((byte*)reader + 1316);
+		if (*session != 0u)
+		{
+			WinHttpCloseHandle(*session);
+			*session = 0u;
+		}
 	}
 
 	private unsafe static string HttpText(DString* s)
