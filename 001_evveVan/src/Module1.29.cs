@@ -72,6 +72,11 @@ internal partial class Module1
 			Directory.Delete(folder, true);
 		}
 		fvu((CSFilename*)((byte*)spider + 660));
+		for (int i = 0; i < 3; i++)
+		{
+			DestroyStringSet((DStringSet*)((byte*)spider + 1592 + 784 + i * 100));
+			DestroyStringSet((DStringSet*)((byte*)spider + 1592 + 1088 + i * 100));
+		}
 		fdk((DWString*)(s + 5524 + 36));
 		CrawlList.Destroy((CrawlList*)(s + 5952), 0u);
 		dvn((DString*)(s + 8 + 76));

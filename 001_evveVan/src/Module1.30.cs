@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
@@ -40,6 +41,11 @@ internal partial class Module1
 				CrawlSite((HttpReader.CWebDataSource*)s, grj(sites, i));
 			}
 		}
+		catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+		{
+			// A page folder or link trace file that cannot be written ends the crawl.
+			Trace.WriteLine("evveVan crawl ended: " + e.Message);
+		}
 		finally
 		{
 			EnterCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
@@ -72,6 +78,7 @@ internal partial class Module1
 		guj(filter, (DStringSet*)(sp + 496));
 		gwv(spider, (HttpReader.CHttpConnectSpec*)spec);
 		HttpReaderNewSession(reader);
+		gtf((HttpReader.CHttpReader*)reader, *(long*)(sp + 272));
 		SendFormAuthentication(reader, sp + 596);
 		List<string> disallowed = (*(int*)(sp + 292) != 0) ? null : ReadRobotsTxt(reader, start, HttpText((DString*)(sp + 224)));
 		byte* list = (byte*)@new(484u);
@@ -103,11 +110,13 @@ internal partial class Module1
 			int size;
 			int code = HttpReaderFetch(reader, url, null, &data, &size);
 			string page = new string(url);
-			if (IsRedirectStatus(code))
+			// A page whose fetch an abort cut short is not recorded.
+			bool aborted = gsy(checker) != 0;
+			if (!aborted && IsRedirectStatus(code))
 			{
 				CrawlAddLink(self, spec, queue, start, page, HttpText((DString*)((byte*)reader + 120)), depth, disallowed);
 			}
-			else if (code < 200 || code > 299 || *(long*)(sp + 272) <= 0L || size <= *(long*)(sp + 272))
+			else if (!aborted && (code < 200 || code > 299 || *(long*)(sp + 272) <= 0L || size <= *(long*)(sp + 272)))
 			{
 				if (code < 0)
 				{

@@ -166,7 +166,9 @@ internal partial class Module1
 
 	/// <summary>
 	/// Reads the body into a growing buffer, counting it in the download status: the item's size
-	/// (+36, from Content-Length) and bytes so far (+40), the crawl's total bytes (+48).
+	/// (+36, from Content-Length) and bytes so far (+40), the crawl's total bytes (+48). Reading
+	/// stops early once the body is past the reader's size limit (+952, gtf; 0 for none) or its
+	/// abort checker (+928) is set.
 	/// </summary>
 	private unsafe static int HttpReaderReadBody(CHttpReaderWH* reader, uint request, int expected, int statusCode, byte** data, int* size)
 	{
@@ -178,7 +180,9 @@ internal partial class Module1
 		int capacity = (expected > 0) ? expected + 1 : 16384;
 		byte* buffer = (byte*)@new((uint)capacity);
 		int used = 0;
-		while (true)
+		long limit = *(long*)((byte*)reader + 952);
+		CAbortChecker* checker = *(CAbortChecker**)((byte*)reader + 928);
+		while ((limit <= 0L || used <= limit) && (checker == null || gsy(checker) == 0))
 		{
 			if (used == capacity)
 			{
@@ -204,6 +208,13 @@ internal partial class Module1
 			*(int*)(status + 40) = used;
 			*(long*)(status + 48) += read;
 			LeaveCriticalSection(guard);
+		}
+		if (checker != null && gsy(checker) != 0)
+		{
+			// 12017: the operation was cancelled.
+			*(int*)((byte*)reader + 1148) = 12017;
+			delete(buffer);
+			return -1;
 		}
 		*data = buffer;
 		*size = used;

@@ -79,7 +79,8 @@ internal unsafe struct CWinHttpSession
 /// <summary>
 /// HttpReader.CHttpReader at +0, WinHttp-side DStrings +1000/+1036/+1072/+1108/+1224 and ints
 /// +1144/+1148/+1184/+1260/+1296 (CopyResponseFields, ReportReaderError); 1888 from
-/// CreateWinHttpReader's @new(1888u).
+/// CreateWinHttpReader's @new(1888u). Its CWinHttpSession is taken to fill the last 572 bytes
+/// (+1316), the session handle at the session's +0 (Module1.31).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 1888)]
 internal unsafe struct CHttpReaderWH

@@ -82,6 +82,9 @@ namespace HttpReader
 	/// Data source base +0, CWebCache +504, CSpider +2528 (its reader read at +4112), int +5928,
 	/// crawl spec array +5952 (768 bytes), "crawling" byte +6720, ints +6732/+6736 (gqx, gqy, gqw,
 	/// gqz, gyf, gym); minimum, rounded to the 8-byte alignment of the embedded crawl specs.
+	/// Placed where the code shows nothing (Module1.29): CLinkTraceOutput +5524, the critical
+	/// section of the url table and cursors +5592, the crawl thread's handle +5616, the
+	/// temporary-page-folder flag +5624.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 6744)]
 	public unsafe struct CWebDataSource
@@ -126,8 +129,9 @@ namespace HttpReader
 	}
 
 	/// <summary>
-	/// Thread-safe status at CHttpReader +328, copied out into a DownloadStatus (gqx); the code reads
-	/// no field of it, so this is the DownloadStatus it holds (at most 336: next reader field +664).
+	/// Thread-safe status at CHttpReader +328, copied out into a DownloadStatus (gqx): the
+	/// DownloadStatus it holds, then its critical section at +112 (gqn; at most 336: next reader
+	/// field +664).
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 112)]
 	internal unsafe struct DownloadStatusTS
