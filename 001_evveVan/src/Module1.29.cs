@@ -157,7 +157,8 @@ internal partial class Module1
 		{
 			edm((DStringProperty*)((byte*)info + 76), url);
 			edo((DStringProperty*)((byte*)info + 76));
-			for (int i = 8; i < 38; i++)
+			*(long*)((byte*)info + 8) = 0L;
+			for (int i = 24; i < 38; i++)
 			{
 				((byte*)info)[i] = 0;
 			}
