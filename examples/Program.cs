@@ -5,8 +5,8 @@ using evveVan.Engine;
 namespace evveVanExample
 {
     /// <summary>
-    /// The library's jobs on the command line's input: files make a result list (whole numbers
-    /// among the arguments are the hit offsets given to each file's item).
+    /// The library's jobs on the command line's input: URLs are crawled, files make a result list
+    /// (whole numbers among the arguments are the hit offsets given to each file's item).
     /// </summary>
     static partial class Program
     {
@@ -19,7 +19,9 @@ namespace evveVanExample
             foreach (string arg in args)
             {
                 int hit;
-                if (int.TryParse(arg, out hit))
+                if (arg.StartsWith("http://") || arg.StartsWith("https://"))
+                    Crawl(arg);
+                else if (int.TryParse(arg, out hit))
                     hits.Add(hit);
                 else
                     files.Add(arg);
