@@ -66,7 +66,6 @@ namespace evveVan.Spider {
         /// Adds a copy of the site's settings to the sites the next crawl (Rewind) visits.
         /// </summary>
         public unsafe void AddSite(WebSite site) {
-            if (bDisposed) throw new ObjectDisposedException(nameof(HttpDataSource));
             byte* spec = (byte*) NativeHeap.New(744u);
             for (int i = 0; i < 744; i++) spec[i] = 0;
             SetSpecString(spec, site.Url);
