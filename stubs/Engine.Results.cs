@@ -445,16 +445,6 @@ internal unsafe partial class Module1
 		}
 	}
 
-	private static void EngineSetDate(dtsFileDate* d, DateTime t)
-	{
-		*(ushort*)d = (ushort)t.Year;
-		((sbyte*)d)[2] = (sbyte)t.Month;
-		((sbyte*)d)[3] = (sbyte)t.Day;
-		((sbyte*)d)[4] = (sbyte)t.Hour;
-		((sbyte*)d)[5] = (sbyte)t.Minute;
-		((sbyte*)d)[6] = (sbyte)t.Second;
-	}
-
 	/// <summary>
 	/// Fills p2 with item p1: index path, doc id and hits from the item; file name, folder, title,
 	/// size, dates, type and word count from the file it names. Returns 0, or -1 for an unknown
@@ -490,8 +480,8 @@ internal unsafe partial class Module1
 			p2->location = EngineItemString(item, info.DirectoryName + Path.DirectorySeparatorChar);
 			p2->title = EngineItemString(item, doc != null && doc.Title.Length != 0 ? doc.Title : info.Name);
 			p2->fileSize = (int)Math.Min(info.Length, int.MaxValue);
-			EngineSetDate(&p2->modifiedDate, info.LastWriteTime);
-			EngineSetDate(&p2->createdDate, info.CreationTime);
+			SetFileDate(&p2->modifiedDate, info.LastWriteTime);
+			SetFileDate(&p2->createdDate, info.CreationTime);
 		}
 		if (doc != null)
 		{

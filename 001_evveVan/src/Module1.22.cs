@@ -51,21 +51,35 @@ internal partial class Module1
 	}
 
 	/// <summary>
+	/// The node of key s (next +0, key +4, value +8), or null when the table does not hold it.
+	/// </summary>
+	internal unsafe static byte* StringHashTableFind(CStringHashTable* self, sbyte* s)
+	{
+		byte* node = *(byte**)(*(CStringHashTable.HashNode***)((byte*)self + 44) + StringHashTableBucket(self, s));
+		for (; node != null; node = *(byte**)node)
+		{
+			if (strncmp(*(sbyte**)(node + 4), s, (uint)sstrlen(s) + 1u) == 0)
+			{
+				return node;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
 	/// Sets the value of key s: an existing entry keeps its place, a new one (with its own copy of
 	/// the key) goes after the others.
 	/// </summary>
 	internal unsafe static void glh(CStringHashTable* self, sbyte* s, int value)
 	{
+		byte* found = StringHashTableFind(self, s);
+		if (found != null)
+		{
+			*(int*)(found + 8) = value;
+			return;
+		}
 		CStringHashTable.HashNode** head = *(CStringHashTable.HashNode***)((byte*)self + 44) + StringHashTableBucket(self, s);
 		int length = sstrlen(s);
-		for (byte* node = (byte*)*head; node != null; node = *(byte**)node)
-		{
-			if (strncmp(*(sbyte**)(node + 4), s, (uint)length + 1u) == 0)
-			{
-				*(int*)(node + 8) = value;
-				return;
-			}
-		}
 		sbyte* key = (sbyte*)@new((uint)length + 1u);
 		memmove(key, s, (uint)length + 1u);
 		byte* added = (byte*)@new(12u);

@@ -193,7 +193,10 @@ internal partial class Module1
 		delete(file, 2256u);
 	}
 
-	private unsafe static void SetFileDate(dtsFileDate* date, DateTime time)
+	/// <summary>
+	/// The date's year (+0), month, day, hour, minute and second (+2 to +6) from time.
+	/// </summary>
+	internal unsafe static void SetFileDate(dtsFileDate* date, DateTime time)
 	{
 		byte* d = (byte*)date;
 		*(ushort*)d = (ushort)time.Year;

@@ -149,7 +149,7 @@ internal partial class Module1
 	{
 		byte* s = (byte*)self;
 		CStringHashTable* urls = (CStringHashTable*)(s + 504 + 384);
-		if (StringHashTableHas(urls, url))
+		if (StringHashTableFind(urls, url) != null)
 		{
 			return;
 		}
@@ -214,7 +214,7 @@ internal partial class Module1
 		}
 		IntPtr text = Marshal.StringToHGlobalAnsi(url);
 		DString why = default;
-		if (!StringHashTableHas(queue, (sbyte*)text) && gxe((HttpReader.CSpider*)((byte*)self + 2528), (sbyte*)text, &why))
+		if (StringHashTableFind(queue, (sbyte*)text) == null && gxe((HttpReader.CSpider*)((byte*)self + 2528), (sbyte*)text, &why))
 		{
 			glh(queue, (sbyte*)text, depth);
 			DWString* trace = (DWString*)((byte*)self + 5524 + 36);
@@ -225,22 +225,6 @@ internal partial class Module1
 		}
 		dvn(&why);
 		Marshal.FreeHGlobal(text);
-	}
-
-	/// <summary>
-	/// Whether the table holds the key s.
-	/// </summary>
-	private unsafe static bool StringHashTableHas(CStringHashTable* self, sbyte* s)
-	{
-		byte* node = *(byte**)(*(CStringHashTable.HashNode***)((byte*)self + 44) + StringHashTableBucket(self, s));
-		for (; node != null; node = *(byte**)node)
-		{
-			if (strncmp(*(sbyte**)(node + 4), s, (uint)sstrlen(s) + 1u) == 0)
-			{
-				return true;
-			}
-		}
-		return false;
 	}
 
 	/// <summary>
