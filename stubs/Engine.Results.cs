@@ -422,31 +422,30 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// The document an item names (its index path, when that is a file) read as text, with the
-	/// file's details in info (null when the item names no file or it cannot be read). The
-	/// result is null as well when the file is not text.
+	/// The document an item names (its index path, taken as a file) read as text, with the
+	/// file in info (null when the item names none; info.Exists false when the file is not
+	/// there). The result is null when the file is not there, cannot be read or is not text.
 	/// </summary>
 	private static EngineDocument EngineReadItemFile(EngineResultItem item, out FileInfo info)
 	{
 		info = null;
 		try
 		{
-			if (item.IndexRetrievedFrom.Length == 0 || !File.Exists(item.IndexRetrievedFrom))
+			if (item.IndexRetrievedFrom.Length == 0)
 			{
 				return null;
 			}
 			info = new FileInfo(item.IndexRetrievedFrom);
-			return EngineReadDocument(File.ReadAllBytes(info.FullName));
+			return info.Exists ? EngineReadDocument(File.ReadAllBytes(info.FullName)) : null;
 		}
 		catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
 		{
-			info = null;
 			return null;
 		}
 	}
 
 	/// <summary>
-	/// Fills p2 with item p1: index path, doc id and hits from the item; file name, folder, title,
+	/// Fills p2 with item p1: index path, doc id, hits, file name and folder from the item; title,
 	/// size, dates, type and word count from the file it names. Returns 0, or -1 for an unknown
 	/// handle or item. The strings stay valid as long as the item.
 	/// </summary>
@@ -478,6 +477,9 @@ internal unsafe partial class Module1
 			p2->filename = EngineItemString(item, info.FullName);
 			p2->shortName = EngineItemString(item, info.Name);
 			p2->location = EngineItemString(item, info.DirectoryName + Path.DirectorySeparatorChar);
+		}
+		if (info != null && info.Exists)
+		{
 			p2->title = EngineItemString(item, doc != null && doc.Title.Length != 0 ? doc.Title : info.Name);
 			p2->fileSize = (int)Math.Min(info.Length, int.MaxValue);
 			SetFileDate(&p2->modifiedDate, info.LastWriteTime);
@@ -524,6 +526,9 @@ internal unsafe partial class Module1
 		{
 			pairs.Add("_filename");
 			pairs.Add(info.FullName);
+		}
+		if (info != null && info.Exists)
+		{
 			pairs.Add("_title");
 			pairs.Add(doc != null && doc.Title.Length != 0 ? doc.Title : info.Name);
 			pairs.Add("_size");

@@ -2,8 +2,9 @@
 // reader's fetch makes (WinHttpOpen, WinHttpConnect, WinHttpOpenRequest, WinHttpSetTimeouts,
 // WinHttpSetCredentials, WinHttpSendRequest, WinHttpReceiveResponse, WinHttpQueryHeaders,
 // WinHttpReadData, WinHttpCloseHandle), on System.Net's HttpWebRequest with AllowAutoRedirect off:
-// the reader follows redirects itself. A session keeps the cookies of its responses. WinHttp handles are entries of the stand-ins' handle table,
-// like the other handles, and closing one disposes of what it holds.
+// the reader follows redirects itself. A session keeps the cookies of its responses. WinHttp
+// handles are entries of the stand-ins' handle table, like the other handles, and closing one
+// disposes of what it holds.
 using System;
 using System.IO;
 using System.Net;
@@ -16,10 +17,10 @@ internal unsafe partial class Module1
 	/// </summary>
 	private sealed class WinHttpHandle : IDisposable
 	{
-		internal string Agent, Proxy, Server, Verb, Url, Headers;
+		internal string Agent, Proxy, Server, Verb, Url;
 		internal int Port;
 		internal int[] Timeouts;
-		internal NetworkCredential Credential;
+		internal CredentialCache Credential;
 		internal WinHttpHandle Parent;
 		internal HttpWebResponse Response;
 		internal Stream Body;
@@ -93,7 +94,8 @@ internal unsafe partial class Module1
 
 	/// <summary>
 	/// The user (DOMAIN\user splits into its domain) and password the next send answers an
-	/// authentication request with.
+	/// authentication request of AuthScheme with, and no other: 1 Basic, 2 NTLM (the two the
+	/// reader asks for).
 	/// </summary>
 	internal static int WinHttpSetCredentials(uint hRequest, uint AuthTargets, uint AuthScheme, char* pwszUserName, char* pwszPassword, void* pAuthParams)
 	{
@@ -104,9 +106,10 @@ internal unsafe partial class Module1
 		}
 		string user = WinHttpText(pwszUserName) ?? "";
 		int slash = user.IndexOf('\\');
-		request.Credential = (slash >= 0)
+		request.Credential = new CredentialCache();
+		request.Credential.Add(new Uri(request.Url), (AuthScheme == 1u) ? "Basic" : "NTLM", (slash >= 0)
 			? new NetworkCredential(user.Substring(slash + 1), WinHttpText(pwszPassword), user.Substring(0, slash))
-			: new NetworkCredential(user, WinHttpText(pwszPassword));
+			: new NetworkCredential(user, WinHttpText(pwszPassword)));
 		return 1;
 	}
 

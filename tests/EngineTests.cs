@@ -55,7 +55,12 @@ namespace evveVanNetApi4.Tests
                 string second = folder.Write("second.txt", "four five six seven");
                 Assert.True(results.AddItem(first, 0, new[] { 1, 2 }));
                 Assert.True(results.AddItem(second, 0, new[] { 3 }));
-                Assert.Equal(2, results.Count);
+                string gone = Path.Combine(folder.Path, "gone.txt");
+                Assert.True(results.AddItem(gone, 0, new[] { 4 }));
+                Assert.Equal(3, results.Count);
+
+                Assert.True(results.GetNthDoc(2));
+                Assert.Equal(gone, results.DocName);
 
                 Assert.True(results.GetNthDoc(1));
                 Assert.Equal(second, results.CurrentItem.Filename);
@@ -67,7 +72,7 @@ namespace evveVanNetApi4.Tests
                 Assert.Equal("First page", results.CurrentItem.Title);
                 Assert.Equal(new[] { 1, 2 }, results.DocHits);
 
-                Assert.False(results.GetNthDoc(2));
+                Assert.False(results.GetNthDoc(3));
                 Assert.Equal(first, results.CurrentItem.Filename);
                 Assert.Equal(first, results.DocName);
             }

@@ -41,17 +41,26 @@ namespace evveVanNetApi4.Tests
         }
 
         [Fact]
-        public void AMissingInputFileGivesAnError()
+        public void AMissingInputFileOrItemGivesAnError()
         {
             using (TempFolder folder = new TempFolder())
-            using (FileConverter converter = new FileConverter())
+            using (SearchResults results = new SearchResults())
             {
-                converter.InputFile = Path.Combine(folder.Path, "missing.txt");
-                converter.OutputToString = true;
-                Assert.False(converter.Execute());
-                Assert.Equal(1, converter.Errors.Count);
-                Assert.Equal("The input file could not be read", converter.Errors.Message(0));
-                Assert.Equal(converter.InputFile, converter.Errors.Arg1(0));
+                string missing = Path.Combine(folder.Path, "missing.txt");
+                results.AddItem(missing, 0, new[] { 1 });
+                foreach (bool fromItem in new[] { false, true })
+                {
+                    using (FileConverter converter = new FileConverter())
+                    {
+                        if (fromItem) converter.SetInputItem(results, 0);
+                        else converter.InputFile = missing;
+                        converter.OutputToString = true;
+                        Assert.False(converter.Execute());
+                        Assert.Equal(1, converter.Errors.Count);
+                        Assert.Equal("The input file could not be read", converter.Errors.Message(0));
+                        Assert.Equal(missing, converter.Errors.Arg1(0));
+                    }
+                }
             }
         }
 

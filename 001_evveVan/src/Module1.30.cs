@@ -58,8 +58,8 @@ internal partial class Module1
 	/// Crawls one site: its filters go to the spider's filter and its connect spec to the reader;
 	/// its form authentication is sent first; then, from its URL, pages are fetched and their
 	/// links followed down to its depth (+260), within its item count (+264), page size (+272),
-	/// site time (+280, seconds) and the wait between pages (+288), keeping out of robots.txt's
-	/// Disallow paths unless +292 is set.
+	/// site time (+280, seconds) and the wait between pages (+288), keeping out of each host's
+	/// robots.txt Disallow paths unless +292 is set.
 	/// </summary>
 	private unsafe static void CrawlSite(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec)
 	{
@@ -80,7 +80,7 @@ internal partial class Module1
 		HttpReaderNewSession(reader);
 		gtf((HttpReader.CHttpReader*)reader, *(long*)(sp + 272));
 		SendFormAuthentication(reader, sp + 596);
-		List<string> disallowed = (*(int*)(sp + 292) != 0) ? null : ReadRobotsTxt(reader, start, HttpText((DString*)(sp + 224)));
+		Dictionary<string, List<string>> robots = (*(int*)(sp + 292) != 0) ? null : new Dictionary<string, List<string>>();
 		byte* list = (byte*)@new(484u);
 		for (int i = 0; i < 484; i++)
 		{
@@ -114,7 +114,7 @@ internal partial class Module1
 			bool aborted = gsy(checker) != 0;
 			if (!aborted && IsRedirectStatus(code))
 			{
-				CrawlAddLink(self, spec, queue, start, page, HttpText((DString*)((byte*)reader + 120)), depth, disallowed);
+				CrawlAddLink(self, spec, queue, start, page, HttpText((DString*)((byte*)reader + 120)), depth, robots);
 			}
 			else if (!aborted && (code < 200 || code > 299 || *(long*)(sp + 272) <= 0L || size <= *(long*)(sp + 272)))
 			{
@@ -128,7 +128,7 @@ internal partial class Module1
 				string type = HttpText((DString*)((byte*)reader + 84));
 				if (code >= 200 && code <= 299 && depth < *(int*)(sp + 260) && (type.Length == 0 || type.IndexOf("html", StringComparison.OrdinalIgnoreCase) >= 0))
 				{
-					CrawlLinks(self, spec, queue, start, page, data, size, depth + 1, disallowed);
+					CrawlLinks(self, spec, queue, start, page, data, size, depth + 1, robots);
 				}
 			}
 			if (data != null)
@@ -174,7 +174,7 @@ internal partial class Module1
 	/// <summary>
 	/// Queues the href and src links of the page's tags (through the CHtmlTagIterator) at depth.
 	/// </summary>
-	private unsafe static void CrawlLinks(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec, CStringHashTable* queue, Uri start, string page, byte* data, int size, int depth, List<string> disallowed)
+	private unsafe static void CrawlLinks(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec, CStringHashTable* queue, Uri start, string page, byte* data, int size, int depth, Dictionary<string, List<string>> robots)
 	{
 		CHtmlTagIterator* tags = stackalloc CHtmlTagIterator[1];
 		CTextSegment3* tag = stackalloc CTextSegment3[1];
@@ -187,7 +187,7 @@ internal partial class Module1
 				foreach (Match link in LinkAttribute.Matches(new string(gqf(tag), 0, gqg(tag))))
 				{
 					string target = link.Groups[1].Success ? link.Groups[1].Value : link.Groups[2].Success ? link.Groups[2].Value : link.Groups[3].Value;
-					CrawlAddLink(self, spec, queue, start, page, target, depth, disallowed);
+					CrawlAddLink(self, spec, queue, start, page, target, depth, robots);
 				}
 			}
 		}
@@ -196,10 +196,10 @@ internal partial class Module1
 	/// <summary>
 	/// Queues link (relative ones resolved against page) unless it is queued already, is not
 	/// http(s), is refused by the spider's filters (gxe), lies on another server than the site's
-	/// when the site has no ServerFilters, or robots.txt disallows it; a link queued is written to
-	/// the link trace file (the CLinkTraceOutput's name, +5524 +36) when one is set.
+	/// when the site has no ServerFilters, or its host's robots.txt disallows it; a link queued
+	/// is written to the link trace file (the CLinkTraceOutput's name, +5524 +36) when one is set.
 	/// </summary>
-	private unsafe static void CrawlAddLink(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec, CStringHashTable* queue, Uri start, string page, string link, int depth, List<string> disallowed)
+	private unsafe static void CrawlAddLink(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec, CStringHashTable* queue, Uri start, string page, string link, int depth, Dictionary<string, List<string>> robots)
 	{
 		Uri target;
 		if (!Uri.TryCreate(new Uri(page), System.Net.WebUtility.HtmlDecode(link.Trim()), out target) || (target.Scheme != "http" && target.Scheme != "https"))
@@ -207,14 +207,14 @@ internal partial class Module1
 			return;
 		}
 		string url = target.GetLeftPart(UriPartial.Query);
-		if ((StringSetDataLength((DStringSet*)((byte*)spec + 496)) == 0 && target.Authority != start.Authority)
-			|| (disallowed != null && disallowed.Exists(path => target.PathAndQuery.StartsWith(path, StringComparison.Ordinal))))
+		if (StringSetDataLength((DStringSet*)((byte*)spec + 496)) == 0 && target.Authority != start.Authority)
 		{
 			return;
 		}
 		IntPtr text = Marshal.StringToHGlobalAnsi(url);
 		DString why = default;
-		if (StringHashTableFind(queue, (sbyte*)text) == null && gxe((HttpReader.CSpider*)((byte*)self + 2528), (sbyte*)text, &why))
+		if (StringHashTableFind(queue, (sbyte*)text) == null && gxe((HttpReader.CSpider*)((byte*)self + 2528), (sbyte*)text, &why)
+			&& !RobotsTxtDisallows(self, spec, robots, target))
 		{
 			glh(queue, (sbyte*)text, depth);
 			DWString* trace = (DWString*)((byte*)self + 5524 + 36);
@@ -243,7 +243,7 @@ internal partial class Module1
 		if (*(int*)form != 0 && !strIsBlank(((DString*)(form + 8))->fStr))
 		{
 			string data = "";
-			for (int i = 0; i < StringSetCount(items); i++)
+			for (int i = 0; i < StringSetDataLength(items); i++)
 			{
 				data += ((i > 0) ? "&" : "") + new string(StringSetItem(items, i));
 			}
@@ -266,13 +266,34 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The Disallow paths of the site's robots.txt that apply to agent: those of the groups
+	/// Whether the robots.txt of target's host disallows it: never when robots is null (the site
+	/// ignores robots.txt); a host's robots.txt is read the first time the crawl reaches the
+	/// host, and kept in robots under the host.
+	/// </summary>
+	private unsafe static bool RobotsTxtDisallows(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec, Dictionary<string, List<string>> robots, Uri target)
+	{
+		if (robots == null)
+		{
+			return false;
+		}
+		string host = target.GetLeftPart(UriPartial.Authority);
+		List<string> disallowed;
+		if (!robots.TryGetValue(host, out disallowed))
+		{
+			disallowed = ReadRobotsTxt((CHttpReaderWH*)gqu((HttpReader.CSpider*)((byte*)self + 2528)), host, HttpText((DString*)((byte*)spec + 224)));
+			robots.Add(host, disallowed);
+		}
+		return disallowed.Exists(path => target.PathAndQuery.StartsWith(path, StringComparison.Ordinal));
+	}
+
+	/// <summary>
+	/// The Disallow paths of the host's robots.txt that apply to agent: those of the groups
 	/// naming it when there are any, otherwise those of the "*" groups.
 	/// </summary>
-	private unsafe static List<string> ReadRobotsTxt(CHttpReaderWH* reader, Uri start, string agent)
+	private unsafe static List<string> ReadRobotsTxt(CHttpReaderWH* reader, string host, string agent)
 	{
 		List<string> mine = new List<string>(), others = new List<string>();
-		IntPtr url = Marshal.StringToHGlobalAnsi(start.GetLeftPart(UriPartial.Authority) + "/robots.txt");
+		IntPtr url = Marshal.StringToHGlobalAnsi(host + "/robots.txt");
 		byte* data;
 		int size;
 		int code = HttpReaderFetch(reader, (sbyte*)url, null, &data, &size);

@@ -10,11 +10,12 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
 	/// <summary>
-	/// Fetches url (the download status's current URL, +328 +0) with the reader's connect spec (+664: user agent +224, timeouts +36,
-	/// credentials +52, proxy +172): GET, or POST of postData when it is not null. The body goes
-	/// to a new buffer (*data, freed with delete by the caller) of *size bytes. Returns the HTTP
-	/// status; -1 when no response came (the reader's error is reported). A 401/403/407 answer is
-	/// asked again once with the spec's credentials when it has them.
+	/// Fetches url (the download status's current URL, +328 +0) with the reader's connect spec
+	/// (+664: user agent +224, timeouts +36, credentials +52, proxy +172): GET, or POST of
+	/// postData when it is not null. The body goes to a new buffer (*data, freed with delete by
+	/// the caller) of *size bytes. Returns the HTTP status; -1 when no response came (the
+	/// reader's error is reported). A 401/403/407 answer is asked again once with the spec's
+	/// credentials when it has them.
 	/// </summary>
 	internal unsafe static int HttpReaderFetch(CHttpReaderWH* reader, sbyte* url, sbyte* postData, byte** data, int* size)
 	{

@@ -145,9 +145,10 @@ namespace evveVan.Engine
     }
 
     /// <summary>
-    /// Reports the items and with the settings chosen (every item by default). A non-blank OutputFile takes precedence over
-    /// OutputToString (UpdateOutputLimits). Returns false when no results are set, when they hold
-    /// no native list, or when the job's error info records an error.
+    /// Reports the items selected (every item by default) with the settings chosen. A non-blank
+    /// OutputFile takes precedence over OutputToString (UpdateOutputLimits). Returns false when
+    /// no results are set, when they hold no native list, or when the job's error info records
+    /// an error.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     public override unsafe bool Execute()
