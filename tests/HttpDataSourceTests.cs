@@ -66,7 +66,7 @@ namespace evveVanNetApi4.Tests
             HttpDataSource source = new HttpDataSource();
             WebSite site = new WebSite { Url = server.Root + "index.html", CrawlDepth = depth, ExcludeFilters = exclude, PageTimeoutSeconds = 5, SiteTimeoutSeconds = 30 };
             settings?.Invoke(site);
-            source.AddSite(site);
+            source.AddSite(new WebSite(site));
             return source;
         }
 

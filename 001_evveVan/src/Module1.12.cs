@@ -992,7 +992,7 @@ internal partial class Module1
 	internal unsafe static bool FileDateSegArrayIsValidIndex(po* array, int i)
 	{
 		int inRange;
-		if (i >= 0 && i < *(int*)((byte*)array + 40))
+		if (i >= 0 && i < *(int*)((byte*)array + 48))
 		{
 			inRange = 1;
 		}

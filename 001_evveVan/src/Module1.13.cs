@@ -362,6 +362,7 @@ internal partial class Module1
         *(int*)((nint)self + 56) = *(int*)((nint)other + 56);
         *(int*)((nint)self + 100) = *(int*)((nint)other + 100);
         AssignFrom((DString*)((nint)self + 64), (DString*)((nint)other + 64));
+        *(sbyte*)((nint)self + 104) = *(sbyte*)((nint)other + 104);
         *(int*)((nint)self + 108) = *(int*)((nint)other + 108);
     }
 

@@ -982,7 +982,7 @@ internal partial class Module1
     cje(result, *(int*) ((IntPtr) (void*) other + 4));
     int count;
     if ((count = *(int*) ((IntPtr) (void*) other + 4)) != 0)
-      memmove((void*) *(int*) (void*) result, (void*) *(int*) (void*) other, (uint) (count / 32 + 1));
+      memmove((void*) *(int*) (void*) result, (void*) *(int*) (void*) other, (uint) ((count / 32 + 1) * 4));
     return result;
   }
 
@@ -992,7 +992,7 @@ internal partial class Module1
     int count;
     if ((count = *(int*) ((IntPtr) (void*) other + 4)) == 0)
       return;
-    memmove((void*) *(int*) (void*) vector, (void*) *(int*) (void*) other, (uint) (count / 32 + 1));
+    memmove((void*) *(int*) (void*) vector, (void*) *(int*) (void*) other, (uint) ((count / 32 + 1) * 4));
   }
 
   internal static unsafe void his(_Container_base0* container)

@@ -689,8 +689,8 @@ internal partial class Module1
 				}
 			}
 			*(int*)((nint)self + 8) = newCapacity;
-			// Requests newLen + 1 bytes for the terminator and copies the current length + 1.
-			fkw((ji*)((nint)self + 12), newLen + 1, *(int*)((nint)self + 4) + 1);
+			// Requests newCapacity + 1 bytes for the terminator and copies the current length + 1.
+			fkw((ji*)((nint)self + 12), newCapacity + 1, *(int*)((nint)self + 4) + 1);
 			hpq(self);
 		}
 	}

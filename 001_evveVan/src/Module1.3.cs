@@ -213,9 +213,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Checks the date part only: year 1602-3999 (both bounds are exclusive), month 1-13 as
-    /// written, and day 1-31 with no check against the month's length. An all-zero date fails
-    /// because year 0 is out of range.
+    /// Checks the date part only: year 1602-3999 (both bounds are exclusive), month 1-12, and day
+    /// 1-31 with no check against the month's length. An all-zero date fails because year 0 is
+    /// out of range.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool eae(dtsFileDate* a)
@@ -226,7 +226,7 @@ internal partial class Module1
         {
             sbyte* ptr2 = (sbyte*)((nint)a + 2);
             sbyte b = *ptr2;
-            if (b >= 1 && b <= 13)
+            if (b >= 1 && b <= 12)
             {
                 sbyte* ptr3 = (sbyte*)((nint)a + 3);
                 sbyte b2 = *ptr3;

@@ -26,14 +26,8 @@ internal partial class Module1
         // Wraps to 0..15 exactly when ch is in F000..F00F.
         if ((ushort)(ch + 57344) <= 15u)
             return false;
-        int result;
-        // At this point ch is above DFFF or below D800, so the test is true only for ch below
-        // D800.
-        if (ch <= 55296u)
-            result = 1;
-        else
-            result = 0;
-        return result != 0;
+        // At this point ch is neither a surrogate nor in F000..F00F, so it is printable.
+        return true;
     }
 
     /// <summary>

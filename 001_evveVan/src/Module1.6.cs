@@ -282,9 +282,9 @@ internal unsafe partial class Module1
             *(int*)offset = 63447168;
             return 3;
         }
-        // Lead bytes 248 to 252 count as 5-byte forms and 253 and above as 6-byte forms, matching
+        // Lead bytes 248 to 251 count as 5-byte forms and 252 and above as 6-byte forms, matching
         // the older UTF-8 scheme; the offsets for these wrap into negative ints on purpose.
-        if (ch < 253)
+        if (ch < 252)
         {
             *(int*)offset = -100130688;
             return 4;
@@ -315,7 +315,7 @@ internal unsafe partial class Module1
             return 3;
         }
         int result;
-        if (ch >= 253)
+        if (ch >= 252)
         {
             result = 5;
         }
@@ -721,8 +721,10 @@ internal unsafe partial class Module1
                 }
                 else
                 {
-                    // The result of this direct write is not checked, unlike the buffered path.
-                    exu(a, s);
+                    if (!exu(a, s))
+                    {
+                        return false;
+                    }
                     s += 1000;
                     len -= 1000;
                 }

@@ -135,7 +135,7 @@ unsafe partial class Module1
         int num = *(int*)((nint)other + 4);
         if (num != 0)
         {
-            memmove((void*)*(int*)a, (void*)*(int*)other, (uint)(num / 32 + 1));
+            memmove((void*)*(int*)a, (void*)*(int*)other, (uint)((num / 32 + 1) * 4));
         }
         return a;
     }
@@ -148,7 +148,7 @@ unsafe partial class Module1
         int num = *(int*)((nint)other + 4);
         if (num != 0)
         {
-            memmove((void*)*(int*)a, (void*)*(int*)other, (uint)(num / 32 + 1));
+            memmove((void*)*(int*)a, (void*)*(int*)other, (uint)((num / 32 + 1) * 4));
         }
     }
 
