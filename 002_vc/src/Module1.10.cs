@@ -913,7 +913,7 @@ unsafe partial class Module1
                             IntPtr newBlock = Marshal.ReAllocHGlobal(oldBlock, newSize);
                             end = (delegate*<void>*)((nint)newBlock.ToPointer() - (nint)begin + (nint)end);
                             begin = (delegate*<void>*)newBlock.ToPointer();
-                            *(int*)__pexit_list_size = *(int*)__pexit_list_size + 4;
+                            *(int*)__pexit_list_size = *(int*)__pexit_list_size + 2;
                         }
                     }
                     *(int*)end = (int)(void*)func;

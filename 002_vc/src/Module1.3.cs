@@ -71,7 +71,7 @@ internal partial class Module1 {
         sbyte* buffer = (sbyte*)*(int*)((nint)str + 12);
         sbyte* found = strstr(buffer, text);
         if (found != null) {
-            bkj(str, (int)(found - buffer));
+            bkr(str, (int)(found - buffer), sstrlen(text));
         }
     }
 
@@ -79,7 +79,7 @@ internal partial class Module1 {
         sbyte* buffer = (sbyte*)*(int*)((nint)str + 12);
         sbyte* found = strchr(buffer, (int)ch);
         if (found != null) {
-            bkj(str, (int)(found - buffer));
+            bkr(str, (int)(found - buffer), 1);
         }
     }
 

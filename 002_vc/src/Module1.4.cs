@@ -643,7 +643,7 @@ internal partial class Module1 {
         return *(sbyte***)((byte*)a + 8);
     }
     internal static unsafe DWString* AppendNarrowChar(DWString* a, sbyte c) {
-        PutChar(a, (char)c);
+        PutChar(a, (char)(byte)c);
         return a;
     }
     internal static int IsPathSeparatorWide([MarshalAs(UnmanagedType.U2)] char c) {

@@ -325,12 +325,13 @@ internal partial class Module1
 }
 
 	/// <summary>
-	/// Frees this object's results handle before copying in the other's. For that reason, assigning
-	/// an object to itself reads a handle that has already been freed.
+	/// Copies the other's results handle before freeing this object's, so an object can be
+	/// assigned to itself.
 	/// </summary>
 	internal static unsafe DSearchResults* AssignSearchResults(DSearchResults* a,DSearchResults* other){
-	dtsSR_Free((void*)*((int*)((byte*)a+4)));
+	void* old=(void*)*((int*)((byte*)a+4));
 	*((int*)((byte*)a+4))=(int)dtsSR_Copy((void*)*((int*)((byte*)other+4)));
+	dtsSR_Free(old);
 	RefreshSearchResults(a);
 	return a;
 }
@@ -405,12 +406,9 @@ internal partial class Module1
 	*((short*)((byte*)a+3662))=(short)(*((int*)((byte*)a+3670)));
 }
 
-	/// <summary>
-	/// Here the short mirror is zeroed instead of copying the new flags into it.
-	/// </summary>
 	internal static unsafe void SetSearchJobFlags(DSearchJob* a,int flags){
 	*((int*)((byte*)a+3670))=flags;
-	*((short*)((byte*)a+3662))=(short)0;
+	*((short*)((byte*)a+3662))=(short)flags;
 }
 
 	internal static unsafe void ClearSearchJobFlags(DSearchJob* a){
@@ -692,10 +690,10 @@ internal partial class Module1
 }
 
 	internal static unsafe void ExitJobThread(DJobThread* a){
-	// The stores after _endthreadex never run on the calling thread, because that call ends it.
-	_endthreadex(0u);
+	// The flags are set before _endthreadex, because that call ends the calling thread.
 	*((sbyte*)a+5)=(sbyte)1;
 	*((sbyte*)a+4)=(sbyte)1;
+	_endthreadex(0u);
 }
 
 	internal static unsafe uint RunJobThreadEntry(void*pData){

@@ -80,7 +80,7 @@ internal partial class Module1
 		{
 			remaining = 512;
 			source = (sbyte*)(*(int*)((byte*)a + 4));
-			target = (sbyte*)fi;
+			target = (sbyte*)((byte*)fi + 512);
 			if (source != null)
 			{
 				if (fi != null)
@@ -104,7 +104,7 @@ internal partial class Module1
 			}
 			else if (fi != null)
 			{
-				*(sbyte*)fi = 0;
+				*(sbyte*)((byte*)fi + 512) = 0;
 			}
 		}
 		// The two dates are taken from offsets 16 and 23 of the reader, 7 bytes apart, and written

@@ -1070,7 +1070,7 @@ internal partial class Module1
 				}
 				// Each byte is widened to a char on its own. No code page conversion is done, so
 				// this only suits single-byte text.
-				PutChar(a, (char)b);
+				PutChar(a, (char)(byte)b);
 				s += 1;
 				if (s == null) {
 					break;

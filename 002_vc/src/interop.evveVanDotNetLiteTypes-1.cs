@@ -243,7 +243,7 @@ internal unsafe partial class Module1
         sbyte month = *((sbyte*)a + 2);
         sbyte day = *((sbyte*)a + 3);
         return year > 1601 && year < 4000
-            && month >= 1 && month <= 13
+            && month >= 1 && month <= 12
             && day >= 1 && day <= 31;
     }
 
@@ -412,16 +412,16 @@ internal unsafe partial class Module1
             }
         }
 
-        // The clone receives the file info, error code, error text and the string at slot 453, and
-        // then a private copy of the buffered bytes.
+        // The clone receives the file info, error text and the string at slot 453, then a private
+        // copy of the buffered bytes, and last the error code, which AppendBuffer clears.
         SetFileInfo((DInputStreamBase*)b, (dtsFileInfo*)((INT32*)a + 12));
-        *((INT32*)b + 458) = *((INT32*)a + 458);
         AssignStringIfDifferent((DString*)((INT32*)b + 459), (DString*)((INT32*)a + 459));
         AssignStringIfDifferent((DString*)((INT32*)b + 453), (DString*)((INT32*)a + 453));
         // Reserving the full source length first lets AppendBuffer copy everything into one
         // allocation.
         Allocate((ByteBuffer*)((INT32*)b + 471), *((INT32*)a + 475), true);
         AppendBuffer(b, (sbyte*)*((INT32*)a + 472), *((INT32*)a + 475));
+        *((INT32*)b + 458) = *((INT32*)a + 458);
         return b;
     }
 
@@ -916,7 +916,7 @@ internal unsafe partial class Module1
                 return false;
             }
 
-            if (c < 32u && (c < 9 || c > 13))
+            if (c != 32u && (c < 9 || c > 13))
             {
                 return false;
             }

@@ -1166,9 +1166,9 @@ namespace evveVan.Engine
         this.m_inputDocId = convertJob->item->docId;
         this.m_inputTypeId = convertJob->item->typeId;
         // When selection succeeds, this also moves the current document of results to whichItem.
-        // What its CurrentItem and DocHits report changes for the caller as well.
-        results.GetNthDoc(whichItem);
-        this.m_hits = results.DocHits;
+        // What its CurrentItem and DocHits report changes for the caller as well. When it fails,
+        // there are no hits to mark.
+        this.m_hits = results.GetNthDoc(whichItem) ? results.DocHits : null;
         GC.KeepAlive((object) this);
       }
     }
