@@ -73,7 +73,7 @@ internal unsafe partial class Module1
 		{
 			len = 0;
 		}
-		eaj(dest, text, len);
+		DStringAssignWide(dest, text, len);
 	}
 
 	/// <summary>
@@ -142,7 +142,7 @@ internal unsafe partial class Module1
 
 	internal static void ent(CXmlReader* self, sbyte* s)
 	{
-		fba((DString*)((nint)self + 444), s);
+		DStringAssignText((DString*)((nint)self + 444), s);
 	}
 
 	/// <summary>
@@ -168,7 +168,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal static void eny(lt* self)
+	internal static void IntArrayFree(lt* self)
 	{
 		uint data = (uint)(*(int*)((nint)self + 8));
 		if (data != 0)
@@ -755,7 +755,7 @@ internal unsafe partial class Module1
 
 	internal static void ese(CXmlMaker* self, sbyte* fn)
 	{
-		fba((DString*)((nint)self + 372), fn);
+		DStringAssignText((DString*)((nint)self + 372), fn);
 	}
 
 	internal static void esh(ls* self)
@@ -858,13 +858,13 @@ internal unsafe partial class Module1
 
 	internal static jg* egz(jg* self, sbyte* s)
 	{
-		fba((DString*)self, s);
+		DStringAssignText((DString*)self, s);
 		return self;
 	}
 
-	internal static void esy(DStringSet* self, sbyte* s, sbyte* sepChars, sbyte quoteChar, int fAllowEmptyTokens)
+	internal static void StringSetTokenize(DStringSet* self, sbyte* s, sbyte* sepChars, sbyte quoteChar, int fAllowEmptyTokens)
 	{
-		fgs(self, s, sepChars, quoteChar, fAllowEmptyTokens);
+		StringSetAddTokens(self, s, sepChars, quoteChar, fAllowEmptyTokens);
 	}
 
 	/// <summary>
@@ -975,7 +975,7 @@ internal unsafe partial class Module1
 	{
 		if (i >= 0 && i < *(int*)((nint)self + 108))
 		{
-			return (sbyte*)(*(int*)gmx((pl*)((nint)self + 56), i));
+			return (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)self + 56), i));
 		}
 		return null;
 	}
@@ -985,7 +985,7 @@ internal unsafe partial class Module1
 		sbyte* result;
 		if (i >= 0 && i < *(int*)((nint)self + 108))
 		{
-			result = (sbyte*)(*(int*)gmx((pl*)((nint)self + 56), i));
+			result = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)self + 56), i));
 		}
 		else
 		{
@@ -1009,7 +1009,7 @@ internal unsafe partial class Module1
 		int value;
 		if (index < *(int*)((nint)values + 108))
 		{
-			value = *(int*)gmx((pl*)((nint)values + 56), index);
+			value = *(int*)HashNodeSegArraySlot((pl*)((nint)values + 56), index);
 		}
 		else
 		{
@@ -1139,7 +1139,7 @@ internal unsafe partial class Module1
 				sbyte* name;
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)gmx((pl*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)names + 56), index));
 				}
 				else
 				{
@@ -1148,7 +1148,7 @@ internal unsafe partial class Module1
 				sbyte* value;
 				if (index >= 0 && index < *(int*)((nint)values + 108))
 				{
-					value = (sbyte*)(*(int*)gmx((pl*)((nint)values + 56), index));
+					value = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)values + 56), index));
 				}
 				else
 				{
@@ -1180,7 +1180,7 @@ internal unsafe partial class Module1
 				sbyte* name;
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)gmx((pl*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)names + 56), index));
 				}
 				else
 				{
@@ -1189,7 +1189,7 @@ internal unsafe partial class Module1
 				sbyte* value;
 				if (index >= 0 && index < *(int*)((nint)values + 108))
 				{
-					value = (sbyte*)(*(int*)gmx((pl*)((nint)values + 56), index));
+					value = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)values + 56), index));
 				}
 				else
 				{
@@ -1220,7 +1220,7 @@ internal unsafe partial class Module1
 			{
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)gmx((pl*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)names + 56), index));
 				}
 				else
 				{
@@ -1318,7 +1318,7 @@ internal unsafe partial class Module1
 		*(int*)((nint)self + 368) = *(int*)((nint)self + 368) + 1;
 		if (strIsBlank((sbyte*)(*(int*)((nint)self + 40))))
 		{
-			fba((DString*)((nint)self + 8), (sbyte*)fieldName);
+			DStringAssignText((DString*)((nint)self + 8), (sbyte*)fieldName);
 		}
 	}
 

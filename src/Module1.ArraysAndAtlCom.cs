@@ -33,10 +33,10 @@ internal partial class Module1
   /// <summary>
   /// Ensures capacity for at least newSize items, with a minimum of 2. Growth is in whole blocks of
   /// the size stored at +44, minus the blocks already held at +60. For example, newSize 10 with
-  /// block size 4 and one block held asks for 3 - 1 = 2 blocks. har is only reached when hak
+  /// block size 4 and one block held asks for 3 - 1 = 2 blocks. FilterSegArrayAddBlocks is only reached when FilterSegArrayTryAddBlocks
   /// reports it did not satisfy the request.
   /// </summary>
-  internal static unsafe void gzv(pr* array, int newSize)
+  internal static unsafe void FilterSegArrayReserve(pr* array, int newSize)
   {
     if (newSize < 2)
       newSize = 2;
@@ -45,9 +45,9 @@ internal partial class Module1
     int blockSize = *(int*) ((IntPtr) (void*) array + 44);
     // Rounds up to whole blocks, so a partial block always counts as a full one.
     int count = (newSize + blockSize - 1) / blockSize - *(int*) ((IntPtr) (void*) array + 60);
-    if (hak(array, count))
+    if (FilterSegArrayTryAddBlocks(array, count))
       return;
-    har(array, *(int*) ((IntPtr) (void*) array + 44) * count);
+    FilterSegArrayAddBlocks(array, *(int*) ((IntPtr) (void*) array + 44) * count);
   }
 
   /// <summary>
@@ -117,7 +117,7 @@ internal partial class Module1
     return holder;
   }
 
-  internal static unsafe void hae(pl* array) => hah(array, 0);
+  internal static unsafe void hae(pl* array) => HashNodeSegArrayTrim(array, 0);
 
   /// <summary>
   /// Same as haa for int-pointer arrays: sets the default value, raises the flag and clears the
@@ -233,12 +233,12 @@ internal partial class Module1
 
   internal static unsafe void hbm(DWString* aW, char* s)
   {
-    ekh(aW, s);
+    WStringAssignText(aW, s);
   }
 
-  internal static unsafe ATL.of* fwi(ATL.of* result, ATL.IAtlStringMgr* pStringMgr)
+  internal static unsafe ATL.of* AtlStringInit(ATL.of* result, ATL.IAtlStringMgr* pStringMgr)
   {
-    fxb((ATL.oh*) result, pStringMgr);
+    AtlStringBaseInit((ATL.oh*) result, pStringMgr);
     return result;
   }
 
@@ -252,12 +252,12 @@ internal partial class Module1
     uint size2;
     // Concatenates two UTF-16 runs into strResult. Lengths are in characters and the byte counts
     // passed to hem are twice that. For example, 3 + 4 characters reserve 7 and copy 6 and 8
-    // bytes. fzo then fixes the final length at the sum.
+    // bytes. CStringSetLength then fixes the final length at the sum.
     int length = nLength1 + nLength2;
-    char* charGap0 = fzf(strResult, length);
+    char* charGap0 = AtlStringPrepareWrite(strResult, length);
     gsq((void*) charGap0, (uint) (nLength1 * 2), (void*) psz1, (uint) (nLength1 * 2));
     gsq((void*) ((IntPtr) (void*) charGap0 + 2 * nLength1), size2 = (uint) (nLength2 * 2), (void*) psz2, size2);
-    fzo(strResult, length);
+    CStringSetLength(strResult, length);
   }
 
   /// <summary>
@@ -401,9 +401,9 @@ internal partial class Module1
     return result;
   }
 
-  internal static unsafe ATL.of* fwi(ATL.of* result, char* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
+  internal static unsafe ATL.of* AtlStringInit(ATL.of* result, char* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
   {
-    fxb((ATL.oh*) result, pch, nLength, pStringMgr);
+    AtlStringBaseInit((ATL.oh*) result, pch, nLength, pStringMgr);
     return result;
   }
 
@@ -533,7 +533,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// Same block-rounded growth as gzv, for mk arrays: minimum 2, no work when capacity at +40
+  /// Same block-rounded growth as FilterSegArrayReserve, for mk arrays: minimum 2, no work when capacity at +40
   /// already suffices.
   /// </summary>
   internal static unsafe void hdi(mk* a, int newSize)
@@ -621,7 +621,7 @@ internal partial class Module1
 
   internal static unsafe int hdx(CWriter* a) => 1;
 
-  internal static unsafe int hed(CWriterToFile* a) => dwq((DFile*) ((IntPtr) (void*) a + 72));
+  internal static unsafe int hed(CWriterToFile* a) => DFileIsOpen((DFile*) ((IntPtr) (void*) a + 72));
 
   internal static unsafe void hef(CWriterToFile* writer)
   {
@@ -689,13 +689,13 @@ internal partial class Module1
 
   internal static unsafe void hen()
   {
-    fyh();
+    AtlGetStringMgr();
   }
 
-  internal static unsafe CSFilename* fwz(CSFilename* filename)
+  internal static unsafe CSFilename* SFilenameInit(CSFilename* filename)
   {
-    ATL.IAtlStringMgr* stringMgra = fyh();
-    fxb((ATL.oh*) filename, stringMgra);
+    ATL.IAtlStringMgr* stringMgra = AtlGetStringMgr();
+    AtlStringBaseInit((ATL.oh*) filename, stringMgra);
     return filename;
   }
 
@@ -794,7 +794,7 @@ internal partial class Module1
   /// <summary>
   /// Deep copy: the BSTR bytes are duplicated with their byte length. A null source gives a null
   /// result. A non-null source that yields null counts as an allocation failure and is passed to
-  /// fzm.
+  /// ThrowHResult.
   /// </summary>
   [SpecialName]
   internal static unsafe ATL.CComBSTR* hfv(ATL.CComBSTR* result, ATL.CComBSTR* src)
@@ -802,7 +802,7 @@ internal partial class Module1
     char* cchGap0 = hfw(src);
     *(int*) (void*) result = (int) cchGap0;
     if (*(int*) (void*) src != 0 && cchGap0 == null)
-      fzm(-2147024882);
+      ThrowHResult(-2147024882);
     return result;
   }
 
@@ -825,7 +825,7 @@ internal partial class Module1
 
   /// <summary>
   /// The type is cleared before VariantCopy so that nothing stale is released. On failure the
-  /// variant is left as an error variant (type 10) holding the HRESULT before fzm is called.
+  /// variant is left as an error variant (type 10) holding the HRESULT before ThrowHResult is called.
   /// </summary>
   [SpecialName]
   internal static unsafe ATL.CComVariant* hhe(ATL.CComVariant* result, ATL.CComVariant* varSrc)
@@ -836,7 +836,7 @@ internal partial class Module1
     {
       *(short*) (void*) result = (short) 10;
       *(int*) ((IntPtr) (void*) result + 8) = hr;
-      fzm(hr);
+      ThrowHResult(hr);
     }
     return result;
   }
@@ -847,7 +847,7 @@ internal partial class Module1
   }
 
   /// <summary>
-  /// On copy failure the variant is turned into an error variant (type 10) carrying hr before fzm,
+  /// On copy failure the variant is turned into an error variant (type 10) carrying hr before ThrowHResult,
   /// so it never keeps a half-copied value.
   /// </summary>
   internal static unsafe void hhg(ATL.CComVariant* variant, tagVARIANT* pSrc)
@@ -857,7 +857,7 @@ internal partial class Module1
       return;
     *(short*) (void*) variant = (short) 10;
     *(int*) ((IntPtr) (void*) variant + 8) = hr;
-    fzm(hr);
+    ThrowHResult(hr);
   }
 
   /// <summary>
@@ -951,7 +951,7 @@ internal partial class Module1
     return hfp((ATL.CComCriticalSection*) ((IntPtr) (void*) pWinModule + 4));
   }
 
-  internal static unsafe void hic() => fyh();
+  internal static unsafe void hic() => AtlGetStringMgr();
 
   internal static unsafe void hie(std.exception_ptr* exception)
   {
@@ -1137,7 +1137,7 @@ internal partial class Module1
     *(sbyte*) ((IntPtr) (void*) result + 4) = (sbyte) 0;
     *(sbyte*) ((IntPtr) (void*) result + 5) = (sbyte) 0;
     *(sbyte*) ((IntPtr) (void*) result + 6) = (sbyte) 0;
-    eab((dtsFileDate*) result, (dtsFileDate*) other);
+    FileDateCopy((dtsFileDate*) result, (dtsFileDate*) other);
     return result;
   }
 
@@ -1146,7 +1146,7 @@ internal partial class Module1
     DStringProperty* other)
   {
     AssignFrom((DString*) result, (DString*) other);
-    edo(result);
+    StringPropertyRefresh(result);
     return result;
   }
 

@@ -21,9 +21,9 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool fvm(CWindowsEnvir* a) => fvj(a) ? true : ((*(int*)((nint)a + 16) != 2) ? false : (!(*(ushort*)((nint)a + 276) >= 6u) ? false : true));
 
-	internal unsafe static void fvu(CSFilename* a)
+	internal unsafe static void SFilenameDestroy(CSFilename* a)
 	{
-		fyj((ATL.oh*)a);
+		CStringDestroy((ATL.oh*)a);
 	}
 
 	internal unsafe static void fvy(HWND__* hw)
@@ -46,12 +46,12 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static char* fwh(ATL.oh* a) => (char*)(*(int*)a);
+	internal unsafe static char* AtlStringChars(ATL.oh* a) => (char*)(*(int*)a);
 
-	internal unsafe static ATL.of* fwi(ATL.of* a)
+	internal unsafe static ATL.of* AtlStringInit(ATL.of* a)
 	{
-		var pMgr = fyh();
-		fxb((ATL.oh*)a, pMgr);
+		var pMgr = AtlGetStringMgr();
+		AtlStringBaseInit((ATL.oh*)a, pMgr);
 		return a;
 	}
 
@@ -126,13 +126,13 @@ internal partial class Module1
 			// empty.
 			if (num > 0)
 			{
-				char* ptr = fzf((ATL.oh*)a, num);
+				char* ptr = AtlStringPrepareWrite((ATL.oh*)a, num);
 				MultiByteToWideChar(3u, 0u, pszSrc, -1, ptr, num);
-				fzo((ATL.oh*)a, num);
+				CStringSetLength((ATL.oh*)a, num);
 				return a;
 			}
 		}
-		fyu((ATL.oh*)a);
+		CStringEmpty((ATL.oh*)a);
 		return a;
 	}
 
@@ -246,39 +246,39 @@ internal partial class Module1
 		fwv((ATL.oh*)a, s, (int)(ptr - s));
 	}
 
-	internal unsafe static CSFilename* fwz(CSFilename* a, ATL.of* s)
+	internal unsafe static CSFilename* SFilenameInit(CSFilename* a, ATL.of* s)
 	{
 		// The string header sits 16 bytes before the character pointer, and the copy points just
-		// past the header returned by fxa.
-		ATL.CStringData* ptr = fxa((ATL.CStringData*)(*(int*)s - 16));
+		// past the header returned by CStringDataShare.
+		ATL.CStringData* ptr = CStringDataShare((ATL.CStringData*)(*(int*)s - 16));
 		*(int*)a = (int)ptr + 16;
 		return a;
 	}
 
 	[SpecialName]
-	internal unsafe static ATL.oh* fxb(ATL.oh* a, ATL.oh* strSrc)
+	internal unsafe static ATL.oh* AtlStringBaseInit(ATL.oh* a, ATL.oh* strSrc)
 	{
 		ATL.CStringData* ptr = (ATL.CStringData*)(*(int*)strSrc - 16);
-		*(int*)a = (int)fxa(ptr) + 16;
+		*(int*)a = (int)CStringDataShare(ptr) + 16;
 		return a;
 	}
 
 	[SpecialName]
-	internal unsafe static ATL.of* fwi(ATL.of* a, ATL.of* strSrc)
+	internal unsafe static ATL.of* AtlStringInit(ATL.of* a, ATL.of* strSrc)
 	{
-		ATL.CStringData* ptr = fxa((ATL.CStringData*)(*(int*)strSrc - 16));
+		ATL.CStringData* ptr = CStringDataShare((ATL.CStringData*)(*(int*)strSrc - 16));
 		*(int*)a = (int)ptr + 16;
 		return a;
 	}
 
 	internal unsafe static void fxc(ATL.of* a)
 	{
-		fyj((ATL.oh*)a);
+		CStringDestroy((ATL.oh*)a);
 	}
 
-	internal unsafe static void* fxe(ATL.CWin32Heap* a, uint nBytes) => (void*)((long)(HeapAlloc(*(int*)((nint)a + 4), 0u, nBytes)));
+	internal unsafe static void* AtlHeapAlloc(ATL.CWin32Heap* a, uint nBytes) => (void*)((long)(HeapAlloc(*(int*)((nint)a + 4), 0u, nBytes)));
 
-	internal unsafe static void fxf(ATL.CWin32Heap* a, void* p)
+	internal unsafe static void AtlHeapFree(ATL.CWin32Heap* a, void* p)
 	{
 		// A null pointer is ignored, so callers may free unconditionally.
 		if (p != null)
@@ -289,7 +289,7 @@ internal partial class Module1
 
 	internal unsafe static uint fxh(ATL.CWin32Heap* a, void* p) => HeapSize(*(int*)((nint)a + 4), 0u, p);
 
-	internal unsafe static ATL.CNilStringData* fxl(ATL.CNilStringData* a)
+	internal unsafe static ATL.CNilStringData* AtlNilStringInit(ATL.CNilStringData* a)
 	{
 		*(int*)a = 0;
 		*(int*)((nint)a + 12) = 2;
@@ -300,7 +300,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static void fxm(ATL.CNilStringData* a, ATL.IAtlStringMgr* pMgr)
+	internal unsafe static void AtlNilSetManager(ATL.CNilStringData* a, ATL.IAtlStringMgr* pMgr)
 	{
 		*(int*)a = (int)((nint)pMgr);
 	}
@@ -382,22 +382,22 @@ internal partial class Module1
 		return 0;
 	}
 
-	internal unsafe static ATL.IAtlStringMgr* fxz(ATL.CAtlStringMgr* a) => (ATL.IAtlStringMgr*)((long)a);
+	internal unsafe static ATL.IAtlStringMgr* AtlStringMgrInterface(ATL.CAtlStringMgr* a) => (ATL.IAtlStringMgr*)((long)a);
 
 	internal unsafe static void* fyb(ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* a) => (void*)((long)a);
 
 	internal unsafe static ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* fyc(ATL.ATLImplementationDetails.CAtlStringMgrStaticInitializer* a)
 	{
-		fyh();
+		AtlGetStringMgr();
 		return a;
 	}
 
 	internal unsafe static void fyd()
 	{
-		fyh();
+		AtlGetStringMgr();
 	}
 
-	internal unsafe static ATL.IAtlStringMgr* fyi() => (ATL.IAtlStringMgr*)((long)fyh());
+	internal unsafe static ATL.IAtlStringMgr* fyi() => (ATL.IAtlStringMgr*)((long)AtlGetStringMgr());
 
 	internal unsafe static ATL.ATLSTRINGRESOURCEIMAGE* fyk(HINSTANCE__* hInstance, uint id, ushort wLanguage)
 	{
@@ -554,15 +554,15 @@ internal partial class Module1
 		case 79:
 			break;
 		case 12:
-			fzm(-2147024882);
-			fzm(-2147024809);
+			ThrowHResult(-2147024882);
+			ThrowHResult(-2147024809);
 			return nError;
 		case 22:
 		case 34:
-			fzm(-2147024809);
+			ThrowHResult(-2147024809);
 			return nError;
 		}
-		fzm(-2147467259);
+		ThrowHResult(-2147467259);
 		return 0;
 	}
 
@@ -574,15 +574,15 @@ internal partial class Module1
 		case 80:
 			return;
 		case 12:
-			fzm(-2147024882);
-			fzm(-2147024809);
+			ThrowHResult(-2147024882);
+			ThrowHResult(-2147024809);
 			break;
 		case 22:
 		case 34:
-			fzm(-2147024809);
+			ThrowHResult(-2147024809);
 			break;
 		}
-		fzm(-2147467259);
+		ThrowHResult(-2147467259);
 	}
 
 	internal unsafe static void fws(char* pszDest, int nDestLength, char* pszSrc, int nSrcLength)
@@ -618,15 +618,15 @@ internal partial class Module1
 		case 80:
 			return;
 		case 12:
-			fzm(-2147024882);
-			fzm(-2147024809);
+			ThrowHResult(-2147024882);
+			ThrowHResult(-2147024809);
 			break;
 		case 22:
 		case 34:
-			fzm(-2147024809);
+			ThrowHResult(-2147024809);
 			break;
 		}
-		fzm(-2147467259);
+		ThrowHResult(-2147467259);
 	}
 
 	internal unsafe static int fyr(ATL.of* a, HINSTANCE__* hInstance, uint nID)
@@ -638,8 +638,8 @@ internal partial class Module1
 		}
 		// A resource entry is a 16-bit length in characters followed by text with no terminator.
 		int num = *(ushort*)ptr;
-		fws(fzf((ATL.oh*)a, num), num, (char*)((nint)ptr + 2), *(ushort*)ptr);
-		fzo((ATL.oh*)a, num);
+		fws(AtlStringPrepareWrite((ATL.oh*)a, num), num, (char*)((nint)ptr + 2), *(ushort*)ptr);
+		CStringSetLength((ATL.oh*)a, num);
 		return 1;
 	}
 
@@ -676,7 +676,7 @@ internal partial class Module1
 	/// A negative reference count marks the buffer as locked.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool fyt(ATL.CStringData* a) => *(int*)((nint)a + 12) < 0 ? true : false;
+	internal unsafe static bool AtlDataIsLocked(ATL.CStringData* a) => *(int*)((nint)a + 12) < 0 ? true : false;
 
 	internal unsafe static char* fyw(ATL.oh* a) => (char*)(*(int*)a);
 
@@ -688,17 +688,17 @@ internal partial class Module1
 
 	internal static void fza()
 	{
-		fzm(-2147024882);
+		ThrowHResult(-2147024882);
 	}
 
-	internal unsafe static void* fzb(ATL.CStringData* a) => (void*)((nint)a + 16);
+	internal unsafe static void* AtlDataChars(ATL.CStringData* a) => (void*)((nint)a + 16);
 
-	internal unsafe static void fzc(ATL.oh* a, ATL.CStringData* pData)
+	internal unsafe static void AtlStringAttach(ATL.oh* a, ATL.CStringData* pData)
 	{
 		*(int*)a = (int)pData + 16;
 	}
 
-	internal unsafe static void fze(ATL.oh* a, int nLength)
+	internal unsafe static void AtlStringGrowForWrite(ATL.oh* a, int nLength)
 	{
 		ATL.CStringData* ptr = (ATL.CStringData*)(*(int*)a - 16);
 		int num = *(int*)((nint)ptr + 4);
@@ -712,10 +712,10 @@ internal partial class Module1
 			num2 = nLength;
 		}
 		nLength = num2;
-		// A shared buffer is copied to a private one (fyz) rather than resized in place.
+		// A shared buffer is copied to a private one (CStringUnshare) rather than resized in place.
 		if (*(int*)((nint)ptr + 12) > 1)
 		{
-			fyz(a, nLength);
+			CStringUnshare(a, nLength);
 			return;
 		}
 		int num3 = *(int*)((nint)ptr + 8);
@@ -745,31 +745,31 @@ internal partial class Module1
 			num5 = num4;
 		}
 		num4 = num5;
-		fzd(a, num4);
+		CStringReallocate(a, num4);
 	}
 
-	internal unsafe static char* fzf(ATL.oh* a, int nLength)
+	internal unsafe static char* AtlStringPrepareWrite(ATL.oh* a, int nLength)
 	{
 		if (nLength < 0)
 		{
-			fzm(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		ATL.CStringData* ptr = (ATL.CStringData*)(*(int*)a - 16);
 		// Grows when the buffer is shared (reference count above 1) or too small (capacity below
 		// nLength); the OR of the two differences is negative exactly when either holds.
 		if ((1 - *(int*)((nint)ptr + 12) | *(int*)((nint)ptr + 8) - nLength) < 0)
 		{
-			fze(a, nLength);
+			AtlStringGrowForWrite(a, nLength);
 		}
 		return (char*)(*(int*)a);
 	}
 
 	internal unsafe static char* fzg(ATL.oh* a, int nMinBufferLength)
 	{
-		return fzf(a, nMinBufferLength);
+		return AtlStringPrepareWrite(a, nMinBufferLength);
 	}
 
-	internal unsafe static int fzh(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+	internal unsafe static int memmove_s(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
 	{
 		// A zero-length copy succeeds even with null pointers. Otherwise null pointers set errno
 		// 22 and a short destination sets 34. memmove allows the source and destination to
@@ -800,10 +800,10 @@ internal partial class Module1
 		return 0;
 	}
 
-	internal unsafe static void fzi(char* pchDest, uint nDestLen, char* pchSrc, int nChars)
+	internal unsafe static void AtlCopyChars(char* pchDest, uint nDestLen, char* pchSrc, int nChars)
 	{
 		// Sizes are converted from characters to bytes. For example, 5 characters become 10 bytes.
-		fzh(pchDest, nDestLen << 1, pchSrc, (uint)(nChars << 1));
+		memmove_s(pchDest, nDestLen << 1, pchSrc, (uint)(nChars << 1));
 	}
 
 	internal unsafe static ATL.CAtlException* fzl(ATL.CAtlException* a, int hr)
@@ -812,11 +812,11 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ATL.CStringData* fzn(ATL.oh* a) => (ATL.CStringData*)(*(int*)a - 16);
+	internal unsafe static ATL.CStringData* AtlStringGetData(ATL.oh* a) => (ATL.CStringData*)(*(int*)a - 16);
 
 	internal unsafe static void fzp(ATL.oh* a, int nNewLength)
 	{
-		fzo(a, nNewLength);
+		CStringSetLength(a, nNewLength);
 	}
 
 	internal unsafe static int fzr(char* psz)
@@ -837,7 +837,7 @@ internal partial class Module1
 		return (int)(ptr - psz);
 	}
 
-	internal unsafe static void fzq(ATL.oh* a, char* pszSrc)
+	internal unsafe static void AtlStringSetChars(ATL.oh* a, char* pszSrc)
 	{
 		char* ptr;
 		int num;
@@ -858,7 +858,7 @@ internal partial class Module1
 			}
 			num = (int)(ptr - pszSrc);
 		}
-		fzq(a, pszSrc, num);
+		AtlStringSetChars(a, pszSrc, num);
 	}
 
 	internal unsafe static ATL.oh* fwf(ATL.oh* a, char* pszSrc)
@@ -882,7 +882,7 @@ internal partial class Module1
 			}
 			length = (int)(ptr - pszSrc);
 		}
-		fzq(a, pszSrc, length);
+		AtlStringSetChars(a, pszSrc, length);
 		return a;
 	}
 
@@ -907,7 +907,7 @@ internal partial class Module1
 			}
 			length = (int)(ptr - pszSrc);
 		}
-		fzq((ATL.oh*)a, pszSrc, length);
+		AtlStringSetChars((ATL.oh*)a, pszSrc, length);
 		return a;
 	}
 

@@ -162,7 +162,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Releases the buffer: the string is empty and holds no storage afterwards.
 	/// </summary>
-	internal static void fdk(DWString* a)
+	internal static void WStringFree(DWString* a)
 	{
 		WCharBufferRelease((WCharBuffer*)a);
 		a->fStr = null;
@@ -173,7 +173,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Turns every backslash and slash of the name into sep.
 	/// </summary>
-	internal static void ffl(DFilename* a, sbyte sep)
+	internal static void FilenameReplaceSlashes(DFilename* a, sbyte sep)
 	{
 		sbyte* p = a->fStr;
 		if (p == null)
@@ -206,15 +206,15 @@ internal unsafe partial class Module1
 		return module;
 	}
 
-	// ---- CFilenameFilter: pattern sets at +0 (fqu), +100 (excludes, fra) and +200 (fqv), flag
-	// at +300 for the case step of fqz ----
+	// ---- CFilenameFilter: pattern sets at +0 (FilenameFilterSetIncludes), +100 (excludes, FilenameFilterSetExcludes) and +200 (fqv), flag
+	// at +300 for the case step of FilenameFilterNormalize ----
 
-	internal static void fqy(CFilenameFilter* a, sbyte* s)
+	internal static void FilenameFilterAddInclude(CFilenameFilter* a, sbyte* s)
 	{
 		AddFilterPattern(a, (DStringSet*)a, s);
 	}
 
-	internal static void fqx(CFilenameFilter* a, sbyte* s)
+	internal static void FilenameFilterAddExclude(CFilenameFilter* a, sbyte* s)
 	{
 		AddFilterPattern(a, (DStringSet*)((byte*)a + 100), s);
 	}
@@ -225,7 +225,7 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Adds a non-blank pattern in the form fqz gives the names it is matched against.
+	/// Adds a non-blank pattern in the form FilenameFilterNormalize gives the names it is matched against.
 	/// </summary>
 	private static void AddFilterPattern(CFilenameFilter* a, DStringSet* set, sbyte* s)
 	{
@@ -234,15 +234,15 @@ internal unsafe partial class Module1
 			return;
 		}
 		DFilename tmp = default;
-		StringSetAdd(set, fqz(a, s, &tmp), -1);
-		dvm((DString*)&tmp);
+		StringSetAdd(set, FilenameFilterNormalize(a, s, &tmp), -1);
+		DStringFree((DString*)&tmp);
 	}
 
 	/// <summary>
 	/// 1 when name matches pattern, where '*' stands for any run of characters and '?' for any
 	/// one; 0 otherwise. Characters compare exactly.
 	/// </summary>
-	internal static int frd(sbyte* name, sbyte* pattern)
+	internal static int WildcardMatch(sbyte* name, sbyte* pattern)
 	{
 		sbyte* star = null;
 		sbyte* resume = null;
@@ -415,7 +415,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void fum(DUrl* a, sbyte* s)
 	{
-		dvf((DString*)a, s, s == null ? 0 : sstrlen(s));
+		DStringAssignChars((DString*)a, s, s == null ? 0 : sstrlen(s));
 	}
 
 	// ---- Logging ----
@@ -429,7 +429,7 @@ internal unsafe partial class Module1
 	}
 
 	// ---- Wide CString (ATL.oh: the character pointer, with its CStringData 16 bytes before) ----
-	// Data blocks come from the string manager's CWin32Heap (fxe/fxf); the empty string is the
+	// Data blocks come from the string manager's CWin32Heap (AtlHeapAlloc/AtlHeapFree); the empty string is the
 	// manager's CNilStringData, shared by reference count.
 
 	/// <summary>
@@ -440,7 +440,7 @@ internal unsafe partial class Module1
 
 	private static readonly object atlStringMgrLock = new object();
 
-	internal static ATL.IAtlStringMgr* fyh()
+	internal static ATL.IAtlStringMgr* AtlGetStringMgr()
 	{
 		if (atlStringMgr == null)
 		{
@@ -453,12 +453,12 @@ internal unsafe partial class Module1
 					*(int*)((byte*)heap + 4) = 0;
 					byte* manager = (byte*)@new(24u);
 					*(ATL.CWin32Heap**)manager = heap;
-					fxm(fxl((ATL.CNilStringData*)(manager + 4)), (ATL.IAtlStringMgr*)manager);
+					AtlNilSetManager(AtlNilStringInit((ATL.CNilStringData*)(manager + 4)), (ATL.IAtlStringMgr*)manager);
 					atlStringMgr = (ATL.CAtlStringMgr*)manager;
 				}
 			}
 		}
-		return fxz(atlStringMgr);
+		return AtlStringMgrInterface(atlStringMgr);
 	}
 
 	/// <summary>
@@ -474,9 +474,9 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Constructs the string empty, on pStringMgr's empty string.
 	/// </summary>
-	internal static ATL.oh* fxb(ATL.oh* a, ATL.IAtlStringMgr* pStringMgr)
+	internal static ATL.oh* AtlStringBaseInit(ATL.oh* a, ATL.IAtlStringMgr* pStringMgr)
 	{
-		fzc(a, AtlNilString(pStringMgr));
+		AtlStringAttach(a, AtlNilString(pStringMgr));
 		return a;
 	}
 
@@ -485,16 +485,16 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static ATL.CStringData* AtlAllocData(ATL.IAtlStringMgr* manager, int nChars)
 	{
-		ATL.CStringData* data = (ATL.CStringData*)fxe(*(ATL.CWin32Heap**)manager, (uint)(16 + (nChars + 1) * 2));
+		ATL.CStringData* data = (ATL.CStringData*)AtlHeapAlloc(*(ATL.CWin32Heap**)manager, (uint)(16 + (nChars + 1) * 2));
 		if (data == null)
 		{
-			fzm(-2147024882);
+			ThrowHResult(-2147024882);
 		}
 		*(ATL.IAtlStringMgr**)data = manager;
 		*(int*)((byte*)data + 4) = 0;
 		*(int*)((byte*)data + 8) = nChars;
 		*(int*)((byte*)data + 12) = 1;
-		*(char*)fzb(data) = '\0';
+		*(char*)AtlDataChars(data) = '\0';
 		return data;
 	}
 
@@ -505,14 +505,14 @@ internal unsafe partial class Module1
 	{
 		if (Interlocked.Decrement(ref *(int*)((byte*)data + 12)) <= 0)
 		{
-			fxf(**(ATL.CWin32Heap***)data, data);
+			AtlHeapFree(**(ATL.CWin32Heap***)data, data);
 		}
 	}
 
 	/// <summary>
 	/// Raises hr: E_OUTOFMEMORY, E_INVALIDARG and others as the exceptions .NET maps them to.
 	/// </summary>
-	internal static void fzm(int hr)
+	internal static void ThrowHResult(int hr)
 	{
 		throw Marshal.GetExceptionForHR(hr) ?? new COMException(null, hr);
 	}
@@ -520,16 +520,16 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Shares p (one more reference), or copies it when it is locked (negative reference count).
 	/// </summary>
-	internal static ATL.CStringData* fxa(ATL.CStringData* p)
+	internal static ATL.CStringData* CStringDataShare(ATL.CStringData* p)
 	{
-		if (!fyt(p))
+		if (!AtlDataIsLocked(p))
 		{
 			Interlocked.Increment(ref *(int*)((byte*)p + 12));
 			return p;
 		}
 		int length = *(int*)((byte*)p + 4);
 		ATL.CStringData* copy = AtlAllocData(*(ATL.IAtlStringMgr**)p, length);
-		memmove(fzb(copy), fzb(p), (uint)(length + 1) * 2);
+		memmove(AtlDataChars(copy), AtlDataChars(p), (uint)(length + 1) * 2);
 		*(int*)((byte*)copy + 4) = length;
 		return copy;
 	}
@@ -538,44 +538,44 @@ internal unsafe partial class Module1
 	/// Gives the string its own block of at least nLength characters, leaving the shared one to
 	/// its other owners.
 	/// </summary>
-	internal static void fyz(ATL.oh* a, int nLength)
+	internal static void CStringUnshare(ATL.oh* a, int nLength)
 	{
-		ATL.CStringData* old = fzn(a);
+		ATL.CStringData* old = AtlStringGetData(a);
 		int length = *(int*)((byte*)old + 4);
 		ATL.CStringData* data = AtlAllocData(*(ATL.IAtlStringMgr**)old, nLength > length ? nLength : length);
-		memmove(fzb(data), fzb(old), (uint)(length + 1) * 2);
+		memmove(AtlDataChars(data), AtlDataChars(old), (uint)(length + 1) * 2);
 		*(int*)((byte*)data + 4) = length;
 		AtlReleaseData(old);
-		fzc(a, data);
+		AtlStringAttach(a, data);
 	}
 
 	/// <summary>
 	/// Moves the string's own block to one of nLength characters.
 	/// </summary>
-	internal static void fzd(ATL.oh* a, int nLength)
+	internal static void CStringReallocate(ATL.oh* a, int nLength)
 	{
-		ATL.CStringData* old = fzn(a);
+		ATL.CStringData* old = AtlStringGetData(a);
 		int length = *(int*)((byte*)old + 4);
 		if (nLength < length)
 		{
 			nLength = length;
 		}
 		ATL.CStringData* data = AtlAllocData(*(ATL.IAtlStringMgr**)old, nLength);
-		memmove(fzb(data), fzb(old), (uint)(length + 1) * 2);
+		memmove(AtlDataChars(data), AtlDataChars(old), (uint)(length + 1) * 2);
 		*(int*)((byte*)data + 4) = length;
 		AtlReleaseData(old);
-		fzc(a, data);
+		AtlStringAttach(a, data);
 	}
 
 	/// <summary>
 	/// Sets the length after the characters were written into the buffer, and terminates it.
 	/// </summary>
-	internal static void fzo(ATL.oh* a, int nNewLength)
+	internal static void CStringSetLength(ATL.oh* a, int nNewLength)
 	{
-		ATL.CStringData* data = fzn(a);
+		ATL.CStringData* data = AtlStringGetData(a);
 		if (nNewLength < 0 || nNewLength > *(int*)((byte*)data + 8))
 		{
-			fzm(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		*(int*)((byte*)data + 4) = nNewLength;
 		((char*)(*(int*)a))[nNewLength] = '\0';
@@ -585,58 +585,58 @@ internal unsafe partial class Module1
 	/// Makes the string empty: it drops its block for the shared empty string (a locked block is
 	/// only cut to length 0).
 	/// </summary>
-	internal static void fyu(ATL.oh* a)
+	internal static void CStringEmpty(ATL.oh* a)
 	{
-		ATL.CStringData* data = fzn(a);
+		ATL.CStringData* data = AtlStringGetData(a);
 		if (*(int*)((byte*)data + 4) == 0)
 		{
 			return;
 		}
-		if (fyt(data))
+		if (AtlDataIsLocked(data))
 		{
-			fzo(a, 0);
+			CStringSetLength(a, 0);
 			return;
 		}
 		ATL.IAtlStringMgr* manager = *(ATL.IAtlStringMgr**)data;
 		AtlReleaseData(data);
-		fzc(a, AtlNilString(manager));
+		AtlStringAttach(a, AtlNilString(manager));
 	}
 
 	/// <summary>
 	/// Destroys the string: its block loses a reference.
 	/// </summary>
-	internal static void fyj(ATL.oh* a)
+	internal static void CStringDestroy(ATL.oh* a)
 	{
-		AtlReleaseData(fzn(a));
+		AtlReleaseData(AtlStringGetData(a));
 	}
 
 	/// <summary>
 	/// Sets the string to nLength characters of pszSrc, which may lie in the string itself.
 	/// </summary>
-	internal static void fzq(ATL.oh* a, char* pszSrc, int nLength)
+	internal static void AtlStringSetChars(ATL.oh* a, char* pszSrc, int nLength)
 	{
 		if (nLength == 0)
 		{
-			fyu(a);
+			CStringEmpty(a);
 			return;
 		}
 		if (pszSrc == null || nLength < 0)
 		{
-			fzm(-2147024809);
+			ThrowHResult(-2147024809);
 		}
-		int oldLength = *(int*)((byte*)fzn(a) + 4);
+		int oldLength = *(int*)((byte*)AtlStringGetData(a) + 4);
 		uint offset = (uint)((long)pszSrc - *(int*)a) / 2;
-		char* buffer = fzf(a, nLength);
-		int allocLength = *(int*)((byte*)fzn(a) + 8);
+		char* buffer = AtlStringPrepareWrite(a, nLength);
+		int allocLength = *(int*)((byte*)AtlStringGetData(a) + 8);
 		if (offset <= (uint)oldLength)
 		{
-			fzi(buffer, (uint)allocLength, buffer + offset, nLength);
+			AtlCopyChars(buffer, (uint)allocLength, buffer + offset, nLength);
 		}
 		else
 		{
-			fzi(buffer, (uint)allocLength, pszSrc, nLength);
+			AtlCopyChars(buffer, (uint)allocLength, pszSrc, nLength);
 		}
-		fzo(a, nLength);
+		CStringSetLength(a, nLength);
 	}
 
 	/// <summary>
@@ -646,30 +646,30 @@ internal unsafe partial class Module1
 	{
 		if (nLength < 0)
 		{
-			fzm(-2147024809);
+			ThrowHResult(-2147024809);
 		}
 		if (nLength == 0)
 		{
 			return;
 		}
-		int oldLength = *(int*)((byte*)fzn(a) + 4);
+		int oldLength = *(int*)((byte*)AtlStringGetData(a) + 4);
 		uint offset = (uint)((long)pszSrc - *(int*)a) / 2;
 		int newLength = oldLength + nLength;
-		char* buffer = fzf(a, newLength);
+		char* buffer = AtlStringPrepareWrite(a, newLength);
 		if (offset <= (uint)oldLength)
 		{
 			pszSrc = buffer + offset;
 		}
-		fzi(buffer + oldLength, (uint)nLength, pszSrc, nLength);
-		fzo(a, newLength);
+		AtlCopyChars(buffer + oldLength, (uint)nLength, pszSrc, nLength);
+		CStringSetLength(a, newLength);
 	}
 
 	internal static void fwm(ATL.oh* a, [MarshalAs(UnmanagedType.U2)] char ch)
 	{
-		int length = *(int*)((byte*)fzn(a) + 4);
-		char* buffer = fzf(a, length + 1);
+		int length = *(int*)((byte*)AtlStringGetData(a) + 4);
+		char* buffer = AtlStringPrepareWrite(a, length + 1);
 		buffer[length] = ch;
-		fzo(a, length + 1);
+		CStringSetLength(a, length + 1);
 	}
 
 	/// <summary>
@@ -677,19 +677,19 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static ATL.oh* fwf(ATL.oh* a, ATL.oh* strSrc)
 	{
-		ATL.CStringData* source = fzn(strSrc);
-		ATL.CStringData* old = fzn(a);
+		ATL.CStringData* source = AtlStringGetData(strSrc);
+		ATL.CStringData* old = AtlStringGetData(a);
 		if (source != old)
 		{
-			if (fyt(old))
+			if (AtlDataIsLocked(old))
 			{
-				fzq(a, (char*)(*(int*)strSrc), *(int*)((byte*)source + 4));
+				AtlStringSetChars(a, (char*)(*(int*)strSrc), *(int*)((byte*)source + 4));
 			}
 			else
 			{
-				ATL.CStringData* data = fxa(source);
+				ATL.CStringData* data = CStringDataShare(source);
 				AtlReleaseData(old);
-				fzc(a, data);
+				AtlStringAttach(a, data);
 			}
 		}
 		return a;
@@ -700,7 +700,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void fww(CSFilename* a)
 	{
-		int length = *(int*)((byte*)fzn((ATL.oh*)a) + 4);
+		int length = *(int*)((byte*)AtlStringGetData((ATL.oh*)a) + 4);
 		if (length > 0)
 		{
 			char last = ((char*)(*(int*)a))[length - 1];

@@ -6,11 +6,11 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 
-// The crawl (Module1.13's CWebDataSource and CSpider): gxt starts it on its own thread, which
+// The crawl (Module1.13's CWebDataSource and CSpider): WebSourceRestartCrawl starts it on its own thread, which
 // crawls every site of the source (+5952) in turn through the spider's reader. A site's queue is
 // a CCrawlList (its CStringHashTable +120 holds each URL once, in the order found, with its depth
 // as the value; +480 is the cursor of the URL being fetched). Each page fetched goes into the
-// page folder and the cache's url table (gvv), which the next-document step reads.
+// page folder and the cache's url table (WebCacheAddUrl), which the next-document step reads.
 internal partial class Module1
 {
 	/// <summary>href and src attributes of a tag, quoted or not.</summary>
@@ -36,9 +36,9 @@ internal partial class Module1
 		pn* sites = (pn*)(s + 5952);
 		try
 		{
-			for (int i = 0; i < gri(sites) && gsy(checker) == 0; i++)
+			for (int i = 0; i < SiteListCount(sites) && AbortCheckerIsAborted(checker) == 0; i++)
 			{
-				CrawlSite((HttpReader.CWebDataSource*)s, grj(sites, i));
+				CrawlSite((HttpReader.CWebDataSource*)s, SiteListAt(sites, i));
 			}
 		}
 		catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
@@ -67,18 +67,18 @@ internal partial class Module1
 		HttpReader.CSpider* spider = (HttpReader.CSpider*)((byte*)self + 2528);
 		HttpReader.CWebFilter* filter = (HttpReader.CWebFilter*)((byte*)spider + 1592);
 		CAbortChecker* checker = *(CAbortChecker**)((byte*)spider + 2988);
-		CHttpReaderWH* reader = (CHttpReaderWH*)gqu(spider);
+		CHttpReaderWH* reader = (CHttpReaderWH*)SpiderGetReader(spider);
 		Uri start;
 		if (reader == null || !Uri.TryCreate(HttpText((DString*)sp), UriKind.Absolute, out start))
 		{
 			return;
 		}
-		gug(filter, (DStringSet*)(sp + 296));
-		guh(filter, (DStringSet*)(sp + 396));
-		guj(filter, (DStringSet*)(sp + 496));
-		gwv(spider, (HttpReader.CHttpConnectSpec*)spec);
+		WebFilterSetIncludes(filter, (DStringSet*)(sp + 296));
+		WebFilterSetExcludes(filter, (DStringSet*)(sp + 396));
+		WebFilterSetServers(filter, (DStringSet*)(sp + 496));
+		SpiderSetConnectSpec(spider, (HttpReader.CHttpConnectSpec*)spec);
 		HttpReaderNewSession(reader);
-		gtf((HttpReader.CHttpReader*)reader, *(long*)(sp + 272));
+		HttpReaderSetSizeLimit((HttpReader.CHttpReader*)reader, *(long*)(sp + 272));
 		SendFormAuthentication(reader, sp + 596);
 		Dictionary<string, List<string>> robots = (*(int*)(sp + 292) != 0) ? null : new Dictionary<string, List<string>>();
 		byte* list = (byte*)@new(484u);
@@ -87,12 +87,12 @@ internal partial class Module1
 			list[i] = 0;
 		}
 		CStringHashTable* queue = (CStringHashTable*)(list + 120);
-		gtl(queue);
+		StringHashTableInitDefault(queue);
 		*(int*)(list + 480) = -1;
-		glh(queue, ((DString*)sp)->fStr, 0);
+		StringHashTableSet(queue, ((DString*)sp)->fStr, 0);
 		ulong began = GetTickCount64();
 		int items = 0;
-		while (*(int*)(list + 480) + 1 < gtn(queue) && gsy(checker) == 0)
+		while (*(int*)(list + 480) + 1 < StringHashTableCount(queue) && AbortCheckerIsAborted(checker) == 0)
 		{
 			if ((*(long*)(sp + 280) > 0L && (long)(GetTickCount64() - began) > *(long*)(sp + 280) * 1000L)
 				|| (*(int*)(sp + 264) > 0 && items >= *(int*)(sp + 264)))
@@ -100,8 +100,8 @@ internal partial class Module1
 				break;
 			}
 			int index = ++*(int*)(list + 480);
-			sbyte* url = gtp(queue, index);
-			int depth = gto(queue, index);
+			sbyte* url = StringHashTableKeyAt(queue, index);
+			int depth = StringHashTableValueAt(queue, index);
 			if (index > 0 && *(int*)(sp + 288) > 0)
 			{
 				Sleep((uint)*(int*)(sp + 288));
@@ -111,7 +111,7 @@ internal partial class Module1
 			int code = HttpReaderFetch(reader, url, null, &data, &size);
 			string page = new string(url);
 			// A page whose fetch an abort cut short is not recorded.
-			bool aborted = gsy(checker) != 0;
+			bool aborted = AbortCheckerIsAborted(checker) != 0;
 			if (!aborted && IsRedirectStatus(code))
 			{
 				CrawlAddLink(self, spec, queue, start, page, HttpText((DString*)((byte*)reader + 120)), depth, robots);
@@ -143,7 +143,7 @@ internal partial class Module1
 	/// <summary>
 	/// Writes the page into the page folder as the next page of the cache (its Last-Modified as
 	/// the file's time when the server sent one), then records it in the cache's url table and
-	/// counts it (gxk), under the source's guard.
+	/// counts it (SpiderCountUrl), under the source's guard.
 	/// </summary>
 	private unsafe static void CrawlRecordPage(HttpReader.CWebDataSource* self, sbyte* url, int errorCode, byte* data, int size, string lastModified)
 	{
@@ -155,7 +155,7 @@ internal partial class Module1
 		}
 		if (errorCode == 0)
 		{
-			string path = CachePagePath(self, gtn(urls));
+			string path = CachePagePath(self, StringHashTableCount(urls));
 			byte[] bytes = new byte[size];
 			Marshal.Copy((IntPtr)data, bytes, 0, size);
 			File.WriteAllBytes(path, bytes);
@@ -166,8 +166,8 @@ internal partial class Module1
 			}
 		}
 		EnterCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
-		gvv((HttpReader.CWebCache*)(s + 504), url, errorCode);
-		gxk((HttpReader.CSpider*)(s + 2528), url);
+		WebCacheAddUrl((HttpReader.CWebCache*)(s + 504), url, errorCode);
+		SpiderCountUrl((HttpReader.CSpider*)(s + 2528), url);
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
 	}
 
@@ -179,12 +179,12 @@ internal partial class Module1
 		CHtmlTagIterator* tags = stackalloc CHtmlTagIterator[1];
 		CTextSegment3* tag = stackalloc CTextSegment3[1];
 		HtmlTagIteratorInit(tags);
-		gpk(tags, (sbyte*)data, size);
-		while (!gpl(tags) && gpm(tags))
+		HtmlTagIteratorSetText(tags, (sbyte*)data, size);
+		while (!HtmlTagIteratorAtEnd(tags) && HtmlTagIteratorNext(tags))
 		{
-			if (gpo(tags, tag))
+			if (HtmlTagIteratorGetTag(tags, tag))
 			{
-				foreach (Match link in LinkAttribute.Matches(new string(gqf(tag), 0, gqg(tag))))
+				foreach (Match link in LinkAttribute.Matches(new string(TextSegmentStart(tag), 0, TextSegmentLength(tag))))
 				{
 					string target = link.Groups[1].Success ? link.Groups[1].Value : link.Groups[2].Success ? link.Groups[2].Value : link.Groups[3].Value;
 					CrawlAddLink(self, spec, queue, start, page, target, depth, robots);
@@ -195,7 +195,7 @@ internal partial class Module1
 
 	/// <summary>
 	/// Queues link (relative ones resolved against page) unless it is queued already, is not
-	/// http(s), is refused by the spider's filters (gxe), lies on another server than the site's
+	/// http(s), is refused by the spider's filters (SpiderAllowsUrl), lies on another server than the site's
 	/// when the site has no ServerFilters, or its host's robots.txt disallows it; a link queued
 	/// is written to the link trace file (the CLinkTraceOutput's name, +5524 +36) when one is set.
 	/// </summary>
@@ -213,17 +213,17 @@ internal partial class Module1
 		}
 		IntPtr text = Marshal.StringToHGlobalAnsi(url);
 		DString why = default;
-		if (StringHashTableFind(queue, (sbyte*)text) == null && gxe((HttpReader.CSpider*)((byte*)self + 2528), (sbyte*)text, &why)
+		if (StringHashTableFind(queue, (sbyte*)text) == null && SpiderAllowsUrl((HttpReader.CSpider*)((byte*)self + 2528), (sbyte*)text, &why)
 			&& !RobotsTxtDisallows(self, spec, robots, target))
 		{
-			glh(queue, (sbyte*)text, depth);
+			StringHashTableSet(queue, (sbyte*)text, depth);
 			DWString* trace = (DWString*)((byte*)self + 5524 + 36);
 			if (trace->fStr != null && trace->fLen > 0)
 			{
 				File.AppendAllText(new string(trace->fStr), page + "\t" + url + Environment.NewLine);
 			}
 		}
-		dvn(&why);
+		DStringDestroy(&why);
 		Marshal.FreeHGlobal(text);
 	}
 
@@ -238,7 +238,7 @@ internal partial class Module1
 		{
 			form[i] = 0;
 		}
-		gpb((CHttpFormAuthInfo*)form, (CHttpFormAuthInfo*)specForm);
+		HttpFormAuthInfoCopy((CHttpFormAuthInfo*)form, (CHttpFormAuthInfo*)specForm);
 		DStringSet* items = (DStringSet*)(form + 44);
 		if (*(int*)form != 0 && !strIsBlank(((DString*)(form + 8))->fStr))
 		{
@@ -262,7 +262,7 @@ internal partial class Module1
 			Marshal.FreeHGlobal(body);
 		}
 		DestroyStringSet(items);
-		dvn((DString*)(form + 8));
+		DStringDestroy((DString*)(form + 8));
 	}
 
 	/// <summary>
@@ -280,7 +280,7 @@ internal partial class Module1
 		List<string> disallowed;
 		if (!robots.TryGetValue(host, out disallowed))
 		{
-			disallowed = ReadRobotsTxt((CHttpReaderWH*)gqu((HttpReader.CSpider*)((byte*)self + 2528)), host, HttpText((DString*)((byte*)spec + 224)));
+			disallowed = ReadRobotsTxt((CHttpReaderWH*)SpiderGetReader((HttpReader.CSpider*)((byte*)self + 2528)), host, HttpText((DString*)((byte*)spec + 224)));
 			robots.Add(host, disallowed);
 		}
 		return disallowed.Exists(path => target.PathAndQuery.StartsWith(path, StringComparison.Ordinal));

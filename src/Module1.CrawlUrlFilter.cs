@@ -21,7 +21,7 @@ internal partial class Module1
 	/// unchanged, when ch does not occur before the end (+8).
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool fsr(CTextSegment3* self, int ch)
+	internal unsafe static bool TextSegmentSeekChar(CTextSegment3* self, int ch)
 	{
 		sbyte* end = (sbyte*)*(int*)((byte*)self + 8);
 		for (sbyte* p = (sbyte*)*(int*)((byte*)self + 4); p < end; p++)
@@ -41,19 +41,19 @@ internal partial class Module1
 	/// "80" for http and "443" for https, otherwise empty. 0 on success, -1 (parts empty) when the
 	/// text has no "://".
 	/// </summary>
-	internal unsafe static int fuj(int url, DString* service, DString* server, DString* @object, DString* port)
+	internal unsafe static int UrlSplit(int url, DString* service, DString* server, DString* @object, DString* port)
 	{
 		sbyte* text = (sbyte*)url;
-		fba(service, null);
-		fba(server, null);
-		fba(@object, null);
-		fba(port, null);
+		DStringAssignText(service, null);
+		DStringAssignText(server, null);
+		DStringAssignText(@object, null);
+		DStringAssignText(port, null);
 		sbyte* separator = (text != null) ? strstr(text, UrlSchemeSeparator) : null;
 		if (separator == null || separator == text)
 		{
 			return -1;
 		}
-		dvf(service, text, (int)(separator - text));
+		DStringAssignChars(service, text, (int)(separator - text));
 		sbyte* authority = separator + 3;
 		sbyte* authorityEnd = authority;
 		while (*authorityEnd != 0 && *authorityEnd != '/' && *authorityEnd != '?' && *authorityEnd != '#')
@@ -87,18 +87,18 @@ internal partial class Module1
 				hostEnd++;
 			}
 		}
-		dvf(server, host, (int)(hostEnd - host));
+		DStringAssignChars(server, host, (int)(hostEnd - host));
 		if (hostEnd < authorityEnd && *hostEnd == ':')
 		{
-			dvf(port, hostEnd + 1, (int)(authorityEnd - hostEnd - 1));
+			DStringAssignChars(port, hostEnd + 1, (int)(authorityEnd - hostEnd - 1));
 		}
 		else if (_stricmp(*(sbyte**)((byte*)service + 32), UrlSchemeHttp) == 0)
 		{
-			fba(port, UrlPort80);
+			DStringAssignText(port, UrlPort80);
 		}
 		else if (_stricmp(*(sbyte**)((byte*)service + 32), UrlSchemeHttps) == 0)
 		{
-			fba(port, UrlPort443);
+			DStringAssignText(port, UrlPort443);
 		}
 		sbyte* objectEnd = authorityEnd;
 		while (*objectEnd != 0 && *objectEnd != '#')
@@ -107,11 +107,11 @@ internal partial class Module1
 		}
 		if (objectEnd == authorityEnd)
 		{
-			fba(@object, UrlRootObject);
+			DStringAssignText(@object, UrlRootObject);
 		}
 		else
 		{
-			dvf(@object, authorityEnd, (int)(objectEnd - authorityEnd));
+			DStringAssignChars(@object, authorityEnd, (int)(objectEnd - authorityEnd));
 		}
 		return 0;
 	}
@@ -123,11 +123,11 @@ internal partial class Module1
 	/// +360 is applied the same way. A rejected URL gets the reason in why.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool gyp(HttpReader.CWebFilter* self, sbyte* url, DString* why)
+	internal unsafe static bool WebFilterAllowsUrl(HttpReader.CWebFilter* self, sbyte* url, DString* why)
 	{
 		if (strIsBlank(url))
 		{
-			fba(why, UrlRejectedBlank);
+			DStringAssignText(why, UrlRejectedBlank);
 			return false;
 		}
 		byte* parts = stackalloc byte[5 * 36];
@@ -139,13 +139,13 @@ internal partial class Module1
 		DFilename* name = (DFilename*)(parts + 4 * 36);
 		bool allowed = true;
 		sbyte* reason = null;
-		fuj((int)url, (DString*)parts, server, (DString*)(parts + 72), (DString*)(parts + 108));
+		UrlSplit((int)url, (DString*)parts, server, (DString*)(parts + 72), (DString*)(parts + 108));
 		CFilenameFilter* servers = (CFilenameFilter*)((byte*)self + 1088);
 		if (StringSetDataLength((DStringSet*)servers) > 0)
 		{
 			sbyte* host = *(sbyte**)((byte*)server + 32);
-			host = (host != null) ? fqz(servers, host, name) : null;
-			if (host == null || fqt(host, host, (DStringSet*)servers) == 0)
+			host = (host != null) ? FilenameFilterNormalize(servers, host, name) : null;
+			if (host == null || PatternSetMatch(host, host, (DStringSet*)servers) == 0)
 			{
 				allowed = false;
 				reason = UrlRejectedServer;
@@ -155,19 +155,19 @@ internal partial class Module1
 		{
 			reason = UrlFilterRejects((CFilenameFilter*)((byte*)self + 784), url, name);
 			pr* list = (pr*)((byte*)self + 360);
-			for (int i = 0; reason == null && i < gzg(list); i++)
+			for (int i = 0; reason == null && i < FilterSegArrayCount(list); i++)
 			{
-				reason = UrlFilterRejects(gzh(list, i), url, name);
+				reason = UrlFilterRejects(FilterSegArrayAt(list, i), url, name);
 			}
 			allowed = reason == null;
 		}
 		for (int i = 0; i < 5; i++)
 		{
-			dvn((DString*)(parts + i * 36));
+			DStringDestroy((DString*)(parts + i * 36));
 		}
 		if (!allowed)
 		{
-			fba(why, reason);
+			DStringAssignText(why, reason);
 		}
 		return allowed;
 	}
@@ -178,14 +178,14 @@ internal partial class Module1
 	/// </summary>
 	private unsafe static sbyte* UrlFilterRejects(CFilenameFilter* filter, sbyte* url, DFilename* name)
 	{
-		sbyte* full = fqz(filter, url, name);
+		sbyte* full = FilenameFilterNormalize(filter, url, name);
 		sbyte* tail = strrchr(full, '\\');
 		tail = (tail != null) ? tail + 1 : full;
-		if (StringSetDataLength((DStringSet*)filter) > 0 && fqt(full, tail, (DStringSet*)filter) == 0)
+		if (StringSetDataLength((DStringSet*)filter) > 0 && PatternSetMatch(full, tail, (DStringSet*)filter) == 0)
 		{
 			return UrlRejectedInclude;
 		}
-		if (fqt(full, tail, (DStringSet*)((byte*)filter + 100)) != 0)
+		if (PatternSetMatch(full, tail, (DStringSet*)((byte*)filter + 100)) != 0)
 		{
 			return UrlRejectedExclude;
 		}
@@ -199,18 +199,18 @@ internal partial class Module1
 	/// site's string sets in the order WebSite declares them: include +296, exclude +396, server
 	/// +496.
 	/// </summary>
-	internal unsafe static void gxt(HttpReader.CWebDataSource* self)
+	internal unsafe static void WebSourceRestartCrawl(HttpReader.CWebDataSource* self)
 	{
 		byte* source = (byte*)self;
 		HttpReader.CSpider* spider = (HttpReader.CSpider*)(source + 2528);
 		JoinCrawlThread(self);
-		gts((CStringHashTable*)(source + 504 + 384));
+		StringHashTableClear((CStringHashTable*)(source + 504 + 384));
 		*(int*)((byte*)spider + 704) = 0;
-		gym(self);
+		WebSourceResetCursor(self);
 		*(int*)(source + 6736) = -1;
-		if (gqu(spider) != null)
+		if (SpiderGetReader(spider) != null)
 		{
-			gql((HttpReader.DownloadStatus*)((byte*)gqu(spider) + 328));
+			DownloadStatusReset((HttpReader.DownloadStatus*)((byte*)SpiderGetReader(spider) + 328));
 		}
 		*(int*)(*(byte**)((byte*)spider + 2988) + 16) = 0;
 		*(source + 6720) = 1;

@@ -156,7 +156,7 @@ internal partial class Module1
         ikf(a, v);
     }
 
-    internal unsafe static dtsFileDate* eab(dtsFileDate* a, dtsFileDate* other)
+    internal unsafe static dtsFileDate* FileDateCopy(dtsFileDate* a, dtsFileDate* other)
     {
         *(ushort*)a = *(ushort*)other;
         *(sbyte*)((nint)a + 2) = *(sbyte*)((nint)other + 2);
@@ -260,7 +260,7 @@ internal partial class Module1
 
     internal unsafe static void eah(DUtf8StringFromUiString* a)
     {
-        dvn((DString*)a);
+        DStringDestroy((DString*)a);
     }
 
     /// <summary>
@@ -321,7 +321,7 @@ internal partial class Module1
     /// <summary>
     /// A null ws is forwarded as length 0, so the counted overload still receives the null pointer.
     /// </summary>
-    internal unsafe static void eaj(DString* a, char* ws)
+    internal unsafe static void DStringAssignWide(DString* a, char* ws)
     {
         int ws_len;
         if (ws != null)
@@ -341,7 +341,7 @@ internal partial class Module1
         {
             ws_len = 0;
         }
-        eaj(a, ws, ws_len);
+        DStringAssignWide(a, ws, ws_len);
     }
 
     internal unsafe static DString* dto(DString* a, DString* ds)
@@ -372,7 +372,7 @@ internal partial class Module1
     internal unsafe static void eav(DInputStreamBase* a, int code, sbyte* msg)
     {
         *(int*)((nint)a + 1912) = code;
-        fba((DString*)((nint)a + 1916), msg);
+        DStringAssignText((DString*)((nint)a + 1916), msg);
     }
 
     /// <summary>
@@ -380,7 +380,7 @@ internal partial class Module1
     /// functions. The fields are packed at odd offsets and hold 32-bit pointers, so the layout
     /// assumes a 32-bit process.
     /// </summary>
-    internal unsafe static void eaw(DInputStreamBase* a, dtsInputStream* dest)
+    internal unsafe static void InputStreamFillRecord(DInputStreamBase* a, dtsInputStream* dest)
     {
         *(int*)((nint)dest + 26) = (int)a;
         *(int*)((nint)dest + 30) = (int)aqe;
@@ -417,8 +417,8 @@ internal partial class Module1
         SetInputStreamSize(dest, num2);
         // Copies the two 7-byte date records, which are adjacent on both sides (offsets 12/19 and
         // 1140/1147).
-        eab((dtsFileDate*)((nint)dest + 12), (dtsFileDate*)((nint)a + 1140));
-        eab((dtsFileDate*)((nint)dest + 19), (dtsFileDate*)((nint)a + 1147));
+        FileDateCopy((dtsFileDate*)((nint)dest + 12), (dtsFileDate*)((nint)a + 1140));
+        FileDateCopy((dtsFileDate*)((nint)dest + 19), (dtsFileDate*)((nint)a + 1147));
         *(int*)((nint)dest + 46) = (int)StringSetData((DStringSet*)((nint)a + 4));
         *(int*)((nint)dest + 62) = *(int*)((nint)a + 1912);
         *(int*)((nint)dest + 58) = *(int*)((nint)a + 1948);
@@ -583,24 +583,24 @@ internal partial class Module1
     {
         CopyDataSourceFileInfo((dtsDataSourceFileInfo*)a, other);
         DStringProperty* ptr = (DStringProperty*)((nint)a + 76);
-        edm(ptr, *(sbyte**)((nint)other + 4));
-        edo(ptr);
+        StringPropertySetText(ptr, *(sbyte**)((nint)other + 4));
+        StringPropertyRefresh(ptr);
         DStringProperty* ptr2 = (DStringProperty*)((nint)a + 124);
-        edm(ptr2, *(sbyte**)((nint)other + 20));
-        edo(ptr2);
+        StringPropertySetText(ptr2, *(sbyte**)((nint)other + 20));
+        StringPropertyRefresh(ptr2);
     }
 
     /// <summary>
     /// The size rule here differs from eef: a non-positive 64-bit size falls back to the 32-bit
     /// field.
     /// </summary>
-    internal unsafe static void ecl(DDataSourceFileInfo* a, dtsInputStream* stream)
+    internal unsafe static void SourceFileInfoFromStream(DDataSourceFileInfo* a, dtsInputStream* stream)
     {
         DStringProperty* ptr = (DStringProperty*)((nint)a + 76);
-        edm(ptr, *(sbyte**)stream);
-        edo(ptr);
-        eab((dtsFileDate*)((nint)a + 24), (dtsFileDate*)((nint)stream + 12));
-        eab((dtsFileDate*)((nint)a + 31), (dtsFileDate*)((nint)stream + 19));
+        StringPropertySetText(ptr, *(sbyte**)stream);
+        StringPropertyRefresh(ptr);
+        FileDateCopy((dtsFileDate*)((nint)a + 24), (dtsFileDate*)((nint)stream + 12));
+        FileDateCopy((dtsFileDate*)((nint)a + 31), (dtsFileDate*)((nint)stream + 19));
         long num = *(long*)((nint)stream + 86);
         long val;
         if (num > 0L)
@@ -786,13 +786,13 @@ internal partial class Module1
 
     internal unsafe static void edn(DStringProperty* a, sbyte* s)
     {
-        edm(a, s);
+        StringPropertySetText(a, s);
     }
 
     internal unsafe static DStringProperty* edp(DStringProperty* a, sbyte* other)
     {
-        edm(a, other);
-        edo(a);
+        StringPropertySetText(a, other);
+        StringPropertyRefresh(a);
         return a;
     }
 
@@ -812,7 +812,7 @@ internal partial class Module1
 
     internal unsafe static int edu(DFileInputStream* a)
     {
-        return dwe((DFile*)((nint)a + 2000));
+        return DFileGetError((DFile*)((nint)a + 2000));
     }
 
     internal unsafe static int edw(DFileInputStream* a)
@@ -864,12 +864,12 @@ internal partial class Module1
 
     internal unsafe static void edx(DFile* a, dtsFileDate* d)
     {
-        eab(d, (dtsFileDate*)((nint)a + 71));
+        FileDateCopy(d, (dtsFileDate*)((nint)a + 71));
     }
 
     internal unsafe static void edy(DFile* a, dtsFileDate* d)
     {
-        eab(d, (dtsFileDate*)((nint)a + 64));
+        FileDateCopy(d, (dtsFileDate*)((nint)a + 64));
     }
 
     internal unsafe static int edz(DMemoryInputStream* a)
@@ -952,7 +952,7 @@ internal partial class Module1
                 return;
             }
         }
-        fba((DString*)((nint)a + 1960), (sbyte*)ptr);
+        DStringAssignText((DString*)((nint)a + 1960), (sbyte*)ptr);
     }
 
     [SpecialName]

@@ -7,16 +7,16 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
 	/// <summary>
-	/// Makes the table empty with aSize buckets (7919 from gtl). Nodes and buckets of an earlier
+	/// Makes the table empty with aSize buckets (7919 from StringHashTableInitDefault). Nodes and buckets of an earlier
 	/// table are freed; a table never built must be zeroed first.
 	/// </summary>
-	internal unsafe static void gtm(CStringHashTable* self, int aSize)
+	internal unsafe static void StringHashTableInit(CStringHashTable* self, int aSize)
 	{
 		pl* nodes = (pl*)((byte*)self + 176);
 		CStringHashTable.HashNode** buckets = *(CStringHashTable.HashNode***)((byte*)self + 44);
 		if (buckets != null)
 		{
-			gts(self);
+			StringHashTableClear(self);
 			delete(buckets);
 		}
 		if (*(int*)((byte*)nodes + 48) <= 0)
@@ -37,9 +37,9 @@ internal partial class Module1
 	/// <summary>
 	/// Removes every entry; the buckets stay allocated.
 	/// </summary>
-	internal unsafe static void gts(CStringHashTable* self)
+	internal unsafe static void StringHashTableClear(CStringHashTable* self)
 	{
-		gzk((pl*)((byte*)self + 176));
+		HashNodeSegArrayClear((pl*)((byte*)self + 176));
 		CStringHashTable.HashNode** buckets = *(CStringHashTable.HashNode***)((byte*)self + 44);
 		if (buckets != null)
 		{
@@ -70,7 +70,7 @@ internal partial class Module1
 	/// Sets the value of key s: an existing entry keeps its place, a new one (with its own copy of
 	/// the key) goes after the others.
 	/// </summary>
-	internal unsafe static void glh(CStringHashTable* self, sbyte* s, int value)
+	internal unsafe static void StringHashTableSet(CStringHashTable* self, sbyte* s, int value)
 	{
 		byte* found = StringHashTableFind(self, s);
 		if (found != null)
@@ -100,9 +100,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Destroys the cache's members: the url table at +384 (gvv) with its buckets.
+	/// Destroys the cache's members: the url table at +384 (WebCacheAddUrl) with its buckets.
 	/// </summary>
-	internal unsafe static void gvu(HttpReader.CWebCache* self)
+	internal unsafe static void WebCacheDestroyMembers(HttpReader.CWebCache* self)
 	{
 		DestroyStringHashTable((CStringHashTable*)((byte*)self + 384));
 	}
@@ -112,8 +112,8 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void DestroyStringHashTable(CStringHashTable* urls)
 	{
-		gts(urls);
-		hah((pl*)((byte*)urls + 176), 0);
+		StringHashTableClear(urls);
+		HashNodeSegArrayTrim((pl*)((byte*)urls + 176), 0);
 		delete(*(void**)((byte*)urls + 44));
 		*(int*)((byte*)urls + 44) = 0;
 	}
@@ -121,14 +121,14 @@ internal partial class Module1
 	/// <summary>
 	/// Empties the connect spec: its strings, timeouts, credentials and proxy.
 	/// </summary>
-	internal unsafe static void gky(HttpReader.CHttpConnectSpec* self)
+	internal unsafe static void HttpConnectSpecClear(HttpReader.CHttpConnectSpec* self)
 	{
-		dvm((DString*)self);
+		DStringFree((DString*)self);
 		HttpTimeoutInfoClear((HttpReader.CHttpTimeoutInfo*)((byte*)self + 36));
 		byte* auth = (byte*)self + 52;
-		dvm((DString*)auth);
-		dvm((DString*)(auth + 36));
-		dvm((DString*)(auth + 72));
+		DStringFree((DString*)auth);
+		DStringFree((DString*)(auth + 36));
+		DStringFree((DString*)(auth + 72));
 		*(auth + 108) = 0;
 		*(auth + 109) = 0;
 		*(auth + 110) = 0;
@@ -137,32 +137,32 @@ internal partial class Module1
 		byte* proxy = (byte*)self + 172;
 		*(int*)proxy = 0;
 		*(int*)(proxy + 4) = 0;
-		dvm((DString*)(proxy + 8));
+		DStringFree((DString*)(proxy + 8));
 		*(int*)(proxy + 44) = 0;
 		*((byte*)self + 220) = 0;
-		dvm((DString*)((byte*)self + 224));
+		DStringFree((DString*)((byte*)self + 224));
 	}
 
-	internal unsafe static void gpc(CHttpFormAuthInfo* self)
+	internal unsafe static void HttpFormAuthInfoClear(CHttpFormAuthInfo* self)
 	{
 		*(int*)self = 0;
 		*(int*)((byte*)self + 4) = 0;
-		dvm((DString*)((byte*)self + 8));
+		DStringFree((DString*)((byte*)self + 8));
 		StringSetClear((DStringSet*)((byte*)self + 44));
 	}
 
 	/// <summary>
-	/// Vector deleting destructor of the site list's items (grp): bit 2 of flags empties the whole
+	/// Vector deleting destructor of the site list's items (SiteListFreeData): bit 2 of flags empties the whole
 	/// new[] array (its count precedes it), otherwise one spec; bit 1 frees the memory.
 	/// </summary>
-	internal unsafe static void* god(HttpReader.CHttpCrawlSpec* items, uint flags)
+	internal unsafe static void* HttpCrawlSpecDelete(HttpReader.CHttpCrawlSpec* items, uint flags)
 	{
 		if ((flags & 2u) != 0u)
 		{
 			int* header = (int*)items - 1;
 			for (int i = *header - 1; i >= 0; i--)
 			{
-				gqq((HttpReader.CHttpCrawlSpec*)((byte*)items + i * 744));
+				HttpCrawlSpecClear((HttpReader.CHttpCrawlSpec*)((byte*)items + i * 744));
 			}
 			if ((flags & 1u) != 0u)
 			{
@@ -170,7 +170,7 @@ internal partial class Module1
 			}
 			return header;
 		}
-		gqq(items);
+		HttpCrawlSpecClear(items);
 		if ((flags & 1u) != 0u)
 		{
 			delete(items, 744u);
@@ -182,7 +182,7 @@ internal partial class Module1
 	/// Appends a copy of item to the site list (capacity +0, count +4, items +8), growing the
 	/// items as CalcReallocSize does.
 	/// </summary>
-	internal unsafe static void grh(pn* self, HttpReader.CHttpCrawlSpec* item)
+	internal unsafe static void SiteListAppend(pn* self, HttpReader.CHttpCrawlSpec* item)
 	{
 		int count = *(int*)((byte*)self + 4);
 		if (count >= *(int*)self)
@@ -194,8 +194,8 @@ internal partial class Module1
 			{
 				HttpCrawlSpecCopy((HttpReader.CHttpCrawlSpec*)(items + i * 744), (HttpReader.CHttpCrawlSpec*)(old + i * 744));
 			}
-			grt(self, size, (HttpReader.CHttpCrawlSpec*)items);
-			grs(self);
+			SiteListSetData(self, size, (HttpReader.CHttpCrawlSpec*)items);
+			SiteListFillDefaults(self);
 		}
 		HttpCrawlSpecCopy((HttpReader.CHttpCrawlSpec*)(*(int*)((byte*)self + 8) + count * 744), item);
 		*(int*)((byte*)self + 4) = count + 1;
@@ -205,7 +205,7 @@ internal partial class Module1
 	/// Releases the owned reader (the holder's flag at +4); every reader comes from
 	/// CreateWinHttpReader, so it is a 1888-byte CHttpReaderWH.
 	/// </summary>
-	internal unsafe static void grq(pq* self)
+	internal unsafe static void HttpReaderHolderRelease(pq* self)
 	{
 		HttpReader.CHttpReader* reader = *(HttpReader.CHttpReader**)self;
 		if (*((byte*)self + 4) != 0 && reader != null)
@@ -222,13 +222,13 @@ internal partial class Module1
 	/// Hands the spider's reader to its filter (which fetches through it) and gives the reader the
 	/// spider's abort checker.
 	/// </summary>
-	internal unsafe static void gqv(HttpReader.CSpider* self)
+	internal unsafe static void SpiderShareReader(HttpReader.CSpider* self)
 	{
-		HttpReader.CHttpReader* reader = gqu(self);
-		gui((HttpReader.CWebFilter*)((byte*)self + 1592), reader);
+		HttpReader.CHttpReader* reader = SpiderGetReader(self);
+		WebFilterSetReader((HttpReader.CWebFilter*)((byte*)self + 1592), reader);
 		if (reader != null)
 		{
-			gqo(reader, *(CAbortChecker**)((byte*)self + 2988));
+			HttpReaderSetAbortChecker(reader, *(CAbortChecker**)((byte*)self + 2988));
 		}
 	}
 
@@ -236,10 +236,10 @@ internal partial class Module1
 	/// Copies the reader's download status out, under its critical section (+112), since the
 	/// crawl thread updates it.
 	/// </summary>
-	internal unsafe static void gqn(HttpReader.DownloadStatusTS* self, HttpReader.DownloadStatus* status)
+	internal unsafe static void DownloadStatusTSGet(HttpReader.DownloadStatusTS* self, HttpReader.DownloadStatus* status)
 	{
 		EnterCriticalSection((_RTL_CRITICAL_SECTION*)((byte*)self + 112));
-		gqm(status, (HttpReader.DownloadStatus*)self);
+		DownloadStatusCopy(status, (HttpReader.DownloadStatus*)self);
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)((byte*)self + 112));
 	}
 
@@ -247,7 +247,7 @@ internal partial class Module1
 	/// Constructs a CHttpReaderWH in memory: every string, spec and status empty, no handles; the
 	/// download status's critical section (+440) ready.
 	/// </summary>
-	internal unsafe static CHttpReaderWH* ibz(CHttpReaderWH* memory)
+	internal unsafe static CHttpReaderWH* HttpReaderWHConstruct(CHttpReaderWH* memory)
 	{
 		byte* p = (byte*)memory;
 		for (int i = 0; i < 1888; i++)
@@ -263,14 +263,14 @@ internal partial class Module1
 	/// response copies and error codes (+1000..+1296) and the item's numbers of the download
 	/// status (its total, +48, runs on over the crawl).
 	/// </summary>
-	internal unsafe static void ial(HttpReader.CHttpReader* self)
+	internal unsafe static void HttpReaderClearResponse(HttpReader.CHttpReader* self)
 	{
 		byte* p = (byte*)self;
-		dvm((DString*)(p + 84));
-		dvm((DString*)(p + 120));
-		dvm((DString*)(p + 156));
-		dvm((DString*)(p + 208));
-		dvm((DString*)(p + 248));
+		DStringFree((DString*)(p + 84));
+		DStringFree((DString*)(p + 120));
+		DStringFree((DString*)(p + 156));
+		DStringFree((DString*)(p + 208));
+		DStringFree((DString*)(p + 248));
 		*(int*)(p + 320) = 0;
 		EnterCriticalSection((_RTL_CRITICAL_SECTION*)(p + 440));
 		*(int*)(p + 328 + 36) = 0;
@@ -278,11 +278,11 @@ internal partial class Module1
 		*(int*)(p + 328 + 100) = 0;
 		*(int*)(p + 328 + 108) = 0;
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(p + 440));
-		dvm((DString*)(p + 1000));
-		dvm((DString*)(p + 1036));
-		dvm((DString*)(p + 1072));
-		dvm((DString*)(p + 1108));
-		dvm((DString*)(p + 1224));
+		DStringFree((DString*)(p + 1000));
+		DStringFree((DString*)(p + 1036));
+		DStringFree((DString*)(p + 1072));
+		DStringFree((DString*)(p + 1108));
+		DStringFree((DString*)(p + 1224));
 		*(int*)(p + 1144) = 0;
 		*(int*)(p + 1148) = 0;
 		*(int*)(p + 1184) = 0;
@@ -291,15 +291,15 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Frees what a reader holds (grq deletes it afterwards).
+	/// Frees what a reader holds (HttpReaderHolderRelease deletes it afterwards).
 	/// </summary>
 	private unsafe static void DestroyHttpReader(HttpReader.CHttpReader* reader)
 	{
-		ial(reader);
+		HttpReaderClearResponse(reader);
 		byte* p = (byte*)reader;
-		dvm((DString*)(p + 328));
-		dvm((DString*)(p + 328 + 64));
-		gky((HttpReader.CHttpConnectSpec*)(p + 664));
+		DStringFree((DString*)(p + 328));
+		DStringFree((DString*)(p + 328 + 64));
+		HttpConnectSpecClear((HttpReader.CHttpConnectSpec*)(p + 664));
 		CloseSessionHandles((CWinHttpSession*)(p + 1316));
 		HttpReaderNewSession((CHttpReaderWH*)reader);
 		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)(p + 440));

@@ -23,7 +23,7 @@ internal partial class Module1
         *(int*)((nint)self + 44) = 0;
     }
 
-    internal static unsafe void fay(DString* self, char* ws)
+    internal static unsafe void DStringSetWide(DString* self, char* ws)
     {
         char* end;
         int length;
@@ -48,7 +48,7 @@ internal partial class Module1
             length = 0;
         }
 
-        eaj(self, ws, length);
+        DStringAssignWide(self, ws, length);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -80,7 +80,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void gpb(CHttpFormAuthInfo* self, CHttpFormAuthInfo* other)
+    internal static unsafe void HttpFormAuthInfoCopy(CHttpFormAuthInfo* self, CHttpFormAuthInfo* other)
     {
         *(int*)self = *(int*)other;
         *(int*)((nint)self + 4) = *(int*)((nint)other + 4);
@@ -90,7 +90,7 @@ internal partial class Module1
 
     internal static unsafe void gpf()
     {
-        fyh();
+        AtlGetStringMgr();
     }
 
     internal static sbyte AsciiToLower(sbyte ch)
@@ -143,11 +143,11 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The first 12 bytes match the CTextSegment3 layout, because gpm hands this iterator to fsr as
+    /// The first 12 bytes match the CTextSegment3 layout, because HtmlTagIteratorNext hands this iterator to TextSegmentSeekChar as
     /// a segment. Offsets +12/+16 hold the current tag bounds; +20/+24/+28 hold the state gpn
     /// restores.
     /// </summary>
-    internal static unsafe void gpk(CHtmlTagIterator* self, sbyte* s, int size)
+    internal static unsafe void HtmlTagIteratorSetText(CHtmlTagIterator* self, sbyte* s, int size)
     {
         *(int*)((nint)self + 12) = 0;
         *(int*)((nint)self + 16) = 0;
@@ -160,7 +160,7 @@ internal partial class Module1
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool gpl(CHtmlTagIterator* self)
+    internal static unsafe bool HtmlTagIteratorAtEnd(CHtmlTagIterator* self)
     {
         int atEnd;
         if ((uint)(*(int*)((nint)self + 4)) < (uint)(*(int*)((nint)self + 8)))
@@ -176,14 +176,14 @@ internal partial class Module1
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool gpm(CHtmlTagIterator* self)
+    internal static unsafe bool HtmlTagIteratorNext(CHtmlTagIterator* self)
     {
         *(int*)((nint)self + 28) = *(int*)((nint)self + 4) - *(int*)self;
         *(int*)((nint)self + 20) = *(int*)((nint)self + 16);
         *(int*)((nint)self + 24) = *(int*)((nint)self + 12);
-        // 60 is '<'. If it is missing, the position jumps to end, so gpl reports the end and a
+        // 60 is '<'. If it is missing, the position jumps to end, so HtmlTagIteratorAtEnd reports the end and a
         // scan loop stops.
-        if (!fsr((CTextSegment3*)self, 60))
+        if (!TextSegmentSeekChar((CTextSegment3*)self, 60))
         {
             *(int*)((nint)self + 4) = *(int*)((nint)self + 8);
             return false;
@@ -191,7 +191,7 @@ internal partial class Module1
 
         *(int*)((nint)self + 12) = *(int*)((nint)self + 4) - *(int*)self;
         // 62 is '>'. An unclosed '<' also ends the scan rather than returning a partial tag.
-        if (!fsr((CTextSegment3*)self, 62))
+        if (!TextSegmentSeekChar((CTextSegment3*)self, 62))
         {
             *(int*)((nint)self + 4) = *(int*)((nint)self + 8);
             return false;
@@ -223,7 +223,7 @@ internal partial class Module1
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool gpo(CHtmlTagIterator* self, CTextSegment3* tag)
+    internal static unsafe bool HtmlTagIteratorGetTag(CHtmlTagIterator* self, CTextSegment3* tag)
     {
         sbyte* text;
         int length;
@@ -247,7 +247,7 @@ internal partial class Module1
 
     internal static unsafe int gpr(CHtmlTagIterator* self)
     {
-        // Uses the same span rule as gpo, but may return 0 or a negative value when no tag is
+        // Uses the same span rule as HtmlTagIteratorGetTag, but may return 0 or a negative value when no tag is
         // stored.
         return *(int*)((nint)self + 16) - *(int*)((nint)self + 12) - 1;
     }
@@ -288,12 +288,12 @@ internal partial class Module1
         return (sbyte*)*(int*)((nint)self + 4);
     }
 
-    internal static unsafe sbyte* gqf(CTextSegment3* self)
+    internal static unsafe sbyte* TextSegmentStart(CTextSegment3* self)
     {
         return (sbyte*)*(int*)self;
     }
 
-    internal static unsafe int gqg(CTextSegment3* self)
+    internal static unsafe int TextSegmentLength(CTextSegment3* self)
     {
         return *(int*)((nint)self + 8) - *(int*)self;
     }
@@ -340,7 +340,7 @@ internal partial class Module1
     /// <summary>
     /// Only the numeric fields are reset. The strings at +0 and +64 keep their contents.
     /// </summary>
-    internal static unsafe void gql(HttpReader.DownloadStatus* self)
+    internal static unsafe void DownloadStatusReset(HttpReader.DownloadStatus* self)
     {
         *(int*)((nint)self + 36) = 0;
         *(int*)((nint)self + 40) = 0;
@@ -352,7 +352,7 @@ internal partial class Module1
         *(int*)((nint)self + 108) = 0;
     }
 
-    internal static unsafe void gqm(HttpReader.DownloadStatus* self, HttpReader.DownloadStatus* other)
+    internal static unsafe void DownloadStatusCopy(HttpReader.DownloadStatus* self, HttpReader.DownloadStatus* other)
     {
         AssignFrom((DString*)self, (DString*)other);
         *(int*)((nint)self + 36) = *(int*)((nint)other + 36);
@@ -366,7 +366,7 @@ internal partial class Module1
         *(int*)((nint)self + 108) = *(int*)((nint)other + 108);
     }
 
-    internal static unsafe void gqo(HttpReader.CHttpReader* self, CAbortChecker* aChecker)
+    internal static unsafe void HttpReaderSetAbortChecker(HttpReader.CHttpReader* self, CAbortChecker* aChecker)
     {
         *(int*)((nint)self + 928) = (int)aChecker;
     }
@@ -376,9 +376,9 @@ internal partial class Module1
         *(int*)((nint)self + 924) = (int)pReporter;
     }
 
-    internal static unsafe void gqq(HttpReader.CHttpCrawlSpec* self)
+    internal static unsafe void HttpCrawlSpecClear(HttpReader.CHttpCrawlSpec* self)
     {
-        gky((HttpReader.CHttpConnectSpec*)self);
+        HttpConnectSpecClear((HttpReader.CHttpConnectSpec*)self);
         *(int*)((nint)self + 264) = 0;
         StringSetClear((DStringSet*)((nint)self + 396));
         StringSetClear((DStringSet*)((nint)self + 496));
@@ -387,7 +387,7 @@ internal partial class Module1
         *(long*)((nint)self + 272) = 0L;
         *(long*)((nint)self + 280) = 0L;
         *(int*)((nint)self + 292) = 0;
-        gpc((CHttpFormAuthInfo*)((nint)self + 596));
+        HttpFormAuthInfoClear((CHttpFormAuthInfo*)((nint)self + 596));
         *(int*)((nint)self + 260) = 0;
     }
 
@@ -399,10 +399,10 @@ internal partial class Module1
 
     internal static unsafe void gqs(HttpReader.CSpider* self, HttpReader.CHttpReader* aReader)
     {
-        // The holder keeps the pointer at +0 and an ownership flag at +4. grq runs while the
+        // The holder keeps the pointer at +0 and an ownership flag at +4. HttpReaderHolderRelease runs while the
         // previous pointer and flag are still in place, before they are overwritten.
         pq* holder = (pq*)((nint)self + 1584);
-        grq(holder);
+        HttpReaderHolderRelease(holder);
         *(int*)holder = (int)aReader;
         int hasReader;
         if ((nint)aReader == 0)
@@ -418,11 +418,11 @@ internal partial class Module1
         // nothing marked as owned.
         int owns = hasReader;
         *(sbyte*)((nint)holder + 4) = (sbyte)owns;
-        // gqv runs after the new reader is stored so it sees the replacement.
-        gqv(self);
+        // SpiderShareReader runs after the new reader is stored so it sees the replacement.
+        SpiderShareReader(self);
     }
 
-    internal static unsafe void gqt(HttpReader.CSpider* self, char* filename)
+    internal static unsafe void SpiderSetCacheFolder(HttpReader.CSpider* self, char* filename)
     {
         char* end;
         int length;
@@ -446,35 +446,35 @@ internal partial class Module1
             length = (int)((nint)end - (nint)filename >> 1);
         }
 
-        fzq((ATL.oh*)target, filename, length);
+        AtlStringSetChars((ATL.oh*)target, filename, length);
     }
 
-    internal static unsafe HttpReader.CHttpReader* gqu(HttpReader.CSpider* self)
+    internal static unsafe HttpReader.CHttpReader* SpiderGetReader(HttpReader.CSpider* self)
     {
         return (HttpReader.CHttpReader*)*(int*)((nint)self + 1584);
     }
 
-    internal static unsafe void gqw(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* item)
+    internal static unsafe void WebSourceAddSite(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* item)
     {
-        grh((pn*)((nint)self + 5952), item);
+        SiteListAppend((pn*)((nint)self + 5952), item);
     }
 
-    internal static unsafe void gqx(HttpReader.CWebDataSource* self, HttpReader.DownloadStatus* status)
+    internal static unsafe void WebSourceGetDownloadStatus(HttpReader.CWebDataSource* self, HttpReader.DownloadStatus* status)
     {
         HttpReader.CHttpReader* reader = (HttpReader.CHttpReader*)*(int*)((nint)self + 4112);
         // Without a reader the caller's status is left unchanged.
         if (reader != null)
         {
-            gqn((HttpReader.DownloadStatusTS*)((nint)reader + 328), status);
+            DownloadStatusTSGet((HttpReader.DownloadStatusTS*)((nint)reader + 328), status);
         }
     }
 
-    internal static unsafe void gqy(HttpReader.CWebDataSource* self, HttpReader.CHttpReader* aReader)
+    internal static unsafe void WebSourceSetReader(HttpReader.CWebDataSource* self, HttpReader.CHttpReader* aReader)
     {
         pq* holder;
         HttpReader.CSpider* spider = (HttpReader.CSpider*)((nint)self + 2528);
         holder = (pq*)((nint)spider + 1584);
-        grq(holder);
+        HttpReaderHolderRelease(holder);
         *(int*)holder = (int)aReader;
         int hasReader;
         if ((nint)aReader == 0)
@@ -488,30 +488,30 @@ internal partial class Module1
 
         int owns = hasReader;
         *(sbyte*)((nint)holder + 4) = (sbyte)owns;
-        gqv(spider);
+        SpiderShareReader(spider);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool gqz(HttpReader.CWebDataSource* self)
+    internal static unsafe bool WebSourceIsCrawling(HttpReader.CWebDataSource* self)
     {
         return *(byte*)((nint)self + 6720) != 0;
     }
 
-    internal static unsafe void gra(HttpReader.CWebDataSource* self)
+    internal static unsafe void WebSourceStartCrawl(HttpReader.CWebDataSource* self)
     {
-        // gxt runs only while the flag at +6720 is clear.
+        // WebSourceRestartCrawl runs only while the flag at +6720 is clear.
         if (*(byte*)((nint)self + 6720) == 0)
         {
-            gxt(self);
+            WebSourceRestartCrawl(self);
         }
     }
 
-    internal static unsafe int gri(pn* self)
+    internal static unsafe int SiteListCount(pn* self)
     {
         return *(int*)((nint)self + 4);
     }
 
-    internal static unsafe HttpReader.CHttpCrawlSpec* grj(pn* self, int i)
+    internal static unsafe HttpReader.CHttpCrawlSpec* SiteListAt(pn* self, int i)
     {
         // Items are 744 bytes each. An index outside 0..count-1 returns the default item at +16
         // instead of null, so callers always get a readable spec.
@@ -537,7 +537,7 @@ internal partial class Module1
 
     internal static unsafe HttpReader.CHttpReader* grm(pq* self, HttpReader.CHttpReader* p)
     {
-        grq(self);
+        HttpReaderHolderRelease(self);
         *(int*)self = (int)p;
         int hasPointer;
         if ((nint)p == 0)
@@ -559,18 +559,18 @@ internal partial class Module1
         return (HttpReader.CHttpReader*)*(int*)self;
     }
 
-    internal static unsafe void grp(pn* self)
+    internal static unsafe void SiteListFreeData(pn* self)
     {
-        // The array pointer is cleared after god, so a second call does nothing.
+        // The array pointer is cleared after HttpCrawlSpecDelete, so a second call does nothing.
         uint items = (uint)(*(int*)((nint)self + 8));
         if (items != 0u)
         {
-            god((HttpReader.CHttpCrawlSpec*)items, 3u);
+            HttpCrawlSpecDelete((HttpReader.CHttpCrawlSpec*)items, 3u);
             *(int*)((nint)self + 8) = 0;
         }
     }
 
-    internal static unsafe void grs(pn* self)
+    internal static unsafe void SiteListFillDefaults(pn* self)
     {
         // Only when +760 is set, every slot from count (+4) up to capacity (+0) is overwritten
         // with a copy of the default item at +16.
@@ -595,11 +595,11 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void grt(pn* self, int aSize, HttpReader.CHttpCrawlSpec* tempNewArray)
+    internal static unsafe void SiteListSetData(pn* self, int aSize, HttpReader.CHttpCrawlSpec* tempNewArray)
     {
         // The old array is released before the new one is stored. Capacity becomes aSize while the
         // count at +4 is kept.
-        grp(self);
+        SiteListFreeData(self);
         *(int*)((nint)self + 8) = (int)tempNewArray;
         *(int*)self = aSize;
     }
@@ -698,13 +698,13 @@ internal partial class Module1
             length = (int)((nint)end - (nint)s >> 1);
         }
 
-        fzq((ATL.oh*)self, s, length);
+        AtlStringSetChars((ATL.oh*)self, s, length);
         return self;
     }
 
-    internal static unsafe CSFilename* fwz(CSFilename* self, char* s)
+    internal static unsafe CSFilename* SFilenameInit(CSFilename* self, char* s)
     {
-        fwi((ATL.of*)self, s);
+        AtlStringInit((ATL.of*)self, s);
         return self;
     }
 
@@ -745,18 +745,18 @@ internal partial class Module1
 
     internal static unsafe void gss()
     {
-        fyh();
+        AtlGetStringMgr();
     }
 
-    internal static unsafe void gsx(CAbortChecker* self)
+    internal static unsafe void AbortCheckerSetAborted(CAbortChecker* self)
     {
         *(int*)((nint)self + 16) = 1;
     }
 
-    internal static unsafe int gsy(CAbortChecker* self)
+    internal static unsafe int AbortCheckerIsAborted(CAbortChecker* self)
     {
         int aborted;
-        // Reports aborted when either +32 or the flag that gsx sets at +16 is nonzero.
+        // Reports aborted when either +32 or the flag that AbortCheckerSetAborted sets at +16 is nonzero.
         if (*(int*)((nint)self + 32) == 0 && *(int*)((nint)self + 16) == 0)
         {
             aborted = 0;
@@ -770,7 +770,7 @@ internal partial class Module1
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static bool gta(int er)
+    internal static bool IsAuthStatus(int er)
     {
         int result;
         // 401 Unauthorized, 403 Forbidden and 407 Proxy Authentication Required are the only codes
@@ -870,7 +870,7 @@ internal partial class Module1
         HttpConnectSpecCopy((HttpReader.CHttpConnectSpec*)((nint)self + 664), spec);
     }
 
-    internal static unsafe void gtf(HttpReader.CHttpReader* self, long v)
+    internal static unsafe void HttpReaderSetSizeLimit(HttpReader.CHttpReader* self, long v)
     {
         *(long*)((nint)self + 952) = v;
     }
@@ -880,17 +880,17 @@ internal partial class Module1
         *(int*)((nint)self + 40) = v;
     }
 
-    internal static unsafe void gtl(CStringHashTable* self)
+    internal static unsafe void StringHashTableInitDefault(CStringHashTable* self)
     {
-        gtm(self, 7919);
+        StringHashTableInit(self, 7919);
     }
 
-    internal static unsafe int gtn(CStringHashTable* self)
+    internal static unsafe int StringHashTableCount(CStringHashTable* self)
     {
         return *(int*)((nint)self + 228);
     }
 
-    internal static unsafe int gto(CStringHashTable* self, int iItem)
+    internal static unsafe int StringHashTableValueAt(CStringHashTable* self, int iItem)
     {
         // A negative index returns 0 without touching the node array. An empty slot also gives 0.
         if (iItem < 0)
@@ -898,7 +898,7 @@ internal partial class Module1
             return 0;
         }
 
-        CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)gmv((pl*)((nint)self + 176), iItem);
+        CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)HashNodeSegArrayItem((pl*)((nint)self + 176), iItem);
         if (node != null)
         {
             return *(int*)((nint)node + 8);
@@ -907,7 +907,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe sbyte* gtp(CStringHashTable* self, int iItem)
+    internal static unsafe sbyte* StringHashTableKeyAt(CStringHashTable* self, int iItem)
     {
         // A negative index or an empty slot returns null.
         if (iItem < 0)
@@ -915,7 +915,7 @@ internal partial class Module1
             return null;
         }
 
-        CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)gmv((pl*)((nint)self + 176), iItem);
+        CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)HashNodeSegArrayItem((pl*)((nint)self + 176), iItem);
         if (node != null)
         {
             return (sbyte*)*(int*)((nint)node + 4);
@@ -926,16 +926,16 @@ internal partial class Module1
 
     internal static unsafe int gtq(CStringHashTable* self, sbyte* s)
     {
-        // The count is read before glh runs, and that same value is passed to glh as the item's
+        // The count is read before StringHashTableSet runs, and that same value is passed to StringHashTableSet as the item's
         // value and returned.
         int count = *(int*)((nint)self + 228);
-        glh(self, s, count);
+        StringHashTableSet(self, s, count);
         return count;
     }
 
     internal static unsafe int gtv(DUrl2* self, DString* service, DString* server, DString* @object, DString* port)
     {
-        return fuj(*(int*)((nint)self + 32), service, server, @object, port);
+        return UrlSplit(*(int*)((nint)self + 32), service, server, @object, port);
     }
 
     internal static unsafe int gty(CUrlIterator* self)
@@ -970,24 +970,24 @@ internal partial class Module1
         StringSetClear((DStringSet*)((nint)secondFilter + 200));
     }
 
-    internal static unsafe void gug(HttpReader.CWebFilter* self, DStringSet* f)
+    internal static unsafe void WebFilterSetIncludes(HttpReader.CWebFilter* self, DStringSet* f)
     {
-        fqu((CFilenameFilter*)((nint)self + 784), f);
+        FilenameFilterSetIncludes((CFilenameFilter*)((nint)self + 784), f);
     }
 
-    internal static unsafe void guh(HttpReader.CWebFilter* self, DStringSet* f)
+    internal static unsafe void WebFilterSetExcludes(HttpReader.CWebFilter* self, DStringSet* f)
     {
-        fra((CFilenameFilter*)((nint)self + 784), f);
+        FilenameFilterSetExcludes((CFilenameFilter*)((nint)self + 784), f);
     }
 
-    internal static unsafe void gui(HttpReader.CWebFilter* self, HttpReader.CHttpReader* pReader)
+    internal static unsafe void WebFilterSetReader(HttpReader.CWebFilter* self, HttpReader.CHttpReader* pReader)
     {
         *(int*)((nint)self + 780) = (int)pReader;
     }
 
-    internal static unsafe void guj(HttpReader.CWebFilter* self, DStringSet* s)
+    internal static unsafe void WebFilterSetServers(HttpReader.CWebFilter* self, DStringSet* s)
     {
-        fqu((CFilenameFilter*)((nint)self + 1088), s);
+        FilenameFilterSetIncludes((CFilenameFilter*)((nint)self + 1088), s);
     }
 
     internal static unsafe void guk(HttpReader.CWebFilter* self, int v)
@@ -1038,18 +1038,18 @@ internal partial class Module1
             hcr((mk*)self, 0);
         }
 
-        gts((CStringHashTable*)((nint)self + 120));
+        StringHashTableClear((CStringHashTable*)((nint)self + 120));
     }
 
-    internal static unsafe void gvb(HttpReader.CLinkTraceOutput* self, char* aName)
+    internal static unsafe void LinkTraceSetFilename(HttpReader.CLinkTraceOutput* self, char* aName)
     {
-        ekh((DWString*)((nint)self + 36), aName);
+        WStringAssignText((DWString*)((nint)self + 36), aName);
     }
 
-    internal static unsafe void gvc(HttpReader.CSpider* self, CAbortChecker* aChecker)
+    internal static unsafe void SpiderSetAbortChecker(HttpReader.CSpider* self, CAbortChecker* aChecker)
     {
         *(int*)((nint)self + 2988) = (int)aChecker;
-        gqv(self);
+        SpiderShareReader(self);
     }
 
     internal static unsafe void gvd(HttpReader.CSpider* self, dtsErrorInfo* p)
@@ -1090,19 +1090,19 @@ internal partial class Module1
         *(int*)((nint)self + 312) = (int)aAbortChecker;
     }
 
-    internal static unsafe void gvv(HttpReader.CWebCache* self, sbyte* url, int errorCode)
+    internal static unsafe void WebCacheAddUrl(HttpReader.CWebCache* self, sbyte* url, int errorCode)
     {
-        glh((CStringHashTable*)((nint)self + 384), url, errorCode);
+        StringHashTableSet((CStringHashTable*)((nint)self + 384), url, errorCode);
     }
 
     internal static unsafe void gwd(CFileException* self)
     {
-        dvn((DString*)self);
+        DStringDestroy((DString*)self);
     }
 
-    internal static unsafe void* gwu(HttpReader.CWebCache* self, uint flags)
+    internal static unsafe void* WebCacheDestroy(HttpReader.CWebCache* self, uint flags)
     {
-        gvu(self);
+        WebCacheDestroyMembers(self);
 
         // Bit 0 of flags decides whether the 2024-byte object is freed after cleanup. Once freed,
         // the returned pointer must not be used.
@@ -1114,7 +1114,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void gwv(HttpReader.CSpider* self, HttpReader.CHttpConnectSpec* spec)
+    internal static unsafe void SpiderSetConnectSpec(HttpReader.CSpider* self, HttpReader.CHttpConnectSpec* spec)
     {
         HttpConnectSpecCopy((HttpReader.CHttpConnectSpec*)(*(int*)((nint)self + 1584) + 664), spec);
     }
@@ -1154,12 +1154,12 @@ internal partial class Module1
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool gxe(HttpReader.CSpider* self, sbyte* url, DString* why)
+    internal static unsafe bool SpiderAllowsUrl(HttpReader.CSpider* self, sbyte* url, DString* why)
     {
-        return gyp((HttpReader.CWebFilter*)((nint)self + 1592), url, why);
+        return WebFilterAllowsUrl((HttpReader.CWebFilter*)((nint)self + 1592), url, why);
     }
 
-    internal static unsafe void gxk(HttpReader.CSpider* self, sbyte* url)
+    internal static unsafe void SpiderCountUrl(HttpReader.CSpider* self, sbyte* url)
     {
         *(int*)((nint)self + 704) = *(int*)((nint)self + 704) + 1;
     }
@@ -1169,20 +1169,20 @@ internal partial class Module1
         *(int*)((nint)self + 5928) = 1;
     }
 
-    internal static unsafe int gyb(CSpiderFile* self, sbyte* tempName)
+    internal static unsafe int SpiderFileOpen(CSpiderFile* self, sbyte* tempName)
     {
-        fba((DString*)((nint)self + 2220), tempName);
-        return ebo((DFileInputStream*)self, tempName);
+        DStringAssignText((DString*)((nint)self + 2220), tempName);
+        return FileInputStreamOpen((DFileInputStream*)self, tempName);
     }
 
-    internal static unsafe void gyc(CSpiderFile* self, sbyte* s)
+    internal static unsafe void SpiderFileSetUrl(CSpiderFile* self, sbyte* s)
     {
-        fba((DString*)((nint)self + 2184), s);
+        DStringAssignText((DString*)((nint)self + 2184), s);
     }
 
-    internal static unsafe void gyd(CSpiderFile* self, dtsInputStream* dest)
+    internal static unsafe void SpiderFileExportStream(CSpiderFile* self, dtsInputStream* dest)
     {
-        eaw((DInputStreamBase*)self, dest);
+        InputStreamFillRecord((DInputStreamBase*)self, dest);
         // The stream's value at dest+0 is replaced only when this file's string is not blank.
         if (!strIsBlank((sbyte*)*(int*)((nint)self + 2216)))
         {
@@ -1190,7 +1190,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int gyf(HttpReader.CWebDataSource* self)
+    internal static unsafe int WebSourceHasNextDoc(HttpReader.CWebDataSource* self)
     {
         int result = 1;
         HttpReader.CWebDataSource* cache = (HttpReader.CWebDataSource*)((nint)self + 504);
@@ -1198,10 +1198,10 @@ internal partial class Module1
         // Each limit is compared with one added. Returns 1 when either count from the cache
         // exceeds its limit, and 0 only when both fit.
         int firstLimit = *(int*)((nint)self + 6732) + 1;
-        if (gwf((HttpReader.CWebCache*)cache) <= firstLimit)
+        if (WebCacheUrlCount((HttpReader.CWebCache*)cache) <= firstLimit)
         {
             secondLimit = *(int*)((nint)self + 6736) + 1;
-            if (gwj((HttpReader.CWebCache*)cache) <= secondLimit)
+            if (WebCacheFailedCount((HttpReader.CWebCache*)cache) <= secondLimit)
             {
                 result = 0;
             }
@@ -1214,7 +1214,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe int gym(HttpReader.CWebDataSource* self)
+    internal static unsafe int WebSourceResetCursor(HttpReader.CWebDataSource* self)
     {
         *(int*)((nint)self + 6732) = -1;
         return 0;
@@ -1222,12 +1222,12 @@ internal partial class Module1
 
     internal static unsafe void gyy(pr* self, CFilenameFilter* v)
     {
-        // Storage is grown to count+1 before the count is raised, so gzu can address the new last
+        // Storage is grown to count+1 before the count is raised, so FilterSegArrayAtGrow can address the new last
         // slot that receives the copy of v.
-        gzv(self, *(int*)((nint)self + 48) + 1);
+        FilterSegArrayReserve(self, *(int*)((nint)self + 48) + 1);
         *(int*)((nint)self + 48) = *(int*)((nint)self + 48) + 1;
         int count = *(int*)((nint)self + 48);
-        hbh(gzu(self, count - 1), v);
+        hbh(FilterSegArrayAtGrow(self, count - 1), v);
     }
 
     internal static unsafe HttpReader.CHttpReader* gza(pq* self)
@@ -1242,14 +1242,14 @@ internal partial class Module1
 
     internal static unsafe void gzc(pq* self)
     {
-        grq(self);
+        HttpReaderHolderRelease(self);
     }
 
     internal static unsafe pq* gzd(pq* self, HttpReader.CHttpReader* p)
     {
         *(sbyte*)((nint)self + 4) = 0;
         *(int*)self = 0;
-        grq(self);
+        HttpReaderHolderRelease(self);
         *(int*)self = (int)p;
         int hasPointer;
         if ((nint)p == 0)
@@ -1279,29 +1279,29 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int gzg(pr* self)
+    internal static unsafe int FilterSegArrayCount(pr* self)
     {
         return *(int*)((nint)self + 48);
     }
 
-    internal static unsafe CFilenameFilter* gzh(pr* self, int i)
+    internal static unsafe CFilenameFilter* FilterSegArrayAt(pr* self, int i)
     {
-        return gzu(self, i);
+        return FilterSegArrayAtGrow(self, i);
     }
 
-    internal static unsafe void gzk(pl* self)
+    internal static unsafe void HashNodeSegArrayClear(pl* self)
     {
-        // Nothing is released unless +120 is set. +121 then chooses between gmz over items
-        // 0..count-1 and hah. The count is zeroed in every case.
+        // Nothing is released unless +120 is set. +121 then chooses between HashNodeSegArrayDeleteRange over items
+        // 0..count-1 and HashNodeSegArrayTrim. The count is zeroed in every case.
         if (*(byte*)((nint)self + 120) != 0)
         {
             if (*(byte*)((nint)self + 121) != 0)
             {
-                gmz(self, 0, *(int*)((nint)self + 52) - 1);
+                HashNodeSegArrayDeleteRange(self, 0, *(int*)((nint)self + 52) - 1);
             }
             else
             {
-                hah(self, 0);
+                HashNodeSegArrayTrim(self, 0);
             }
         }
 

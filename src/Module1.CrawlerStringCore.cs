@@ -13,7 +13,7 @@ internal unsafe partial class Module1
 	/// After the buffer moved: the text pointer and the capacity (one byte kept for the
 	/// terminator) follow it.
 	/// </summary>
-	internal static void duv(DString* a)
+	internal static void DStringSyncBuffer(DString* a)
 	{
 		int capacity = *(int*)((byte*)a + 12);
 		a->fStr = *(sbyte**)((byte*)a + 16);
@@ -23,7 +23,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// size bytes for a buffer; null when the memory is exhausted.
 	/// </summary>
-	internal static sbyte* dup(jj* a, int size)
+	internal static sbyte* CharAllocate(jj* a, int size)
 	{
 		return (sbyte*)AllocateNoThrow((uint)size, null);
 	}
@@ -31,7 +31,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Frees the data when the buffer owns it (+16), then forgets it.
 	/// </summary>
-	internal static void dvl(ji* a)
+	internal static void CharBufferRelease(ji* a)
 	{
 		void* data = *(void**)((byte*)a + 12);
 		if (data != null && *((byte*)a + 16) != 0)
@@ -53,7 +53,7 @@ internal unsafe partial class Module1
 			a->fLen = 0;
 			a->fChars = -1;
 		}
-		return duw(a, newLen);
+		return DStringReserve(a, newLen);
 	}
 
 	/// <summary>
@@ -103,7 +103,7 @@ internal unsafe partial class Module1
 	/// Replaces the text with len bytes of s; a negative len means up to the terminator and a null
 	/// s empties the string.
 	/// </summary>
-	internal static void dvf(DString* a, sbyte* s, int len)
+	internal static void DStringAssignChars(DString* a, sbyte* s, int len)
 	{
 		if (s == null)
 		{
@@ -138,22 +138,22 @@ internal unsafe partial class Module1
 		a->fStr[len] = 0;
 	}
 
-	internal static void fba(DString* a, sbyte* s)
+	internal static void DStringAssignText(DString* a, sbyte* s)
 	{
-		dvf(a, s, -1);
+		DStringAssignChars(a, s, -1);
 	}
 
-	internal static void fbb(DString* a, DString* other)
+	internal static void DStringCopyFrom(DString* a, DString* other)
 	{
-		dvf(a, other->fStr, other->fLen);
+		DStringAssignChars(a, other->fStr, other->fLen);
 	}
 
 	/// <summary>
 	/// The destructor: frees the text.
 	/// </summary>
-	internal static void dvn(DString* a)
+	internal static void DStringDestroy(DString* a)
 	{
-		dvm(a);
+		DStringFree(a);
 	}
 
 	/// <summary>
@@ -235,11 +235,11 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Replaces the text with n UTF-16 units of ws converted to UTF-8.
 	/// </summary>
-	internal static void eaj(DString* a, char* ws, int n)
+	internal static void DStringAssignWide(DString* a, char* ws, int n)
 	{
 		if (ws == null || n <= 0)
 		{
-			dvf(a, null, 0);
+			DStringAssignChars(a, null, 0);
 			return;
 		}
 		if (!DStringRoom(a, MaxUtf8Length(n)))
@@ -270,15 +270,15 @@ internal unsafe partial class Module1
 
 	// ---- DStringProperty (001): a DString with the pointer it is bound to at +36 ----
 
-	internal static void edm(DStringProperty* a, sbyte* s)
+	internal static void StringPropertySetText(DStringProperty* a, sbyte* s)
 	{
-		fba((DString*)a, s);
+		DStringAssignText((DString*)a, s);
 	}
 
 	/// <summary>
 	/// Hands the current text to the bound pointer, when one is set.
 	/// </summary>
-	internal static void edo(DStringProperty* a)
+	internal static void StringPropertyRefresh(DStringProperty* a)
 	{
 		sbyte** bound = *(sbyte***)((byte*)a + 36);
 		if (bound != null)
@@ -348,7 +348,7 @@ internal unsafe partial class Module1
 		a->fStr[len] = '\0';
 	}
 
-	internal static void ekh(DWString* a, char* s)
+	internal static void WStringAssignText(DWString* a, char* s)
 	{
 		WStringSet(a, s, swcslen(s));
 	}
@@ -414,7 +414,7 @@ internal unsafe partial class Module1
 		eal((dtsFileDate*)(p + 64));
 		eal((dtsFileDate*)(p + 71));
 		*(long*)(p + 112) = 0L;
-		dvm((DString*)(p + 120));
+		DStringFree((DString*)(p + 120));
 	}
 
 	/// <summary>
@@ -423,7 +423,7 @@ internal unsafe partial class Module1
 	/// (+36), always create (+34), else open or create (+33), else open an existing file. The file
 	/// owns the handle. A failure leaves the handle -1 and records the error.
 	/// </summary>
-	internal static void dxb(DFile* a)
+	internal static void DFileOpen(DFile* a)
 	{
 		byte* p = (byte*)a;
 		uint access = 0u;
@@ -449,7 +449,7 @@ internal unsafe partial class Module1
 		*(long*)(p + 48) = 0L;
 		if ((int)handle == -1)
 		{
-			dwv(a);
+			DFileRecordError(a);
 			return;
 		}
 		RefreshFileInfo(a);
@@ -564,14 +564,14 @@ internal unsafe partial class Module1
 	internal static void efj(DLogger* a, char* s)
 	{
 		DString line = default;
-		eaj(&line, s);
+		DStringAssignWide(&line, s);
 		WriteLogLine(&line);
 	}
 
 	internal static void efj(DLogger* a, char* s, char* t)
 	{
 		DString line = default;
-		eaj(&line, s);
+		DStringAssignWide(&line, s);
 		AppendLogText(&line, t);
 		WriteLogLine(&line);
 	}
@@ -579,7 +579,7 @@ internal unsafe partial class Module1
 	internal static void efj(DLogger* a, char* s, char* t, char* u)
 	{
 		DString line = default;
-		eaj(&line, s);
+		DStringAssignWide(&line, s);
 		AppendLogText(&line, t);
 		AppendLogText(&line, u);
 		WriteLogLine(&line);
@@ -588,7 +588,7 @@ internal unsafe partial class Module1
 	internal static void efj(DLogger* a, char* s, int v)
 	{
 		DString line = default;
-		eaj(&line, s);
+		DStringAssignWide(&line, s);
 		dtp(&line, (sbyte)' ');
 		ikf(&line, v);
 		WriteLogLine(&line);
@@ -597,7 +597,7 @@ internal unsafe partial class Module1
 	internal static void efj(DLogger* a, char* s, int v, int w)
 	{
 		DString line = default;
-		eaj(&line, s);
+		DStringAssignWide(&line, s);
 		dtp(&line, (sbyte)' ');
 		ikf(&line, v);
 		dtp(&line, (sbyte)' ');
@@ -608,7 +608,7 @@ internal unsafe partial class Module1
 	internal static void efj(DLogger* a, char* s, void* ptr)
 	{
 		DString line = default;
-		eaj(&line, s);
+		DStringAssignWide(&line, s);
 		AppendLogPointer(&line, ptr);
 		WriteLogLine(&line);
 	}
@@ -667,7 +667,7 @@ internal unsafe partial class Module1
 	{
 		dtp(line, (sbyte)'\n');
 		eer(line->fStr);
-		dvm(line);
+		DStringFree(line);
 	}
 
 	// ---- Registry key: the open key handle at +0 ----
@@ -723,7 +723,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static sbyte* eum(sbyte* originalName, DString* buffer)
 	{
-		dvf(buffer, null, 0);
+		DStringAssignChars(buffer, null, 0);
 		byte* p = (byte*)originalName;
 		while (p != null && *p != 0)
 		{
@@ -805,7 +805,7 @@ internal unsafe partial class Module1
 	/// quoteChar (when not 0) runs to the next quoteChar, separators included, and loses its
 	/// quotes. Empty tokens are added only when fAllowEmptyTokens is not 0.
 	/// </summary>
-	internal static void fgs(DStringSet* a, sbyte* s, sbyte* sepChars, sbyte quoteChar, int fAllowEmptyTokens)
+	internal static void StringSetAddTokens(DStringSet* a, sbyte* s, sbyte* sepChars, sbyte quoteChar, int fAllowEmptyTokens)
 	{
 		if (s == null)
 		{

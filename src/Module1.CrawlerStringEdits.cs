@@ -166,10 +166,10 @@ internal unsafe partial class Module1
 
 	internal static DString* AssignFrom(DString* a, DString* other)
 	{
-		// Skipping self-assignment keeps fbb from copying a buffer onto itself.
+		// Skipping self-assignment keeps DStringCopyFrom from copying a buffer onto itself.
 		if (a->fStr != other->fStr)
 		{
-			fbb(a, other);
+			DStringCopyFrom(a, other);
 		}
 		return a;
 	}
@@ -265,7 +265,7 @@ internal unsafe partial class Module1
 
 	internal static int IndexOf(DString* a, sbyte* s)
 	{
-		sbyte* ptr = fpt(a->fStr, s);
+		sbyte* ptr = CStrFindLast(a->fStr, s);
 		if (ptr != null)
 		{
 			return (int)(ptr - a->fStr);
@@ -544,7 +544,7 @@ internal unsafe partial class Module1
 		if (a->fChars <= newLen)
 		{
 			WCharBufferReserve((WCharBuffer*)a, newLen + 1, a->fLen);
-			fpi(a);
+			WStringSyncBuffer(a);
 		}
 	}
 
@@ -559,7 +559,7 @@ internal unsafe partial class Module1
 		{
 			return false;
 		}
-		fpi(a);
+		WStringSyncBuffer(a);
 		return true;
 	}
 

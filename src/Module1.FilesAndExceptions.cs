@@ -705,7 +705,7 @@ partial class Module1
     /// </summary>
     internal static unsafe void duq(ji* a, sbyte* pData, int aCount, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool shouldDelete)
     {
-        dvl(a);
+        CharBufferRelease(a);
         *(int*)((nint)a + 12) = (int)pData;
         *(int*)((nint)a + 8) = aCount;
         *(bool*)((nint)a + 16) = shouldDelete;
@@ -716,7 +716,7 @@ partial class Module1
     /// the same policy as CalcReallocSize.
     /// </summary>
     [return : global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool dur(ji* a, int newSize, int dataCount)
+    internal static unsafe bool CharBufferReserve(ji* a, int newSize, int dataCount)
     {
         int grown;
         int size;
@@ -769,7 +769,7 @@ partial class Module1
                 }
             }
         }
-        buffer = dup((jj*)a, size);
+        buffer = CharAllocate((jj*)a, size);
         // On allocation failure the old buffer and capacity stay intact and false is returned.
         if (buffer == null)
         {
@@ -791,7 +791,7 @@ partial class Module1
         }
         // The old buffer is released only after its contents are copied. The new buffer is marked
         // as owned.
-        dvl(a);
+        CharBufferRelease(a);
         *(int*)((nint)a + 12) = (int)buffer;
         *(int*)((nint)a + 8) = size;
         *(sbyte*)((nint)a + 16) = 1;
@@ -810,20 +810,20 @@ partial class Module1
 
     /// <summary>
     /// Reserves newLen + 1 bytes and preserves length + 1 bytes, so the terminator survives the
-    /// move. duv then refreshes the cached pointer and capacity at offsets 32 and 28.
+    /// move. DStringSyncBuffer then refreshes the cached pointer and capacity at offsets 32 and 28.
     /// </summary>
     [return : global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool duw(DString* a, int newLen)
+    internal static unsafe bool DStringReserve(DString* a, int newLen)
     {
         if (*(int*)((nint)a + 28) >= newLen)
         {
             return true;
         }
-        if (!dur((ji*)((nint)a + 4), newLen + 1, *(int*)((nint)a + 24) + 1))
+        if (!CharBufferReserve((ji*)((nint)a + 4), newLen + 1, *(int*)((nint)a + 24) + 1))
         {
             return false;
         }
-        duv(a);
+        DStringSyncBuffer(a);
         return true;
     }
 
@@ -845,9 +845,9 @@ partial class Module1
     /// Releases the storage and zeroes the pointer, capacity and length together, so later appends
     /// start from empty.
     /// </summary>
-    internal static unsafe void dvm(DString* a)
+    internal static unsafe void DStringFree(DString* a)
     {
-        dvl((ji*)((nint)a + 4));
+        CharBufferRelease((ji*)((nint)a + 4));
         *(int*)((nint)a + 32) = 0;
         *(int*)((nint)a + 28) = 0;
         *(int*)((nint)a + 24) = 0;
@@ -905,7 +905,7 @@ partial class Module1
         return a;
     }
 
-    internal static unsafe int dwe(DFile* a)
+    internal static unsafe int DFileGetError(DFile* a)
     {
         return *(int*)((nint)a + 40);
     }
@@ -929,12 +929,12 @@ partial class Module1
         dwh(a);
         *(int*)((nint)a + 8) = (int)handle;
         *(bool*)((nint)a + 12) = fShouldClose;
-        dwl(a, access);
+        DFileSetAccess(a, access);
         if (*(int*)((nint)a + 8) != -1)
         {
             RefreshFileInfo(a);
         }
-        fba((DString*)((nint)a + 120), aName);
+        DStringAssignText((DString*)((nint)a + 120), aName);
     }
 
     internal static unsafe void dwk(DFile* a, void* handle, int access, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool fShouldClose)
@@ -942,7 +942,7 @@ partial class Module1
         dwh(a);
         *(int*)((nint)a + 8) = (int)handle;
         *(bool*)((nint)a + 12) = fShouldClose;
-        dwl(a, access);
+        DFileSetAccess(a, access);
         if (*(int*)((nint)a + 8) != -1)
         {
             RefreshFileInfo(a);
@@ -955,7 +955,7 @@ partial class Module1
     /// writable, or by bits 128 or 1024. Offset 36 is set by bit 64, or by 1024 without write. The
     /// raw value is kept at offset 16.
     /// </summary>
-    internal static unsafe void dwl(DFile* a, int access)
+    internal static unsafe void DFileSetAccess(DFile* a, int access)
     {
         int readFlag;
         int writeBits;
@@ -1024,7 +1024,7 @@ partial class Module1
     /// flag are both set and the name contains TempFileMarker. The state flags are cleared
     /// afterwards in every case.
     /// </summary>
-    internal static unsafe void dwp(DFile* a)
+    internal static unsafe void DFileClose(DFile* a)
     {
         sbyte* marker;
         int found;
@@ -1050,7 +1050,7 @@ partial class Module1
         *(int*)((nint)a + 16) = 0;
     }
 
-    internal static unsafe int dwq(DFile* a)
+    internal static unsafe int DFileIsOpen(DFile* a)
     {
         int result;
         if (*(int*)((nint)a + 8) == -1)
@@ -1104,7 +1104,7 @@ partial class Module1
     /// Keeps the first error recorded. A later failure does not overwrite an error code that is
     /// already set.
     /// </summary>
-    internal static unsafe void dwv(DFile* a)
+    internal static unsafe void DFileRecordError(DFile* a)
     {
         if (*(int*)((nint)a + 40) == 0)
         {
@@ -1127,7 +1127,7 @@ partial class Module1
     }
 
     /// <summary>
-    /// The flag at offset 34 is turned off only for the duration of dxb and then restored. The
+    /// The flag at offset 34 is turned off only for the duration of DFileOpen and then restored. The
     /// result is 0, or -1 (~0) when the handle ended up as -1.
     /// </summary>
     internal static unsafe int dxm(DFile* a)
@@ -1137,7 +1137,7 @@ partial class Module1
         CloseFileHandle(a);
         bool saved = *(byte*)((nint)a + 34) != 0;
         *(sbyte*)((nint)a + 34) = 0;
-        dxb(a);
+        DFileOpen(a);
         *(bool*)((nint)a + 34) = saved;
         result = 0;
         if (*(int*)((nint)a + 8) == -1)
@@ -1266,12 +1266,12 @@ partial class Module1
 
     internal static unsafe dtsFileDate* dyz(dtsFileDate* a, dtsFileDate* other)
     {
-        eab(a, other);
+        FileDateCopy(a, other);
         return a;
     }
 
     /// <summary>
-    /// Zeroes every field before eab fills it, so fields eab does not set read as zero.
+    /// Zeroes every field before FileDateCopy fills it, so fields FileDateCopy does not set read as zero.
     /// </summary>
     internal static unsafe DFileDate* dza(DFileDate* a, dtsFileDate* other)
     {
@@ -1281,7 +1281,7 @@ partial class Module1
         *(sbyte*)((nint)a + 4) = 0;
         *(sbyte*)((nint)a + 5) = 0;
         *(sbyte*)((nint)a + 6) = 0;
-        eab((dtsFileDate*)a, other);
+        FileDateCopy((dtsFileDate*)a, other);
         return a;
     }
 

@@ -26,7 +26,7 @@ internal partial class Module1
 		*size = 0;
 		ResetHttpReader((HttpReader.CHttpReader*)reader);
 		EnterCriticalSection((_RTL_CRITICAL_SECTION*)(r + 440));
-		fba((DString*)(r + 328), url);
+		DStringAssignText((DString*)(r + 328), url);
 		LeaveCriticalSection((_RTL_CRITICAL_SECTION*)(r + 440));
 		byte* parts = stackalloc byte[4 * 36];
 		for (int i = 0; i < 4 * 36; i++)
@@ -34,7 +34,7 @@ internal partial class Module1
 			parts[i] = 0;
 		}
 		int status = -1;
-		if (fuj((int)url, (DString*)parts, (DString*)(parts + 36), (DString*)(parts + 72), (DString*)(parts + 108)) == 0)
+		if (UrlSplit((int)url, (DString*)parts, (DString*)(parts + 36), (DString*)(parts + 72), (DString*)(parts + 108)) == 0)
 		{
 			status = HttpReaderRequest(reader, session, spec, parts, postData, data, size);
 		}
@@ -45,7 +45,7 @@ internal partial class Module1
 		CloseSessionHandles(session);
 		for (int i = 0; i < 4; i++)
 		{
-			dvn((DString*)(parts + i * 36));
+			DStringDestroy((DString*)(parts + i * 36));
 		}
 		if (status < 0)
 		{
@@ -129,7 +129,7 @@ internal partial class Module1
 				}
 				uint length = 4u;
 				WinHttpQueryHeaders(request, 19u | 0x20000000u, null, &statusCode, &length, null);
-				if (!gta((int)statusCode) || *(auth + 108) == 0)
+				if (!IsAuthStatus((int)statusCode) || *(auth + 108) == 0)
 				{
 					break;
 				}
@@ -143,7 +143,7 @@ internal partial class Module1
 			HttpReaderHeader(request, 5u, &lengthText);
 			int expected;
 			int.TryParse(HttpText(&lengthText), out expected);
-			dvn(&lengthText);
+			DStringDestroy(&lengthText);
 			return HttpReaderReadBody(reader, request, expected, (int)statusCode, data, size);
 		}
 	}
@@ -161,14 +161,14 @@ internal partial class Module1
 			int bytes = WideCharToMultiByte(65001u, 0u, w, value.Length, null, 0, null, null);
 			sbyte* narrow = stackalloc sbyte[bytes + 1];
 			WideCharToMultiByte(65001u, 0u, w, value.Length, narrow, bytes, null, null);
-			dvf(s, narrow, bytes);
+			DStringAssignChars(s, narrow, bytes);
 		}
 	}
 
 	/// <summary>
 	/// Reads the body into a growing buffer, counting it in the download status: the item's size
 	/// (+36, from Content-Length) and bytes so far (+40), the crawl's total bytes (+48). Reading
-	/// stops early once the body is past the reader's size limit (+952, gtf; 0 for none) or its
+	/// stops early once the body is past the reader's size limit (+952, HttpReaderSetSizeLimit; 0 for none) or its
 	/// abort checker (+928) is set.
 	/// </summary>
 	private unsafe static int HttpReaderReadBody(CHttpReaderWH* reader, uint request, int expected, int statusCode, byte** data, int* size)
@@ -183,7 +183,7 @@ internal partial class Module1
 		int used = 0;
 		long limit = *(long*)((byte*)reader + 952);
 		CAbortChecker* checker = *(CAbortChecker**)((byte*)reader + 928);
-		while ((limit <= 0L || used <= limit) && (checker == null || gsy(checker) == 0))
+		while ((limit <= 0L || used <= limit) && (checker == null || AbortCheckerIsAborted(checker) == 0))
 		{
 			if (used == capacity)
 			{
@@ -210,7 +210,7 @@ internal partial class Module1
 			*(long*)(status + 48) += read;
 			LeaveCriticalSection(guard);
 		}
-		if (checker != null && gsy(checker) != 0)
+		if (checker != null && AbortCheckerIsAborted(checker) != 0)
 		{
 			// 12017: the operation was cancelled.
 			*(int*)((byte*)reader + 1148) = 12017;

@@ -406,8 +406,8 @@ internal unsafe partial class Module1
 		{
 			*(int*)a = 0;
 			DFile* file = (DFile*)((byte*)stream + 2000);
-			dwp(file);
-			dvm((DString*)((byte*)file + 120));
+			DFileClose(file);
+			DStringFree((DString*)((byte*)file + 120));
 			DestroyInputStreamBase((DInputStreamBase*)stream);
 			delete(stream, 2168u);
 		}
@@ -442,9 +442,9 @@ internal unsafe partial class Module1
 	private static void DestroyInputStreamBase(DInputStreamBase* a)
 	{
 		DestroyStringSet((DStringSet*)((byte*)a + 4));
-		dvm((DString*)((byte*)a + 1876));
-		dvm((DString*)((byte*)a + 1916));
-		dvm((DString*)((byte*)a + 1960));
+		DStringFree((DString*)((byte*)a + 1876));
+		DStringFree((DString*)((byte*)a + 1916));
+		DStringFree((DString*)((byte*)a + 1960));
 	}
 
 	/// <summary>
@@ -655,8 +655,8 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static void DestroySplitRulesItem(byte* item)
 	{
-		dvm((DString*)(item + 4));
-		dvm((DString*)(item + 40));
+		DStringFree((DString*)(item + 4));
+		DStringFree((DString*)(item + 40));
 		DestroyStringSet((DStringSet*)(item + 76));
 	}
 
@@ -665,9 +665,9 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static void DestroyTextFieldItem(byte* item)
 	{
-		dvm((DString*)item);
-		dvm((DString*)(item + 116));
-		dvm((DString*)(item + 232));
+		DStringFree((DString*)item);
+		DStringFree((DString*)(item + 116));
+		DStringFree((DString*)(item + 232));
 		DestroyStringSet((DStringSet*)(item + 348));
 	}
 
@@ -676,7 +676,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static void DestroyThesaurusItem(byte* item)
 	{
-		dvm((DString*)item);
+		DStringFree((DString*)item);
 		DestroyStringSet((DStringSet*)(item + 36));
 	}
 
@@ -685,8 +685,8 @@ internal unsafe partial class Module1
 	/// </summary>
 	private static void DestroyStringPair(byte* item)
 	{
-		dvm((DString*)item);
-		dvm((DString*)(item + 36));
+		DStringFree((DString*)item);
+		DStringFree((DString*)(item + 36));
 	}
 
 	/// <summary>

@@ -99,7 +99,7 @@ internal partial class Module1
         DString* other
     )
     {
-        fbb((DString*)target, other);
+        DStringCopyFrom((DString*)target, other);
         return target;
     }
 
@@ -568,7 +568,7 @@ internal partial class Module1
         DString* other
     )
     {
-        dvf(str, other->mData, other->mAllocSize);
+        DStringAssignChars(str, other->mData, other->mAllocSize);
     }
 
     internal unsafe static DFilename* FilenameCopy(
@@ -576,7 +576,7 @@ internal partial class Module1
         DFilename* other
     )
     {
-        dvf((DString*)filename, other->mData, other->mAllocSize);
+        DStringAssignChars((DString*)filename, other->mData, other->mAllocSize);
         return filename;
     }
 
@@ -651,14 +651,14 @@ internal partial class Module1
     )
     {
         ejb(filename);
-        fba((DString*)filename, root);
+        DStringAssignText((DString*)filename, root);
     }
 
     internal unsafe static void FilenameDestroy(
         Utilities.Filename* filename
     )
     {
-        dvm((DString*)filename);
+        DStringFree((DString*)filename);
     }
 
     internal unsafe static int UniformIntNext(
@@ -993,7 +993,7 @@ internal partial class Module1
         char* other
     )
     {
-        ekh(str, other);
+        WStringAssignText(str, other);
         return str;
     }
 
@@ -1125,9 +1125,9 @@ internal partial class Module1
         CTextFieldTableItem* source
     )
     {
-        fbb((DString*)item, (DString*)source);
-        fbb((DString*)((byte*)item + 116), (DString*)((byte*)source + 116));
-        fbb((DString*)((byte*)item + 232), (DString*)((byte*)source + 232));
+        DStringCopyFrom((DString*)item, (DString*)source);
+        DStringCopyFrom((DString*)((byte*)item + 116), (DString*)((byte*)source + 116));
+        DStringCopyFrom((DString*)((byte*)item + 232), (DString*)((byte*)source + 232));
         StringSetAssign((DStringSet*)((byte*)item + 348), (DStringSet*)((byte*)source + 348));
         item->fRecords = source->fRecords;
         item->fPosSensitive = source->fPosSensitive;
@@ -1431,7 +1431,7 @@ internal partial class Module1
         jg* other
     )
     {
-        fbb((DString*)target, (DString*)other);
+        DStringCopyFrom((DString*)target, (DString*)other);
         return target;
     }
 

@@ -47,7 +47,7 @@ internal partial class Module1
 		{
 			size = 0;
 		}
-		duw(s, size);
+		DStringReserve(s, size);
 		sbyte* text = (sbyte*)*(int*)((byte*)s + 32);
 		if (text == null)
 		{
@@ -83,7 +83,7 @@ internal partial class Module1
 		{
 			return true;
 		}
-		if (!dur((ji*)((byte*)a + 4), size, 0))
+		if (!CharBufferReserve((ji*)((byte*)a + 4), size, 0))
 		{
 			return false;
 		}
@@ -183,7 +183,7 @@ internal partial class Module1
 	internal unsafe static void heg(CWriterToFile* a)
 	{
 		hee((CWriter*)a);
-		dwp((DFile*)((byte*)a + 72));
+		DFileClose((DFile*)((byte*)a + 72));
 	}
 
 	/// <summary>
@@ -196,7 +196,7 @@ internal partial class Module1
 		*(int*)((byte*)a + 24) = 0;
 		*(int*)((byte*)a + 28) = 0;
 		*(int*)((byte*)a + 32) = 0;
-		if (initialSize > 0 && duw(a, initialSize))
+		if (initialSize > 0 && DStringReserve(a, initialSize))
 		{
 			*(sbyte*)*(int*)((byte*)a + 32) = 0;
 		}
@@ -207,7 +207,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void fkw(ji* a, int newSize, int dataCount)
 	{
-		if (!dur(a, newSize, dataCount))
+		if (!CharBufferReserve(a, newSize, dataCount))
 		{
 			throw new OutOfMemoryException();
 		}
@@ -348,11 +348,11 @@ internal partial class Module1
 	internal unsafe static int hol(CFileInputStream* self, sbyte* name)
 	{
 		DFile* file = (DFile*)((byte*)self + 160);
-		dwp(file);
-		fba((DString*)((byte*)file + 120), name);
-		dwl(file, 1);
-		dxb(file);
-		if (dwq(file) == 0)
+		DFileClose(file);
+		DStringAssignText((DString*)((byte*)file + 120), name);
+		DFileSetAccess(file, 1);
+		DFileOpen(file);
+		if (DFileIsOpen(file) == 0)
 		{
 			return -1;
 		}
@@ -399,8 +399,8 @@ internal partial class Module1
 		if (*((byte*)a + 4) != 0 && stream != null)
 		{
 			*(int*)a = 0;
-			dwp((DFile*)((byte*)stream + 160));
-			dvm((DString*)((byte*)stream + 160 + 120));
+			DFileClose((DFile*)((byte*)stream + 160));
+			DStringFree((DString*)((byte*)stream + 160 + 120));
 			delete(stream, 324u);
 		}
 		*(int*)a = 0;
@@ -429,7 +429,7 @@ internal partial class Module1
 		if (*((byte*)self + 12) != 0 && buffer != null)
 		{
 			*(int*)((byte*)self + 8) = 0;
-			dvl((ji*)(buffer + 4));
+			CharBufferRelease((ji*)(buffer + 4));
 			delete(buffer, 240u);
 		}
 		*(int*)((byte*)self + 8) = 0;

@@ -7,15 +7,15 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
 	/// <summary>
-	/// Copies three strings and the int at offset 108. Each dvf call takes the text pointer at +32
+	/// Copies three strings and the int at offset 108. Each DStringAssignChars call takes the text pointer at +32
 	/// and the length at +24 of the source string.
 	/// </summary>
 	internal unsafe static CXmlSearchResultsItem* hjz(CXmlSearchResultsItem* self, CXmlSearchResultsItem* other)
 	{
-		dvf((DString*)self, *(sbyte**)((nint)other + 32), *(int*)((nint)other + 24));
+		DStringAssignChars((DString*)self, *(sbyte**)((nint)other + 32), *(int*)((nint)other + 24));
 		*(int*)((nint)self + 108) = *(int*)((nint)other + 108);
-		dvf((DString*)((nint)self + 36), *(sbyte**)((nint)other + 36 + 32), *(int*)((nint)other + 36 + 24));
-		dvf((DString*)((nint)self + 72), *(sbyte**)((nint)other + 72 + 32), *(int*)((nint)other + 72 + 24));
+		DStringAssignChars((DString*)((nint)self + 36), *(sbyte**)((nint)other + 36 + 32), *(int*)((nint)other + 36 + 24));
+		DStringAssignChars((DString*)((nint)self + 72), *(sbyte**)((nint)other + 72 + 32), *(int*)((nint)other + 72 + 24));
 		return self;
 	}
 
@@ -34,7 +34,7 @@ internal partial class Module1
 			hku((ls*)self, (ls*)other);
 		}
 		AssignFrom((DString*)((nint)self + 408), (DString*)((nint)other + 408));
-		dvf((DString*)((nint)self + 372), *(sbyte**)((nint)other + 372 + 32), *(int*)((nint)other + 372 + 24));
+		DStringAssignChars((DString*)((nint)self + 372), *(sbyte**)((nint)other + 372 + 32), *(int*)((nint)other + 372 + 24));
 	}
 
 	internal unsafe static void hkd(uj* self)
@@ -60,7 +60,7 @@ internal partial class Module1
 		{
 			return (ushort*)(nIndex * 2 + *(int*)self);
 		}
-		fzm(-2147483637);
+		ThrowHResult(-2147483637);
 		return null;
 	}
 
@@ -532,7 +532,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool hoj(CFileInputStream* self)
 	{
-		if (*(int*)((nint)self + 320) == 0 && dwq((DFile*)((nint)self + 160)) == 0)
+		if (*(int*)((nint)self + 320) == 0 && DFileIsOpen((DFile*)((nint)self + 160)) == 0)
 		{
 			return false;
 		}
@@ -730,7 +730,7 @@ internal partial class Module1
 	internal unsafe static bool hqb(CFileInputStream* self)
 	{
 		bool result = default(bool);
-		if (*(int*)((nint)self + 320) == 0 && dwq((DFile*)((nint)self + 160)) == 0)
+		if (*(int*)((nint)self + 320) == 0 && DFileIsOpen((DFile*)((nint)self + 160)) == 0)
 		{
 			result = false;
 		}

@@ -56,7 +56,7 @@ internal partial class Module1
 	/// <summary>
 	/// Constructs the 56-byte block table (block pointers +0, list +20, counters +40..+48) empty.
 	/// </summary>
-	internal unsafe static MemAllocatorInternal.CAllocatedBlockTable* ghk(MemAllocatorInternal.CAllocatedBlockTable* a)
+	internal unsafe static MemAllocatorInternal.CAllocatedBlockTable* BlockTableConstruct(MemAllocatorInternal.CAllocatedBlockTable* a)
 	{
 		for (int i = 0; i < 56; i++)
 		{
@@ -69,7 +69,7 @@ internal partial class Module1
 	/// Allocates size bytes and records the block in the table (address given as an int) so that
 	/// FreeAllocatedBlocks frees it; null when the memory cannot be had.
 	/// </summary>
-	internal unsafe static sbyte* ghn(int table, int size)
+	internal unsafe static sbyte* BlockTableAllocate(int table, int size)
 	{
 		pd* blocks = (pd*)table;
 		sbyte* block = (sbyte*)AllocateNoThrow((uint)size, null);
@@ -244,20 +244,20 @@ internal partial class Module1
 	/// <summary>
 	/// Constructs the string with pStringMgr holding the nLength characters at pch.
 	/// </summary>
-	internal unsafe static ATL.oh* fxb(ATL.oh* a, char* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
+	internal unsafe static ATL.oh* AtlStringBaseInit(ATL.oh* a, char* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
 	{
-		fxb(a, pStringMgr);
-		fzq(a, pch, nLength);
+		AtlStringBaseInit(a, pStringMgr);
+		AtlStringSetChars(a, pch, nLength);
 		return a;
 	}
 
 	/// <summary>
 	/// Constructs the string from the zero-terminated psz, with the default string manager.
 	/// </summary>
-	internal unsafe static ATL.of* fwi(ATL.of* a, char* psz)
+	internal unsafe static ATL.of* AtlStringInit(ATL.of* a, char* psz)
 	{
-		fxb((ATL.oh*)a, fyh());
-		fzq((ATL.oh*)a, psz);
+		AtlStringBaseInit((ATL.oh*)a, AtlGetStringMgr());
+		AtlStringSetChars((ATL.oh*)a, psz);
 		return a;
 	}
 
@@ -342,16 +342,16 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Opens the file (UTF-16 name) with the access bits of mode (as dwl reads them); 0 on
+	/// Opens the file (UTF-16 name) with the access bits of mode (as DFileSetAccess reads them); 0 on
 	/// success, -1 with the error at +40 otherwise.
 	/// </summary>
 	internal unsafe static int dwo(DFile* a, char* filename, int mode)
 	{
-		dwp(a);
-		eaj((DString*)((byte*)a + 120), filename);
-		dwl(a, mode);
-		dxb(a);
-		return (dwq(a) != 0) ? 0 : -1;
+		DFileClose(a);
+		DStringAssignWide((DString*)((byte*)a + 120), filename);
+		DFileSetAccess(a, mode);
+		DFileOpen(a);
+		return (DFileIsOpen(a) != 0) ? 0 : -1;
 	}
 
 	/// <summary>
@@ -365,7 +365,7 @@ internal partial class Module1
 		{
 			length--;
 		}
-		eaj((DString*)e, message, (int)length);
+		DStringAssignWide((DString*)e, message, (int)length);
 	}
 
 	/// <summary>
@@ -401,8 +401,8 @@ internal partial class Module1
 		if (writer != null)
 		{
 			*(int*)holder = 0;
-			dvl((ji*)(writer + 4));
-			dvm((DString*)(writer + 72 + 120));
+			CharBufferRelease((ji*)(writer + 4));
+			DStringFree((DString*)(writer + 72 + 120));
 			delete(writer, 240u);
 		}
 	}
@@ -416,7 +416,7 @@ internal partial class Module1
 		if (*((byte*)holder + 4) != 0 && reader != null)
 		{
 			*(int*)holder = 0;
-			dvl((ji*)(reader + 4));
+			CharBufferRelease((ji*)(reader + 4));
 			delete(reader);
 		}
 		*(int*)holder = 0;
@@ -427,17 +427,17 @@ internal partial class Module1
 	/// Opens the file for reading (DFile +2000) from its start (+2160); 0 on success, otherwise
 	/// the system error, which is also kept as the stream's error code (+1912).
 	/// </summary>
-	internal unsafe static int ebo(DFileInputStream* a, sbyte* name)
+	internal unsafe static int FileInputStreamOpen(DFileInputStream* a, sbyte* name)
 	{
 		DFile* file = (DFile*)((byte*)a + 2000);
-		dwp(file);
-		fba((DString*)((byte*)file + 120), name);
-		dwl(file, 1);
-		dxb(file);
+		DFileClose(file);
+		DStringAssignText((DString*)((byte*)file + 120), name);
+		DFileSetAccess(file, 1);
+		DFileOpen(file);
 		*(long*)((byte*)a + 2160) = 0;
-		if (dwq(file) == 0)
+		if (DFileIsOpen(file) == 0)
 		{
-			int error = dwe(file);
+			int error = DFileGetError(file);
 			*(int*)((byte*)a + 1912) = error;
 			return (error != 0) ? error : -1;
 		}

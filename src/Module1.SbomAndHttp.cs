@@ -246,7 +246,7 @@ internal partial class Module1
 			{
 				if (block != null)
 				{
-					table = ghk(block);
+					table = BlockTableConstruct(block);
 					constructed = true;
 				}
 				else
@@ -695,7 +695,7 @@ internal partial class Module1
 
 	internal unsafe static void HttpProxyInfoDispose(HttpReader.CHttpProxyInfo* info)
 	{
-		dvn((DString*)((byte*)info + 8));
+		DStringDestroy((DString*)((byte*)info + 8));
 	}
 
 	internal unsafe static HttpReader.CProxySettings* ProxySettingsAssign(HttpReader.CProxySettings* settings, HttpReader.CProxySettings* other)
@@ -755,7 +755,7 @@ internal partial class Module1
 		*(long*)((byte*)spec + 272) = *(long*)((byte*)other + 272);
 		StringSetAssign((DStringSet*)((byte*)spec + 296), (DStringSet*)((byte*)other + 296));
 		*(int*)((byte*)spec + 288) = *(int*)((byte*)other + 288);
-		gpb((CHttpFormAuthInfo*)((byte*)spec + 596), (CHttpFormAuthInfo*)((byte*)other + 596));
+		HttpFormAuthInfoCopy((CHttpFormAuthInfo*)((byte*)spec + 596), (CHttpFormAuthInfo*)((byte*)other + 596));
 		*(int*)((byte*)spec + 260) = *(int*)((byte*)other + 260);
 		*(int*)((byte*)spec + 292) = *(int*)((byte*)other + 292);
 	}
@@ -817,7 +817,7 @@ internal partial class Module1
 		// Indexes outside 0..count-1 return null instead of a string.
 		if (i >= 0 && i < *(int*)(strings + 108))
 		{
-			result = (sbyte*)*(int*)gmx((pl*)(strings + 56), i);
+			result = (sbyte*)*(int*)HashNodeSegArraySlot((pl*)(strings + 56), i);
 		}
 		else
 		{
@@ -847,13 +847,13 @@ internal partial class Module1
 			{
 				return (CStringHashTable.HashNode**)(i * 4 + *(int*)((byte*)array + 40));
 			}
-			return gmx(array, i);
+			return HashNodeSegArraySlot(array, i);
 		}
 		if (i >= *(int*)((byte*)array + 52))
 		{
 			HashNodeSegArraySetCount(array, i + 1);
 		}
-		return gmx(array, i);
+		return HashNodeSegArraySlot(array, i);
 	}
 
 	internal unsafe static void HashNodeSegArrayAppend(pl* array, CStringHashTable.HashNode** v)
@@ -862,7 +862,7 @@ internal partial class Module1
 		HashNodeSegArrayReserve(array, *(int*)((byte*)array + 52) + 1);
 		*(int*)((byte*)array + 52) = *(int*)((byte*)array + 52) + 1;
 		int count = *(int*)((byte*)array + 52);
-		*(int*)gmx(array, count - 1) = *(int*)v;
+		*(int*)HashNodeSegArraySlot(array, count - 1) = *(int*)v;
 	}
 
 	internal unsafe static void FileDateSegArrayAppend(po* array, DFileDate* v)
@@ -870,7 +870,7 @@ internal partial class Module1
 		FileDateSegArrayReserve(array, *(int*)((byte*)array + 48) + 1);
 		*(int*)((byte*)array + 48) = *(int*)((byte*)array + 48) + 1;
 		int count = *(int*)((byte*)array + 48);
-		eab((dtsFileDate*)gna(array, count - 1), (dtsFileDate*)v);
+		FileDateCopy((dtsFileDate*)gna(array, count - 1), (dtsFileDate*)v);
 	}
 
 	internal unsafe static void FileDatePtrArraySetGrowBy(pp* array, int growBy)
@@ -896,9 +896,9 @@ internal partial class Module1
 		{
 			int segmentSize = *(int*)((byte*)array + 48);
 			int segmentsNeeded = (newSize + segmentSize - 1) / segmentSize - *(int*)((byte*)array + 60);
-			if (!gnn(array, segmentsNeeded))
+			if (!HashNodeSegArrayTryAddBlocks(array, segmentsNeeded))
 			{
-				goc(array, *(int*)((byte*)array + 48) * segmentsNeeded);
+				HashNodeSegArrayAddBlocks(array, *(int*)((byte*)array + 48) * segmentsNeeded);
 			}
 		}
 	}
@@ -1054,18 +1054,18 @@ internal partial class Module1
 	internal unsafe static void HashNodeSegArraySetCount(pl* array, int newCount)
 	{
 		// When the flag at offset 121 is set, the elements between the old and new counts are
-		// passed to gmz before the count changes.
+		// passed to HashNodeSegArrayDeleteRange before the count changes.
 		if (*((byte*)array + 121) != 0)
 		{
 			int count = *(int*)((byte*)array + 52);
 			if (count > newCount)
 			{
-				gmz(array, newCount, count - 1);
+				HashNodeSegArrayDeleteRange(array, newCount, count - 1);
 			}
 			else
 			{
 				int last = newCount - 1;
-				gmz(array, count, last);
+				HashNodeSegArrayDeleteRange(array, count, last);
 			}
 		}
 		HashNodeSegArrayReserve(array, newCount);
@@ -1074,9 +1074,9 @@ internal partial class Module1
 
 	internal unsafe static void HashNodePtrArrayReserve(pu* array, int newSize)
 	{
-		if (!goh(array, newSize))
+		if (!HashNodePtrArrayTryGrow(array, newSize))
 		{
-			goo(array, newSize);
+			HashNodePtrArrayGrow(array, newSize);
 		}
 	}
 
@@ -1183,7 +1183,7 @@ internal partial class Module1
 		CStringHashTable.HashNode*** result;
 		if (i < 0)
 		{
-			gos(array, i);
+			HashNodePtrArrayIndexError(array, i);
 			result = (CStringHashTable.HashNode***)*(int*)((byte*)array + 8);
 		}
 		else
@@ -1191,14 +1191,14 @@ internal partial class Module1
 			if (i >= *(int*)array)
 			{
 				int aSize = i + 1;
-				if (!goh(array, aSize))
+				if (!HashNodePtrArrayTryGrow(array, aSize))
 				{
-					goo(array, aSize);
+					HashNodePtrArrayGrow(array, aSize);
 				}
 			}
 			if (i >= *(int*)((byte*)array + 4))
 			{
-				gon(array, i + 1);
+				HashNodePtrArraySetCount(array, i + 1);
 			}
 			result = (CStringHashTable.HashNode***)(i * 4 + *(int*)((byte*)array + 8));
 		}
@@ -1219,15 +1219,15 @@ internal partial class Module1
 
 	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayAllocate(pu* array, int aSize)
 	{
-		return gou((pt*)((byte*)array + 56), aSize);
+		return HashNodePtrAllocatorAlloc((pt*)((byte*)array + 56), aSize);
 	}
 
 	/// <summary>
-	/// gnp runs before the new buffer is stored. aShouldDelete is recorded at offset 17.
+	/// HashNodePtrArrayFreeData runs before the new buffer is stored. aShouldDelete is recorded at offset 17.
 	/// </summary>
 	internal unsafe static void HashNodePtrArraySetData(pu* array, int aSize, CStringHashTable.HashNode*** tempNewArray, [MarshalAs(UnmanagedType.U1)] bool aShouldDelete)
 	{
-		gnp(array);
+		HashNodePtrArrayFreeData(array);
 		*(int*)((byte*)array + 8) = (int)tempNewArray;
 		*(int*)array = aSize;
 		*(sbyte*)((byte*)array + 17) = (aShouldDelete ? ((sbyte)1) : ((sbyte)0));
@@ -1235,7 +1235,7 @@ internal partial class Module1
 
 	internal unsafe static DFileDate* FileDateAssign(DFileDate* date, DFileDate* other)
 	{
-		eab((dtsFileDate*)date, (dtsFileDate*)other);
+		FileDateCopy((dtsFileDate*)date, (dtsFileDate*)other);
 		return date;
 	}
 

@@ -175,17 +175,17 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool goh(pu* a, int newSize)
+	internal unsafe static bool HashNodePtrArrayTryGrow(pu* a, int newSize)
 	{
 		return GrowSegmentSlots(a, newSize, true);
 	}
 
-	internal unsafe static void goo(pu* a, int newSize)
+	internal unsafe static void HashNodePtrArrayGrow(pu* a, int newSize)
 	{
 		GrowSegmentSlots(a, newSize, false);
 	}
 
-	internal unsafe static void gon(pu* a, int newCount)
+	internal unsafe static void HashNodePtrArraySetCount(pu* a, int newCount)
 	{
 		GrowSegmentSlots(a, newCount, false);
 		CStringHashTable.HashNode*** data = *(CStringHashTable.HashNode****)((byte*)a + 8);
@@ -196,16 +196,16 @@ internal partial class Module1
 		*(int*)((byte*)a + 4) = newCount;
 	}
 
-	internal unsafe static void gos(pu* a, int i)
+	internal unsafe static void HashNodePtrArrayIndexError(pu* a, int i)
 	{
 		ThrowBadArrayIndex(i);
 	}
 
 	/// <summary>
 	/// Allocates aSize segment pointers. The IAllocator the holder names has no interface in the
-	/// code, so the memory comes from operator new, which gnp gives back.
+	/// code, so the memory comes from operator new, which HashNodePtrArrayFreeData gives back.
 	/// </summary>
-	internal unsafe static CStringHashTable.HashNode*** gou(pt* allocator, int aSize)
+	internal unsafe static CStringHashTable.HashNode*** HashNodePtrAllocatorAlloc(pt* allocator, int aSize)
 	{
 		return (CStringHashTable.HashNode***)@new((uint)aSize * 4u);
 	}
@@ -213,7 +213,7 @@ internal partial class Module1
 	/// <summary>
 	/// Frees the segment pointers when the array owns them (+17) and forgets them.
 	/// </summary>
-	internal unsafe static void gnp(pu* a)
+	internal unsafe static void HashNodePtrArrayFreeData(pu* a)
 	{
 		void* data = *(void**)((byte*)a + 8);
 		if (data != null && *((byte*)a + 17) != 0)
@@ -464,22 +464,22 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool hak(pr* a, int blocks)
+	internal unsafe static bool FilterSegArrayTryAddBlocks(pr* a, int blocks)
 	{
 		return AddSegments((byte*)a, blocks, 304, true, true);
 	}
 
-	internal unsafe static void har(pr* a, int itemCount)
+	internal unsafe static void FilterSegArrayAddBlocks(pr* a, int itemCount)
 	{
 		int blockSize = *(int*)((byte*)a + 44);
 		AddSegments((byte*)a, (itemCount + blockSize - 1) / blockSize, 304, true, false);
 	}
 
-	internal unsafe static CFilenameFilter* gzu(pr* a, int i)
+	internal unsafe static CFilenameFilter* FilterSegArrayAtGrow(pr* a, int i)
 	{
 		if (i >= *(int*)((byte*)a + 40))
 		{
-			gzv(a, i + 1);
+			FilterSegArrayReserve(a, i + 1);
 		}
 		return (CFilenameFilter*)SegmentItem((byte*)a, i, 304, 116);
 	}
@@ -544,12 +544,12 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool gnn(pl* a, int blocks)
+	internal unsafe static bool HashNodeSegArrayTryAddBlocks(pl* a, int blocks)
 	{
 		return AddNodeSegments(a, blocks, true);
 	}
 
-	internal unsafe static void goc(pl* a, int itemCount)
+	internal unsafe static void HashNodeSegArrayAddBlocks(pl* a, int itemCount)
 	{
 		int blockSize = *(int*)((byte*)a + 48);
 		AddNodeSegments(a, (itemCount + blockSize - 1) / blockSize, false);
@@ -559,7 +559,7 @@ internal partial class Module1
 	/// Slot i of a pl outside the first block; a slot whose block does not exist gives the
 	/// fallback slot at +124.
 	/// </summary>
-	internal unsafe static CStringHashTable.HashNode** gmx(pl* a, int i)
+	internal unsafe static CStringHashTable.HashNode** HashNodeSegArraySlot(pl* a, int i)
 	{
 		int blockSize = *(int*)((byte*)a + 48);
 		if (i >= 0 && i < blockSize && *(int*)((byte*)a + 40) != 0)
@@ -582,11 +582,11 @@ internal partial class Module1
 	/// Slot iItem without growing: outside the count it gives the fallback slot at +124, which
 	/// holds no node.
 	/// </summary>
-	internal unsafe static CStringHashTable.HashNode** gmv(pl* a, int iItem)
+	internal unsafe static CStringHashTable.HashNode** HashNodeSegArrayItem(pl* a, int iItem)
 	{
 		if (iItem >= 0 && iItem < *(int*)((byte*)a + 52))
 		{
-			return gmx(a, iItem);
+			return HashNodeSegArraySlot(a, iItem);
 		}
 		*(int*)((byte*)a + 124) = 0;
 		return (CStringHashTable.HashNode**)((byte*)a + 124);
@@ -595,11 +595,11 @@ internal partial class Module1
 	/// <summary>
 	/// Deletes the nodes in slots first..last (a node owns its key) and nulls those slots.
 	/// </summary>
-	internal unsafe static void gmz(pl* a, int first, int last)
+	internal unsafe static void HashNodeSegArrayDeleteRange(pl* a, int first, int last)
 	{
 		for (int i = first; i <= last; i++)
 		{
-			CStringHashTable.HashNode** slot = gmx(a, i);
+			CStringHashTable.HashNode** slot = HashNodeSegArraySlot(a, i);
 			if (slot != (CStringHashTable.HashNode**)((byte*)a + 124))
 			{
 				DeleteHashNode(*slot);
@@ -610,9 +610,9 @@ internal partial class Module1
 
 	/// <summary>
 	/// Shrinks the storage to aSize node pointers (0 frees every block); the nodes themselves are
-	/// not deleted (gmz does that).
+	/// not deleted (HashNodeSegArrayDeleteRange does that).
 	/// </summary>
-	internal unsafe static void hah(pl* a, int aSize)
+	internal unsafe static void HashNodeSegArrayTrim(pl* a, int aSize)
 	{
 		int blockSize = *(int*)((byte*)a + 48);
 		int keep = (aSize <= 0 || blockSize <= 0) ? 0 : (aSize + blockSize - 1) / blockSize;

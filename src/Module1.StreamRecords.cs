@@ -455,8 +455,8 @@ using System.Runtime.InteropServices;
 					*(sbyte*)fi = 0;
 				}
 			}
-			Module1.eab((dtsFileDate*)((byte*)fi + 1028), (dtsFileDate*)((byte*)reader + 16));
-			Module1.eab((dtsFileDate*)((byte*)fi + 1035), (dtsFileDate*)((byte*)reader + 23));
+			Module1.FileDateCopy((dtsFileDate*)((byte*)fi + 1028), (dtsFileDate*)((byte*)reader + 16));
+			Module1.FileDateCopy((dtsFileDate*)((byte*)fi + 1035), (dtsFileDate*)((byte*)reader + 23));
 			dtsInputStream* stream = (dtsInputStream*)((byte*)reader + 4);
 			long size64 = *(long*)((byte*)stream + 86);
 			// Same 64/32-bit size rule as SetInputStreamSize: the 32-bit field at 1024 gets 0
@@ -607,7 +607,7 @@ using System.Runtime.InteropServices;
 
 		internal unsafe static void SetHttpReaderString(HttpReader.CHttpReader* reader, sbyte* s)
 		{
-			Module1.fba((DString*)((byte*)reader + 888), s);
+			Module1.DStringAssignText((DString*)((byte*)reader + 888), s);
 		}
 
 		internal unsafe static Utilities.Url* AssignUrl(Utilities.Url* url, sbyte* other)
@@ -622,7 +622,7 @@ using System.Runtime.InteropServices;
 		/// </summary>
 		internal unsafe static void ResetHttpReader(HttpReader.CHttpReader* reader)
 		{
-			Module1.ial(reader);
+			Module1.HttpReaderClearResponse(reader);
 			*(long*)((byte*)reader + 936) = (long)Module1.GetTickCount64();
 		}
 
@@ -643,7 +643,7 @@ using System.Runtime.InteropServices;
 
 		internal unsafe static void DisposeWStringFromUiString(DWStringFromUiString* value)
 		{
-			Module1.fdk((DWString*)value);
+			Module1.WStringFree((DWString*)value);
 		}
 
 		/// <summary>
@@ -702,11 +702,11 @@ using System.Runtime.InteropServices;
 			int errorCode = *(int*)((byte*)reader + 1148);
 			if (errorCode > 0)
 			{
-				Module1.iak((HttpReader.CHttpReader*)reader, errorCode, *(int*)((byte*)reader + 1184));
+				Module1.HttpReaderSetError((HttpReader.CHttpReader*)reader, errorCode, *(int*)((byte*)reader + 1184));
 			}
 			else
 			{
-				Module1.iak((HttpReader.CHttpReader*)reader, *(int*)((byte*)reader + 1260), *(int*)((byte*)reader + 1296));
+				Module1.HttpReaderSetError((HttpReader.CHttpReader*)reader, *(int*)((byte*)reader + 1260), *(int*)((byte*)reader + 1296));
 			}
 			return -1;
 		}
@@ -722,7 +722,7 @@ using System.Runtime.InteropServices;
 			{
 				if (memory != null)
 				{
-					reader = Module1.ibz(memory);
+					reader = Module1.HttpReaderWHConstruct(memory);
 				}
 				else
 				{
@@ -837,7 +837,7 @@ using System.Runtime.InteropServices;
 
 		internal unsafe static void CloseFile(CFile* file)
 		{
-			Module1.dwp((DFile*)((byte*)file + 8));
+			Module1.DFileClose((DFile*)((byte*)file + 8));
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -856,7 +856,7 @@ using System.Runtime.InteropServices;
 			}
 			if (pErrorInfo != null)
 			{
-				Module1.icr(pErrorInfo, Module1.dwe((DFile*)innerFile));
+				Module1.icr(pErrorInfo, Module1.DFileGetError((DFile*)innerFile));
 			}
 			return false;
 		}
@@ -868,7 +868,7 @@ using System.Runtime.InteropServices;
 
 		internal unsafe static void Shutdown()
 		{
-			Module1.fyh();
+			Module1.AtlGetStringMgr();
 		}
 
 		/// <summary>

@@ -212,7 +212,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void CharBufferAllocate(CharBuffer* a, int aLen, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
 	{
-		duq((ji*)a, dup((jj*)a, aLen), aLen, shouldDelete);
+		duq((ji*)a, CharAllocate((jj*)a, aLen), aLen, shouldDelete);
 	}
 
 	// ---- DStringMap (001): name and value pointer stores at +0 and +20, the pairs in the
@@ -590,16 +590,16 @@ internal unsafe partial class Module1
 		return (*(char**)((byte*)a + 20))[len - 1];
 	}
 
-	// ---- Segmented string array (ma, the pl layout: slots through gmx) ----
+	// ---- Segmented string array (ma, the pl layout: slots through HashNodeSegArraySlot) ----
 
 	/// <summary>
 	/// Frees the strings in slots first to last and clears those slots.
 	/// </summary>
-	internal static void ezu(ma* a, int first, int last)
+	internal static void StringArrayFreeRange(ma* a, int first, int last)
 	{
 		for (int i = first; i <= last; i++)
 		{
-			sbyte** slot = (sbyte**)gmx((pl*)a, i);
+			sbyte** slot = (sbyte**)HashNodeSegArraySlot((pl*)a, i);
 			if (slot != (sbyte**)((byte*)a + 124) && *slot != null)
 			{
 				delete(*slot);
@@ -868,7 +868,7 @@ internal unsafe partial class Module1
 		{
 			pos = oldLen;
 		}
-		if (!duw(a, oldLen + len))
+		if (!DStringReserve(a, oldLen + len))
 		{
 			return;
 		}
@@ -947,7 +947,7 @@ internal unsafe partial class Module1
 	/// After the buffer changed: the text pointer and the capacity (one slot kept for the
 	/// terminator) follow it, and the text is terminated at its length again.
 	/// </summary>
-	internal static void fpi(DWString* a)
+	internal static void WStringSyncBuffer(DWString* a)
 	{
 		a->fStr = *(char**)((byte*)a + 12);
 		a->fChars = *(int*)((byte*)a + 8) - 1;

@@ -528,7 +528,7 @@ internal unsafe partial class Module1
 
     internal static sbyte** StringArrayItem(ma* a, int i)
     {
-        return (sbyte**)gmx((pl*)a, i);
+        return (sbyte**)HashNodeSegArraySlot((pl*)a, i);
     }
 
     internal static DStringBuilder* BuilderAppend(DStringBuilder* a, sbyte c)
@@ -939,7 +939,7 @@ internal unsafe partial class Module1
         StringArrayReserve(a, *(int*)((byte*)a + 52) + 1);
         *(int*)((byte*)a + 52) = *(int*)((byte*)a + 52) + 1;
         int count = *(int*)((byte*)a + 52);
-        *(int*)gmx((pl*)a, count - 1) = *(int*)v;
+        *(int*)HashNodeSegArraySlot((pl*)a, count - 1) = *(int*)v;
     }
 
     /// <summary>
@@ -972,7 +972,7 @@ internal unsafe partial class Module1
 
     internal static void IntArrayRelease(lt* a)
     {
-        eny(a);
+        IntArrayFree(a);
     }
 
     internal static int* IntArrayItem(lt* a, int i)
@@ -1165,9 +1165,9 @@ internal unsafe partial class Module1
             int blocksNeeded;
             int blockSize = *(int*)((byte*)a + 48);
             blocksNeeded = (newSize + blockSize - 1) / blockSize - *(int*)((byte*)a + 60);
-            if (!gnn((pl*)a, blocksNeeded))
+            if (!HashNodeSegArrayTryAddBlocks((pl*)a, blocksNeeded))
             {
-                goc((pl*)a, *(int*)((byte*)a + 48) * blocksNeeded);
+                HashNodeSegArrayAddBlocks((pl*)a, *(int*)((byte*)a + 48) * blocksNeeded);
             }
         }
     }
@@ -1189,7 +1189,7 @@ internal unsafe partial class Module1
 
     internal static void StringArrayRelease(ma* a)
     {
-        hah((pl*)a, 0);
+        HashNodeSegArrayTrim((pl*)a, 0);
     }
 
     /// <summary>
@@ -1202,11 +1202,11 @@ internal unsafe partial class Module1
         {
             if (*(bool*)((byte*)a + 121))
             {
-                ezu(a, 0, *(int*)((byte*)a + 52) - 1);
+                StringArrayFreeRange(a, 0, *(int*)((byte*)a + 52) - 1);
             }
             else
             {
-                hah((pl*)a, 0);
+                HashNodeSegArrayTrim((pl*)a, 0);
             }
         }
         *(int*)((byte*)a + 52) = 0;

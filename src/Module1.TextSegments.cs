@@ -70,7 +70,7 @@ internal partial class Module1
     /// start. Null or empty input on either side returns null, as does sub longer than text, since
     /// the loop then never runs.
     /// </summary>
-    internal static unsafe sbyte* fpt(sbyte* text, sbyte* sub)
+    internal static unsafe sbyte* CStrFindLast(sbyte* text, sbyte* sub)
     {
         if (sub == null || *sub == 0 || text == null || *text == 0)
             return null;
@@ -116,7 +116,7 @@ internal partial class Module1
 
     internal static unsafe Utilities.Filename* fqa(Utilities.Filename* a, sbyte* other)
     {
-        dvf((DString*)a, other, -1);
+        DStringAssignChars((DString*)a, other, -1);
         return a;
     }
 
@@ -151,7 +151,7 @@ internal partial class Module1
 
     internal static unsafe void fqq(CUiStringFromUtf8* a)
     {
-        fdk((DWString*)a);
+        WStringFree((DWString*)a);
     }
 
     /// <summary>
@@ -159,16 +159,16 @@ internal partial class Module1
     /// are tested against the tail alone, others against the full name, so a bare pattern matches
     /// in any folder.
     /// </summary>
-    internal static unsafe int fqt(sbyte* fullName, sbyte* tail, DStringSet* set)
+    internal static unsafe int PatternSetMatch(sbyte* fullName, sbyte* tail, DStringSet* set)
     {
         int result = 0;
         for (int i = 0; result == 0 && i < StringSetDataLength(set); i++)
         {
             sbyte* pattern = StringSetItem(set, i);
             if (strchr(pattern, '\\') == null && strchr(pattern, '/') == null)
-                result = frd(tail, pattern);
+                result = WildcardMatch(tail, pattern);
             else
-                result = frd(fullName, pattern);
+                result = WildcardMatch(fullName, pattern);
         }
         return result;
     }
@@ -177,11 +177,11 @@ internal partial class Module1
     /// Clears the include set before adding each entry through the filter, so a second call
     /// replaces the list rather than extending it.
     /// </summary>
-    internal static unsafe void fqu(CFilenameFilter* a, DStringSet* includes)
+    internal static unsafe void FilenameFilterSetIncludes(CFilenameFilter* a, DStringSet* includes)
     {
         StringSetClear((DStringSet*)a);
         for (int i = 0; i < StringSetDataLength(includes); i++)
-            fqy(a, StringSetItem(includes, i));
+            FilenameFilterAddInclude(a, StringSetItem(includes, i));
     }
 
     /// <summary>
@@ -199,10 +199,10 @@ internal partial class Module1
     /// the text is also lower-cased before the buffer is returned. The result
     /// points into tmp, so it stays valid only while tmp is unchanged.
     /// </summary>
-    internal static unsafe sbyte* fqz(CFilenameFilter* a, sbyte* s, DFilename* tmp)
+    internal static unsafe sbyte* FilenameFilterNormalize(CFilenameFilter* a, sbyte* s, DFilename* tmp)
     {
-        fba((DString*)tmp, s);
-        ffl(tmp, (sbyte)'\\');
+        DStringAssignText((DString*)tmp, s);
+        FilenameReplaceSlashes(tmp, (sbyte)'\\');
         if (*(int*)((byte*)a + 300) != 0)
             ToLower((DString*)tmp);
         return (sbyte*)*(int*)((byte*)tmp + 32);
@@ -212,11 +212,11 @@ internal partial class Module1
     /// Clears the exclude set at offset 100 before refilling, so each call replaces the earlier
     /// contents.
     /// </summary>
-    internal static unsafe void fra(CFilenameFilter* a, DStringSet* excludes)
+    internal static unsafe void FilenameFilterSetExcludes(CFilenameFilter* a, DStringSet* excludes)
     {
         StringSetClear((DStringSet*)((byte*)a + 100));
         for (int i = 0; i < StringSetDataLength(excludes); i++)
-            fqx(a, StringSetItem(excludes, i));
+            FilenameFilterAddExclude(a, StringSetItem(excludes, i));
     }
 
     internal static int frc(sbyte c)
@@ -628,7 +628,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The kind of copy differs by field: AssignFrom, fbb, or dvf with an explicit length from the source.
+    /// The kind of copy differs by field: AssignFrom, DStringCopyFrom, or DStringAssignChars with an explicit length from the source.
     /// Plain flags and numbers are copied directly. ftb runs first on the destination before
     /// anything is written.
     /// </summary>
@@ -641,15 +641,15 @@ internal partial class Module1
         *(dst + 448) = *(src + 448);
         *(int*)(dst + 452) = *(int*)(src + 452);
         AssignFrom((DString*)(dst + 36), (DString*)(src + 36));
-        dvf((DString*)(dst + 108), (sbyte*)*(int*)(src + 108 + 32), *(int*)(src + 108 + 24));
+        DStringAssignChars((DString*)(dst + 108), (sbyte*)*(int*)(src + 108 + 32), *(int*)(src + 108 + 24));
         AssignFrom((DString*)(dst + 216), (DString*)(src + 216));
         *(int*)(dst + 456) = *(int*)(src + 456);
         AssignFrom((DString*)(dst + 252), (DString*)(src + 252));
         *(int*)(dst + 444) = *(int*)(src + 444);
-        dvf((DString*)(dst + 288), (sbyte*)*(int*)(src + 288 + 32), *(int*)(src + 288 + 24));
-        fbb((DString*)(dst + 324), (DString*)(src + 324));
+        DStringAssignChars((DString*)(dst + 288), (sbyte*)*(int*)(src + 288 + 32), *(int*)(src + 288 + 24));
+        DStringCopyFrom((DString*)(dst + 324), (DString*)(src + 324));
         AssignFrom((DString*)(dst + 180), (DString*)(src + 180));
-        dvf((DString*)(dst + 144), (sbyte*)*(int*)(src + 144 + 32), *(int*)(src + 144 + 24));
+        DStringAssignChars((DString*)(dst + 144), (sbyte*)*(int*)(src + 144 + 32), *(int*)(src + 144 + 24));
         AssignFrom((DString*)(dst + 72), (DString*)(src + 72));
         *(dst + 440) = *(src + 440);
     }

@@ -160,7 +160,7 @@ internal unsafe partial class Module1
 			}
 			if (*p == ':')
 			{
-				dvf(UrlPart(a, 216), text, (int)(p - text));
+				DStringAssignChars(UrlPart(a, 216), text, (int)(p - text));
 				*kind = IsWebType(text) ? 1 : 0;
 				return;
 			}
@@ -181,7 +181,7 @@ internal unsafe partial class Module1
 		sbyte* hash = ftl(text, (sbyte)'#');
 		if (*hash != 0)
 		{
-			dvf(UrlPart(a, 288), hash + 1, -1);
+			DStringAssignChars(UrlPart(a, 288), hash + 1, -1);
 		}
 	}
 
@@ -199,7 +199,7 @@ internal unsafe partial class Module1
 		sbyte* question = ftl(text, (sbyte)'?');
 		if (question < hash)
 		{
-			dvf(UrlPart(a, 180), question + 1, (int)(hash - question - 1));
+			DStringAssignChars(UrlPart(a, 180), question + 1, (int)(hash - question - 1));
 		}
 	}
 
@@ -214,7 +214,7 @@ internal unsafe partial class Module1
 			return;
 		}
 		sbyte* start = UrlAfterScheme(a);
-		dvf(UrlPart(a, 108), start, (int)(UrlPartsEnd(a) - start));
+		DStringAssignChars(UrlPart(a, 108), start, (int)(UrlPartsEnd(a) - start));
 	}
 
 	/// <summary>
@@ -247,10 +247,10 @@ internal unsafe partial class Module1
 					{
 						colon++;
 					}
-					dvf(UrlPart(a, 36), authority, (int)(colon - authority));
+					DStringAssignChars(UrlPart(a, 36), authority, (int)(colon - authority));
 					if (colon < at)
 					{
-						dvf(UrlPart(a, 72), colon + 1, (int)(at - colon - 1));
+						DStringAssignChars(UrlPart(a, 72), colon + 1, (int)(at - colon - 1));
 					}
 					host = at + 1;
 					break;
@@ -274,10 +274,10 @@ internal unsafe partial class Module1
 					break;
 				}
 			}
-			dvf(UrlPart(a, 252), host, (int)(hostEnd - host));
+			DStringAssignChars(UrlPart(a, 252), host, (int)(hostEnd - host));
 			if (hostEnd < authorityEnd)
 			{
-				dvf(UrlPart(a, 144), hostEnd + 1, (int)(authorityEnd - hostEnd - 1));
+				DStringAssignChars(UrlPart(a, 144), hostEnd + 1, (int)(authorityEnd - hostEnd - 1));
 				int port = 0;
 				for (sbyte* d = hostEnd + 1; d < authorityEnd && Ascii_IsDigit(*d); d++)
 				{
@@ -287,7 +287,7 @@ internal unsafe partial class Module1
 			}
 			p = authorityEnd;
 		}
-		dvf(UrlPart(a, 108), p, (int)(end - p));
+		DStringAssignChars(UrlPart(a, 108), p, (int)(end - p));
 	}
 
 	/// <summary>
@@ -309,6 +309,6 @@ internal unsafe partial class Module1
 			last = backslash;
 		}
 		sbyte* name = last == end ? path : last + 1;
-		dvf(UrlPart(a, 324), name, (int)(end - name));
+		DStringAssignChars(UrlPart(a, 324), name, (int)(end - name));
 	}
 }

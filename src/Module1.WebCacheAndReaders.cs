@@ -3,27 +3,27 @@
 internal partial class Module1
 {
 	/// <summary>
-	/// Number of urls the cache has recorded: the count of its url table at +384 (gvv adds,
-	/// gxt and gvu clear). gyf compares it with the document cursor at +6732.
+	/// Number of urls the cache has recorded: the count of its url table at +384 (WebCacheAddUrl adds,
+	/// WebSourceRestartCrawl and WebCacheDestroyMembers clear). WebSourceHasNextDoc compares it with the document cursor at +6732.
 	/// </summary>
-	internal unsafe static int gwf(HttpReader.CWebCache* self)
+	internal unsafe static int WebCacheUrlCount(HttpReader.CWebCache* self)
 	{
-		return gtn((CStringHashTable*)((byte*)self + 384));
+		return StringHashTableCount((CStringHashTable*)((byte*)self + 384));
 	}
 
 	/// <summary>
-	/// Number of recorded urls that failed: entries of the url table whose error code (gvv) is
-	/// not 0. Inferred: the table's error codes are the only other thing the cache keeps; gyf
+	/// Number of recorded urls that failed: entries of the url table whose error code (WebCacheAddUrl) is
+	/// not 0. Inferred: the table's error codes are the only other thing the cache keeps; WebSourceHasNextDoc
 	/// compares the count with the second cursor at +6736.
 	/// </summary>
-	internal unsafe static int gwj(HttpReader.CWebCache* self)
+	internal unsafe static int WebCacheFailedCount(HttpReader.CWebCache* self)
 	{
 		CStringHashTable* urls = (CStringHashTable*)((byte*)self + 384);
-		int count = gtn(urls);
+		int count = StringHashTableCount(urls);
 		int failed = 0;
 		for (int i = 0; i < count; i++)
 		{
-			if (gto(urls, i) != 0)
+			if (StringHashTableValueAt(urls, i) != 0)
 			{
 				failed++;
 			}
@@ -33,10 +33,10 @@ internal partial class Module1
 
 	/// <summary>
 	/// Records the reader's error code and its detail in the download status at +328 (its ints
-	/// +100 and +108, which ial clears per request and gqm copies out). Inferred from those two
+	/// +100 and +108, which HttpReaderClearResponse clears per request and DownloadStatusCopy copies out). Inferred from those two
 	/// being the status's only code fields.
 	/// </summary>
-	internal unsafe static void iak(HttpReader.CHttpReader* self, int errorCode, int detail)
+	internal unsafe static void HttpReaderSetError(HttpReader.CHttpReader* self, int errorCode, int detail)
 	{
 		byte* status = (byte*)self + 328;
 		*(int*)(status + 100) = errorCode;

@@ -24,16 +24,16 @@ internal partial class Module1
 		HttpReader.CWebDataSource* self = (HttpReader.CWebDataSource*)s;
 		*(int*)(s + 4) = 33686018;
 		*(int*)(s + 228) = 50529027;
-		gtl((CStringHashTable*)(s + 504 + 384));
+		StringHashTableInitDefault((CStringHashTable*)(s + 504 + 384));
 		HttpReader.CSpider* spider = (HttpReader.CSpider*)(s + 2528);
-		fwz((CSFilename*)((byte*)spider + 660));
+		SFilenameInit((CSFilename*)((byte*)spider + 660));
 		CAbortChecker* checker = (CAbortChecker*)@new(36u);
 		for (int i = 0; i < 36; i++)
 		{
 			((byte*)checker)[i] = 0;
 		}
-		gqy(self, CreateHttpReader());
-		gvc(spider, checker);
+		WebSourceSetReader(self, CreateHttpReader());
+		SpiderSetAbortChecker(spider, checker);
 		InitializeCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
 		if (string.IsNullOrWhiteSpace(cacheFolder))
 		{
@@ -43,12 +43,12 @@ internal partial class Module1
 		Directory.CreateDirectory(cacheFolder);
 		fixed (char* folder = cacheFolder, trace = linkTraceFilename ?? "")
 		{
-			gqt(spider, folder);
-			gvb((HttpReader.CLinkTraceOutput*)(s + 5524), trace);
+			SpiderSetCacheFolder(spider, folder);
+			LinkTraceSetFilename((HttpReader.CLinkTraceOutput*)(s + 5524), trace);
 		}
-		for (int i = 0; i < gri((pn*)sites); i++)
+		for (int i = 0; i < SiteListCount((pn*)sites); i++)
 		{
-			gqw(self, grj((pn*)sites, i));
+			WebSourceAddSite(self, SiteListAt((pn*)sites, i));
 		}
 		return self;
 	}
@@ -61,26 +61,26 @@ internal partial class Module1
 		byte* s = (byte*)self;
 		HttpReader.CSpider* spider = (HttpReader.CSpider*)(s + 2528);
 		CAbortChecker* checker = *(CAbortChecker**)((byte*)spider + 2988);
-		gsx(checker);
+		AbortCheckerSetAborted(checker);
 		JoinCrawlThread(self);
-		gqy(self, null);
+		WebSourceSetReader(self, null);
 		delete(checker, 36u);
-		gwu((HttpReader.CWebCache*)(s + 504), 0u);
+		WebCacheDestroy((HttpReader.CWebCache*)(s + 504), 0u);
 		string folder = CachePagePath(self, -1);
 		if (*(s + 5624) != 0 && Directory.Exists(folder))
 		{
 			Directory.Delete(folder, true);
 		}
-		fvu((CSFilename*)((byte*)spider + 660));
+		SFilenameDestroy((CSFilename*)((byte*)spider + 660));
 		for (int i = 0; i < 3; i++)
 		{
 			DestroyStringSet((DStringSet*)((byte*)spider + 1592 + 784 + i * 100));
 			DestroyStringSet((DStringSet*)((byte*)spider + 1592 + 1088 + i * 100));
 		}
-		fdk((DWString*)(s + 5524 + 36));
+		WStringFree((DWString*)(s + 5524 + 36));
 		CrawlList.Destroy((CrawlList*)(s + 5952), 0u);
-		dvn((DString*)(s + 8 + 76));
-		dvn((DString*)(s + 8 + 124));
+		DStringDestroy((DString*)(s + 8 + 76));
+		DStringDestroy((DString*)(s + 8 + 124));
 		DeleteCriticalSection((_RTL_CRITICAL_SECTION*)(s + 5592));
 		delete(s, 6744u);
 	}
@@ -104,7 +104,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static string CachePagePath(HttpReader.CWebDataSource* self, int index)
 	{
-		string folder = new string(fwh((ATL.oh*)((byte*)self + 2528 + 660)));
+		string folder = new string(AtlStringChars((ATL.oh*)((byte*)self + 2528 + 660)));
 		return (index < 0) ? folder : Path.Combine(folder, index + ".dat");
 	}
 
@@ -122,20 +122,20 @@ internal partial class Module1
 		while (true)
 		{
 			EnterCriticalSection(guard);
-			if (gyf(self) != 0)
+			if (WebSourceHasNextDoc(self) != 0)
 			{
 				CStringHashTable* urls = (CStringHashTable*)(s + 504 + 384);
 				int index = ++*(int*)(s + 6732);
-				*errorCode = gto(urls, index);
+				*errorCode = StringHashTableValueAt(urls, index);
 				if (*errorCode != 0)
 				{
 					++*(int*)(s + 6736);
 				}
-				WebSourceOpenDoc(self, index, gtp(urls, index), *errorCode);
+				WebSourceOpenDoc(self, index, StringHashTableKeyAt(urls, index), *errorCode);
 				LeaveCriticalSection(guard);
 				return index;
 			}
-			bool crawling = gqz(self);
+			bool crawling = WebSourceIsCrawling(self);
 			LeaveCriticalSection(guard);
 			if (!crawling)
 			{
@@ -155,8 +155,8 @@ internal partial class Module1
 		string path = CachePagePath(self, index);
 		if (errorCode != 0 || !File.Exists(path))
 		{
-			edm((DStringProperty*)((byte*)info + 76), url);
-			edo((DStringProperty*)((byte*)info + 76));
+			StringPropertySetText((DStringProperty*)((byte*)info + 76), url);
+			StringPropertyRefresh((DStringProperty*)((byte*)info + 76));
 			*(long*)((byte*)info + 8) = 0L;
 			for (int i = 24; i < 38; i++)
 			{
@@ -174,22 +174,22 @@ internal partial class Module1
 		{
 			stream[i] = 0;
 		}
-		gyc((CSpiderFile*)file, url);
+		SpiderFileSetUrl((CSpiderFile*)file, url);
 		IntPtr name = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(path);
-		if (gyb((CSpiderFile*)file, (sbyte*)name) == 0)
+		if (SpiderFileOpen((CSpiderFile*)file, (sbyte*)name) == 0)
 		{
 			FileInfo page = new FileInfo(path);
 			SetFileDate((dtsFileDate*)(file + 1140), page.LastWriteTime);
 			SetFileDate((dtsFileDate*)(file + 1147), page.LastWriteTime);
 			*(long*)(file + 112 + 1606) = page.Length;
-			gyd((CSpiderFile*)file, (dtsInputStream*)stream);
-			ecl(info, (dtsInputStream*)stream);
+			SpiderFileExportStream((CSpiderFile*)file, (dtsInputStream*)stream);
+			SourceFileInfoFromStream(info, (dtsInputStream*)stream);
 		}
 		System.Runtime.InteropServices.Marshal.FreeHGlobal(name);
-		dwp((DFile*)(file + 2000));
-		dvn((DString*)(file + 2000 + 120));
-		dvn((DString*)(file + 2184));
-		dvn((DString*)(file + 2220));
+		DFileClose((DFile*)(file + 2000));
+		DStringDestroy((DString*)(file + 2000 + 120));
+		DStringDestroy((DString*)(file + 2184));
+		DStringDestroy((DString*)(file + 2220));
 		delete(file, 2256u);
 	}
 

@@ -110,7 +110,7 @@ internal partial class Module1 {
     }
     internal static unsafe void CopyZipDirEntry(ZipDirEntry* a, ZipDirEntry* other) {
         AssignFrom((DString*)a, (DString*)other);
-        eab((dtsFileDate*)((nint)a + 36), (dtsFileDate*)((nint)other + 36));
+        FileDateCopy((dtsFileDate*)((nint)a + 36), (dtsFileDate*)((nint)other + 36));
         *(long*)((nint)a + 48) = *(long*)((nint)other + 48);
         *(long*)((nint)a + 56) = *(long*)((nint)other + 56);
         *(int*)((nint)a + 64) = *(int*)((nint)other + 64);
@@ -175,7 +175,7 @@ internal partial class Module1 {
         return a;
     }
     internal static unsafe void DestroyUnicodeStringRecord(UnicodeStringRecord* a) {
-        dvn((DString*)((nint)a + 8));
+        DStringDestroy((DString*)((nint)a + 8));
     }
     /// <summary>
     /// This unpacks MS-DOS packed date and time. In the date, bits 0-4 are the day, 5-8 the month
@@ -201,10 +201,10 @@ internal partial class Module1 {
         *(int*)((nint)a + 216) = 0;
     }
     internal static unsafe void DestroyZipDirEntry(ZipDirEntry* a) {
-        dvn((DString*)a);
+        DStringDestroy((DString*)a);
     }
     internal static unsafe void DestroyEndOfCentralDirectory(EndOfCentralDirectory* a) {
-        dvn((DString*)((nint)a + 24));
+        DStringDestroy((DString*)((nint)a + 24));
     }
     internal static unsafe void NormalizeZipPath(CZipDirectoryReader* a, DString* n) {
         DStringReplaceChar(n, (sbyte)92, (sbyte)47);
@@ -552,7 +552,7 @@ internal partial class Module1 {
     internal static unsafe void AttachBuffer(CCharBufferBase* a, sbyte* aBuf, int aSize, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bShouldDelete) {
         gew(a);
         ji* b = (ji*)((nint)a + 4);
-        dvl(b);
+        CharBufferRelease(b);
         *(int*)((nint)b + 12) = (int)aBuf;
         *(int*)((nint)b + 8) = aSize;
         *(bool*)((nint)b + 16) = bShouldDelete;
@@ -866,7 +866,7 @@ internal partial class Module1 {
             } while (b < *(int*)((nint)a + 4));
         }
         StringArrayClear((pd*)a);
-        eny((lt*)((nint)a + 20));
+        IntArrayFree((lt*)((nint)a + 20));
         *(int*)((nint)a + 40) = 0;
         *(int*)((nint)a + 44) = 0;
         *(int*)((nint)a + 48) = 0;
@@ -934,7 +934,7 @@ internal partial class Module1 {
         sbyte* b;
         CMemAllocator* c = (CMemAllocator*)((nint)a + 88);
         BlockTableGetOrCreate((pg*)c);
-        b = ghn(*(int*)c, size);
+        b = BlockTableAllocate(*(int*)c, size);
         if (b != null) {
             *(int*)((nint)a + 8) = *(int*)((nint)a + 8) + size;
         }

@@ -123,7 +123,7 @@ internal unsafe struct px
 {
 }
 
-/// <summary>Allocator of a pu array (pu +56), allocating side (gou).</summary>
+/// <summary>Allocator of a pu array (pu +56), allocating side (HashNodePtrAllocatorAlloc).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal unsafe struct pt
 {
@@ -139,14 +139,14 @@ internal unsafe struct eo
 
 /// <summary>
 /// Byte buffer with an owns flag (DString +4 up to its length at +24): IAllocator at +4, capacity at
-/// +8, data at +12, owns flag at +16 (dum, duq, dur, AttachBuffer).
+/// +8, data at +12, owns flag at +16 (dum, duq, CharBufferReserve, AttachBuffer).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 20)]
 internal unsafe struct ji
 {
 }
 
-/// <summary>Allocator part of ji: the IAllocator at +4 that dup allocates from (hqh).</summary>
+/// <summary>Allocator part of ji: the IAllocator at +4 that CharAllocate allocates from (hqh).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct jj
 {
@@ -227,7 +227,7 @@ internal unsafe struct io
     [FieldOffset(4)] public int grow;
 }
 
-/// <summary>A DString (36 bytes) assigned through fba and fbb.</summary>
+/// <summary>A DString (36 bytes) assigned through DStringAssignText and DStringCopyFrom.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 36)]
 internal unsafe struct jg
 {
@@ -333,7 +333,7 @@ internal unsafe struct lm
 
 /// <summary>
 /// Array of 744-byte HttpReader.CHttpCrawlSpec (CWebDataSource +5952 up to +6720): fallback item at
-/// +16, fill flag at +760 (grj, grs).
+/// +16, fill flag at +760 (SiteListAt, SiteListFillDefaults).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 768)]
 internal unsafe struct pn

@@ -29,9 +29,9 @@ public unsafe struct CrawlList
 			{
 				items[i] = 0;
 			}
-			// A new[] array: god finds the item count in the 4 bytes before the first item.
+			// A new[] array: HttpCrawlSpecDelete finds the item count in the 4 bytes before the first item.
 			*(int*)items = capacity;
-			Module1.grt((pn*)memory, capacity, (HttpReader.CHttpCrawlSpec*)(items + 4));
+			Module1.SiteListSetData((pn*)memory, capacity, (HttpReader.CHttpCrawlSpec*)(items + 4));
 		}
 		return memory;
 	}
@@ -42,8 +42,8 @@ public unsafe struct CrawlList
 	/// </summary>
 	internal static void* Destroy(CrawlList* list, uint flags)
 	{
-		Module1.grp((pn*)list);
-		Module1.gqq((HttpReader.CHttpCrawlSpec*)((byte*)list + 16));
+		Module1.SiteListFreeData((pn*)list);
+		Module1.HttpCrawlSpecClear((HttpReader.CHttpCrawlSpec*)((byte*)list + 16));
 		if ((flags & 1u) != 0u)
 		{
 			Module1.delete(list, 768u);
@@ -129,7 +129,7 @@ internal unsafe struct CHttpSitemap
 }
 
 /// <summary>
-/// Ints +0/+4, DString +8, DStringSet +44 (gpb); CHttpCrawlSpec +596..+740, the spec rounding up to
+/// Ints +0/+4, DString +8, DStringSet +44 (HttpFormAuthInfoCopy); CHttpCrawlSpec +596..+740, the spec rounding up to
 /// 744 for its longs.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 144)]
@@ -138,8 +138,8 @@ internal unsafe struct CHttpFormAuthInfo
 }
 
 /// <summary>
-/// A file input stream at +0 (ebo, eaw), URL DString +2184 (its data pointer read at +2216), temp
-/// name DString +2220 (gyb, gyc, gyd); minimum.
+/// A file input stream at +0 (FileInputStreamOpen, InputStreamFillRecord), URL DString +2184 (its data pointer read at +2216), temp
+/// name DString +2220 (SpiderFileOpen, SpiderFileSetUrl, SpiderFileExportStream); minimum.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 2256)]
 internal unsafe struct CSpiderFile

@@ -41,7 +41,7 @@ namespace HttpReader
 
 	/// <summary>
 	/// CHttpConnectSpec +0, ints +260/+264/+288/+292, longs +272/+280, DStringSets +296/+396/+496,
-	/// CHttpFormAuthInfo +596 (HttpCrawlSpecCopy). 744: the item stride of the spec array (grj, grs).
+	/// CHttpFormAuthInfo +596 (HttpCrawlSpecCopy). 744: the item stride of the spec array (SiteListAt, SiteListFillDefaults).
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 744)]
 	internal unsafe struct CHttpCrawlSpec
@@ -63,7 +63,7 @@ namespace HttpReader
 	{
 	}
 
-	/// <summary>DWString (32 bytes) at +36 holds the output name (gvb); minimum.</summary>
+	/// <summary>DWString (32 bytes) at +36 holds the output name (LinkTraceSetFilename); minimum.</summary>
 	[StructLayout(LayoutKind.Sequential, Size = 68)]
 	internal unsafe struct CLinkTraceOutput
 	{
@@ -71,7 +71,7 @@ namespace HttpReader
 
 	/// <summary>
 	/// CSFilename +660, int +704, reader holder +1584, CWebFilter +1592, CAbortChecker* +2988,
-	/// dtsErrorInfo* +2992 (gqt, gxk, gqs, gxe, gvc, gvd); minimum.
+	/// dtsErrorInfo* +2992 (SpiderSetCacheFolder, SpiderCountUrl, gqs, SpiderAllowsUrl, SpiderSetAbortChecker, gvd); minimum.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 2996)]
 	internal unsafe struct CSpider
@@ -80,8 +80,8 @@ namespace HttpReader
 
 	/// <summary>
 	/// Data source base +0, CWebCache +504, CSpider +2528 (its reader read at +4112), int +5928,
-	/// crawl spec array +5952 (768 bytes), "crawling" byte +6720, ints +6732/+6736 (gqx, gqy, gqw,
-	/// gqz, gyf, gym); minimum, rounded to the 8-byte alignment of the embedded crawl specs.
+	/// crawl spec array +5952 (768 bytes), "crawling" byte +6720, ints +6732/+6736 (WebSourceGetDownloadStatus, WebSourceSetReader, WebSourceAddSite,
+	/// WebSourceIsCrawling, WebSourceHasNextDoc, WebSourceResetCursor); minimum, rounded to the 8-byte alignment of the embedded crawl specs.
 	/// Placed where the code shows nothing (Module1.29): CLinkTraceOutput +5524, the critical
 	/// section of the url table and cursors +5592, the crawl thread's handle +5616, the
 	/// temporary-page-folder flag +5624.
@@ -101,13 +101,13 @@ namespace HttpReader
 	{
 	}
 
-	/// <summary>2024: gwu frees it with delete(self, 2024u); CWebDataSource +504..+2528.</summary>
+	/// <summary>2024: WebCacheDestroy frees it with delete(self, 2024u); CWebDataSource +504..+2528.</summary>
 	[StructLayout(LayoutKind.Sequential, Size = 2024)]
 	internal unsafe struct CWebCache
 	{
 	}
 
-	/// <summary>DStrings +0/+64, ints +36/+40/+56/+60/+100/+108, long +48, byte +104 (gql, gqm).</summary>
+	/// <summary>DStrings +0/+64, ints +36/+40/+56/+60/+100/+108, long +48, byte +104 (DownloadStatusReset, DownloadStatusCopy).</summary>
 	[StructLayout(LayoutKind.Sequential, Size = 112)]
 	internal unsafe struct DownloadStatus
 	{
@@ -120,7 +120,7 @@ namespace HttpReader
 	}
 
 	/// <summary>
-	/// Filter list +360, CHttpReader* +780, CFilenameFilter +784 and +1088, int +1392 (guf, gui, guk);
+	/// Filter list +360, CHttpReader* +780, CFilenameFilter +784 and +1088, int +1392 (guf, WebFilterSetReader, guk);
 	/// CSpider +1592..+2988.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 1396)]
@@ -129,8 +129,8 @@ namespace HttpReader
 	}
 
 	/// <summary>
-	/// Thread-safe status at CHttpReader +328, copied out into a DownloadStatus (gqx): the
-	/// DownloadStatus it holds, then its critical section at +112 (gqn; at most 336: next reader
+	/// Thread-safe status at CHttpReader +328, copied out into a DownloadStatus (WebSourceGetDownloadStatus): the
+	/// DownloadStatus it holds, then its critical section at +112 (DownloadStatusTSGet; at most 336: next reader
 	/// field +664).
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 112)]

@@ -148,7 +148,7 @@ internal partial class Module1
 	internal static readonly unsafe int dataSourceCallback5 = (int)(delegate*<void*, sbyte*, int>)&NameDataSourceCallback;
 
 	/// <summary>
-	/// Starts the web data source pData over (gra starts its crawl unless one is running): 0; -1
+	/// Starts the web data source pData over (WebSourceStartCrawl starts its crawl unless one is running): 0; -1
 	/// when pData is not a web (extended) data source, the only kind with a rewind.
 	/// </summary>
 	private static unsafe int RewindDataSourceCallback(void* pData)
@@ -158,7 +158,7 @@ internal partial class Module1
 		{
 			return -1;
 		}
-		gra((HttpReader.CWebDataSource*)source);
+		WebSourceStartCrawl((HttpReader.CWebDataSource*)source);
 		return 0;
 	}
 
@@ -214,7 +214,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The text a file name must contain for CloseFile (and 001 dwp) to delete the file after
+	/// The text a file name must contain for CloseFile (and 001 DFileClose) to delete the file after
 	/// closing it. The text is not in the code, and nothing in this library sets the DFile +13
 	/// flag that makes CloseFile read it, so it stays null (IndexOfFrom and Find find nothing).
 	/// </summary>

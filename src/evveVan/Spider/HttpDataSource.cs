@@ -97,18 +97,18 @@ namespace evveVan.Spider {
             *(int*)(spec + 600) = form.AuthenticateViaPost ? 1 : 0;
             SetSpecString(spec + 604, form.FormAuthenticationUrl);
             SetSpecSet(spec + 640, form.FormAuthenticationData, "&");
-            Module1.grh((pn*) crawlList, (HttpReader.CHttpCrawlSpec*) spec);
-            Module1.god((HttpReader.CHttpCrawlSpec*) spec, 1u);
+            Module1.SiteListAppend((pn*) crawlList, (HttpReader.CHttpCrawlSpec*) spec);
+            Module1.HttpCrawlSpecDelete((HttpReader.CHttpCrawlSpec*) spec, 1u);
         }
 
         private static unsafe void SetSpecString(byte* s, string value) {
-            fixed (char* w = value ?? "") Module1.fay((DString*) s, w);
+            fixed (char* w = value ?? "") Module1.DStringSetWide((DString*) s, w);
         }
 
         private static unsafe void SetSpecSet(byte* set, string value, string separators) {
             IntPtr text = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(value ?? "");
             IntPtr seps = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(separators);
-            Module1.esy((DStringSet*) set, (sbyte*) text, (sbyte*) seps, (sbyte) '"', 0);
+            Module1.StringSetTokenize((DStringSet*) set, (sbyte*) text, (sbyte*) seps, (sbyte) '"', 0);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(text);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(seps);
         }
@@ -118,7 +118,7 @@ namespace evveVan.Spider {
         protected unsafe void StartCrawl() {
             CleanupSpider();
             pDataSource = Module1.CreateWebDataSource(crawlList, CacheFolder, LinkTraceFilename);
-            Module1.gra(pDataSource);
+            Module1.WebSourceStartCrawl(pDataSource);
         }
 
         protected unsafe void CleanupSpider() {
@@ -157,14 +157,14 @@ namespace evveVan.Spider {
             if (pDataSource != null) {
                 byte* s = stackalloc byte[112];
                 for (int i = 0; i < 112; i++) s[i] = 0;
-                Module1.gqx(pDataSource, (HttpReader.DownloadStatus*) s);
+                Module1.WebSourceGetDownloadStatus(pDataSource, (HttpReader.DownloadStatus*) s);
                 status.CurrentUrl = (((DString*) s)->fStr != null) ? new string(((DString*) s)->fStr) : "";
                 status.CurrentItemSize = *(int*)(s + 36);
                 status.CurrentItemBytesDownloaded = *(int*)(s + 40);
                 status.TotalBytesDownloaded = *(long*)(s + 48);
                 status.TotalItemsDownloaded = *(int*)((byte*)pDataSource + 2528 + 704);
                 status.IsCrawling = *((byte*)pDataSource + 6720) != 0;
-                Module1.dvn((DString*) s);
+                Module1.DStringDestroy((DString*) s);
             }
             System.Threading.Monitor.Exit(this);
             return status;
