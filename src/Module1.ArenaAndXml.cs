@@ -130,7 +130,7 @@ internal unsafe partial class Module1
 		return -1;
 	}
 
-	internal static int enr(lt* self)
+	internal static int enr(IntArray* self)
 	{
 		return *(int*)((nint)self + 4);
 	}
@@ -158,7 +158,7 @@ internal unsafe partial class Module1
 		return (*(int*)self > *(int*)((nint)self + 4)) ? 1 : 0;
 	}
 
-	internal static void enx(lt* self)
+	internal static void enx(IntArray* self)
 	{
 		uint data = (uint)(*(int*)((nint)self + 8));
 		if (data != 0)
@@ -168,7 +168,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal static void IntArrayFree(lt* self)
+	internal static void IntArrayFree(IntArray* self)
 	{
 		uint data = (uint)(*(int*)((nint)self + 8));
 		if (data != 0)
@@ -918,13 +918,13 @@ internal unsafe partial class Module1
 		return -1;
 	}
 
-	internal static int etc(ma* self)
+	internal static int etc(StringSegArray* self)
 	{
 		return *(int*)((nint)self + 52);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool etd(ma* self, int i)
+	internal static bool etd(StringSegArray* self, int i)
 	{
 		int inRange;
 		if (i >= 0 && i < *(int*)((nint)self + 44))
@@ -975,7 +975,7 @@ internal unsafe partial class Module1
 	{
 		if (i >= 0 && i < *(int*)((nint)self + 108))
 		{
-			return (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)self + 56), i));
+			return (sbyte*)(*(int*)HashNodeSegArraySlot((HashNodeSegArray*)((nint)self + 56), i));
 		}
 		return null;
 	}
@@ -985,7 +985,7 @@ internal unsafe partial class Module1
 		sbyte* result;
 		if (i >= 0 && i < *(int*)((nint)self + 108))
 		{
-			result = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)self + 56), i));
+			result = (sbyte*)(*(int*)HashNodeSegArraySlot((HashNodeSegArray*)((nint)self + 56), i));
 		}
 		else
 		{
@@ -1009,7 +1009,7 @@ internal unsafe partial class Module1
 		int value;
 		if (index < *(int*)((nint)values + 108))
 		{
-			value = *(int*)HashNodeSegArraySlot((pl*)((nint)values + 56), index);
+			value = *(int*)HashNodeSegArraySlot((HashNodeSegArray*)((nint)values + 56), index);
 		}
 		else
 		{
@@ -1108,7 +1108,7 @@ internal unsafe partial class Module1
 			}
 			int first = *itemPtr;
 			*(int*)selection = first;
-			lt* lengths = (lt*)((nint)self + 56);
+			IntArray* lengths = (IntArray*)((nint)self + 56);
 			int* lengthPtr;
 			if (first >= 0 && first < *(int*)((nint)lengths + 4))
 			{
@@ -1139,7 +1139,7 @@ internal unsafe partial class Module1
 				sbyte* name;
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)HashNodeSegArraySlot((HashNodeSegArray*)((nint)names + 56), index));
 				}
 				else
 				{
@@ -1148,7 +1148,7 @@ internal unsafe partial class Module1
 				sbyte* value;
 				if (index >= 0 && index < *(int*)((nint)values + 108))
 				{
-					value = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)values + 56), index));
+					value = (sbyte*)(*(int*)HashNodeSegArraySlot((HashNodeSegArray*)((nint)values + 56), index));
 				}
 				else
 				{
@@ -1180,7 +1180,7 @@ internal unsafe partial class Module1
 				sbyte* name;
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)HashNodeSegArraySlot((HashNodeSegArray*)((nint)names + 56), index));
 				}
 				else
 				{
@@ -1189,7 +1189,7 @@ internal unsafe partial class Module1
 				sbyte* value;
 				if (index >= 0 && index < *(int*)((nint)values + 108))
 				{
-					value = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)values + 56), index));
+					value = (sbyte*)(*(int*)HashNodeSegArraySlot((HashNodeSegArray*)((nint)values + 56), index));
 				}
 				else
 				{
@@ -1220,7 +1220,7 @@ internal unsafe partial class Module1
 			{
 				if (index >= 0 && index < *(int*)((nint)names + 108))
 				{
-					name = (sbyte*)(*(int*)HashNodeSegArraySlot((pl*)((nint)names + 56), index));
+					name = (sbyte*)(*(int*)HashNodeSegArraySlot((HashNodeSegArray*)((nint)names + 56), index));
 				}
 				else
 				{

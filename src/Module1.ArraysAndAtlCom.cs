@@ -36,7 +36,7 @@ internal partial class Module1
   /// block size 4 and one block held asks for 3 - 1 = 2 blocks. FilterSegArrayAddBlocks is only reached when FilterSegArrayTryAddBlocks
   /// reports it did not satisfy the request.
   /// </summary>
-  internal static unsafe void FilterSegArrayReserve(pr* array, int newSize)
+  internal static unsafe void FilterSegArrayReserve(FilenameFilterSegArray* array, int newSize)
   {
     if (newSize < 2)
       newSize = 2;
@@ -54,12 +54,12 @@ internal partial class Module1
   /// Like gzp, but each non-null slot holds a CFilenameFilter that is destroyed through hag before
   /// the slot is nulled. Null slots are skipped.
   /// </summary>
-  internal static unsafe void gzw(pr* array)
+  internal static unsafe void gzw(FilenameFilterSegArray* array)
   {
     int index = 0;
     if (0 < *(int*) ((IntPtr) (void*) array + 60))
     {
-      pr* blocks = (pr*) ((IntPtr) (void*) array + 52);
+      FilenameFilterSegArray* blocks = (FilenameFilterSegArray*) ((IntPtr) (void*) array + 52);
       do
       {
         CFilenameFilter* filenameFilterPtr;
@@ -85,7 +85,7 @@ internal partial class Module1
     *(int*) ((IntPtr) (void*) array + 12) = 0;
   }
 
-  internal static unsafe void gzz(pq* item)
+  internal static unsafe void gzz(HttpReaderHolder* item)
   {
     *(sbyte*) ((IntPtr) (void*) item + 4) = (sbyte) 0;
     *(int*) (void*) item = 0;
@@ -102,9 +102,9 @@ internal partial class Module1
     *(int*) ((IntPtr) (void*) array + 8) = 0;
   }
 
-  internal static unsafe void hab(pr* array) => haj(array, 0);
+  internal static unsafe void hab(FilenameFilterSegArray* array) => haj(array, 0);
 
-  internal static unsafe void hac(pu* array, CStringHashTable.HashNode*** value)
+  internal static unsafe void hac(HashNodeBlockPtrArray* array, CStringHashTable.HashNode*** value)
   {
     *(int*) ((IntPtr) (void*) array + 12) = *(int*) value;
     *(sbyte*) ((IntPtr) (void*) array + 16) = (sbyte) 1;
@@ -117,7 +117,7 @@ internal partial class Module1
     return holder;
   }
 
-  internal static unsafe void hae(pl* array) => HashNodeSegArrayTrim(array, 0);
+  internal static unsafe void hae(HashNodeSegArray* array) => HashNodeSegArrayTrim(array, 0);
 
   /// <summary>
   /// Same as haa for int-pointer arrays: sets the default value, raises the flag and clears the
@@ -179,9 +179,9 @@ internal partial class Module1
   }
 
   [return: MarshalAs(UnmanagedType.U1)]
-  internal static unsafe bool haq(pr* array, int i) => i >= 0 && i < *(int*) ((IntPtr) (void*) array + 40);
+  internal static unsafe bool haq(FilenameFilterSegArray* array, int i) => i >= 0 && i < *(int*) ((IntPtr) (void*) array + 40);
 
-  internal static unsafe void hau(pu* array) => *(int*) ((IntPtr) (void*) array + 4) = 0;
+  internal static unsafe void hau(HashNodeBlockPtrArray* array) => *(int*) ((IntPtr) (void*) array + 4) = 0;
 
   internal static unsafe void haw(ml* array) => *(int*) ((IntPtr) (void*) array + 8) = 0;
 
@@ -236,14 +236,14 @@ internal partial class Module1
     WStringAssignText(aW, s);
   }
 
-  internal static unsafe ATL.of* AtlStringInit(ATL.of* result, ATL.IAtlStringMgr* pStringMgr)
+  internal static unsafe ATL.WideCString* AtlStringInit(ATL.WideCString* result, ATL.IAtlStringMgr* pStringMgr)
   {
-    AtlStringBaseInit((ATL.oh*) result, pStringMgr);
+    AtlStringBaseInit((ATL.WideCStringBase*) result, pStringMgr);
     return result;
   }
 
   internal static unsafe void hbo(
-    ATL.oh* strResult,
+    ATL.WideCStringBase* strResult,
     char* psz1,
     int nLength1,
     char* psz2,
@@ -401,9 +401,9 @@ internal partial class Module1
     return result;
   }
 
-  internal static unsafe ATL.of* AtlStringInit(ATL.of* result, char* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
+  internal static unsafe ATL.WideCString* AtlStringInit(ATL.WideCString* result, char* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
   {
-    AtlStringBaseInit((ATL.oh*) result, pch, nLength, pStringMgr);
+    AtlStringBaseInit((ATL.WideCStringBase*) result, pch, nLength, pStringMgr);
     return result;
   }
 
@@ -681,9 +681,9 @@ internal partial class Module1
     return 0;
   }
 
-  internal static unsafe CSFilename* gsp(CSFilename* filename, ATL.of* source)
+  internal static unsafe CSFilename* gsp(CSFilename* filename, ATL.WideCString* source)
   {
-    fwf((ATL.oh*) filename, (ATL.oh*) source);
+    fwf((ATL.WideCStringBase*) filename, (ATL.WideCStringBase*) source);
     return filename;
   }
 
@@ -695,7 +695,7 @@ internal partial class Module1
   internal static unsafe CSFilename* SFilenameInit(CSFilename* filename)
   {
     ATL.IAtlStringMgr* stringMgra = AtlGetStringMgr();
-    AtlStringBaseInit((ATL.oh*) filename, stringMgra);
+    AtlStringBaseInit((ATL.WideCStringBase*) filename, stringMgra);
     return filename;
   }
 

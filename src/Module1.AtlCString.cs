@@ -23,7 +23,7 @@ internal partial class Module1
 
 	internal unsafe static void SFilenameDestroy(CSFilename* a)
 	{
-		CStringDestroy((ATL.oh*)a);
+		CStringDestroy((ATL.WideCStringBase*)a);
 	}
 
 	internal unsafe static void fvy(HWND__* hw)
@@ -40,24 +40,24 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static ATL.of* fwg(ATL.of* a, ATL.of* strSrc)
+	internal unsafe static ATL.WideCString* fwg(ATL.WideCString* a, ATL.WideCString* strSrc)
 	{
-		fwf((ATL.oh*)a, (ATL.oh*)strSrc);
+		fwf((ATL.WideCStringBase*)a, (ATL.WideCStringBase*)strSrc);
 		return a;
 	}
 
-	internal unsafe static char* AtlStringChars(ATL.oh* a) => (char*)(*(int*)a);
+	internal unsafe static char* AtlStringChars(ATL.WideCStringBase* a) => (char*)(*(int*)a);
 
-	internal unsafe static ATL.of* AtlStringInit(ATL.of* a)
+	internal unsafe static ATL.WideCString* AtlStringInit(ATL.WideCString* a)
 	{
 		var pMgr = AtlGetStringMgr();
-		AtlStringBaseInit((ATL.oh*)a, pMgr);
+		AtlStringBaseInit((ATL.WideCStringBase*)a, pMgr);
 		return a;
 	}
 
 	internal unsafe static char* fwj(char* psz, [MarshalAs(UnmanagedType.U2)] char ch) => wcsrchr(psz, (int)((nint)ch));
 
-	internal unsafe static int fwk(ATL.of* a, [MarshalAs(UnmanagedType.U2)] char ch)
+	internal unsafe static int fwk(ATL.WideCString* a, [MarshalAs(UnmanagedType.U2)] char ch)
 	{
 		char* num = wcsrchr((char*)(*(int*)a), (int)((nint)ch));
 		long num2;
@@ -81,8 +81,8 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static int fwl(CSFilename* a)
 	{
-		int a2 = fwk((ATL.of*)a, '\\');
-		int num = fwk((ATL.of*)a, '/');
+		int a2 = fwk((ATL.WideCString*)a, '\\');
+		int num = fwk((ATL.WideCString*)a, '/');
 		int num2;
 		if (num > a2)
 		{
@@ -95,15 +95,15 @@ internal partial class Module1
 		return num2;
 	}
 
-	internal unsafe static ATL.oh* fwn(ATL.oh* a, [MarshalAs(UnmanagedType.U2)] char ch)
+	internal unsafe static ATL.WideCStringBase* fwn(ATL.WideCStringBase* a, [MarshalAs(UnmanagedType.U2)] char ch)
 	{
 		fwm(a, ch);
 		return a;
 	}
 
-	internal unsafe static ATL.of* fwo(ATL.of* a, [MarshalAs(UnmanagedType.U2)] char ch)
+	internal unsafe static ATL.WideCString* fwo(ATL.WideCString* a, [MarshalAs(UnmanagedType.U2)] char ch)
 	{
-		fwm((ATL.oh*)a, ch);
+		fwm((ATL.WideCStringBase*)a, ch);
 		return a;
 	}
 
@@ -117,7 +117,7 @@ internal partial class Module1
 		MultiByteToWideChar(3u, 0u, pszSrc, nSrcLength, pszDest, nDestLength);
 	}
 
-	internal unsafe static ATL.of* fwg(ATL.of* a, sbyte* pszSrc)
+	internal unsafe static ATL.WideCString* fwg(ATL.WideCString* a, sbyte* pszSrc)
 	{
 		if (pszSrc != null)
 		{
@@ -126,13 +126,13 @@ internal partial class Module1
 			// empty.
 			if (num > 0)
 			{
-				char* ptr = AtlStringPrepareWrite((ATL.oh*)a, num);
+				char* ptr = AtlStringPrepareWrite((ATL.WideCStringBase*)a, num);
 				MultiByteToWideChar(3u, 0u, pszSrc, -1, ptr, num);
-				CStringSetLength((ATL.oh*)a, num);
+				CStringSetLength((ATL.WideCStringBase*)a, num);
 				return a;
 			}
 		}
-		CStringEmpty((ATL.oh*)a);
+		CStringEmpty((ATL.WideCStringBase*)a);
 		return a;
 	}
 
@@ -145,7 +145,7 @@ internal partial class Module1
 		return (int)wcsnlen(psz, sizeInXChar);
 	}
 
-	internal unsafe static void fwv(ATL.oh* a, char* pszSrc)
+	internal unsafe static void fwv(ATL.WideCStringBase* a, char* pszSrc)
 	{
 		char* ptr;
 		int length;
@@ -169,7 +169,7 @@ internal partial class Module1
 		fwv(a, pszSrc, length);
 	}
 
-	internal unsafe static ATL.oh* fwn(ATL.oh* a, char* pszSrc)
+	internal unsafe static ATL.WideCStringBase* fwn(ATL.WideCStringBase* a, char* pszSrc)
 	{
 		char* ptr;
 		int length;
@@ -194,7 +194,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ATL.of* fwo(ATL.of* a, char* pszSrc)
+	internal unsafe static ATL.WideCString* fwo(ATL.WideCString* a, char* pszSrc)
 	{
 		char* ptr;
 		int length;
@@ -215,7 +215,7 @@ internal partial class Module1
 			}
 			length = (int)(ptr - pszSrc);
 		}
-		fwv((ATL.oh*)a, pszSrc, length);
+		fwv((ATL.WideCStringBase*)a, pszSrc, length);
 		return a;
 	}
 
@@ -243,10 +243,10 @@ internal partial class Module1
 			}
 			while (*(short*)ptr != 0);
 		}
-		fwv((ATL.oh*)a, s, (int)(ptr - s));
+		fwv((ATL.WideCStringBase*)a, s, (int)(ptr - s));
 	}
 
-	internal unsafe static CSFilename* SFilenameInit(CSFilename* a, ATL.of* s)
+	internal unsafe static CSFilename* SFilenameInit(CSFilename* a, ATL.WideCString* s)
 	{
 		// The string header sits 16 bytes before the character pointer, and the copy points just
 		// past the header returned by CStringDataShare.
@@ -256,7 +256,7 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	internal unsafe static ATL.oh* AtlStringBaseInit(ATL.oh* a, ATL.oh* strSrc)
+	internal unsafe static ATL.WideCStringBase* AtlStringBaseInit(ATL.WideCStringBase* a, ATL.WideCStringBase* strSrc)
 	{
 		ATL.CStringData* ptr = (ATL.CStringData*)(*(int*)strSrc - 16);
 		*(int*)a = (int)CStringDataShare(ptr) + 16;
@@ -264,16 +264,16 @@ internal partial class Module1
 	}
 
 	[SpecialName]
-	internal unsafe static ATL.of* AtlStringInit(ATL.of* a, ATL.of* strSrc)
+	internal unsafe static ATL.WideCString* AtlStringInit(ATL.WideCString* a, ATL.WideCString* strSrc)
 	{
 		ATL.CStringData* ptr = CStringDataShare((ATL.CStringData*)(*(int*)strSrc - 16));
 		*(int*)a = (int)ptr + 16;
 		return a;
 	}
 
-	internal unsafe static void fxc(ATL.of* a)
+	internal unsafe static void fxc(ATL.WideCString* a)
 	{
-		CStringDestroy((ATL.oh*)a);
+		CStringDestroy((ATL.WideCStringBase*)a);
 	}
 
 	internal unsafe static void* AtlHeapAlloc(ATL.CWin32Heap* a, uint nBytes) => (void*)((long)(HeapAlloc(*(int*)((nint)a + 4), 0u, nBytes)));
@@ -629,7 +629,7 @@ internal partial class Module1
 		ThrowHResult(-2147467259);
 	}
 
-	internal unsafe static int fyr(ATL.of* a, HINSTANCE__* hInstance, uint nID)
+	internal unsafe static int fyr(ATL.WideCString* a, HINSTANCE__* hInstance, uint nID)
 	{
 		ATL.ATLSTRINGRESOURCEIMAGE* ptr = fyk(hInstance, nID);
 		if (ptr == null)
@@ -638,12 +638,12 @@ internal partial class Module1
 		}
 		// A resource entry is a 16-bit length in characters followed by text with no terminator.
 		int num = *(ushort*)ptr;
-		fws(AtlStringPrepareWrite((ATL.oh*)a, num), num, (char*)((nint)ptr + 2), *(ushort*)ptr);
-		CStringSetLength((ATL.oh*)a, num);
+		fws(AtlStringPrepareWrite((ATL.WideCStringBase*)a, num), num, (char*)((nint)ptr + 2), *(ushort*)ptr);
+		CStringSetLength((ATL.WideCStringBase*)a, num);
 		return 1;
 	}
 
-	internal unsafe static int fyr(ATL.of* a, uint nID)
+	internal unsafe static int fyr(ATL.WideCString* a, uint nID)
 	{
 		HINSTANCE__* ptr = fyl(nID, 0);
 		if (ptr == null)
@@ -654,7 +654,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool fys(ATL.of* a, void* pv)
+	internal unsafe static bool fys(ATL.WideCString* a, void* pv)
 	{
 		var result = false;
 		// A nonzero pointer with every bit above the low 16 clear is a resource id rather than
@@ -678,7 +678,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool AtlDataIsLocked(ATL.CStringData* a) => *(int*)((nint)a + 12) < 0 ? true : false;
 
-	internal unsafe static char* fyw(ATL.oh* a) => (char*)(*(int*)a);
+	internal unsafe static char* fyw(ATL.WideCStringBase* a) => (char*)(*(int*)a);
 
 	/// <summary>
 	/// More than one reference means the buffer is shared and must not be written in place.
@@ -693,12 +693,12 @@ internal partial class Module1
 
 	internal unsafe static void* AtlDataChars(ATL.CStringData* a) => (void*)((nint)a + 16);
 
-	internal unsafe static void AtlStringAttach(ATL.oh* a, ATL.CStringData* pData)
+	internal unsafe static void AtlStringAttach(ATL.WideCStringBase* a, ATL.CStringData* pData)
 	{
 		*(int*)a = (int)pData + 16;
 	}
 
-	internal unsafe static void AtlStringGrowForWrite(ATL.oh* a, int nLength)
+	internal unsafe static void AtlStringGrowForWrite(ATL.WideCStringBase* a, int nLength)
 	{
 		ATL.CStringData* ptr = (ATL.CStringData*)(*(int*)a - 16);
 		int num = *(int*)((nint)ptr + 4);
@@ -748,7 +748,7 @@ internal partial class Module1
 		CStringReallocate(a, num4);
 	}
 
-	internal unsafe static char* AtlStringPrepareWrite(ATL.oh* a, int nLength)
+	internal unsafe static char* AtlStringPrepareWrite(ATL.WideCStringBase* a, int nLength)
 	{
 		if (nLength < 0)
 		{
@@ -764,7 +764,7 @@ internal partial class Module1
 		return (char*)(*(int*)a);
 	}
 
-	internal unsafe static char* fzg(ATL.oh* a, int nMinBufferLength)
+	internal unsafe static char* fzg(ATL.WideCStringBase* a, int nMinBufferLength)
 	{
 		return AtlStringPrepareWrite(a, nMinBufferLength);
 	}
@@ -812,9 +812,9 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ATL.CStringData* AtlStringGetData(ATL.oh* a) => (ATL.CStringData*)(*(int*)a - 16);
+	internal unsafe static ATL.CStringData* AtlStringGetData(ATL.WideCStringBase* a) => (ATL.CStringData*)(*(int*)a - 16);
 
-	internal unsafe static void fzp(ATL.oh* a, int nNewLength)
+	internal unsafe static void fzp(ATL.WideCStringBase* a, int nNewLength)
 	{
 		CStringSetLength(a, nNewLength);
 	}
@@ -837,7 +837,7 @@ internal partial class Module1
 		return (int)(ptr - psz);
 	}
 
-	internal unsafe static void AtlStringSetChars(ATL.oh* a, char* pszSrc)
+	internal unsafe static void AtlStringSetChars(ATL.WideCStringBase* a, char* pszSrc)
 	{
 		char* ptr;
 		int num;
@@ -861,7 +861,7 @@ internal partial class Module1
 		AtlStringSetChars(a, pszSrc, num);
 	}
 
-	internal unsafe static ATL.oh* fwf(ATL.oh* a, char* pszSrc)
+	internal unsafe static ATL.WideCStringBase* fwf(ATL.WideCStringBase* a, char* pszSrc)
 	{
 		char* ptr;
 		int length;
@@ -886,7 +886,7 @@ internal partial class Module1
 		return a;
 	}
 
-	internal unsafe static ATL.of* fwg(ATL.of* a, char* pszSrc)
+	internal unsafe static ATL.WideCString* fwg(ATL.WideCString* a, char* pszSrc)
 	{
 		char* ptr;
 		int length;
@@ -907,7 +907,7 @@ internal partial class Module1
 			}
 			length = (int)(ptr - pszSrc);
 		}
-		AtlStringSetChars((ATL.oh*)a, pszSrc, length);
+		AtlStringSetChars((ATL.WideCStringBase*)a, pszSrc, length);
 		return a;
 	}
 

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 
 // Functions that module1.9 and Module1.10 call: file name filters, text segments, URLs, the OS
-// version record, and the wide CString (ATL.oh) with its string manager.
+// version record, and the wide CString (ATL.WideCStringBase) with its string manager.
 internal unsafe partial class Module1
 {
 	/// <summary>
@@ -428,7 +428,7 @@ internal unsafe partial class Module1
 		efj(a, (sbyte*)name, value);
 	}
 
-	// ---- Wide CString (ATL.oh: the character pointer, with its CStringData 16 bytes before) ----
+	// ---- Wide CString (ATL.WideCStringBase: the character pointer, with its CStringData 16 bytes before) ----
 	// Data blocks come from the string manager's CWin32Heap (AtlHeapAlloc/AtlHeapFree); the empty string is the
 	// manager's CNilStringData, shared by reference count.
 
@@ -474,7 +474,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Constructs the string empty, on pStringMgr's empty string.
 	/// </summary>
-	internal static ATL.oh* AtlStringBaseInit(ATL.oh* a, ATL.IAtlStringMgr* pStringMgr)
+	internal static ATL.WideCStringBase* AtlStringBaseInit(ATL.WideCStringBase* a, ATL.IAtlStringMgr* pStringMgr)
 	{
 		AtlStringAttach(a, AtlNilString(pStringMgr));
 		return a;
@@ -538,7 +538,7 @@ internal unsafe partial class Module1
 	/// Gives the string its own block of at least nLength characters, leaving the shared one to
 	/// its other owners.
 	/// </summary>
-	internal static void CStringUnshare(ATL.oh* a, int nLength)
+	internal static void CStringUnshare(ATL.WideCStringBase* a, int nLength)
 	{
 		ATL.CStringData* old = AtlStringGetData(a);
 		int length = *(int*)((byte*)old + 4);
@@ -552,7 +552,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Moves the string's own block to one of nLength characters.
 	/// </summary>
-	internal static void CStringReallocate(ATL.oh* a, int nLength)
+	internal static void CStringReallocate(ATL.WideCStringBase* a, int nLength)
 	{
 		ATL.CStringData* old = AtlStringGetData(a);
 		int length = *(int*)((byte*)old + 4);
@@ -570,7 +570,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Sets the length after the characters were written into the buffer, and terminates it.
 	/// </summary>
-	internal static void CStringSetLength(ATL.oh* a, int nNewLength)
+	internal static void CStringSetLength(ATL.WideCStringBase* a, int nNewLength)
 	{
 		ATL.CStringData* data = AtlStringGetData(a);
 		if (nNewLength < 0 || nNewLength > *(int*)((byte*)data + 8))
@@ -585,7 +585,7 @@ internal unsafe partial class Module1
 	/// Makes the string empty: it drops its block for the shared empty string (a locked block is
 	/// only cut to length 0).
 	/// </summary>
-	internal static void CStringEmpty(ATL.oh* a)
+	internal static void CStringEmpty(ATL.WideCStringBase* a)
 	{
 		ATL.CStringData* data = AtlStringGetData(a);
 		if (*(int*)((byte*)data + 4) == 0)
@@ -605,7 +605,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Destroys the string: its block loses a reference.
 	/// </summary>
-	internal static void CStringDestroy(ATL.oh* a)
+	internal static void CStringDestroy(ATL.WideCStringBase* a)
 	{
 		AtlReleaseData(AtlStringGetData(a));
 	}
@@ -613,7 +613,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Sets the string to nLength characters of pszSrc, which may lie in the string itself.
 	/// </summary>
-	internal static void AtlStringSetChars(ATL.oh* a, char* pszSrc, int nLength)
+	internal static void AtlStringSetChars(ATL.WideCStringBase* a, char* pszSrc, int nLength)
 	{
 		if (nLength == 0)
 		{
@@ -642,7 +642,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Appends nLength characters of pszSrc, which may lie in the string itself.
 	/// </summary>
-	internal static void fwv(ATL.oh* a, char* pszSrc, int nLength)
+	internal static void fwv(ATL.WideCStringBase* a, char* pszSrc, int nLength)
 	{
 		if (nLength < 0)
 		{
@@ -664,7 +664,7 @@ internal unsafe partial class Module1
 		CStringSetLength(a, newLength);
 	}
 
-	internal static void fwm(ATL.oh* a, [MarshalAs(UnmanagedType.U2)] char ch)
+	internal static void fwm(ATL.WideCStringBase* a, [MarshalAs(UnmanagedType.U2)] char ch)
 	{
 		int length = *(int*)((byte*)AtlStringGetData(a) + 4);
 		char* buffer = AtlStringPrepareWrite(a, length + 1);
@@ -675,7 +675,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Assigns another string by sharing its block (copying it when either block is locked).
 	/// </summary>
-	internal static ATL.oh* fwf(ATL.oh* a, ATL.oh* strSrc)
+	internal static ATL.WideCStringBase* fwf(ATL.WideCStringBase* a, ATL.WideCStringBase* strSrc)
 	{
 		ATL.CStringData* source = AtlStringGetData(strSrc);
 		ATL.CStringData* old = AtlStringGetData(a);
@@ -700,13 +700,13 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void fww(CSFilename* a)
 	{
-		int length = *(int*)((byte*)AtlStringGetData((ATL.oh*)a) + 4);
+		int length = *(int*)((byte*)AtlStringGetData((ATL.WideCStringBase*)a) + 4);
 		if (length > 0)
 		{
 			char last = ((char*)(*(int*)a))[length - 1];
 			if (last != '\\' && last != '/')
 			{
-				fwm((ATL.oh*)a, '\\');
+				fwm((ATL.WideCStringBase*)a, '\\');
 			}
 		}
 	}

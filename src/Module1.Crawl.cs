@@ -33,7 +33,7 @@ internal partial class Module1
 		byte* s = (byte*)block;
 		HttpReader.CSpider* spider = (HttpReader.CSpider*)(s + 2528);
 		CAbortChecker* checker = *(CAbortChecker**)((byte*)spider + 2988);
-		pn* sites = (pn*)(s + 5952);
+		CrawlSpecArray* sites = (CrawlSpecArray*)(s + 5952);
 		try
 		{
 			for (int i = 0; i < SiteListCount(sites) && AbortCheckerIsAborted(checker) == 0; i++)

@@ -154,7 +154,7 @@ internal partial class Module1
 		if (allowed)
 		{
 			reason = UrlFilterRejects((CFilenameFilter*)((byte*)self + 784), url, name);
-			pr* list = (pr*)((byte*)self + 360);
+			FilenameFilterSegArray* list = (FilenameFilterSegArray*)((byte*)self + 360);
 			for (int i = 0; reason == null && i < FilterSegArrayCount(list); i++)
 			{
 				reason = UrlFilterRejects(FilterSegArrayAt(list, i), url, name);

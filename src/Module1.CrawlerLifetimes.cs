@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 // The crawler's string hash table, site list and object lifetimes (Module1.13): CStringHashTable
-// keeps its nodes in insertion order in the pl at +176 and chains them per bucket; a node (12
+// keeps its nodes in insertion order in the HashNodeSegArray at +176 and chains them per bucket; a node (12
 // bytes) holds the next node of its bucket at +0, its own copy of the key at +4 and the value at
 // +8. The bucket heads are an array of (bucket count at +36) node pointers at +44.
 internal partial class Module1
@@ -12,7 +12,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void StringHashTableInit(CStringHashTable* self, int aSize)
 	{
-		pl* nodes = (pl*)((byte*)self + 176);
+		HashNodeSegArray* nodes = (HashNodeSegArray*)((byte*)self + 176);
 		CStringHashTable.HashNode** buckets = *(CStringHashTable.HashNode***)((byte*)self + 44);
 		if (buckets != null)
 		{
@@ -39,7 +39,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void StringHashTableClear(CStringHashTable* self)
 	{
-		HashNodeSegArrayClear((pl*)((byte*)self + 176));
+		HashNodeSegArrayClear((HashNodeSegArray*)((byte*)self + 176));
 		CStringHashTable.HashNode** buckets = *(CStringHashTable.HashNode***)((byte*)self + 44);
 		if (buckets != null)
 		{
@@ -87,7 +87,7 @@ internal partial class Module1
 		*(sbyte**)(added + 4) = key;
 		*(int*)(added + 8) = value;
 		*head = (CStringHashTable.HashNode*)added;
-		HashNodeSegArrayAppend((pl*)((byte*)self + 176), (CStringHashTable.HashNode**)&added);
+		HashNodeSegArrayAppend((HashNodeSegArray*)((byte*)self + 176), (CStringHashTable.HashNode**)&added);
 	}
 
 	private unsafe static void DeleteHashNode(CStringHashTable.HashNode* node)
@@ -113,7 +113,7 @@ internal partial class Module1
 	internal unsafe static void DestroyStringHashTable(CStringHashTable* urls)
 	{
 		StringHashTableClear(urls);
-		HashNodeSegArrayTrim((pl*)((byte*)urls + 176), 0);
+		HashNodeSegArrayTrim((HashNodeSegArray*)((byte*)urls + 176), 0);
 		delete(*(void**)((byte*)urls + 44));
 		*(int*)((byte*)urls + 44) = 0;
 	}
@@ -182,7 +182,7 @@ internal partial class Module1
 	/// Appends a copy of item to the site list (capacity +0, count +4, items +8), growing the
 	/// items as CalcReallocSize does.
 	/// </summary>
-	internal unsafe static void SiteListAppend(pn* self, HttpReader.CHttpCrawlSpec* item)
+	internal unsafe static void SiteListAppend(CrawlSpecArray* self, HttpReader.CHttpCrawlSpec* item)
 	{
 		int count = *(int*)((byte*)self + 4);
 		if (count >= *(int*)self)
@@ -205,7 +205,7 @@ internal partial class Module1
 	/// Releases the owned reader (the holder's flag at +4); every reader comes from
 	/// CreateWinHttpReader, so it is a 1888-byte CHttpReaderWH.
 	/// </summary>
-	internal unsafe static void HttpReaderHolderRelease(pq* self)
+	internal unsafe static void HttpReaderHolderRelease(HttpReaderHolder* self)
 	{
 		HttpReader.CHttpReader* reader = *(HttpReader.CHttpReader**)self;
 		if (*((byte*)self + 4) != 0 && reader != null)

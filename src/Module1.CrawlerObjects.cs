@@ -401,7 +401,7 @@ internal partial class Module1
     {
         // The holder keeps the pointer at +0 and an ownership flag at +4. HttpReaderHolderRelease runs while the
         // previous pointer and flag are still in place, before they are overwritten.
-        pq* holder = (pq*)((nint)self + 1584);
+        HttpReaderHolder* holder = (HttpReaderHolder*)((nint)self + 1584);
         HttpReaderHolderRelease(holder);
         *(int*)holder = (int)aReader;
         int hasReader;
@@ -446,7 +446,7 @@ internal partial class Module1
             length = (int)((nint)end - (nint)filename >> 1);
         }
 
-        AtlStringSetChars((ATL.oh*)target, filename, length);
+        AtlStringSetChars((ATL.WideCStringBase*)target, filename, length);
     }
 
     internal static unsafe HttpReader.CHttpReader* SpiderGetReader(HttpReader.CSpider* self)
@@ -456,7 +456,7 @@ internal partial class Module1
 
     internal static unsafe void WebSourceAddSite(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* item)
     {
-        SiteListAppend((pn*)((nint)self + 5952), item);
+        SiteListAppend((CrawlSpecArray*)((nint)self + 5952), item);
     }
 
     internal static unsafe void WebSourceGetDownloadStatus(HttpReader.CWebDataSource* self, HttpReader.DownloadStatus* status)
@@ -471,9 +471,9 @@ internal partial class Module1
 
     internal static unsafe void WebSourceSetReader(HttpReader.CWebDataSource* self, HttpReader.CHttpReader* aReader)
     {
-        pq* holder;
+        HttpReaderHolder* holder;
         HttpReader.CSpider* spider = (HttpReader.CSpider*)((nint)self + 2528);
-        holder = (pq*)((nint)spider + 1584);
+        holder = (HttpReaderHolder*)((nint)spider + 1584);
         HttpReaderHolderRelease(holder);
         *(int*)holder = (int)aReader;
         int hasReader;
@@ -506,12 +506,12 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int SiteListCount(pn* self)
+    internal static unsafe int SiteListCount(CrawlSpecArray* self)
     {
         return *(int*)((nint)self + 4);
     }
 
-    internal static unsafe HttpReader.CHttpCrawlSpec* SiteListAt(pn* self, int i)
+    internal static unsafe HttpReader.CHttpCrawlSpec* SiteListAt(CrawlSpecArray* self, int i)
     {
         // Items are 744 bytes each. An index outside 0..count-1 returns the default item at +16
         // instead of null, so callers always get a readable spec.
@@ -524,18 +524,18 @@ internal partial class Module1
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool grk(pq* self)
+    internal static unsafe bool grk(HttpReaderHolder* self)
     {
         // True when the holder has no pointer, whatever the ownership flag says.
         return *(int*)self == 0 ? true : false;
     }
 
-    internal static unsafe HttpReader.CHttpReader* grl(pq* self)
+    internal static unsafe HttpReader.CHttpReader* grl(HttpReaderHolder* self)
     {
         return (HttpReader.CHttpReader*)*(int*)self;
     }
 
-    internal static unsafe HttpReader.CHttpReader* grm(pq* self, HttpReader.CHttpReader* p)
+    internal static unsafe HttpReader.CHttpReader* grm(HttpReaderHolder* self, HttpReader.CHttpReader* p)
     {
         HttpReaderHolderRelease(self);
         *(int*)self = (int)p;
@@ -554,12 +554,12 @@ internal partial class Module1
         return p;
     }
 
-    internal static unsafe HttpReader.CHttpReader* grn(pq* self)
+    internal static unsafe HttpReader.CHttpReader* grn(HttpReaderHolder* self)
     {
         return (HttpReader.CHttpReader*)*(int*)self;
     }
 
-    internal static unsafe void SiteListFreeData(pn* self)
+    internal static unsafe void SiteListFreeData(CrawlSpecArray* self)
     {
         // The array pointer is cleared after HttpCrawlSpecDelete, so a second call does nothing.
         uint items = (uint)(*(int*)((nint)self + 8));
@@ -570,7 +570,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void SiteListFillDefaults(pn* self)
+    internal static unsafe void SiteListFillDefaults(CrawlSpecArray* self)
     {
         // Only when +760 is set, every slot from count (+4) up to capacity (+0) is overwritten
         // with a copy of the default item at +16.
@@ -580,9 +580,9 @@ internal partial class Module1
             if (index < *(int*)self)
             {
                 int offset;
-                pn* itemsField;
-                pn* defaultItem = (pn*)((nint)self + 16);
-                itemsField = (pn*)((nint)self + 8);
+                CrawlSpecArray* itemsField;
+                CrawlSpecArray* defaultItem = (CrawlSpecArray*)((nint)self + 16);
+                itemsField = (CrawlSpecArray*)((nint)self + 8);
                 offset = index * 744;
                 do
                 {
@@ -595,7 +595,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void SiteListSetData(pn* self, int aSize, HttpReader.CHttpCrawlSpec* tempNewArray)
+    internal static unsafe void SiteListSetData(CrawlSpecArray* self, int aSize, HttpReader.CHttpCrawlSpec* tempNewArray)
     {
         // The old array is released before the new one is stored. Capacity becomes aSize while the
         // count at +4 is kept.
@@ -698,13 +698,13 @@ internal partial class Module1
             length = (int)((nint)end - (nint)s >> 1);
         }
 
-        AtlStringSetChars((ATL.oh*)self, s, length);
+        AtlStringSetChars((ATL.WideCStringBase*)self, s, length);
         return self;
     }
 
     internal static unsafe CSFilename* SFilenameInit(CSFilename* self, char* s)
     {
-        AtlStringInit((ATL.of*)self, s);
+        AtlStringInit((ATL.WideCString*)self, s);
         return self;
     }
 
@@ -898,7 +898,7 @@ internal partial class Module1
             return 0;
         }
 
-        CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)HashNodeSegArrayItem((pl*)((nint)self + 176), iItem);
+        CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)HashNodeSegArrayItem((HashNodeSegArray*)((nint)self + 176), iItem);
         if (node != null)
         {
             return *(int*)((nint)node + 8);
@@ -915,7 +915,7 @@ internal partial class Module1
             return null;
         }
 
-        CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)HashNodeSegArrayItem((pl*)((nint)self + 176), iItem);
+        CStringHashTable.HashNode* node = (CStringHashTable.HashNode*)*(int*)HashNodeSegArrayItem((HashNodeSegArray*)((nint)self + 176), iItem);
         if (node != null)
         {
             return (sbyte*)*(int*)((nint)node + 4);
@@ -951,7 +951,7 @@ internal partial class Module1
     internal static unsafe void guf(HttpReader.CWebFilter* self)
     {
         CFilenameFilter* secondFilter, firstFilter;
-        pr* filterList = (pr*)((nint)self + 360);
+        FilenameFilterSegArray* filterList = (FilenameFilterSegArray*)((nint)self + 360);
         *(int*)((nint)filterList + 48) = 0;
         // The count is zeroed first. Storage is passed to haj only when the flag at +112 is set.
         if (*(byte*)((nint)filterList + 112) != 0)
@@ -1220,7 +1220,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe void gyy(pr* self, CFilenameFilter* v)
+    internal static unsafe void gyy(FilenameFilterSegArray* self, CFilenameFilter* v)
     {
         // Storage is grown to count+1 before the count is raised, so FilterSegArrayAtGrow can address the new last
         // slot that receives the copy of v.
@@ -1230,22 +1230,22 @@ internal partial class Module1
         hbh(FilterSegArrayAtGrow(self, count - 1), v);
     }
 
-    internal static unsafe HttpReader.CHttpReader* gza(pq* self)
+    internal static unsafe HttpReader.CHttpReader* gza(HttpReaderHolder* self)
     {
         return (HttpReader.CHttpReader*)*(int*)self;
     }
 
-    internal static unsafe HttpReader.CHttpReader* gzb(pq* self)
+    internal static unsafe HttpReader.CHttpReader* gzb(HttpReaderHolder* self)
     {
         return (HttpReader.CHttpReader*)*(int*)self;
     }
 
-    internal static unsafe void gzc(pq* self)
+    internal static unsafe void gzc(HttpReaderHolder* self)
     {
         HttpReaderHolderRelease(self);
     }
 
-    internal static unsafe pq* gzd(pq* self, HttpReader.CHttpReader* p)
+    internal static unsafe HttpReaderHolder* gzd(HttpReaderHolder* self, HttpReader.CHttpReader* p)
     {
         *(sbyte*)((nint)self + 4) = 0;
         *(int*)self = 0;
@@ -1270,7 +1270,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void gzf(pr* self)
+    internal static unsafe void gzf(FilenameFilterSegArray* self)
     {
         *(int*)((nint)self + 48) = 0;
         if (*(byte*)((nint)self + 112) != 0)
@@ -1279,17 +1279,17 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int FilterSegArrayCount(pr* self)
+    internal static unsafe int FilterSegArrayCount(FilenameFilterSegArray* self)
     {
         return *(int*)((nint)self + 48);
     }
 
-    internal static unsafe CFilenameFilter* FilterSegArrayAt(pr* self, int i)
+    internal static unsafe CFilenameFilter* FilterSegArrayAt(FilenameFilterSegArray* self, int i)
     {
         return FilterSegArrayAtGrow(self, i);
     }
 
-    internal static unsafe void HashNodeSegArrayClear(pl* self)
+    internal static unsafe void HashNodeSegArrayClear(HashNodeSegArray* self)
     {
         // Nothing is released unless +120 is set. +121 then chooses between HashNodeSegArrayDeleteRange over items
         // 0..count-1 and HashNodeSegArrayTrim. The count is zeroed in every case.
@@ -1308,7 +1308,7 @@ internal partial class Module1
         *(int*)((nint)self + 52) = 0;
     }
 
-    internal static unsafe int gzl(pl* self)
+    internal static unsafe int gzl(HashNodeSegArray* self)
     {
         return *(int*)((nint)self + 52);
     }

@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 // files, the debug logger, the registry key, the XML writer and the number and random helpers.
 internal unsafe partial class Module1
 {
-	// ---- DString (001 layout): buffer (ji) at +4 with capacity +12, data +16 and owns flag +20;
+	// ---- DString (001 layout): buffer (AllocByteBuffer) at +4 with capacity +12, data +16 and owns flag +20;
 	// length +24, capacity without the terminator +28, text +32. A string that never had storage
 	// has a null text. ----
 
@@ -23,7 +23,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// size bytes for a buffer; null when the memory is exhausted.
 	/// </summary>
-	internal static sbyte* CharAllocate(jj* a, int size)
+	internal static sbyte* CharAllocate(ByteBufferAllocator* a, int size)
 	{
 		return (sbyte*)AllocateNoThrow((uint)size, null);
 	}
@@ -31,7 +31,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Frees the data when the buffer owns it (+16), then forgets it.
 	/// </summary>
-	internal static void CharBufferRelease(ji* a)
+	internal static void CharBufferRelease(AllocByteBuffer* a)
 	{
 		void* data = *(void**)((byte*)a + 12);
 		if (data != null && *((byte*)a + 16) != 0)

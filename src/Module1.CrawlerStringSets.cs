@@ -101,7 +101,7 @@ internal partial class Module1
 				num = 3;
 			}
 			newLen = num;
-			CharBufferReserve((ji*)a, newLen, *(int*)((byte*)a + 96));
+			CharBufferReserve((AllocByteBuffer*)a, newLen, *(int*)((byte*)a + 96));
 			*(int*)((byte*)a + 20) = *(int*)((byte*)a + 12);
 			*(int*)((byte*)a + 92) = *(int*)((byte*)a + 8);
 			StringSetBuildTables(a);
@@ -151,7 +151,7 @@ internal partial class Module1
 
 	internal static unsafe void StringSetFreeBuffer(DStringSet* a)
 	{
-		CharBufferRelease((ji*)a);
+		CharBufferRelease((AllocByteBuffer*)a);
 		*(int*)((byte*)a + 20) = *(int*)((byte*)a + 12);
 		*(int*)((byte*)a + 92) = *(int*)((byte*)a + 8);
 	}

@@ -584,7 +584,7 @@ partial class Module1
     /// here, so it reports no overlap.
     /// </summary>
     [return : global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool dum(ji* a, int currentCount, sbyte* pointer, int toWriteCount)
+    internal static unsafe bool dum(AllocByteBuffer* a, int currentCount, sbyte* pointer, int toWriteCount)
     {
         int capacity;
         byte overlaps;
@@ -703,7 +703,7 @@ partial class Module1
     /// Releases any previous buffer first, then adopts pData. shouldDelete decides whether a later
     /// release frees it.
     /// </summary>
-    internal static unsafe void duq(ji* a, sbyte* pData, int aCount, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool shouldDelete)
+    internal static unsafe void duq(AllocByteBuffer* a, sbyte* pData, int aCount, [global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool shouldDelete)
     {
         CharBufferRelease(a);
         *(int*)((nint)a + 12) = (int)pData;
@@ -716,7 +716,7 @@ partial class Module1
     /// the same policy as CalcReallocSize.
     /// </summary>
     [return : global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool CharBufferReserve(ji* a, int newSize, int dataCount)
+    internal static unsafe bool CharBufferReserve(AllocByteBuffer* a, int newSize, int dataCount)
     {
         int grown;
         int size;
@@ -769,7 +769,7 @@ partial class Module1
                 }
             }
         }
-        buffer = CharAllocate((jj*)a, size);
+        buffer = CharAllocate((ByteBufferAllocator*)a, size);
         // On allocation failure the old buffer and capacity stay intact and false is returned.
         if (buffer == null)
         {
@@ -798,12 +798,12 @@ partial class Module1
         return true;
     }
 
-    internal static unsafe sbyte* dus(ji* a)
+    internal static unsafe sbyte* dus(AllocByteBuffer* a)
     {
         return (sbyte*)*(int*)((nint)a + 12);
     }
 
-    internal static unsafe int dut(ji* a)
+    internal static unsafe int dut(AllocByteBuffer* a)
     {
         return *(int*)((nint)a + 8);
     }
@@ -819,7 +819,7 @@ partial class Module1
         {
             return true;
         }
-        if (!CharBufferReserve((ji*)((nint)a + 4), newLen + 1, *(int*)((nint)a + 24) + 1))
+        if (!CharBufferReserve((AllocByteBuffer*)((nint)a + 4), newLen + 1, *(int*)((nint)a + 24) + 1))
         {
             return false;
         }
@@ -847,7 +847,7 @@ partial class Module1
     /// </summary>
     internal static unsafe void DStringFree(DString* a)
     {
-        CharBufferRelease((ji*)((nint)a + 4));
+        CharBufferRelease((AllocByteBuffer*)((nint)a + 4));
         *(int*)((nint)a + 32) = 0;
         *(int*)((nint)a + 28) = 0;
         *(int*)((nint)a + 24) = 0;

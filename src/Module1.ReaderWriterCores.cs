@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 // Buffers, readers, writers and the file input stream of Module1.11 to Module1.15. CCharBufferBase:
-// owned-buffer record (ji) at +4, data +24, capacity +28; CReader adds the used length +40 and the
+// owned-buffer record (AllocByteBuffer) at +4, data +24, capacity +28; CReader adds the used length +40 and the
 // read position +44; CCharWriteBuffer the high-water mark +40 and the write position +48.
 internal partial class Module1
 {
@@ -83,7 +83,7 @@ internal partial class Module1
 		{
 			return true;
 		}
-		if (!CharBufferReserve((ji*)((byte*)a + 4), size, 0))
+		if (!CharBufferReserve((AllocByteBuffer*)((byte*)a + 4), size, 0))
 		{
 			return false;
 		}
@@ -105,7 +105,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void hrf(CCharBufferBase* a, int newSize)
 	{
-		fkw((ji*)((byte*)a + 4), newSize, *(int*)((byte*)a + 28));
+		fkw((AllocByteBuffer*)((byte*)a + 4), newSize, *(int*)((byte*)a + 28));
 		ResetBuffer(a);
 	}
 
@@ -192,7 +192,7 @@ internal partial class Module1
 	internal unsafe static void fas(DString* a, int initialSize)
 	{
 		*(int*)((byte*)a + 8) = 0;
-		fpv((ji*)((byte*)a + 4));
+		fpv((AllocByteBuffer*)((byte*)a + 4));
 		*(int*)((byte*)a + 24) = 0;
 		*(int*)((byte*)a + 28) = 0;
 		*(int*)((byte*)a + 32) = 0;
@@ -205,7 +205,7 @@ internal partial class Module1
 	/// <summary>
 	/// Grows the buffer to newSize bytes keeping its first dataCount bytes; a failure throws.
 	/// </summary>
-	internal unsafe static void fkw(ji* a, int newSize, int dataCount)
+	internal unsafe static void fkw(AllocByteBuffer* a, int newSize, int dataCount)
 	{
 		if (!CharBufferReserve(a, newSize, dataCount))
 		{
@@ -216,7 +216,7 @@ internal partial class Module1
 	/// <summary>
 	/// Makes the buffer hold size bytes, keeping its contents when keep is set.
 	/// </summary>
-	internal unsafe static void fpw(ji* a, int size, [MarshalAs(UnmanagedType.U1)] bool keep)
+	internal unsafe static void fpw(AllocByteBuffer* a, int size, [MarshalAs(UnmanagedType.U1)] bool keep)
 	{
 		fkw(a, size, keep ? *(int*)((byte*)a + 8) : 0);
 	}
@@ -429,7 +429,7 @@ internal partial class Module1
 		if (*((byte*)self + 12) != 0 && buffer != null)
 		{
 			*(int*)((byte*)self + 8) = 0;
-			CharBufferRelease((ji*)(buffer + 4));
+			CharBufferRelease((AllocByteBuffer*)(buffer + 4));
 			delete(buffer, 240u);
 		}
 		*(int*)((byte*)self + 8) = 0;

@@ -690,7 +690,7 @@ internal partial class Module1
 			}
 			*(int*)((nint)self + 8) = newCapacity;
 			// Requests newCapacity + 1 bytes for the terminator and copies the current length + 1.
-			fkw((ji*)((nint)self + 12), newCapacity + 1, *(int*)((nint)self + 4) + 1);
+			fkw((AllocByteBuffer*)((nint)self + 12), newCapacity + 1, *(int*)((nint)self + 4) + 1);
 			hpq(self);
 		}
 	}
@@ -715,7 +715,7 @@ internal partial class Module1
 
 	internal unsafe static void hps(ace* self, int len)
 	{
-		fpw((ji*)((nint)self + 80), len, true);
+		fpw((AllocByteBuffer*)((nint)self + 80), len, true);
 		*(int*)((nint)self + 12) = *(int*)((nint)self + 92);
 		*(int*)((nint)self + 4) = *(int*)((nint)self + 88);
 	}
@@ -798,12 +798,12 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static IAllocator* hqh(jj* self)
+	internal unsafe static IAllocator* hqh(ByteBufferAllocator* self)
 	{
 		return (IAllocator*)(*(int*)((nint)self + 4));
 	}
 
-	internal unsafe static IAllocator* hqi(ji* self)
+	internal unsafe static IAllocator* hqi(AllocByteBuffer* self)
 	{
 		return (IAllocator*)(*(int*)((nint)self + 4));
 	}

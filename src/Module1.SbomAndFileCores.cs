@@ -71,7 +71,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static sbyte* BlockTableAllocate(int table, int size)
 	{
-		pd* blocks = (pd*)table;
+		AllocatedBlockArray* blocks = (AllocatedBlockArray*)table;
 		sbyte* block = (sbyte*)AllocateNoThrow((uint)size, null);
 		if (block == null)
 		{
@@ -159,7 +159,7 @@ internal partial class Module1
 		{
 			return;
 		}
-		ma* strings = (ma*)((byte*)table + 56);
+		StringSegArray* strings = (StringSegArray*)((byte*)table + 56);
 		StringArrayClear(strings);
 		*((byte*)strings + 120) = 1;
 		*((byte*)strings + 121) = 1;
@@ -178,7 +178,7 @@ internal partial class Module1
 				copy = (sbyte*)@new((uint)length + 1u);
 				memmove(copy, s, (uint)length + 1u);
 			}
-			HashNodeSegArrayAppend((pl*)strings, (CStringHashTable.HashNode**)&copy);
+			HashNodeSegArrayAppend((HashNodeSegArray*)strings, (CStringHashTable.HashNode**)&copy);
 		}
 	}
 
@@ -244,7 +244,7 @@ internal partial class Module1
 	/// <summary>
 	/// Constructs the string with pStringMgr holding the nLength characters at pch.
 	/// </summary>
-	internal unsafe static ATL.oh* AtlStringBaseInit(ATL.oh* a, char* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
+	internal unsafe static ATL.WideCStringBase* AtlStringBaseInit(ATL.WideCStringBase* a, char* pch, int nLength, ATL.IAtlStringMgr* pStringMgr)
 	{
 		AtlStringBaseInit(a, pStringMgr);
 		AtlStringSetChars(a, pch, nLength);
@@ -254,10 +254,10 @@ internal partial class Module1
 	/// <summary>
 	/// Constructs the string from the zero-terminated psz, with the default string manager.
 	/// </summary>
-	internal unsafe static ATL.of* AtlStringInit(ATL.of* a, char* psz)
+	internal unsafe static ATL.WideCString* AtlStringInit(ATL.WideCString* a, char* psz)
 	{
-		AtlStringBaseInit((ATL.oh*)a, AtlGetStringMgr());
-		AtlStringSetChars((ATL.oh*)a, psz);
+		AtlStringBaseInit((ATL.WideCStringBase*)a, AtlGetStringMgr());
+		AtlStringSetChars((ATL.WideCStringBase*)a, psz);
 		return a;
 	}
 
@@ -401,7 +401,7 @@ internal partial class Module1
 		if (writer != null)
 		{
 			*(int*)holder = 0;
-			CharBufferRelease((ji*)(writer + 4));
+			CharBufferRelease((AllocByteBuffer*)(writer + 4));
 			DStringFree((DString*)(writer + 72 + 120));
 			delete(writer, 240u);
 		}
@@ -416,7 +416,7 @@ internal partial class Module1
 		if (*((byte*)holder + 4) != 0 && reader != null)
 		{
 			*(int*)holder = 0;
-			CharBufferRelease((ji*)(reader + 4));
+			CharBufferRelease((AllocByteBuffer*)(reader + 4));
 			delete(reader);
 		}
 		*(int*)holder = 0;

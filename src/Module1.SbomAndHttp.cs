@@ -184,7 +184,7 @@ internal partial class Module1
 	/// <summary>
 	/// Frees the buffer and zeroes both the capacity and the count, leaving a valid empty array.
 	/// </summary>
-	internal unsafe static void StringArrayClear(pd* array)
+	internal unsafe static void StringArrayClear(AllocatedBlockArray* array)
 	{
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
@@ -225,7 +225,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static MemAllocatorInternal.CAllocatedBlockTable* BlockTableGet(pg* holder)
+	internal unsafe static MemAllocatorInternal.CAllocatedBlockTable* BlockTableGet(LazyBlockTableHolder* holder)
 	{
 		return (MemAllocatorInternal.CAllocatedBlockTable*)*(int*)holder;
 	}
@@ -235,7 +235,7 @@ internal partial class Module1
 	/// the raw block so it does not leak. The holder is reset before the new table is stored, and
 	/// it is marked as owning the table only when the table is non-null.
 	/// </summary>
-	internal unsafe static MemAllocatorInternal.CAllocatedBlockTable* BlockTableGetOrCreate(pg* holder)
+	internal unsafe static MemAllocatorInternal.CAllocatedBlockTable* BlockTableGetOrCreate(LazyBlockTableHolder* holder)
 	{
 		if (*(int*)holder == 0)
 		{
@@ -284,7 +284,7 @@ internal partial class Module1
 	/// the holder never points at a table that is being torn down. Afterwards both the pointer and
 	/// the ownership flag are always zero.
 	/// </summary>
-	internal unsafe static void BlockTableReset(pg* holder)
+	internal unsafe static void BlockTableReset(LazyBlockTableHolder* holder)
 	{
 		if (*(sbyte*)((byte*)holder + 4) != 0)
 		{
@@ -304,7 +304,7 @@ internal partial class Module1
 		*(sbyte*)((byte*)holder + 4) = 0;
 	}
 
-	internal unsafe static sbyte** StringArrayLast(pd* array)
+	internal unsafe static sbyte** StringArrayLast(AllocatedBlockArray* array)
 	{
 		int count = *(int*)((byte*)array + 4);
 		sbyte** result;
@@ -321,17 +321,17 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void StringArrayCleanup(pd* array)
+	internal unsafe static void StringArrayCleanup(AllocatedBlockArray* array)
 	{
 		StringArrayClear(array);
 	}
 
-	internal unsafe static int StringArrayCount(pd* array)
+	internal unsafe static int StringArrayCount(AllocatedBlockArray* array)
 	{
 		return *(int*)((byte*)array + 4);
 	}
 
-	internal unsafe static sbyte** StringArrayAt(pd* array, int i)
+	internal unsafe static sbyte** StringArrayAt(AllocatedBlockArray* array, int i)
 	{
 		sbyte** result;
 		if (i >= 0 && i < *(int*)((byte*)array + 4))
@@ -345,7 +345,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static sbyte** StringArrayItem(pd* array, int i)
+	internal unsafe static sbyte** StringArrayItem(AllocatedBlockArray* array, int i)
 	{
 		sbyte** result;
 		if (i >= 0 && i < *(int*)((byte*)array + 4))
@@ -359,7 +359,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static int* IntArrayAt(lt* array, int i)
+	internal unsafe static int* IntArrayAt(IntArray* array, int i)
 	{
 		int* result;
 		if (i >= 0 && i < *(int*)((byte*)array + 4))
@@ -387,7 +387,7 @@ internal partial class Module1
 		return table;
 	}
 
-	internal unsafe static void StringArrayFreeData(pd* array)
+	internal unsafe static void StringArrayFreeData(AllocatedBlockArray* array)
 	{
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
@@ -401,7 +401,7 @@ internal partial class Module1
 	/// Takes ownership of p, first releasing any table the holder already owned. Passing null
 	/// leaves the holder empty and not owning anything.
 	/// </summary>
-	internal unsafe static MemAllocatorInternal.CAllocatedBlockTable* BlockTableAssign(pg* holder, MemAllocatorInternal.CAllocatedBlockTable* p)
+	internal unsafe static MemAllocatorInternal.CAllocatedBlockTable* BlockTableAssign(LazyBlockTableHolder* holder, MemAllocatorInternal.CAllocatedBlockTable* p)
 	{
 		BlockTableReset(holder);
 		*(int*)holder = (int)p;
@@ -435,7 +435,7 @@ internal partial class Module1
 		*(int*)array = aSize;
 	}
 
-	internal unsafe static void StringArraySetData(pd* array, int aSize, sbyte** tempNewArray)
+	internal unsafe static void StringArraySetData(AllocatedBlockArray* array, int aSize, sbyte** tempNewArray)
 	{
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
@@ -817,7 +817,7 @@ internal partial class Module1
 		// Indexes outside 0..count-1 return null instead of a string.
 		if (i >= 0 && i < *(int*)(strings + 108))
 		{
-			result = (sbyte*)*(int*)HashNodeSegArraySlot((pl*)(strings + 56), i);
+			result = (sbyte*)*(int*)HashNodeSegArraySlot((HashNodeSegArray*)(strings + 56), i);
 		}
 		else
 		{
@@ -836,7 +836,7 @@ internal partial class Module1
 		ggk((ZlibEngine*)engine);
 	}
 
-	internal unsafe static CStringHashTable.HashNode** HashNodeSegArrayAt(pl* array, int i)
+	internal unsafe static CStringHashTable.HashNode** HashNodeSegArrayAt(HashNodeSegArray* array, int i)
 	{
 		// Within the count, indexes in the first segment are taken straight from the inline block.
 		// Others go through segment lookup. An index at or past the count grows the array to i+1
@@ -856,7 +856,7 @@ internal partial class Module1
 		return HashNodeSegArraySlot(array, i);
 	}
 
-	internal unsafe static void HashNodeSegArrayAppend(pl* array, CStringHashTable.HashNode** v)
+	internal unsafe static void HashNodeSegArrayAppend(HashNodeSegArray* array, CStringHashTable.HashNode** v)
 	{
 		// Reserves room before bumping the count, so the new slot exists when it is written.
 		HashNodeSegArrayReserve(array, *(int*)((byte*)array + 52) + 1);
@@ -877,7 +877,7 @@ internal partial class Module1
 	{
 	}
 
-	internal unsafe static void HashNodeSegArrayReserve(pl* array, int newSize)
+	internal unsafe static void HashNodeSegArrayReserve(HashNodeSegArray* array, int newSize)
 	{
 		int size;
 		// Always reserves at least 2 elements. Segments are counted by rounding up: for example,
@@ -1003,7 +1003,7 @@ internal partial class Module1
 		return (byte)inRange != 0;
 	}
 
-	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayAt(pu* array, int i)
+	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayAt(HashNodeBlockPtrArray* array, int i)
 	{
 		int inRange;
 		if (i >= 0 && i < *(int*)((byte*)array + 4))
@@ -1022,7 +1022,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HashNodeSegArrayIsAllocated(pl* array, int i)
+	internal unsafe static bool HashNodeSegArrayIsAllocated(HashNodeSegArray* array, int i)
 	{
 		int inRange;
 		if (i >= 0 && i < *(int*)((byte*)array + 44))
@@ -1037,7 +1037,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HashNodeSegArrayIsValidIndex(pl* array, int i)
+	internal unsafe static bool HashNodeSegArrayIsValidIndex(HashNodeSegArray* array, int i)
 	{
 		int inRange;
 		if (i >= 0 && i < *(int*)((byte*)array + 52))
@@ -1051,7 +1051,7 @@ internal partial class Module1
 		return (byte)inRange != 0;
 	}
 
-	internal unsafe static void HashNodeSegArraySetCount(pl* array, int newCount)
+	internal unsafe static void HashNodeSegArraySetCount(HashNodeSegArray* array, int newCount)
 	{
 		// When the flag at offset 121 is set, the elements between the old and new counts are
 		// passed to HashNodeSegArrayDeleteRange before the count changes.
@@ -1072,7 +1072,7 @@ internal partial class Module1
 		*(int*)((byte*)array + 52) = newCount;
 	}
 
-	internal unsafe static void HashNodePtrArrayReserve(pu* array, int newSize)
+	internal unsafe static void HashNodePtrArrayReserve(HashNodeBlockPtrArray* array, int newSize)
 	{
 		if (!HashNodePtrArrayTryGrow(array, newSize))
 		{
@@ -1141,7 +1141,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HashNodePtrArrayIsValidIndex(pu* array, int i)
+	internal unsafe static bool HashNodePtrArrayIsValidIndex(HashNodeBlockPtrArray* array, int i)
 	{
 		int inRange;
 		if (i >= 0 && i < *(int*)((byte*)array + 4))
@@ -1155,12 +1155,12 @@ internal partial class Module1
 		return (byte)inRange != 0;
 	}
 
-	internal unsafe static int HashNodePtrArrayCount(pu* array)
+	internal unsafe static int HashNodePtrArrayCount(HashNodeBlockPtrArray* array)
 	{
 		return *(int*)((byte*)array + 4);
 	}
 
-	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayItem(pu* array, int i)
+	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayItem(HashNodeBlockPtrArray* array, int i)
 	{
 		int inRange;
 		if (i >= 0 && i < *(int*)((byte*)array + 4))
@@ -1178,7 +1178,7 @@ internal partial class Module1
 		return (CStringHashTable.HashNode***)((byte*)array + 12);
 	}
 
-	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayAtGrow(pu* array, int i)
+	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayAtGrow(HashNodeBlockPtrArray* array, int i)
 	{
 		CStringHashTable.HashNode*** result;
 		if (i < 0)
@@ -1217,15 +1217,15 @@ internal partial class Module1
 		*(int*)((byte*)array + 4) = aSize;
 	}
 
-	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayAllocate(pu* array, int aSize)
+	internal unsafe static CStringHashTable.HashNode*** HashNodePtrArrayAllocate(HashNodeBlockPtrArray* array, int aSize)
 	{
-		return HashNodePtrAllocatorAlloc((pt*)((byte*)array + 56), aSize);
+		return HashNodePtrAllocatorAlloc((HashNodeBlockPtrAllocator*)((byte*)array + 56), aSize);
 	}
 
 	/// <summary>
 	/// HashNodePtrArrayFreeData runs before the new buffer is stored. aShouldDelete is recorded at offset 17.
 	/// </summary>
-	internal unsafe static void HashNodePtrArraySetData(pu* array, int aSize, CStringHashTable.HashNode*** tempNewArray, [MarshalAs(UnmanagedType.U1)] bool aShouldDelete)
+	internal unsafe static void HashNodePtrArraySetData(HashNodeBlockPtrArray* array, int aSize, CStringHashTable.HashNode*** tempNewArray, [MarshalAs(UnmanagedType.U1)] bool aShouldDelete)
 	{
 		HashNodePtrArrayFreeData(array);
 		*(int*)((byte*)array + 8) = (int)tempNewArray;

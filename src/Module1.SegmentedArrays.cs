@@ -1,12 +1,13 @@
 using System;
 using System.Runtime.InteropServices;
 
-// Growth, element access and cleanup of the crawler's native arrays (Module1.11 to Module1.14):
-// the slot arrays of block pointers (os, pp, pm, ml: capacity +4, count +8, data +12, default +16,
-// default flag +20; pu: capacity +0, count +4, data +8, default +12, default flag +16, owns flag
-// +17), the segmented arrays built on them (oq, po, pr, mk: first block +36, capacity +40, block
-// size +44, count +48, block slots +52, block count +60; pl: first block +40, capacity +44, block
-// size +48, count +52, block slots +56, block count +60) and the vector deleting destructors of the
+// Growth, element access and cleanup of the crawler's native arrays (Module1.Zip to
+// Module1.ArraysAndAtlCom): the slot arrays of block pointers (os, pp, pm, ml: capacity +4,
+// count +8, data +12, default +16, default flag +20; HashNodeBlockPtrArray: capacity +0, count +4,
+// data +8, default +12, default flag +16, owns flag +17), the segmented arrays built on them (oq,
+// po, FilenameFilterSegArray, mk: first block +36, capacity +40, block size +44, count +48, block
+// slots +52, block count +60; HashNodeSegArray: first block +40, capacity +44, block size +48,
+// count +52, block slots +56, block count +60) and the vector deleting destructors of the
 // blocks. Blocks of types with a destructor are allocated as new[] arrays: the item count in the 4
 // bytes before the first item, so the vector deleting destructors can find it.
 internal partial class Module1
@@ -146,10 +147,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Grows the segment pointer array of a pl (capacity +0, count +4, data +8) to at least
+	/// Grows the segment pointer array of a HashNodeSegArray (capacity +0, count +4, data +8) to at least
 	/// newSize. With noThrow a failed allocation returns false; otherwise it throws.
 	/// </summary>
-	private unsafe static bool GrowSegmentSlots(pu* a, int newSize, bool noThrow)
+	private unsafe static bool GrowSegmentSlots(HashNodeBlockPtrArray* a, int newSize, bool noThrow)
 	{
 		int capacity = *(int*)a;
 		if (newSize <= capacity)
@@ -175,17 +176,17 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HashNodePtrArrayTryGrow(pu* a, int newSize)
+	internal unsafe static bool HashNodePtrArrayTryGrow(HashNodeBlockPtrArray* a, int newSize)
 	{
 		return GrowSegmentSlots(a, newSize, true);
 	}
 
-	internal unsafe static void HashNodePtrArrayGrow(pu* a, int newSize)
+	internal unsafe static void HashNodePtrArrayGrow(HashNodeBlockPtrArray* a, int newSize)
 	{
 		GrowSegmentSlots(a, newSize, false);
 	}
 
-	internal unsafe static void HashNodePtrArraySetCount(pu* a, int newCount)
+	internal unsafe static void HashNodePtrArraySetCount(HashNodeBlockPtrArray* a, int newCount)
 	{
 		GrowSegmentSlots(a, newCount, false);
 		CStringHashTable.HashNode*** data = *(CStringHashTable.HashNode****)((byte*)a + 8);
@@ -196,7 +197,7 @@ internal partial class Module1
 		*(int*)((byte*)a + 4) = newCount;
 	}
 
-	internal unsafe static void HashNodePtrArrayIndexError(pu* a, int i)
+	internal unsafe static void HashNodePtrArrayIndexError(HashNodeBlockPtrArray* a, int i)
 	{
 		ThrowBadArrayIndex(i);
 	}
@@ -205,7 +206,7 @@ internal partial class Module1
 	/// Allocates aSize segment pointers. The IAllocator the holder names has no interface in the
 	/// code, so the memory comes from operator new, which HashNodePtrArrayFreeData gives back.
 	/// </summary>
-	internal unsafe static CStringHashTable.HashNode*** HashNodePtrAllocatorAlloc(pt* allocator, int aSize)
+	internal unsafe static CStringHashTable.HashNode*** HashNodePtrAllocatorAlloc(HashNodeBlockPtrAllocator* allocator, int aSize)
 	{
 		return (CStringHashTable.HashNode***)@new((uint)aSize * 4u);
 	}
@@ -213,7 +214,7 @@ internal partial class Module1
 	/// <summary>
 	/// Frees the segment pointers when the array owns them (+17) and forgets them.
 	/// </summary>
-	internal unsafe static void HashNodePtrArrayFreeData(pu* a)
+	internal unsafe static void HashNodePtrArrayFreeData(HashNodeBlockPtrArray* a)
 	{
 		void* data = *(void**)((byte*)a + 8);
 		if (data != null && *((byte*)a + 17) != 0)
@@ -248,7 +249,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Adds blocks of (block size) zeroed items to a segmented array laid out as oq, po, pr and mk
+	/// Adds blocks of (block size) zeroed items to a segmented array laid out as oq, po, FilenameFilterSegArray and mk
 	/// (first block +36, capacity +40, block size +44, block slots +52). With noThrow it stops and
 	/// returns false at the first failed allocation; otherwise a failure throws.
 	/// </summary>
@@ -464,18 +465,18 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool FilterSegArrayTryAddBlocks(pr* a, int blocks)
+	internal unsafe static bool FilterSegArrayTryAddBlocks(FilenameFilterSegArray* a, int blocks)
 	{
 		return AddSegments((byte*)a, blocks, 304, true, true);
 	}
 
-	internal unsafe static void FilterSegArrayAddBlocks(pr* a, int itemCount)
+	internal unsafe static void FilterSegArrayAddBlocks(FilenameFilterSegArray* a, int itemCount)
 	{
 		int blockSize = *(int*)((byte*)a + 44);
 		AddSegments((byte*)a, (itemCount + blockSize - 1) / blockSize, 304, true, false);
 	}
 
-	internal unsafe static CFilenameFilter* FilterSegArrayAtGrow(pr* a, int i)
+	internal unsafe static CFilenameFilter* FilterSegArrayAtGrow(FilenameFilterSegArray* a, int i)
 	{
 		if (i >= *(int*)((byte*)a + 40))
 		{
@@ -487,7 +488,7 @@ internal partial class Module1
 	/// <summary>
 	/// Shrinks the storage to aSize filters (0 frees every block, destroying the filters).
 	/// </summary>
-	internal unsafe static void haj(pr* a, int aSize)
+	internal unsafe static void haj(FilenameFilterSegArray* a, int aSize)
 	{
 		TrimSegments((byte*)a, aSize, true, &DeleteFilenameFilterBlock);
 	}
@@ -513,13 +514,13 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Adds blocks of (block size) null node pointers to a pl (first block +40, capacity +44, block
+	/// Adds blocks of (block size) null node pointers to a HashNodeSegArray (first block +40, capacity +44, block
 	/// size +48, segment pointers +56). With noThrow it returns false at the first failure.
 	/// </summary>
-	private unsafe static bool AddNodeSegments(pl* a, int blocks, bool noThrow)
+	private unsafe static bool AddNodeSegments(HashNodeSegArray* a, int blocks, bool noThrow)
 	{
 		int blockSize = *(int*)((byte*)a + 48);
-		pu* slots = (pu*)((byte*)a + 56);
+		HashNodeBlockPtrArray* slots = (HashNodeBlockPtrArray*)((byte*)a + 56);
 		for (int n = 0; n < blocks; n++)
 		{
 			byte* block = AllocateBlock(blockSize, 4, false, noThrow);
@@ -544,29 +545,29 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool HashNodeSegArrayTryAddBlocks(pl* a, int blocks)
+	internal unsafe static bool HashNodeSegArrayTryAddBlocks(HashNodeSegArray* a, int blocks)
 	{
 		return AddNodeSegments(a, blocks, true);
 	}
 
-	internal unsafe static void HashNodeSegArrayAddBlocks(pl* a, int itemCount)
+	internal unsafe static void HashNodeSegArrayAddBlocks(HashNodeSegArray* a, int itemCount)
 	{
 		int blockSize = *(int*)((byte*)a + 48);
 		AddNodeSegments(a, (itemCount + blockSize - 1) / blockSize, false);
 	}
 
 	/// <summary>
-	/// Slot i of a pl outside the first block; a slot whose block does not exist gives the
+	/// Slot i of a HashNodeSegArray outside the first block; a slot whose block does not exist gives the
 	/// fallback slot at +124.
 	/// </summary>
-	internal unsafe static CStringHashTable.HashNode** HashNodeSegArraySlot(pl* a, int i)
+	internal unsafe static CStringHashTable.HashNode** HashNodeSegArraySlot(HashNodeSegArray* a, int i)
 	{
 		int blockSize = *(int*)((byte*)a + 48);
 		if (i >= 0 && i < blockSize && *(int*)((byte*)a + 40) != 0)
 		{
 			return (CStringHashTable.HashNode**)(*(int*)((byte*)a + 40) + i * 4);
 		}
-		pu* slots = (pu*)((byte*)a + 56);
+		HashNodeBlockPtrArray* slots = (HashNodeBlockPtrArray*)((byte*)a + 56);
 		if (i >= 0 && blockSize > 0 && i / blockSize < *(int*)((byte*)slots + 4))
 		{
 			CStringHashTable.HashNode** block = *HashNodePtrArrayItem(slots, i / blockSize);
@@ -582,7 +583,7 @@ internal partial class Module1
 	/// Slot iItem without growing: outside the count it gives the fallback slot at +124, which
 	/// holds no node.
 	/// </summary>
-	internal unsafe static CStringHashTable.HashNode** HashNodeSegArrayItem(pl* a, int iItem)
+	internal unsafe static CStringHashTable.HashNode** HashNodeSegArrayItem(HashNodeSegArray* a, int iItem)
 	{
 		if (iItem >= 0 && iItem < *(int*)((byte*)a + 52))
 		{
@@ -595,7 +596,7 @@ internal partial class Module1
 	/// <summary>
 	/// Deletes the nodes in slots first..last (a node owns its key) and nulls those slots.
 	/// </summary>
-	internal unsafe static void HashNodeSegArrayDeleteRange(pl* a, int first, int last)
+	internal unsafe static void HashNodeSegArrayDeleteRange(HashNodeSegArray* a, int first, int last)
 	{
 		for (int i = first; i <= last; i++)
 		{
@@ -612,11 +613,11 @@ internal partial class Module1
 	/// Shrinks the storage to aSize node pointers (0 frees every block); the nodes themselves are
 	/// not deleted (HashNodeSegArrayDeleteRange does that).
 	/// </summary>
-	internal unsafe static void HashNodeSegArrayTrim(pl* a, int aSize)
+	internal unsafe static void HashNodeSegArrayTrim(HashNodeSegArray* a, int aSize)
 	{
 		int blockSize = *(int*)((byte*)a + 48);
 		int keep = (aSize <= 0 || blockSize <= 0) ? 0 : (aSize + blockSize - 1) / blockSize;
-		pu* slots = (pu*)((byte*)a + 56);
+		HashNodeBlockPtrArray* slots = (HashNodeBlockPtrArray*)((byte*)a + 56);
 		int blockCount = *(int*)((byte*)slots + 4);
 		for (int n = blockCount - 1; n >= keep; n--)
 		{

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 internal unsafe partial class Module1
 {
 	// ---- DStringSet (001 layout) ----
-	// A CharBuffer (ji) at +0 holds the strings back to back, each with its terminator, and one
+	// A CharBuffer (AllocByteBuffer) at +0 holds the strings back to back, each with its terminator, and one
 	// more zero after the last ("a\0b\0\0"). +20 caches the buffer's data pointer and +92 its
 	// capacity; +24 is the string count, +28 a StringPtrArray with a pointer to each string, and +96
 	// the bytes in use including the final zero (0 while no buffer was ever allocated).
@@ -212,7 +212,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void CharBufferAllocate(CharBuffer* a, int aLen, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
 	{
-		duq((ji*)a, CharAllocate((jj*)a, aLen), aLen, shouldDelete);
+		duq((AllocByteBuffer*)a, CharAllocate((ByteBufferAllocator*)a, aLen), aLen, shouldDelete);
 	}
 
 	// ---- DStringMap (001): name and value pointer stores at +0 and +20, the pairs in the
@@ -590,16 +590,16 @@ internal unsafe partial class Module1
 		return (*(char**)((byte*)a + 20))[len - 1];
 	}
 
-	// ---- Segmented string array (ma, the pl layout: slots through HashNodeSegArraySlot) ----
+	// ---- Segmented string array (StringSegArray, the HashNodeSegArray layout: slots through HashNodeSegArraySlot) ----
 
 	/// <summary>
 	/// Frees the strings in slots first to last and clears those slots.
 	/// </summary>
-	internal static void StringArrayFreeRange(ma* a, int first, int last)
+	internal static void StringArrayFreeRange(StringSegArray* a, int first, int last)
 	{
 		for (int i = first; i <= last; i++)
 		{
-			sbyte** slot = (sbyte**)HashNodeSegArraySlot((pl*)a, i);
+			sbyte** slot = (sbyte**)HashNodeSegArraySlot((HashNodeSegArray*)a, i);
 			if (slot != (sbyte**)((byte*)a + 124) && *slot != null)
 			{
 				delete(*slot);
@@ -615,12 +615,12 @@ internal unsafe partial class Module1
 		throw new IndexOutOfRangeException();
 	}
 
-	// ---- int array (lt) and uint buffer (lv) ----
+	// ---- int array (IntArray) and uint buffer (lv) ----
 
 	/// <summary>
 	/// Makes a hold a copy of other's items.
 	/// </summary>
-	internal static void exz(lt* a, lt* other)
+	internal static void exz(IntArray* a, IntArray* other)
 	{
 		int count = *(int*)((byte*)other + 4);
 		int* block = null;
@@ -636,7 +636,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Sets up an empty array with room for aSize items.
 	/// </summary>
-	internal static void faf(lt* a, int aSize)
+	internal static void faf(IntArray* a, int aSize)
 	{
 		*(int*)((byte*)a + 4) = 0;
 		*(int*)((byte*)a + 12) = 0;
@@ -777,7 +777,7 @@ internal unsafe partial class Module1
 		}
 		memmove(piece, s, 1000u);
 		piece[1000] = 0;
-		StringArrayAppend((ma*)((byte*)a + 56), &piece);
+		StringArrayAppend((StringSegArray*)((byte*)a + 56), &piece);
 		return true;
 	}
 

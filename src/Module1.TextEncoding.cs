@@ -526,9 +526,9 @@ internal unsafe partial class Module1
         return (byte)result != 0;
     }
 
-    internal static sbyte** StringArrayItem(ma* a, int i)
+    internal static sbyte** StringArrayItem(StringSegArray* a, int i)
     {
-        return (sbyte**)HashNodeSegArraySlot((pl*)a, i);
+        return (sbyte**)HashNodeSegArraySlot((HashNodeSegArray*)a, i);
     }
 
     internal static DStringBuilder* BuilderAppend(DStringBuilder* a, sbyte c)
@@ -790,7 +790,7 @@ internal unsafe partial class Module1
         return result;
     }
 
-    internal static lt* IntArrayAssign(lt* a, lt* other)
+    internal static IntArray* IntArrayAssign(IntArray* a, IntArray* other)
     {
         if (a != other)
         {
@@ -801,7 +801,7 @@ internal unsafe partial class Module1
 
     internal static CXmlReader.FieldSet* FieldSetInit(CXmlReader.FieldSet* a)
     {
-        faf((lt*)a, 32);
+        faf((IntArray*)a, 32);
         return a;
     }
 
@@ -934,12 +934,12 @@ internal unsafe partial class Module1
     /// Space is reserved before the count at 52 is raised, so the new last slot exists when it is
     /// written.
     /// </summary>
-    internal static void StringArrayAppend(ma* a, sbyte** v)
+    internal static void StringArrayAppend(StringSegArray* a, sbyte** v)
     {
         StringArrayReserve(a, *(int*)((byte*)a + 52) + 1);
         *(int*)((byte*)a + 52) = *(int*)((byte*)a + 52) + 1;
         int count = *(int*)((byte*)a + 52);
-        *(int*)HashNodeSegArraySlot((pl*)a, count - 1) = *(int*)v;
+        *(int*)HashNodeSegArraySlot((HashNodeSegArray*)a, count - 1) = *(int*)v;
     }
 
     /// <summary>
@@ -970,12 +970,12 @@ internal unsafe partial class Module1
         return (sbyte*)0;
     }
 
-    internal static void IntArrayRelease(lt* a)
+    internal static void IntArrayRelease(IntArray* a)
     {
         IntArrayFree(a);
     }
 
-    internal static int* IntArrayItem(lt* a, int i)
+    internal static int* IntArrayItem(IntArray* a, int i)
     {
         if (i >= 0 && i < *(int*)((byte*)a + 4))
         {
@@ -1148,7 +1148,7 @@ internal unsafe partial class Module1
     /// at offset 48, less the blocks already held at 60. Example: block size 16, size 33 and 1
     /// block held gives 3 - 1 = 2 more blocks.
     /// </summary>
-    internal static void StringArrayReserve(ma* a, int newSize)
+    internal static void StringArrayReserve(StringSegArray* a, int newSize)
     {
         int atLeastTwo;
         if (newSize >= 2)
@@ -1165,9 +1165,9 @@ internal unsafe partial class Module1
             int blocksNeeded;
             int blockSize = *(int*)((byte*)a + 48);
             blocksNeeded = (newSize + blockSize - 1) / blockSize - *(int*)((byte*)a + 60);
-            if (!HashNodeSegArrayTryAddBlocks((pl*)a, blocksNeeded))
+            if (!HashNodeSegArrayTryAddBlocks((HashNodeSegArray*)a, blocksNeeded))
             {
-                HashNodeSegArrayAddBlocks((pl*)a, *(int*)((byte*)a + 48) * blocksNeeded);
+                HashNodeSegArrayAddBlocks((HashNodeSegArray*)a, *(int*)((byte*)a + 48) * blocksNeeded);
             }
         }
     }
@@ -1187,16 +1187,16 @@ internal unsafe partial class Module1
         return (sbyte***)result;
     }
 
-    internal static void StringArrayRelease(ma* a)
+    internal static void StringArrayRelease(StringSegArray* a)
     {
-        HashNodeSegArrayTrim((pl*)a, 0);
+        HashNodeSegArrayTrim((HashNodeSegArray*)a, 0);
     }
 
     /// <summary>
     /// Only an owning array (flag at 120) frees anything; flag 121 selects freeing each item rather
     /// than the whole store. The count is reset in every case.
     /// </summary>
-    internal static void StringArrayClear(ma* a)
+    internal static void StringArrayClear(StringSegArray* a)
     {
         if (*(bool*)((byte*)a + 120))
         {
@@ -1206,7 +1206,7 @@ internal unsafe partial class Module1
             }
             else
             {
-                HashNodeSegArrayTrim((pl*)a, 0);
+                HashNodeSegArrayTrim((HashNodeSegArray*)a, 0);
             }
         }
         *(int*)((byte*)a + 52) = 0;
@@ -1216,7 +1216,7 @@ internal unsafe partial class Module1
     /// The old buffer is freed before the new one is adopted, so tempNewArray must not alias it.
     /// The count is set to aSize without checking the buffer's real length.
     /// </summary>
-    internal static void IntArrayReplaceBuffer(lt* a, int aSize, int* tempNewArray)
+    internal static void IntArrayReplaceBuffer(IntArray* a, int aSize, int* tempNewArray)
     {
         uint oldBuffer = (uint)(*(int*)((byte*)a + 8));
         if (oldBuffer != 0)

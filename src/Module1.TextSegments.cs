@@ -89,7 +89,7 @@ internal partial class Module1
         return c == ' ' || (c >= 9 && c <= 13);
     }
 
-    internal static unsafe void fpv(ji* a)
+    internal static unsafe void fpv(AllocByteBuffer* a)
     {
         *(int*)((byte*)a + 8) = 0;
         *(int*)((byte*)a + 12) = 0;

@@ -51,7 +51,7 @@ internal partial class Module1
 	internal unsafe static CReader* ifh(CWriterToMem* writer)
 	{
 		byte* builder = (byte*)writer + 76;
-		ma* pieces = (ma*)(builder + 56);
+		StringSegArray* pieces = (StringSegArray*)(builder + 56);
 		int pieceCount = etc(pieces);
 		DString* pending = (DString*)(builder + 184);
 		int pendingLength = *(int*)((byte*)pending + 24);

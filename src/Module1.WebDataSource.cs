@@ -46,9 +46,9 @@ internal partial class Module1
 			SpiderSetCacheFolder(spider, folder);
 			LinkTraceSetFilename((HttpReader.CLinkTraceOutput*)(s + 5524), trace);
 		}
-		for (int i = 0; i < SiteListCount((pn*)sites); i++)
+		for (int i = 0; i < SiteListCount((CrawlSpecArray*)sites); i++)
 		{
-			WebSourceAddSite(self, SiteListAt((pn*)sites, i));
+			WebSourceAddSite(self, SiteListAt((CrawlSpecArray*)sites, i));
 		}
 		return self;
 	}
@@ -104,7 +104,7 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static string CachePagePath(HttpReader.CWebDataSource* self, int index)
 	{
-		string folder = new string(AtlStringChars((ATL.oh*)((byte*)self + 2528 + 660)));
+		string folder = new string(AtlStringChars((ATL.WideCStringBase*)((byte*)self + 2528 + 660)));
 		return (index < 0) ? folder : Path.Combine(folder, index + ".dat");
 	}
 

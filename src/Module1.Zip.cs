@@ -551,7 +551,7 @@ internal partial class Module1 {
     /// </summary>
     internal static unsafe void AttachBuffer(CCharBufferBase* a, sbyte* aBuf, int aSize, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bShouldDelete) {
         gew(a);
-        ji* b = (ji*)((nint)a + 4);
+        AllocByteBuffer* b = (AllocByteBuffer*)((nint)a + 4);
         CharBufferRelease(b);
         *(int*)((nint)b + 12) = (int)aBuf;
         *(int*)((nint)b + 8) = aSize;
@@ -567,7 +567,7 @@ internal partial class Module1 {
         AttachBuffer(a, (sbyte*)((nint)a + 32), 4, false);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool BufferShouldDelete(ji* a) {
+    internal static unsafe bool BufferShouldDelete(AllocByteBuffer* a) {
         return *(byte*)((nint)a + 16) != 0;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -865,8 +865,8 @@ internal partial class Module1 {
                 b = b + 1;
             } while (b < *(int*)((nint)a + 4));
         }
-        StringArrayClear((pd*)a);
-        IntArrayFree((lt*)((nint)a + 20));
+        StringArrayClear((AllocatedBlockArray*)a);
+        IntArrayFree((IntArray*)((nint)a + 20));
         *(int*)((nint)a + 40) = 0;
         *(int*)((nint)a + 44) = 0;
         *(int*)((nint)a + 48) = 0;
@@ -933,7 +933,7 @@ internal partial class Module1 {
     internal static unsafe sbyte* AllocateMemory(CMemAllocator* a, int size) {
         sbyte* b;
         CMemAllocator* c = (CMemAllocator*)((nint)a + 88);
-        BlockTableGetOrCreate((pg*)c);
+        BlockTableGetOrCreate((LazyBlockTableHolder*)c);
         b = BlockTableAllocate(*(int*)c, size);
         if (b != null) {
             *(int*)((nint)a + 8) = *(int*)((nint)a + 8) + size;

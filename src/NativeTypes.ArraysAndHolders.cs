@@ -39,7 +39,7 @@ internal unsafe struct ot
 
 /// <summary>Owning holder of an HttpReader.CHttpReader (CSpider +1584): pointer at +0, owns flag at +4.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct pq
+internal unsafe struct HttpReaderHolder
 {
 }
 
@@ -48,7 +48,7 @@ internal unsafe struct pq
 /// pointer at +0, owns flag at +4 (BlockTableGetOrCreate, BlockTableReset).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct pg
+internal unsafe struct LazyBlockTableHolder
 {
 }
 
@@ -117,15 +117,15 @@ internal unsafe struct lx
 {
 }
 
-/// <summary>Allocator of a pu array: the IAllocator pointer (had, hbf).</summary>
+/// <summary>Allocator of a HashNodeBlockPtrArray: the IAllocator pointer (had, hbf).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal unsafe struct px
 {
 }
 
-/// <summary>Allocator of a pu array (pu +56), allocating side (HashNodePtrAllocatorAlloc).</summary>
+/// <summary>Allocator of a HashNodeBlockPtrArray (HashNodeBlockPtrArray +56), allocating side (HashNodePtrAllocatorAlloc).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal unsafe struct pt
+internal unsafe struct HashNodeBlockPtrAllocator
 {
 }
 
@@ -142,18 +142,18 @@ internal unsafe struct eo
 /// +8, data at +12, owns flag at +16 (dum, duq, CharBufferReserve, AttachBuffer).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 20)]
-internal unsafe struct ji
+internal unsafe struct AllocByteBuffer
 {
 }
 
-/// <summary>Allocator part of ji: the IAllocator at +4 that CharAllocate allocates from (hqh).</summary>
+/// <summary>Allocator part of AllocByteBuffer: the IAllocator at +4 that CharAllocate allocates from (hqh).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal unsafe struct jj
+internal unsafe struct ByteBufferAllocator
 {
 }
 
 /// <summary>
-/// UTF-16 buffer at the start of a DWString, the same layout as ji; the DWString text pointer
+/// UTF-16 buffer at the start of a DWString, the same layout as AllocByteBuffer; the DWString text pointer
 /// follows at +20 (fkq, fkr).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 20)]
@@ -161,7 +161,7 @@ internal unsafe struct mz
 {
 }
 
-/// <summary>uint buffer, the same layout as ji: count at +8, data at +12, owns flag at +16 (UintArray*).</summary>
+/// <summary>uint buffer, the same layout as AllocByteBuffer: count at +8, data at +12, owns flag at +16 (UintArray*).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 20)]
 internal unsafe struct lv
 {
@@ -173,14 +173,14 @@ internal unsafe struct lw
 {
 }
 
-/// <summary>Char8String storage: text at +0, length at +4, capacity at +8, ji buffer at +12 (hpf, hpg, hpl).</summary>
+/// <summary>Char8String storage: text at +0, length at +4, capacity at +8, AllocByteBuffer at +12 (hpf, hpg, hpl).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 32)]
 internal unsafe struct acf
 {
 }
 
 /// <summary>
-/// String with a ji buffer at +80 whose capacity and data are mirrored at +4 and +12 (hpa, hps,
+/// String with an AllocByteBuffer at +80 whose capacity and data are mirrored at +4 and +12 (hpa, hps,
 /// hpx); minimum.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 100)]
@@ -249,13 +249,13 @@ internal unsafe struct dz
 /// data +8, fallback +12.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 20)]
-internal unsafe struct lt
+internal unsafe struct IntArray
 {
 }
 
-/// <summary>Array of strings (CAllocatedBlockTable +0, before the lt at +20): count +4, data +8, fallback +12.</summary>
+/// <summary>Array of strings (CAllocatedBlockTable +0, before the IntArray at +20): count +4, data +8, fallback +12.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 20)]
-internal unsafe struct pd
+internal unsafe struct AllocatedBlockArray
 {
 }
 
@@ -336,7 +336,7 @@ internal unsafe struct lm
 /// +16, fill flag at +760 (SiteListAt, SiteListFillDefaults).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 768)]
-internal unsafe struct pn
+internal unsafe struct CrawlSpecArray
 {
 }
 
@@ -372,7 +372,7 @@ internal unsafe struct ml
 {
 }
 
-/// <summary>Block pointers of a pr array (pr +52) (hal, hap, hbg).</summary>
+/// <summary>Block pointers of a FilenameFilterSegArray (FilenameFilterSegArray +52) (hal, hap, hbg).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 24)]
 internal unsafe struct pm
 {
@@ -398,9 +398,9 @@ internal unsafe struct ly
 {
 }
 
-/// <summary>Segment pointers of a pl array (pl +56) (HashNodePtrArray*, hac).</summary>
+/// <summary>Segment pointers of a HashNodeSegArray (HashNodeSegArray +56) (HashNodePtrArray*, hac).</summary>
 [StructLayout(LayoutKind.Sequential, Size = 60)]
-internal unsafe struct pu
+internal unsafe struct HashNodeBlockPtrArray
 {
 }
 
@@ -458,7 +458,7 @@ internal unsafe struct oq
 /// size +44, count +48, block pointers (pm) +52, block count +60, owns flag +112, fallback +116.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 420)]
-internal unsafe struct pr
+internal unsafe struct FilenameFilterSegArray
 {
 }
 
@@ -473,20 +473,20 @@ internal unsafe struct po
 
 /// <summary>
 /// Segmented array of strings (DStringTable +56, up to its end at +184): first block +40, capacity
-/// +44, block size +48, count +52 (DStringTable +108), block pointers (pu) +56, block count +60,
+/// +44, block size +48, count +52 (DStringTable +108), block pointers (HashNodeBlockPtrArray) +56, block count +60,
 /// owns flag +120, free-each-item flag +121, fallback +124.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 128)]
-internal unsafe struct ma
+internal unsafe struct StringSegArray
 {
 }
 
 /// <summary>
 /// Segmented array of CStringHashTable.HashNode pointers (CStringHashTable +176), the same layout
-/// as ma.
+/// as StringSegArray.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 128)]
-internal unsafe struct pl
+internal unsafe struct HashNodeSegArray
 {
 }
 

@@ -7,15 +7,15 @@ namespace ATL
     /// them.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal unsafe struct of
+    internal unsafe struct WideCString
     {
     }
 
     /// <summary>
-    /// Base of ATL.of, same layout: the character pointer at +0.
+    /// Base of ATL.WideCString, same layout: the character pointer at +0.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal unsafe struct oh
+    internal unsafe struct WideCStringBase
     {
     }
 

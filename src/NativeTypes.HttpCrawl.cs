@@ -31,7 +31,7 @@ public unsafe struct CrawlList
 			}
 			// A new[] array: HttpCrawlSpecDelete finds the item count in the 4 bytes before the first item.
 			*(int*)items = capacity;
-			Module1.SiteListSetData((pn*)memory, capacity, (HttpReader.CHttpCrawlSpec*)(items + 4));
+			Module1.SiteListSetData((CrawlSpecArray*)memory, capacity, (HttpReader.CHttpCrawlSpec*)(items + 4));
 		}
 		return memory;
 	}
@@ -42,7 +42,7 @@ public unsafe struct CrawlList
 	/// </summary>
 	internal static void* Destroy(CrawlList* list, uint flags)
 	{
-		Module1.SiteListFreeData((pn*)list);
+		Module1.SiteListFreeData((CrawlSpecArray*)list);
 		Module1.HttpCrawlSpecClear((HttpReader.CHttpCrawlSpec*)((byte*)list + 16));
 		if ((flags & 1u) != 0u)
 		{

@@ -197,7 +197,7 @@ internal unsafe struct CharBuffer
 }
 
 /// <summary>
-/// Allocator part of a WCharBuffer (+0), the same shape as jj. Minimum size.
+/// Allocator part of a WCharBuffer (+0), the same shape as ByteBufferAllocator. Minimum size.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 8)]
 internal unsafe struct WCharAllocator

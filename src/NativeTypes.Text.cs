@@ -25,7 +25,7 @@ internal unsafe struct CTextSegment
 }
 
 /// <summary>
-/// Bucket count at +36, int at +40, node array (segmented array pl, at least 124 bytes) at +176
+/// Bucket count at +36, int at +40, node array (a HashNodeSegArray, at least 124 bytes) at +176
 /// whose count is read at +228.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 300)]

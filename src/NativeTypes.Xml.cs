@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Item lengths (lt) at +56, field names (DStringTable, 184 bytes) at +76 with their count at
+/// Item lengths (IntArray) at +56, field names (DStringTable, 184 bytes) at +76 with their count at
 /// +184, field values (DStringTable) at +260, DString at +444.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 480)]
@@ -16,7 +16,7 @@ internal unsafe struct CXmlReader
     }
 
     /// <summary>
-    /// An int array (lt): capacity, count, data, and the fallback item at +12.
+    /// An int array (IntArray): capacity, count, data, and the fallback item at +12.
     /// </summary>
     [StructLayout(LayoutKind.Explicit, Size = 16)]
     internal unsafe struct FieldSet

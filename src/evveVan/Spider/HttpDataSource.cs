@@ -97,7 +97,7 @@ namespace evveVan.Spider {
             *(int*)(spec + 600) = form.AuthenticateViaPost ? 1 : 0;
             SetSpecString(spec + 604, form.FormAuthenticationUrl);
             SetSpecSet(spec + 640, form.FormAuthenticationData, "&");
-            Module1.SiteListAppend((pn*) crawlList, (HttpReader.CHttpCrawlSpec*) spec);
+            Module1.SiteListAppend((CrawlSpecArray*) crawlList, (HttpReader.CHttpCrawlSpec*) spec);
             Module1.HttpCrawlSpecDelete((HttpReader.CHttpCrawlSpec*) spec, 1u);
         }
 
