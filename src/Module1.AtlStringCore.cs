@@ -2,8 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 using System.Threading;
 
-// Functions that module1.9 and Module1.10 call: file name filters, text segments, URLs, the OS
-// version record, and the wide CString (ATL.WideCStringBase) with its string manager.
+// Functions that Module1.TextSegments and Module1.AtlCString call: file name filters, text
+// segments, URLs, the OS version record, and the wide CString (ATL.WideCStringBase) with its string
+// manager.
 internal unsafe partial class Module1
 {
 	/// <summary>
@@ -206,8 +207,9 @@ internal unsafe partial class Module1
 		return module;
 	}
 
-	// ---- CFilenameFilter: pattern sets at +0 (FilenameFilterSetIncludes), +100 (excludes, FilenameFilterSetExcludes) and +200 (fqv), flag
-	// at +300 for the case step of FilenameFilterNormalize ----
+	// ---- CFilenameFilter: pattern sets at +0 (FilenameFilterSetIncludes), +100 (excludes,
+	// FilenameFilterSetExcludes) and +200 (fqv), flag at +300 for the case step of
+	// FilenameFilterNormalize ----
 
 	internal static void FilenameFilterAddInclude(CFilenameFilter* a, sbyte* s)
 	{
@@ -225,7 +227,8 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Adds a non-blank pattern in the form FilenameFilterNormalize gives the names it is matched against.
+	/// Adds a non-blank pattern in the form FilenameFilterNormalize gives the names it is matched
+	/// against.
 	/// </summary>
 	private static void AddFilterPattern(CFilenameFilter* a, DStringSet* set, sbyte* s)
 	{
@@ -428,9 +431,10 @@ internal unsafe partial class Module1
 		efj(a, (sbyte*)name, value);
 	}
 
-	// ---- Wide CString (ATL.WideCStringBase: the character pointer, with its CStringData 16 bytes before) ----
-	// Data blocks come from the string manager's CWin32Heap (AtlHeapAlloc/AtlHeapFree); the empty string is the
-	// manager's CNilStringData, shared by reference count.
+	// ---- Wide CString (ATL.WideCStringBase: the character pointer, with its CStringData 16 bytes
+	// before) ---- Data blocks come from the string manager's CWin32Heap
+	// (AtlHeapAlloc/AtlHeapFree); the empty string is the manager's CNilStringData, shared by
+	// reference count.
 
 	/// <summary>
 	/// The process-wide string manager, made on first use: its CWin32Heap pointer at +0 and its

@@ -6,11 +6,12 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 
-// The crawl (Module1.13's CWebDataSource and CSpider): WebSourceRestartCrawl starts it on its own thread, which
-// crawls every site of the source (+5952) in turn through the spider's reader. A site's queue is
-// a CCrawlList (its CStringHashTable +120 holds each URL once, in the order found, with its depth
-// as the value; +480 is the cursor of the URL being fetched). Each page fetched goes into the
-// page folder and the cache's url table (WebCacheAddUrl), which the next-document step reads.
+// The crawl (CWebDataSource and CSpider, Module1.CrawlerObjects): WebSourceRestartCrawl starts it
+// on its own thread, which crawls every site of the source (+5952) in turn through the spider's
+// reader. A site's queue is a CCrawlList (its CStringHashTable +120 holds each URL once, in the
+// order found, with its depth as the value; +480 is the cursor of the URL being fetched). Each page
+// fetched goes into the page folder and the cache's url table (WebCacheAddUrl), which the
+// next-document step reads.
 internal partial class Module1
 {
 	/// <summary>href and src attributes of a tag, quoted or not.</summary>
@@ -195,9 +196,10 @@ internal partial class Module1
 
 	/// <summary>
 	/// Queues link (relative ones resolved against page) unless it is queued already, is not
-	/// http(s), is refused by the spider's filters (SpiderAllowsUrl), lies on another server than the site's
-	/// when the site has no ServerFilters, or its host's robots.txt disallows it; a link queued
-	/// is written to the link trace file (the CLinkTraceOutput's name, +5524 +36) when one is set.
+	/// http(s), is refused by the spider's filters (SpiderAllowsUrl), lies on another server than
+	/// the site's when the site has no ServerFilters, or its host's robots.txt disallows it; a link
+	/// queued is written to the link trace file (the CLinkTraceOutput's name, +5524 +36) when one
+	/// is set.
 	/// </summary>
 	private unsafe static void CrawlAddLink(HttpReader.CWebDataSource* self, HttpReader.CHttpCrawlSpec* spec, CStringHashTable* queue, Uri start, string page, string link, int depth, Dictionary<string, List<string>> robots)
 	{

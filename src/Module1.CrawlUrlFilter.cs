@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
-// The crawler's URL handling (Module1.13): tag scanning, cracking a URL into its parts, the
-// decision whether the spider may follow a URL, and the start of a crawl.
+// The crawler's URL handling (Module1.CrawlerObjects): tag scanning, cracking a URL into its parts,
+// the decision whether the spider may follow a URL, and the start of a crawl.
 internal partial class Module1
 {
 	// Texts of the URL handling, in unmanaged memory for the whole process.
@@ -195,7 +195,7 @@ internal partial class Module1
 	/// <summary>
 	/// Starts a crawl: what an earlier crawl left is dropped (its thread, the cache's url table,
 	/// the spider's url count, both delivery cursors, the download status, the abort flag), the
-	/// crawling flag (+6720) is set and the crawl thread started (Module1.30), which takes each
+	/// crawling flag (+6720) is set and the crawl thread started (Module1.Crawl), which takes each
 	/// site's string sets in the order WebSite declares them: include +296, exclude +396, server
 	/// +496.
 	/// </summary>

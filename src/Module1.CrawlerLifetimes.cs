@@ -1,14 +1,15 @@
 using System.Runtime.InteropServices;
 
-// The crawler's string hash table, site list and object lifetimes (Module1.13): CStringHashTable
-// keeps its nodes in insertion order in the HashNodeSegArray at +176 and chains them per bucket; a node (12
-// bytes) holds the next node of its bucket at +0, its own copy of the key at +4 and the value at
-// +8. The bucket heads are an array of (bucket count at +36) node pointers at +44.
+// The crawler's string hash table, site list and object lifetimes (Module1.CrawlerObjects):
+// CStringHashTable keeps its nodes in insertion order in the HashNodeSegArray at +176 and chains
+// them per bucket; a node (12 bytes) holds the next node of its bucket at +0, its own copy of the
+// key at +4 and the value at +8. The bucket heads are an array of (bucket count at +36) node
+// pointers at +44.
 internal partial class Module1
 {
 	/// <summary>
-	/// Makes the table empty with aSize buckets (7919 from StringHashTableInitDefault). Nodes and buckets of an earlier
-	/// table are freed; a table never built must be zeroed first.
+	/// Makes the table empty with aSize buckets (7919 from StringHashTableInitDefault). Nodes and
+	/// buckets of an earlier table are freed; a table never built must be zeroed first.
 	/// </summary>
 	internal unsafe static void StringHashTableInit(CStringHashTable* self, int aSize)
 	{
@@ -152,8 +153,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Vector deleting destructor of the site list's items (SiteListFreeData): bit 2 of flags empties the whole
-	/// new[] array (its count precedes it), otherwise one spec; bit 1 frees the memory.
+	/// Vector deleting destructor of the site list's items (SiteListFreeData): bit 2 of flags
+	/// empties the whole new[] array (its count precedes it), otherwise one spec; bit 1 frees the
+	/// memory.
 	/// </summary>
 	internal unsafe static void* HttpCrawlSpecDelete(HttpReader.CHttpCrawlSpec* items, uint flags)
 	{

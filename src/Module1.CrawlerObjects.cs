@@ -756,7 +756,8 @@ internal partial class Module1
     internal static unsafe int AbortCheckerIsAborted(CAbortChecker* self)
     {
         int aborted;
-        // Reports aborted when either +32 or the flag that AbortCheckerSetAborted sets at +16 is nonzero.
+        // Reports aborted when either +32 or the flag that AbortCheckerSetAborted sets at +16 is
+        // nonzero.
         if (*(int*)((nint)self + 32) == 0 && *(int*)((nint)self + 16) == 0)
         {
             aborted = 0;
@@ -1291,8 +1292,9 @@ internal partial class Module1
 
     internal static unsafe void HashNodeSegArrayClear(HashNodeSegArray* self)
     {
-        // Nothing is released unless +120 is set. +121 then chooses between HashNodeSegArrayDeleteRange over items
-        // 0..count-1 and HashNodeSegArrayTrim. The count is zeroed in every case.
+        // Nothing is released unless +120 is set. +121 then chooses between
+        // HashNodeSegArrayDeleteRange over items 0..count-1 and HashNodeSegArrayTrim. The count is
+        // zeroed in every case.
         if (*(byte*)((nint)self + 120) != 0)
         {
             if (*(byte*)((nint)self + 121) != 0)

@@ -1,13 +1,14 @@
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 
-// Functions that Module1.2 to Module1.5 call: the DString and DWString cores (001 layouts), the
-// files, the debug logger, the registry key, the XML writer and the number and random helpers.
+// Functions that Module1.FilesAndExceptions to Module1.ArenaAndXml call: the DString and DWString
+// cores (crawler layouts), the files, the debug logger, the registry key, the XML writer and the
+// number and random helpers.
 internal unsafe partial class Module1
 {
-	// ---- DString (001 layout): buffer (AllocByteBuffer) at +4 with capacity +12, data +16 and owns flag +20;
-	// length +24, capacity without the terminator +28, text +32. A string that never had storage
-	// has a null text. ----
+	// ---- DString (crawler layout): buffer (AllocByteBuffer) at +4 with capacity +12, data +16 and
+	// owns flag +20; length +24, capacity without the terminator +28, text +32. A string that never
+	// had storage has a null text. ----
 
 	/// <summary>
 	/// After the buffer moved: the text pointer and the capacity (one byte kept for the
@@ -268,7 +269,7 @@ internal unsafe partial class Module1
 		a->fStr[a->fLen] = 0;
 	}
 
-	// ---- DStringProperty (001): a DString with the pointer it is bound to at +36 ----
+	// ---- DStringProperty (crawler layout): a DString with the pointer it is bound to at +36 ----
 
 	internal static void StringPropertySetText(DStringProperty* a, sbyte* s)
 	{
@@ -287,7 +288,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	// ---- DWString (001 layout): buffer at +0, text +20, length +24, capacity +28 ----
+	// ---- DWString (crawler layout): buffer at +0, text +20, length +24, capacity +28 ----
 
 	/// <summary>
 	/// Appends one character.
@@ -392,7 +393,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	// ---- DFile (001 layout: the name DString at +120, its text at +152) ----
+	// ---- DFile (crawler layout: the name DString at +120, its text at +152) ----
 
 	/// <summary>
 	/// Forgets the handle (without closing it, so a caller that detached it keeps it), the state

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
 
-// Callbacks of the stream record InputStreamFillRecord fills (001 layout: marker +108, file info +112; object at
-// +26). The engine calls +30 as seek(object, position) and +34 as read(object, buffer, count) ->
-// count (EngineReadStream, hxz, hya). InputStreamFillRecord's only caller is SpiderFileExportStream, for a CSpiderFile, which is a
-// DFileInputStream (file +2000, handle +2008, position +2160), so the callbacks serve that kind.
-// +38, +78 and +94 get the same operations as 002's streamCallback3, 4 and 2 (position, size, file
-// info); inferred, as there.
+// Callbacks of the stream record InputStreamFillRecord fills (crawler layout: marker +108, file
+// info +112; object at +26). The engine calls +30 as seek(object, position) and +34 as read(object,
+// buffer, count) -> count (EngineReadStream, hxz, hya). InputStreamFillRecord's only caller is
+// SpiderFileExportStream, for a CSpiderFile, which is a DFileInputStream (file +2000, handle +2008,
+// position +2160), so the callbacks serve that kind. +38, +78 and +94 get the same operations as
+// the API part's streamCallback3, 4 and 2 (position, size, file info); inferred, as there.
 internal partial class Module1
 {
 	/// <summary>Address of SeekFileStreamCallback (record +30).</summary>

@@ -1271,7 +1271,8 @@ partial class Module1
     }
 
     /// <summary>
-    /// Zeroes every field before FileDateCopy fills it, so fields FileDateCopy does not set read as zero.
+    /// Zeroes every field before FileDateCopy fills it, so fields FileDateCopy does not set read as
+    /// zero.
     /// </summary>
     internal static unsafe DFileDate* dza(DFileDate* a, dtsFileDate* other)
     {

@@ -1,12 +1,12 @@
 using System.Runtime.InteropServices;
 
-// The HTTP reader's fetch (Spider4's CHttpReaderWH): one request through WinHttp on the reader's
-// CWinHttpSession (at +1316, after the reader's own fields; the session handle at its +0, the
-// connect and request handles at +564/+568 as CloseSessionHandles closes them). The response's
-// status code goes to +1144, its Content-Type, Location and Last-Modified to the DStrings +1000,
-// +1036 and +1072, which CopyResponseFields hands to the reader (+320, +84, +120, +156); a failure
-// goes through ReportReaderError (error +1148, detail +1184). The download status (+328) is
-// updated under the critical section that follows it (+440).
+// The HTTP reader's fetch (CHttpReaderWH, Module1.StreamRecords): one request through WinHttp on
+// the reader's CWinHttpSession (at +1316, after the reader's own fields; the session handle at its
+// +0, the connect and request handles at +564/+568 as CloseSessionHandles closes them). The
+// response's status code goes to +1144, its Content-Type, Location and Last-Modified to the
+// DStrings +1000, +1036 and +1072, which CopyResponseFields hands to the reader (+320, +84, +120,
+// +156); a failure goes through ReportReaderError (error +1148, detail +1184). The download status
+// (+328) is updated under the critical section that follows it (+440).
 internal partial class Module1
 {
 	/// <summary>
@@ -168,8 +168,8 @@ internal partial class Module1
 	/// <summary>
 	/// Reads the body into a growing buffer, counting it in the download status: the item's size
 	/// (+36, from Content-Length) and bytes so far (+40), the crawl's total bytes (+48). Reading
-	/// stops early once the body is past the reader's size limit (+952, HttpReaderSetSizeLimit; 0 for none) or its
-	/// abort checker (+928) is set.
+	/// stops early once the body is past the reader's size limit (+952, HttpReaderSetSizeLimit; 0
+	/// for none) or its abort checker (+928) is set.
 	/// </summary>
 	private unsafe static int HttpReaderReadBody(CHttpReaderWH* reader, uint request, int expected, int statusCode, byte** data, int* size)
 	{

@@ -1,10 +1,10 @@
 using System.Runtime.InteropServices;
 
-// Functions that Module1 to Module1.5 call: the memory stream and its block list, the byte buffers
-// of the 64-bit readers and writers, the owning holders of the input streams, the block table of
-// the arena allocator and the vector deleting destructors of the table items.
-// No code installs an IAllocator and its interface is not in the code, so memory that could come
-// from one comes from operator new.
+// Functions that Module1.MemoryStreams to Module1.ArenaAndXml call: the memory stream and its block
+// list, the byte buffers of the 64-bit readers and writers, the owning holders of the input
+// streams, the block table of the arena allocator and the vector deleting destructors of the table
+// items. No code installs an IAllocator and its interface is not in the code, so memory that could
+// come from one comes from operator new.
 internal unsafe partial class Module1
 {
 	// ---- Memory stream blocks ----

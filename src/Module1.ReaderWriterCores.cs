@@ -1,9 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
 
-// Buffers, readers, writers and the file input stream of Module1.11 to Module1.15. CCharBufferBase:
-// owned-buffer record (AllocByteBuffer) at +4, data +24, capacity +28; CReader adds the used length +40 and the
-// read position +44; CCharWriteBuffer the high-water mark +40 and the write position +48.
+// Buffers, readers, writers and the file input stream of Module1.Zip to Module1.ReadersAndWriters.
+// CCharBufferBase: owned-buffer record (AllocByteBuffer) at +4, data +24, capacity +28; CReader
+// adds the used length +40 and the read position +44; CCharWriteBuffer the high-water mark +40 and
+// the write position +48.
 internal partial class Module1
 {
 	/// <summary>

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 
 // Zip headers, versions, tracked memory blocks, SBOM components, string tables, files and the
-// CWriterToTemp holders of Module1.11 to Module1.16 and Spider4.
+// CWriterToTemp holders of Module1.Zip to Module1.CrawlerOptionRecords and Module1.StreamRecords.
 internal partial class Module1
 {
 	/// <summary>
@@ -342,8 +342,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Opens the file (UTF-16 name) with the access bits of mode (as DFileSetAccess reads them); 0 on
-	/// success, -1 with the error at +40 otherwise.
+	/// Opens the file (UTF-16 name) with the access bits of mode (as DFileSetAccess reads them); 0
+	/// on success, -1 with the error at +40 otherwise.
 	/// </summary>
 	internal unsafe static int dwo(DFile* a, char* filename, int mode)
 	{

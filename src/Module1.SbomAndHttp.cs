@@ -1223,7 +1223,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// HashNodePtrArrayFreeData runs before the new buffer is stored. aShouldDelete is recorded at offset 17.
+	/// HashNodePtrArrayFreeData runs before the new buffer is stored. aShouldDelete is recorded at
+	/// offset 17.
 	/// </summary>
 	internal unsafe static void HashNodePtrArraySetData(HashNodeBlockPtrArray* array, int aSize, CStringHashTable.HashNode*** tempNewArray, [MarshalAs(UnmanagedType.U1)] bool aShouldDelete)
 	{

@@ -147,8 +147,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Grows the segment pointer array of a HashNodeSegArray (capacity +0, count +4, data +8) to at least
-	/// newSize. With noThrow a failed allocation returns false; otherwise it throws.
+	/// Grows the segment pointer array of a HashNodeSegArray (capacity +0, count +4, data +8) to at
+	/// least newSize. With noThrow a failed allocation returns false; otherwise it throws.
 	/// </summary>
 	private unsafe static bool GrowSegmentSlots(HashNodeBlockPtrArray* a, int newSize, bool noThrow)
 	{
@@ -249,9 +249,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Adds blocks of (block size) zeroed items to a segmented array laid out as oq, po, FilenameFilterSegArray and mk
-	/// (first block +36, capacity +40, block size +44, block slots +52). With noThrow it stops and
-	/// returns false at the first failed allocation; otherwise a failure throws.
+	/// Adds blocks of (block size) zeroed items to a segmented array laid out as oq, po,
+	/// FilenameFilterSegArray and mk (first block +36, capacity +40, block size +44, block slots
+	/// +52). With noThrow it stops and returns false at the first failed allocation; otherwise a
+	/// failure throws.
 	/// </summary>
 	private unsafe static bool AddSegments(byte* a, int blocks, int itemSize, bool counted, bool noThrow)
 	{
@@ -514,8 +515,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Adds blocks of (block size) null node pointers to a HashNodeSegArray (first block +40, capacity +44, block
-	/// size +48, segment pointers +56). With noThrow it returns false at the first failure.
+	/// Adds blocks of (block size) null node pointers to a HashNodeSegArray (first block +40,
+	/// capacity +44, block size +48, segment pointers +56). With noThrow it returns false at the
+	/// first failure.
 	/// </summary>
 	private unsafe static bool AddNodeSegments(HashNodeSegArray* a, int blocks, bool noThrow)
 	{
@@ -557,8 +559,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Slot i of a HashNodeSegArray outside the first block; a slot whose block does not exist gives the
-	/// fallback slot at +124.
+	/// Slot i of a HashNodeSegArray outside the first block; a slot whose block does not exist
+	/// gives the fallback slot at +124.
 	/// </summary>
 	internal unsafe static CStringHashTable.HashNode** HashNodeSegArraySlot(HashNodeSegArray* a, int i)
 	{

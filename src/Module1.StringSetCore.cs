@@ -1,15 +1,16 @@
 using System;
 using System.Runtime.InteropServices;
 
-// Functions that Module1.6, Module1.7 and Module1.8 call: the string set, string map and pointer
-// array cores, the buffers under them, and the DString and DWString editing steps.
+// Functions that Module1.TextEncoding, Module1.CrawlerStringEdits and Module1.CrawlerStringSets
+// call: the string set, string map and pointer array cores, the buffers under them, and the DString
+// and DWString editing steps.
 internal unsafe partial class Module1
 {
-	// ---- DStringSet (001 layout) ----
-	// A CharBuffer (AllocByteBuffer) at +0 holds the strings back to back, each with its terminator, and one
-	// more zero after the last ("a\0b\0\0"). +20 caches the buffer's data pointer and +92 its
-	// capacity; +24 is the string count, +28 a StringPtrArray with a pointer to each string, and +96
-	// the bytes in use including the final zero (0 while no buffer was ever allocated).
+	// ---- DStringSet (crawler layout) ---- A CharBuffer (AllocByteBuffer) at +0 holds the strings
+	// back to back, each with its terminator, and one more zero after the last ("a\0b\0\0"). +20
+	// caches the buffer's data pointer and +92 its capacity; +24 is the string count, +28 a
+	// StringPtrArray with a pointer to each string, and +96 the bytes in use including the final
+	// zero (0 while no buffer was ever allocated).
 
 	/// <summary>
 	/// String i, or null when i is outside the set.
@@ -215,8 +216,8 @@ internal unsafe partial class Module1
 		duq((AllocByteBuffer*)a, CharAllocate((ByteBufferAllocator*)a, aLen), aLen, shouldDelete);
 	}
 
-	// ---- DStringMap (001): name and value pointer stores at +0 and +20, the pairs in the
-	// DStringSet at +40 (name, value, name, ...), the pair count at +140 ----
+	// ---- DStringMap (crawler layout): name and value pointer stores at +0 and +20, the pairs in
+	// the DStringSet at +40 (name, value, name, ...), the pair count at +140 ----
 
 	/// <summary>
 	/// Rebuilds both pointer stores from the set; a trailing name without a value is left out.
@@ -242,9 +243,9 @@ internal unsafe partial class Module1
 		}
 	}
 
-	// ---- DWStringSet (001 layout): a WCharBuffer at +0, a WStringPtrArray with a pointer to each
-	// string at +20, the cached data pointer +84, string count +88, cached capacity +92 and the
-	// chars in use +96, in the same block form as DStringSet ----
+	// ---- DWStringSet (crawler layout): a WCharBuffer at +0, a WStringPtrArray with a pointer to
+	// each string at +20, the cached data pointer +84, string count +88, cached capacity +92 and
+	// the chars in use +96, in the same block form as DStringSet ----
 
 	internal static char* WStringSetItem(DWStringSet* a, int i)
 	{
@@ -590,7 +591,8 @@ internal unsafe partial class Module1
 		return (*(char**)((byte*)a + 20))[len - 1];
 	}
 
-	// ---- Segmented string array (StringSegArray, the HashNodeSegArray layout: slots through HashNodeSegArraySlot) ----
+	// ---- Segmented string array (StringSegArray, the HashNodeSegArray layout: slots through
+	// HashNodeSegArraySlot) ----
 
 	/// <summary>
 	/// Frees the strings in slots first to last and clears those slots.
@@ -835,7 +837,7 @@ internal unsafe partial class Module1
 		BuilderAppend(builder, (sbyte)'>');
 	}
 
-	// ---- DString (001 layout: length +24, capacity +28, text +32) ----
+	// ---- DString (crawler layout: length +24, capacity +28, text +32) ----
 
 	/// <summary>
 	/// Cuts the string to newLen characters; a longer or negative newLen changes nothing.
@@ -941,7 +943,7 @@ internal unsafe partial class Module1
 		}
 	}
 
-	// ---- DWString (001 layout: buffer +0, text +20, length +24, capacity +28) ----
+	// ---- DWString (crawler layout: buffer +0, text +20, length +24, capacity +28) ----
 
 	/// <summary>
 	/// After the buffer changed: the text pointer and the capacity (one slot kept for the

@@ -1,10 +1,11 @@
-// The web cache's counts (Module1.13), the reader error record and the memory writer's reader
-// (Spider4).
+// The web cache's counts (Module1.CrawlerObjects), the reader error record and the memory writer's
+// reader (Module1.StreamRecords).
 internal partial class Module1
 {
 	/// <summary>
-	/// Number of urls the cache has recorded: the count of its url table at +384 (WebCacheAddUrl adds,
-	/// WebSourceRestartCrawl and WebCacheDestroyMembers clear). WebSourceHasNextDoc compares it with the document cursor at +6732.
+	/// Number of urls the cache has recorded: the count of its url table at +384 (WebCacheAddUrl
+	/// adds, WebSourceRestartCrawl and WebCacheDestroyMembers clear). WebSourceHasNextDoc compares
+	/// it with the document cursor at +6732.
 	/// </summary>
 	internal unsafe static int WebCacheUrlCount(HttpReader.CWebCache* self)
 	{
@@ -12,9 +13,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Number of recorded urls that failed: entries of the url table whose error code (WebCacheAddUrl) is
-	/// not 0. Inferred: the table's error codes are the only other thing the cache keeps; WebSourceHasNextDoc
-	/// compares the count with the second cursor at +6736.
+	/// Number of recorded urls that failed: entries of the url table whose error code
+	/// (WebCacheAddUrl) is not 0. Inferred: the table's error codes are the only other thing the
+	/// cache keeps; WebSourceHasNextDoc compares the count with the second cursor at +6736.
 	/// </summary>
 	internal unsafe static int WebCacheFailedCount(HttpReader.CWebCache* self)
 	{
@@ -32,9 +33,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Records the reader's error code and its detail in the download status at +328 (its ints
-	/// +100 and +108, which HttpReaderClearResponse clears per request and DownloadStatusCopy copies out). Inferred from those two
-	/// being the status's only code fields.
+	/// Records the reader's error code and its detail in the download status at +328 (its ints +100
+	/// and +108, which HttpReaderClearResponse clears per request and DownloadStatusCopy copies
+	/// out). Inferred from those two being the status's only code fields.
 	/// </summary>
 	internal unsafe static void HttpReaderSetError(HttpReader.CHttpReader* self, int errorCode, int detail)
 	{

@@ -2,11 +2,11 @@ using System;
 using System.IO;
 using System.Threading;
 
-// The web data source's lifetime and its documents (Module1.13's CWebDataSource). Besides the
-// places the accessors show, the source keeps its CLinkTraceOutput at +5524, the critical section
-// that guards the cache's url table and the cursors at +5592, the crawl thread's handle at +5616
-// and, at +5624, whether the page folder (the spider's CSFilename +660) is a temporary one.
-// Page i of the cache's url table is the file "i.dat" in that folder.
+// The web data source's lifetime and its documents (CWebDataSource, Module1.CrawlerObjects).
+// Besides the places the accessors show, the source keeps its CLinkTraceOutput at +5524, the
+// critical section that guards the cache's url table and the cursors at +5592, the crawl thread's
+// handle at +5616 and, at +5624, whether the page folder (the spider's CSFilename +660) is a
+// temporary one. Page i of the cache's url table is the file "i.dat" in that folder.
 internal partial class Module1
 {
 	/// <summary>

@@ -138,8 +138,8 @@ internal unsafe struct eo
 // ---- Buffers and strings ----
 
 /// <summary>
-/// Byte buffer with an owns flag (DString +4 up to its length at +24): IAllocator at +4, capacity at
-/// +8, data at +12, owns flag at +16 (dum, duq, CharBufferReserve, AttachBuffer).
+/// Byte buffer with an owns flag (DString +4 up to its length at +24): IAllocator at +4, capacity
+/// at +8, data at +12, owns flag at +16 (dum, duq, CharBufferReserve, AttachBuffer).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 20)]
 internal unsafe struct AllocByteBuffer
@@ -153,8 +153,8 @@ internal unsafe struct ByteBufferAllocator
 }
 
 /// <summary>
-/// UTF-16 buffer at the start of a DWString, the same layout as AllocByteBuffer; the DWString text pointer
-/// follows at +20 (fkq, fkr).
+/// UTF-16 buffer at the start of a DWString, the same layout as AllocByteBuffer; the DWString text
+/// pointer follows at +20 (fkq, fkr).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 20)]
 internal unsafe struct mz
@@ -180,8 +180,8 @@ internal unsafe struct acf
 }
 
 /// <summary>
-/// String with an AllocByteBuffer at +80 whose capacity and data are mirrored at +4 and +12 (hpa, hps,
-/// hpx); minimum.
+/// String with an AllocByteBuffer at +80 whose capacity and data are mirrored at +4 and +12 (hpa,
+/// hps, hpx); minimum.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 100)]
 internal unsafe struct ace
@@ -473,8 +473,8 @@ internal unsafe struct po
 
 /// <summary>
 /// Segmented array of strings (DStringTable +56, up to its end at +184): first block +40, capacity
-/// +44, block size +48, count +52 (DStringTable +108), block pointers (HashNodeBlockPtrArray) +56, block count +60,
-/// owns flag +120, free-each-item flag +121, fallback +124.
+/// +44, block size +48, count +52 (DStringTable +108), block pointers (HashNodeBlockPtrArray) +56,
+/// block count +60, owns flag +120, free-each-item flag +121, fallback +124.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 128)]
 internal unsafe struct StringSegArray
@@ -549,7 +549,9 @@ internal unsafe struct ll
 
 // ---- Library helpers seen only in pass-through functions ----
 
-/// <summary>Empty allocator-like object (hks, hky); the same functions exist for std.ha in 002.</summary>
+/// <summary>
+/// Empty allocator-like object (hks, hky); the same functions exist for std.ha in the API part.
+/// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 1)]
 internal unsafe struct kz
 {
@@ -568,7 +570,7 @@ internal unsafe struct kw
     }
 }
 
-/// <summary>24-byte string base (hli), the counterpart of NativeBuffer24 in 002.</summary>
+/// <summary>24-byte string base (hli), the counterpart of NativeBuffer24 in the API part.</summary>
 [StructLayout(LayoutKind.Sequential, Size = 24)]
 internal unsafe struct jm
 {

@@ -23,8 +23,8 @@ internal unsafe struct allocator_exception
 namespace evveVanNetApi4
 {
     /// <summary>
-    /// Native exception (message text at +12), the one Module1.2.cs reaches through
-    /// "using evveVanNetApi4;". Kept in this namespace so that it does not hide
+    /// Native exception (message text at +12), the one Module1.FilesAndExceptions.cs reaches
+    /// through "using evveVanNetApi4;". Kept in this namespace so that it does not hide
     /// System.NotImplementedException elsewhere.
     /// </summary>
     internal unsafe struct NotImplementedException

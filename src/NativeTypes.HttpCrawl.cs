@@ -29,7 +29,8 @@ public unsafe struct CrawlList
 			{
 				items[i] = 0;
 			}
-			// A new[] array: HttpCrawlSpecDelete finds the item count in the 4 bytes before the first item.
+			// A new[] array: HttpCrawlSpecDelete finds the item count in the 4 bytes before the
+			// first item.
 			*(int*)items = capacity;
 			Module1.SiteListSetData((CrawlSpecArray*)memory, capacity, (HttpReader.CHttpCrawlSpec*)(items + 4));
 		}
@@ -80,7 +81,7 @@ internal unsafe struct CWinHttpSession
 /// HttpReader.CHttpReader at +0, WinHttp-side DStrings +1000/+1036/+1072/+1108/+1224 and ints
 /// +1144/+1148/+1184/+1260/+1296 (CopyResponseFields, ReportReaderError); 1888 from
 /// CreateWinHttpReader's @new(1888u). Its CWinHttpSession is taken to fill the last 572 bytes
-/// (+1316), the session handle at the session's +0 (Module1.31).
+/// (+1316), the session handle at the session's +0 (Module1.HttpFetch).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 1888)]
 internal unsafe struct CHttpReaderWH
@@ -129,8 +130,8 @@ internal unsafe struct CHttpSitemap
 }
 
 /// <summary>
-/// Ints +0/+4, DString +8, DStringSet +44 (HttpFormAuthInfoCopy); CHttpCrawlSpec +596..+740, the spec rounding up to
-/// 744 for its longs.
+/// Ints +0/+4, DString +8, DStringSet +44 (HttpFormAuthInfoCopy); CHttpCrawlSpec +596..+740, the
+/// spec rounding up to 744 for its longs.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 144)]
 internal unsafe struct CHttpFormAuthInfo
@@ -138,8 +139,9 @@ internal unsafe struct CHttpFormAuthInfo
 }
 
 /// <summary>
-/// A file input stream at +0 (FileInputStreamOpen, InputStreamFillRecord), URL DString +2184 (its data pointer read at +2216), temp
-/// name DString +2220 (SpiderFileOpen, SpiderFileSetUrl, SpiderFileExportStream); minimum.
+/// A file input stream at +0 (FileInputStreamOpen, InputStreamFillRecord), URL DString +2184 (its
+/// data pointer read at +2216), temp name DString +2220 (SpiderFileOpen, SpiderFileSetUrl,
+/// SpiderFileExportStream); minimum.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 2256)]
 internal unsafe struct CSpiderFile

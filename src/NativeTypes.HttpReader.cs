@@ -41,7 +41,8 @@ namespace HttpReader
 
 	/// <summary>
 	/// CHttpConnectSpec +0, ints +260/+264/+288/+292, longs +272/+280, DStringSets +296/+396/+496,
-	/// CHttpFormAuthInfo +596 (HttpCrawlSpecCopy). 744: the item stride of the spec array (SiteListAt, SiteListFillDefaults).
+	/// CHttpFormAuthInfo +596 (HttpCrawlSpecCopy). 744: the item stride of the spec array
+	/// (SiteListAt, SiteListFillDefaults).
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 744)]
 	internal unsafe struct CHttpCrawlSpec
@@ -71,7 +72,8 @@ namespace HttpReader
 
 	/// <summary>
 	/// CSFilename +660, int +704, reader holder +1584, CWebFilter +1592, CAbortChecker* +2988,
-	/// dtsErrorInfo* +2992 (SpiderSetCacheFolder, SpiderCountUrl, gqs, SpiderAllowsUrl, SpiderSetAbortChecker, gvd); minimum.
+	/// dtsErrorInfo* +2992 (SpiderSetCacheFolder, SpiderCountUrl, gqs, SpiderAllowsUrl,
+	/// SpiderSetAbortChecker, gvd); minimum.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 2996)]
 	internal unsafe struct CSpider
@@ -80,11 +82,12 @@ namespace HttpReader
 
 	/// <summary>
 	/// Data source base +0, CWebCache +504, CSpider +2528 (its reader read at +4112), int +5928,
-	/// crawl spec array +5952 (768 bytes), "crawling" byte +6720, ints +6732/+6736 (WebSourceGetDownloadStatus, WebSourceSetReader, WebSourceAddSite,
-	/// WebSourceIsCrawling, WebSourceHasNextDoc, WebSourceResetCursor); minimum, rounded to the 8-byte alignment of the embedded crawl specs.
-	/// Placed where the code shows nothing (Module1.29): CLinkTraceOutput +5524, the critical
-	/// section of the url table and cursors +5592, the crawl thread's handle +5616, the
-	/// temporary-page-folder flag +5624.
+	/// crawl spec array +5952 (768 bytes), "crawling" byte +6720, ints +6732/+6736
+	/// (WebSourceGetDownloadStatus, WebSourceSetReader, WebSourceAddSite, WebSourceIsCrawling,
+	/// WebSourceHasNextDoc, WebSourceResetCursor); minimum, rounded to the 8-byte alignment of the
+	/// embedded crawl specs. Placed where the code shows nothing (Module1.WebDataSource):
+	/// CLinkTraceOutput +5524, the critical section of the url table and cursors +5592, the crawl
+	/// thread's handle +5616, the temporary-page-folder flag +5624.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 6744)]
 	public unsafe struct CWebDataSource
@@ -120,8 +123,8 @@ namespace HttpReader
 	}
 
 	/// <summary>
-	/// Filter list +360, CHttpReader* +780, CFilenameFilter +784 and +1088, int +1392 (guf, WebFilterSetReader, guk);
-	/// CSpider +1592..+2988.
+	/// Filter list +360, CHttpReader* +780, CFilenameFilter +784 and +1088, int +1392 (guf,
+	/// WebFilterSetReader, guk); CSpider +1592..+2988.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 1396)]
 	internal unsafe struct CWebFilter
@@ -129,9 +132,9 @@ namespace HttpReader
 	}
 
 	/// <summary>
-	/// Thread-safe status at CHttpReader +328, copied out into a DownloadStatus (WebSourceGetDownloadStatus): the
-	/// DownloadStatus it holds, then its critical section at +112 (DownloadStatusTSGet; at most 336: next reader
-	/// field +664).
+	/// Thread-safe status at CHttpReader +328, copied out into a DownloadStatus
+	/// (WebSourceGetDownloadStatus): the DownloadStatus it holds, then its critical section at +112
+	/// (DownloadStatusTSGet; at most 336: next reader field +664).
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential, Size = 112)]
 	internal unsafe struct DownloadStatusTS

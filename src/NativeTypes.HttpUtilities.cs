@@ -1,6 +1,7 @@
 using System.Runtime.InteropServices;
 
-// URL and file name helpers used by the crawler (module1.9.cs, Module1.4.cs, Spider4/Module1.cs).
+// URL and file name helpers used by the crawler (Module1.TextSegments.cs,
+// Module1.RandomAndTables.cs, Module1.StreamRecords.cs).
 namespace Utilities
 {
 	/// <summary>

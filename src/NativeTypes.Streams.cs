@@ -1,8 +1,8 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// Byte buffer base: vtable at +0, owned-buffer record (AllocByteBuffer) at +4, data pointer at +24, capacity
-/// at +28, 4 bytes of inline storage at +32.
+/// Byte buffer base: vtable at +0, owned-buffer record (AllocByteBuffer) at +4, data pointer at
+/// +24, capacity at +28, 4 bytes of inline storage at +32.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 36)]
 internal unsafe struct CCharBufferBase

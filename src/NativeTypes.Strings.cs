@@ -169,8 +169,8 @@ internal unsafe struct AllocatorStats
 }
 
 /// <summary>
-/// A string set (its count read at +0 in part 002) with the root length at +36. The token count is
-/// the count at +0; where the letter-token count sits is not in the code (+40 assumed).
+/// A string set (its count read at +0 in the API part) with the root length at +36. The token count
+/// is the count at +0; where the letter-token count sits is not in the code (+40 assumed).
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 44)]
 internal unsafe struct TokenizedFilename
@@ -256,7 +256,8 @@ internal unsafe struct UShortStorage
 
 namespace evveVan.CPP
 {
-    // Module1.7.cs imports these with "using static"; the code calls nothing through them.
+    // Module1.CrawlerStringEdits.cs imports these with "using static"; the code calls nothing
+    // through them.
 
     internal static class ExtraImplementationsPart1
     {

@@ -148,8 +148,8 @@ internal partial class Module1
 	internal static readonly unsafe int dataSourceCallback5 = (int)(delegate*<void*, sbyte*, int>)&NameDataSourceCallback;
 
 	/// <summary>
-	/// Starts the web data source pData over (WebSourceStartCrawl starts its crawl unless one is running): 0; -1
-	/// when pData is not a web (extended) data source, the only kind with a rewind.
+	/// Starts the web data source pData over (WebSourceStartCrawl starts its crawl unless one is
+	/// running): 0; -1 when pData is not a web (extended) data source, the only kind with a rewind.
 	/// </summary>
 	private static unsafe int RewindDataSourceCallback(void* pData)
 	{
@@ -214,9 +214,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The text a file name must contain for CloseFile (and 001 DFileClose) to delete the file after
-	/// closing it. The text is not in the code, and nothing in this library sets the DFile +13
-	/// flag that makes CloseFile read it, so it stays null (IndexOfFrom and Find find nothing).
+	/// The text a file name must contain for CloseFile (and 001 DFileClose) to delete the file
+	/// after closing it. The text is not in the code, and nothing in this library sets the DFile
+	/// +13 flag that makes CloseFile read it, so it stays null (IndexOfFrom and Find find nothing).
 	/// </summary>
 	internal static unsafe sbyte* TempFileMarker;
 
