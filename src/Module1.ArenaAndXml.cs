@@ -1328,7 +1328,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void eus(CXmlMaker* self, DStringSet* fieldSet)
 	{
-		if (1 < StringSetDataLength(fieldSet))
+		if (1 < StringSetItemCount(fieldSet))
 		{
 			int index = 1;
 			do
@@ -1336,7 +1336,7 @@ internal unsafe partial class Module1
 				XmlMakerAddField(self, StringSetItem(fieldSet, index - 1), StringSetItem(fieldSet, index));
 				index += 2;
 			}
-			while (index < StringSetDataLength(fieldSet));
+			while (index < StringSetItemCount(fieldSet));
 		}
 	}
 

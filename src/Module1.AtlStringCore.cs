@@ -10,7 +10,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// The last id handed out to a ProgramModule (fqd).
 	/// </summary>
-	internal static int blq;
+	internal static int LastModuleId;
 
 	/// <summary>
 	/// Fills the OS version record (an OSVERSIONINFOEXW: its size at +0, major +4, minor +8, build

@@ -209,7 +209,7 @@ internal partial class Module1
 			return;
 		}
 		string url = target.GetLeftPart(UriPartial.Query);
-		if (StringSetDataLength((DStringSet*)((byte*)spec + 496)) == 0 && target.Authority != start.Authority)
+		if (StringSetItemCount((DStringSet*)((byte*)spec + 496)) == 0 && target.Authority != start.Authority)
 		{
 			return;
 		}
@@ -245,7 +245,7 @@ internal partial class Module1
 		if (*(int*)form != 0 && !strIsBlank(((DString*)(form + 8))->fStr))
 		{
 			string data = "";
-			for (int i = 0; i < StringSetDataLength(items); i++)
+			for (int i = 0; i < StringSetItemCount(items); i++)
 			{
 				data += ((i > 0) ? "&" : "") + new string(StringSetItem(items, i));
 			}

@@ -141,7 +141,7 @@ internal partial class Module1
 		sbyte* reason = null;
 		UrlSplit((int)url, (DString*)parts, server, (DString*)(parts + 72), (DString*)(parts + 108));
 		CFilenameFilter* servers = (CFilenameFilter*)((byte*)self + 1088);
-		if (StringSetDataLength((DStringSet*)servers) > 0)
+		if (StringSetItemCount((DStringSet*)servers) > 0)
 		{
 			sbyte* host = *(sbyte**)((byte*)server + 32);
 			host = (host != null) ? FilenameFilterNormalize(servers, host, name) : null;
@@ -181,7 +181,7 @@ internal partial class Module1
 		sbyte* full = FilenameFilterNormalize(filter, url, name);
 		sbyte* tail = strrchr(full, '\\');
 		tail = (tail != null) ? tail + 1 : full;
-		if (StringSetDataLength((DStringSet*)filter) > 0 && PatternSetMatch(full, tail, (DStringSet*)filter) == 0)
+		if (StringSetItemCount((DStringSet*)filter) > 0 && PatternSetMatch(full, tail, (DStringSet*)filter) == 0)
 		{
 			return UrlRejectedInclude;
 		}

@@ -383,11 +383,11 @@ internal partial class Module1
     internal unsafe static void InputStreamFillRecord(DInputStreamBase* a, dtsInputStream* dest)
     {
         *(int*)((nint)dest + 26) = (int)a;
-        *(int*)((nint)dest + 30) = (int)aqe;
-        *(int*)((nint)dest + 94) = (int)apx;
-        *(int*)((nint)dest + 38) = (int)apy;
-        *(int*)((nint)dest + 78) = (int)apw;
-        *(int*)((nint)dest + 34) = (int)apv;
+        *(int*)((nint)dest + 30) = (int)SeekFileStreamCallbackPtr;
+        *(int*)((nint)dest + 94) = (int)FileStreamFileInfoCallbackPtr;
+        *(int*)((nint)dest + 38) = (int)FileStreamPositionCallbackPtr;
+        *(int*)((nint)dest + 78) = (int)FileStreamSizeCallbackPtr;
+        *(int*)((nint)dest + 34) = (int)ReadFileStreamCallbackPtr;
         DInputStreamBase* ptr = (DInputStreamBase*)((nint)a + 112);
         *(DInputStreamBase**)dest = ptr;
         *(int*)((nint)dest + 42) = (int)((nint)a + 624);

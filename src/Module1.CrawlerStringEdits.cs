@@ -263,7 +263,7 @@ internal unsafe partial class Module1
 		return -1;
 	}
 
-	internal static int IndexOf(DString* a, sbyte* s)
+	internal static int LastIndexOf(DString* a, sbyte* s)
 	{
 		sbyte* ptr = CStrFindLast(a->fStr, s);
 		if (ptr != null)

@@ -156,7 +156,7 @@ internal partial class Module1
 		*(int*)((byte*)a + 92) = *(int*)((byte*)a + 8);
 	}
 
-	internal static unsafe int StringSetDataLength(DStringSet* a)
+	internal static unsafe int StringSetItemCount(DStringSet* a)
 	{
 		return *(int*)((byte*)a + 24);
 	}
@@ -166,7 +166,7 @@ internal partial class Module1
 		return *(sbyte**)((byte*)a + 20);
 	}
 
-	internal static unsafe int StringSetCount(DStringSet* a)
+	internal static unsafe int StringSetUsedBytes(DStringSet* a)
 	{
 		return *(int*)((byte*)a + 96);
 	}
@@ -410,7 +410,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe int WStringSetDataLength(DWStringSet* a)
+	internal static unsafe int WStringSetItemCount(DWStringSet* a)
 	{
 		return *(int*)((byte*)a + 88);
 	}
@@ -420,7 +420,7 @@ internal partial class Module1
 		return *(char**)((byte*)a + 84);
 	}
 
-	internal static unsafe int WStringSetCount(DWStringSet* a)
+	internal static unsafe int WStringSetUsedChars(DWStringSet* a)
 	{
 		return *(int*)((byte*)a + 96);
 	}

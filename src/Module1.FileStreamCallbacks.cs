@@ -10,19 +10,19 @@ using System.Runtime.InteropServices;
 internal partial class Module1
 {
 	/// <summary>Address of SeekFileStreamCallback (record +30).</summary>
-	internal static readonly unsafe int aqe = (int)(delegate*<void*, long, void>)&SeekFileStreamCallback;
+	internal static readonly unsafe int SeekFileStreamCallbackPtr = (int)(delegate*<void*, long, void>)&SeekFileStreamCallback;
 
 	/// <summary>Address of ReadFileStreamCallback (record +34).</summary>
-	internal static readonly unsafe int apv = (int)(delegate*<void*, void*, int, int>)&ReadFileStreamCallback;
+	internal static readonly unsafe int ReadFileStreamCallbackPtr = (int)(delegate*<void*, void*, int, int>)&ReadFileStreamCallback;
 
 	/// <summary>Address of FileStreamPositionCallback (record +38).</summary>
-	internal static readonly unsafe int apy = (int)(delegate*<void*, long>)&FileStreamPositionCallback;
+	internal static readonly unsafe int FileStreamPositionCallbackPtr = (int)(delegate*<void*, long>)&FileStreamPositionCallback;
 
 	/// <summary>Address of FileStreamSizeCallback (record +78).</summary>
-	internal static readonly unsafe int apw = (int)(delegate*<void*, long>)&FileStreamSizeCallback;
+	internal static readonly unsafe int FileStreamSizeCallbackPtr = (int)(delegate*<void*, long>)&FileStreamSizeCallback;
 
 	/// <summary>Address of FileStreamFileInfoCallback (record +94).</summary>
-	internal static readonly unsafe int apx = (int)(delegate*<void*, dtsFileInfo*, void>)&FileStreamFileInfoCallback;
+	internal static readonly unsafe int FileStreamFileInfoCallbackPtr = (int)(delegate*<void*, dtsFileInfo*, void>)&FileStreamFileInfoCallback;
 
 	/// <summary>
 	/// Moves the read position of the file stream pData to where; a pointer that is not a stream

@@ -168,7 +168,7 @@ internal unsafe partial class Module1
 		pages->size = 0;
 		StringPtrArrayRelease((StringPtrArray*)pages);
 		pages->allocatedSize = 0;
-		self->nElementsPerPage = 0;
+		self->pageCount = 0;
 	}
 
 	/// <summary>
@@ -221,7 +221,7 @@ internal unsafe partial class Module1
 			dqe(pages, count + 1);
 			pages->data[count] = page;
 			pages->size = count + 1;
-			self->nElementsPerPage = self->nElementsPerPage + 1;
+			self->pageCount = self->pageCount + 1;
 		}
 		return true;
 	}
@@ -234,12 +234,12 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static void dsb(eu* self, int aSize, [MarshalAs(UnmanagedType.U1)] bool shouldDelete)
 	{
-		if (aSize <= self->bUseNewAlloc && self->bUseCustomAlloc && self->pDataAlloc != null)
+		if (aSize <= self->byteCapacity && self->ownsData && self->pDataAlloc != null)
 		{
 			return;
 		}
 		sbyte* data = (sbyte*)@new((uint)aSize);
-		int keep = self->bUseNewAlloc < aSize ? self->bUseNewAlloc : aSize;
+		int keep = self->byteCapacity < aSize ? self->byteCapacity : aSize;
 		if (self->pDataAlloc != null && keep > 0)
 		{
 			memmove(data, self->pDataAlloc, (uint)keep);
@@ -256,7 +256,7 @@ internal unsafe partial class Module1
 		{
 			dsb(&self->x_buffer, size, true);
 			self->buffer = self->x_buffer.pDataAlloc;
-			self->bytes = self->x_buffer.bUseNewAlloc;
+			self->bytes = self->x_buffer.byteCapacity;
 		}
 	}
 

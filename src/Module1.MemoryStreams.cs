@@ -393,9 +393,9 @@ internal unsafe partial class Module1
             do
             {
                 int* item;
-                // Out-of-range indices fall back to the usedMemory slot, as dow does.
+                // Out-of-range indices fall back to the fallbackItem slot, as dow does.
                 if (i >= 0 && i < count) item = array->data + i;
-                else item = (int*)&array->usedMemory;
+                else item = (int*)&array->fallbackItem;
                 dlf(self, *item);
                 i++;
                 count = array->bytesUsed;
@@ -533,12 +533,12 @@ internal unsafe partial class Module1
     /// </summary>
     internal static void dot(eu* self, eu* other)
     {
-        int count = self->bUseNewAlloc;
-        self->bUseNewAlloc = other->bUseNewAlloc;
-        other->bUseNewAlloc = count;
-        bool useCustomAlloc = self->bUseCustomAlloc;
-        self->bUseCustomAlloc = other->bUseCustomAlloc;
-        other->bUseCustomAlloc = useCustomAlloc;
+        int count = self->byteCapacity;
+        self->byteCapacity = other->byteCapacity;
+        other->byteCapacity = count;
+        bool useCustomAlloc = self->ownsData;
+        self->ownsData = other->ownsData;
+        other->ownsData = useCustomAlloc;
         sbyte* pDataAlloc = self->pDataAlloc;
         self->pDataAlloc = other->pDataAlloc;
         other->pDataAlloc = pDataAlloc;
@@ -546,20 +546,20 @@ internal unsafe partial class Module1
     internal static void dou(eu* self) { dtq(self); }
     internal static eu* dov(eu* self, int aSize)
     {
-        self->bUseNewAlloc = 0;
+        self->byteCapacity = 0;
         self->pDataAlloc = null;
-        self->bUseCustomAlloc = false;
+        self->ownsData = false;
         if (aSize > 0) dsb(self, aSize, true);
         return self;
     }
     /// <summary>
-    /// Out-of-range indices get the address of usedMemory, never null. Callers must check the range
+    /// Out-of-range indices get the address of fallbackItem, never null. Callers must check the range
     /// to tell this apart from a real element.
     /// </summary>
     internal static int* dow(dz* self, int i)
     {
         if (i >= 0 && i < self->bytesUsed) return self->data + i;
-        return (int*)&self->usedMemory;
+        return (int*)&self->fallbackItem;
     }
     internal static void* dox(MemoryStreamSuballocator.el* self, uint flags)
     {
@@ -617,7 +617,7 @@ internal unsafe partial class Module1
     {
         int inRange = (i >= 0 && i < self->size) ? 1 : 0;
         if ((byte)inRange != 0) return self->data + i;
-        return (sbyte***)&self->memUsed;
+        return (sbyte***)&self->fallbackPage;
     }
     internal static IAllocator* dpy(NumUtils.es* self, IAllocator* p)
     {
@@ -627,16 +627,16 @@ internal unsafe partial class Module1
     internal static void dpz(NumUtils.es* self) { self->pointer = null; }
     internal static void dqa(eu* self)
     {
-        self->bUseNewAlloc = 0;
+        self->byteCapacity = 0;
         self->pDataAlloc = null;
-        self->bUseCustomAlloc = false;
+        self->ownsData = false;
     }
     internal static void dqb(eu* self, sbyte* pData, int aCount, bool shouldDelete)
     {
         dtq(self);
         self->pDataAlloc = pData;
-        self->bUseNewAlloc = aCount;
-        self->bUseCustomAlloc = shouldDelete;
+        self->byteCapacity = aCount;
+        self->ownsData = shouldDelete;
     }
     internal static void dqd(fb* self) { dom(&self->array); }
     /// <summary>
@@ -681,7 +681,7 @@ internal unsafe partial class Module1
     internal static sbyte*** drj(ey* self) { return self->data; }
     internal static void drk(ey* self, sbyte*** v)
     {
-        self->memUsed = *v;
+        self->fallbackPage = *v;
         *((sbyte*)self + 16) = 1;
         self->size = 0;
     }
@@ -690,7 +690,7 @@ internal unsafe partial class Module1
     /// Page count is rounded up. 600 items need 3 pages, and only the difference from the current
     /// page count is requested.
     /// </summary>
-    internal static bool drn(ep* self, int aSize) { return drc(self, (long)((aSize + 255) / 256 - self->nElementsPerPage)); }
+    internal static bool drn(ep* self, int aSize) { return drc(self, (long)((aSize + 255) / 256 - self->pageCount)); }
     /// <summary>
     /// With no old size, newSize is returned unchanged. Otherwise the result is at least double the
     /// old size. Above 512, it rounds up to 1024, then 2048, then 4096, and larger values are kept

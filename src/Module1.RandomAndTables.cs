@@ -90,7 +90,7 @@ internal partial class Module1
             delete((void*)data);
             array->mData = null;
         }
-        array->aSizeAndFlag = 0;
+        array->mCapacity = 0;
         array->mEndOfData = 0;
     }
 
@@ -139,7 +139,7 @@ internal partial class Module1
             array->mData = null;
         }
         array->mData = tempNewArray;
-        array->aSizeAndFlag = aSize;
+        array->mCapacity = aSize;
     }
 
     /// <summary>
@@ -666,7 +666,7 @@ internal partial class Module1
         li* _Eng
     )
     {
-        return ejs((lj*)dist, _Eng, dist->mix, dist->mrange);
+        return ejs((lj*)dist, _Eng, dist->mMin, dist->mMax);
     }
 
     internal unsafe static lh* UniformIntInit(
@@ -675,8 +675,8 @@ internal partial class Module1
         int _Max0
     )
     {
-        dist->mix = _Min0;
-        dist->mrange = _Max0;
+        dist->mMin = _Min0;
+        dist->mMax = _Max0;
         return dist;
     }
 
@@ -688,7 +688,7 @@ internal partial class Module1
         uint _Xx0
     )
     {
-        engine->mValue_has_been_seeded = -1;
+        engine->mTemperMask = -1;
         MersenneSeed((lk*)engine, _Xx0, 1812433253u);
         return engine;
     }
@@ -698,7 +698,7 @@ internal partial class Module1
         li* _Eng
     )
     {
-        return ejs(dist, _Eng, dist->mix, dist->mrange);
+        return ejs(dist, _Eng, dist->mMin, dist->mMax);
     }
 
     internal unsafe static lj* UniformIntInit(
@@ -707,8 +707,8 @@ internal partial class Module1
         int _Max0
     )
     {
-        dist->mix = _Min0;
-        dist->mrange = _Max0;
+        dist->mMin = _Min0;
+        dist->mMax = _Max0;
         return dist;
     }
 
@@ -719,7 +719,7 @@ internal partial class Module1
         uint _Fxarg
     )
     {
-        engine->mValue_has_been_seeded = (int)_Dxarg;
+        engine->mTemperMask = (int)_Dxarg;
         MersenneSeed(engine, _Xx0, _Fxarg);
         return engine;
     }
@@ -730,8 +730,8 @@ internal partial class Module1
         int _Max0
     )
     {
-        param->mix = _Min0;
-        param->mrange = _Max0;
+        param->mMin = _Min0;
+        param->mMax = _Max0;
         return param;
     }
 
@@ -817,8 +817,8 @@ internal partial class Module1
         int _Max0
     )
     {
-        param->mix = _Min0;
-        param->mrange = _Max0;
+        param->mMin = _Min0;
+        param->mMax = _Max0;
     }
 
     internal static uint FlipSignBit(
@@ -880,9 +880,9 @@ internal partial class Module1
         index = (uint)engine->sbuf;
         uint result = (uint)engine->mSeeds[index];
         engine->sbuf = (int)index + 1;
-        // Tempering: mValue_has_been_seeded is used here as the mask on the first shift-by-11
+        // Tempering: mTemperMask is used here as the mask on the first shift-by-11
         // step, so the seeding functions must store the right mask in it.
-        result = result ^ (uint)engine->mValue_has_been_seeded & result >> 11;
+        result = result ^ (uint)engine->mTemperMask & result >> 11;
         result = result ^ (result & 4282013869u) << 7;
         result = result ^ (result & 4294958988u) << 15;
         return result >> 18 ^ result;

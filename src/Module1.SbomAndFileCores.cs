@@ -86,7 +86,7 @@ internal partial class Module1
 			{
 				memmove(data, *(void**)((byte*)blocks + 8), (uint)count * 4u);
 			}
-			StringArraySetData(blocks, capacity, data);
+			BlockPtrArraySetData(blocks, capacity, data);
 		}
 		(*(sbyte***)((byte*)blocks + 8))[count] = block;
 		*(int*)((byte*)blocks + 4) = count + 1;

@@ -304,7 +304,7 @@ internal partial class Module1
 		*(sbyte*)((byte*)holder + 4) = 0;
 	}
 
-	internal unsafe static sbyte** StringArrayLast(AllocatedBlockArray* array)
+	internal unsafe static sbyte** BlockPtrArrayLast(AllocatedBlockArray* array)
 	{
 		int count = *(int*)((byte*)array + 4);
 		sbyte** result;
@@ -321,17 +321,17 @@ internal partial class Module1
 		return result;
 	}
 
-	internal unsafe static void StringArrayCleanup(AllocatedBlockArray* array)
+	internal unsafe static void BlockPtrArrayCleanup(AllocatedBlockArray* array)
 	{
 		StringArrayClear(array);
 	}
 
-	internal unsafe static int StringArrayCount(AllocatedBlockArray* array)
+	internal unsafe static int BlockPtrArrayCount(AllocatedBlockArray* array)
 	{
 		return *(int*)((byte*)array + 4);
 	}
 
-	internal unsafe static sbyte** StringArrayAt(AllocatedBlockArray* array, int i)
+	internal unsafe static sbyte** BlockPtrArrayAt(AllocatedBlockArray* array, int i)
 	{
 		sbyte** result;
 		if (i >= 0 && i < *(int*)((byte*)array + 4))
@@ -387,7 +387,7 @@ internal partial class Module1
 		return table;
 	}
 
-	internal unsafe static void StringArrayFreeData(AllocatedBlockArray* array)
+	internal unsafe static void BlockPtrArrayFreeData(AllocatedBlockArray* array)
 	{
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
@@ -435,7 +435,7 @@ internal partial class Module1
 		*(int*)array = aSize;
 	}
 
-	internal unsafe static void StringArraySetData(AllocatedBlockArray* array, int aSize, sbyte** tempNewArray)
+	internal unsafe static void BlockPtrArraySetData(AllocatedBlockArray* array, int aSize, sbyte** tempNewArray)
 	{
 		uint data = (uint)(*(int*)((byte*)array + 8));
 		if (data != 0)
@@ -457,7 +457,7 @@ internal partial class Module1
 		}
 	}
 
-	internal unsafe static int CharBufferGetLength(CCharBufferBase* buffer)
+	internal unsafe static int CharBufferCapacity(CCharBufferBase* buffer)
 	{
 		return *(int*)((byte*)buffer + 28);
 	}

@@ -866,7 +866,7 @@ using System.Runtime.InteropServices;
 			return Module1.ShellLaunch(s);
 		}
 
-		internal unsafe static void Shutdown()
+		internal unsafe static void EnsureAtlStringMgr()
 		{
 			Module1.AtlGetStringMgr();
 		}

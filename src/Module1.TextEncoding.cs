@@ -889,7 +889,7 @@ internal unsafe partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool FilenameCheck(DFilename* a)
+    internal static bool FilenameIsWebType(DFilename* a)
     {
         return IsWebType((sbyte*)(*(int*)((byte*)a + 32)));
     }

@@ -127,7 +127,7 @@ internal partial class Module1
     internal static unsafe void fqd(ProgramModule* a)
     {
         if (*(int*)((byte*)a + 8) == 0)
-            *(int*)((byte*)a + 8) = System.Threading.Interlocked.Increment(ref blq);
+            *(int*)((byte*)a + 8) = System.Threading.Interlocked.Increment(ref LastModuleId);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -162,7 +162,7 @@ internal partial class Module1
     internal static unsafe int PatternSetMatch(sbyte* fullName, sbyte* tail, DStringSet* set)
     {
         int result = 0;
-        for (int i = 0; result == 0 && i < StringSetDataLength(set); i++)
+        for (int i = 0; result == 0 && i < StringSetItemCount(set); i++)
         {
             sbyte* pattern = StringSetItem(set, i);
             if (strchr(pattern, '\\') == null && strchr(pattern, '/') == null)
@@ -180,7 +180,7 @@ internal partial class Module1
     internal static unsafe void FilenameFilterSetIncludes(CFilenameFilter* a, DStringSet* includes)
     {
         StringSetClear((DStringSet*)a);
-        for (int i = 0; i < StringSetDataLength(includes); i++)
+        for (int i = 0; i < StringSetItemCount(includes); i++)
             FilenameFilterAddInclude(a, StringSetItem(includes, i));
     }
 
@@ -190,7 +190,7 @@ internal partial class Module1
     internal static unsafe void fqv(CFilenameFilter* a, DStringSet* includes)
     {
         StringSetClear((DStringSet*)((byte*)a + 200));
-        for (int i = 0; i < StringSetDataLength(includes); i++)
+        for (int i = 0; i < StringSetItemCount(includes); i++)
             fqw(a, StringSetItem(includes, i));
     }
 
@@ -215,7 +215,7 @@ internal partial class Module1
     internal static unsafe void FilenameFilterSetExcludes(CFilenameFilter* a, DStringSet* excludes)
     {
         StringSetClear((DStringSet*)((byte*)a + 100));
-        for (int i = 0; i < StringSetDataLength(excludes); i++)
+        for (int i = 0; i < StringSetItemCount(excludes); i++)
             FilenameFilterAddExclude(a, StringSetItem(excludes, i));
     }
 
@@ -774,8 +774,8 @@ internal partial class Module1
     /// </summary>
     internal static unsafe sbyte* ful(DStringSet* a)
     {
-        if (StringSetDataLength(a) > 0)
-            return StringSetItem(a, StringSetDataLength(a) - 1);
+        if (StringSetItemCount(a) > 0)
+            return StringSetItem(a, StringSetItemCount(a) - 1);
         return null;
     }
 

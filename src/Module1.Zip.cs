@@ -808,7 +808,7 @@ internal partial class Module1 {
         }
         return (byte)b != 0;
     }
-    internal static unsafe int GetBase64Length(CCharBufferBase64* a) {
+    internal static unsafe int CharBuffer64Capacity(CCharBufferBase64* a) {
         return *(int*)((nint)a + 20);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]

@@ -195,9 +195,9 @@ internal unsafe struct ace
 [StructLayout(LayoutKind.Explicit, Size = 12)]
 internal unsafe struct eu
 {
-    [FieldOffset(0)] public int bUseNewAlloc;
+    [FieldOffset(0)] public int byteCapacity;
     [FieldOffset(4)] public sbyte* pDataAlloc;
-    [FieldOffset(8)] public bool bUseCustomAlloc;
+    [FieldOffset(8)] public bool ownsData;
 }
 
 /// <summary>UTF-16 buffer that may own its data: count at +0, characters at +4, owns flag at +8 (grz..gsl).</summary>
@@ -241,7 +241,7 @@ internal unsafe struct dz
 {
     [FieldOffset(4)] public int bytesUsed;
     [FieldOffset(8)] public int* data;
-    [FieldOffset(12)] public int usedMemory;
+    [FieldOffset(12)] public int fallbackItem;
 }
 
 /// <summary>
@@ -269,7 +269,7 @@ internal unsafe struct pe
 [StructLayout(LayoutKind.Explicit, Size = 32)]
 internal unsafe struct kp
 {
-    [FieldOffset(0)] public int aSizeAndFlag;
+    [FieldOffset(0)] public int mCapacity;
     [FieldOffset(4)] public int mEndOfData;
     [FieldOffset(8)] public long* mData;
 }
@@ -411,7 +411,7 @@ internal unsafe struct ey
     [FieldOffset(0)] public int allocatedSize;
     [FieldOffset(4)] public int size;
     [FieldOffset(8)] public sbyte*** data;
-    [FieldOffset(12)] public sbyte** memUsed;
+    [FieldOffset(12)] public sbyte** fallbackPage;
     [FieldOffset(56)] public eo internalInfo;
 }
 
@@ -422,7 +422,7 @@ internal unsafe struct ey
 [StructLayout(LayoutKind.Explicit, Size = 108)]
 internal unsafe struct ep
 {
-    [FieldOffset(60)] public int nElementsPerPage;
+    [FieldOffset(60)] public int pageCount;
 }
 
 /// <summary>List of text pointers: an ep paged array and the item count (dqd..dqn), as MemoryStreamSuballocator.el.</summary>
@@ -501,36 +501,36 @@ internal unsafe struct lk
 {
     public fixed int mSeeds[1248];
     public int sbuf;
-    public int mValue_has_been_seeded;
+    public int mTemperMask;
 }
 
 /// <summary>The engine lk is reached through; the same layout (MersenneInitDefault, MersenneNext).</summary>
 [StructLayout(LayoutKind.Explicit, Size = 5000)]
 internal unsafe struct li
 {
-    [FieldOffset(4996)] public int mValue_has_been_seeded;
+    [FieldOffset(4996)] public int mTemperMask;
 }
 
 /// <summary>Uniform int distribution: lower bound and upper bound (UniformIntInit, UniformIntNext).</summary>
 [StructLayout(LayoutKind.Sequential)]
 internal unsafe struct lh
 {
-    public int mix;
-    public int mrange;
+    public int mMin;
+    public int mMax;
 }
 
 /// <summary>Uniform int distribution with its parameter type, the same layout as lh.</summary>
 [StructLayout(LayoutKind.Sequential)]
 internal unsafe struct lj
 {
-    public int mix;
-    public int mrange;
+    public int mMin;
+    public int mMax;
 
     [StructLayout(LayoutKind.Sequential)]
     internal unsafe struct param_type
     {
-        public int mix;
-        public int mrange;
+        public int mMin;
+        public int mMax;
     }
 }
 

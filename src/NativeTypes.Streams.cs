@@ -104,7 +104,7 @@ internal unsafe struct CBinaryFormatter
 
 /// <summary>
 /// Buffer base of the 64-bit readers and writers: owned-buffer record at +4 after the vtable, data
-/// pointer at +16, capacity at +20 (read raw by GetBase64Length).
+/// pointer at +16, capacity at +20 (read raw by CharBuffer64Capacity).
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 24)]
 internal unsafe struct CCharBufferBase64
