@@ -295,11 +295,11 @@ internal unsafe partial class Module1
     internal static void ExportStreamInfo(DInputStreamBase* a, dtsInputStream* dest)
     {
         *(INT32*)((byte*)dest + 26) = (INT32)a;
-        *(INT32*)((byte*)dest + 30) = streamCallback1;
-        *(INT32*)((byte*)dest + 94) = streamCallback2;
-        *(INT32*)((byte*)dest + 38) = streamCallback3;
-        *(INT32*)((byte*)dest + 78) = streamCallback4;
-        *(INT32*)((byte*)dest + 34) = streamCallback5;
+        *(INT32*)((byte*)dest + 30) = SeekStreamCallbackPtr;
+        *(INT32*)((byte*)dest + 94) = StreamFileInfoCallbackPtr;
+        *(INT32*)((byte*)dest + 38) = StreamPositionCallbackPtr;
+        *(INT32*)((byte*)dest + 78) = StreamSizeCallbackPtr;
+        *(INT32*)((byte*)dest + 34) = ReadStreamCallbackPtr;
         long b, c;
         dtsFileInfo* d;
         DInputStreamBase* f = (DInputStreamBase*)((byte*)a + 48);
@@ -474,20 +474,20 @@ internal unsafe partial class Module1
     internal static void ExportDataSource(DDataSourceBase* a, dtsDataSource* dest)
     {
         *((INT32*)dest + 1) = (INT32)a;
-        *((INT32*)dest + 2) = dataSourceCallback1;
-        *((INT32*)dest + 3) = dataSourceCallback2;
+        *((INT32*)dest + 2) = RewindCallbackPtr;
+        *((INT32*)dest + 3) = NextDocCallbackPtr;
         *((INT32*)dest + 6) = (INT32)((byte*)a + 8);
     }
 
     internal static void ExportExtendedDataSource(DDataSourceBase2* a, dtsDataSource* dest)
     {
         *((INT32*)dest + 1) = (INT32)a;
-        *((INT32*)dest + 2) = dataSourceCallback1;
-        *((INT32*)dest + 3) = dataSourceCallback2;
+        *((INT32*)dest + 2) = RewindCallbackPtr;
+        *((INT32*)dest + 3) = NextDocCallbackPtr;
         *((INT32*)dest + 6) = (INT32)((byte*)a + 8);
-        *((INT32*)dest + 8) = dataSourceCallback3;
-        *((INT32*)dest + 9) = dataSourceCallback4;
-        *((INT32*)dest + 10) = dataSourceCallback5;
+        *((INT32*)dest + 8) = DocInfoCallbackPtr;
+        *((INT32*)dest + 9) = DocStreamCallbackPtr;
+        *((INT32*)dest + 10) = DocNameCallbackPtr;
     }
 
     /// <summary>
@@ -1030,7 +1030,7 @@ internal unsafe partial class Module1
     {
         if (*((INT32*)a + 3) != *((INT32*)other + 3))
         {
-            AssignFinish(a, other);
+            AssignStringFrom(a, other);
         }
 
         return a;

@@ -165,7 +165,7 @@ internal partial class Module1
 		*(int*)(p + 4) = (int)dtsSR_Alloc(maxCount, flags);
 		*(int*)(p + 8) = 1;
 		*(int*)(p + 44) = 190;
-		bma((DWString*)(p + 244));
+		ConstructWideString((DWString*)(p + 244));
 		// The engine copies the request into this buffer cut to its size; the code gives no size,
 		// so the one used for the texts of an error record is used.
 		Allocate((ByteBuffer*)(p + 504), 8192, fKeep: false);

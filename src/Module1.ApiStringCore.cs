@@ -12,7 +12,7 @@ internal partial class Module1
 	/// Makes room for newLen bytes and a terminator, keeping the text. Borrowed text (owns flag
 	/// clear) is first copied into a block of the string's own, so it can be written.
 	/// </summary>
-	internal static unsafe void ayd(DString* a, int newLen)
+	internal static unsafe void EnsureStringCapacity(DString* a, int newLen)
 	{
 		byte* p = (byte*)a;
 		sbyte* text = *(sbyte**)(p + 12);
@@ -65,7 +65,7 @@ internal partial class Module1
 			return;
 		}
 		*(int*)(p + 4) = 0;
-		ayd(a, len);
+		EnsureStringCapacity(a, len);
 		text = *(sbyte**)(p + 12);
 		if (len > 0)
 		{
@@ -85,11 +85,11 @@ internal partial class Module1
 		int length = (text != null) ? *(int*)(p + 4) : 0;
 		if (s == null || bytes <= 0)
 		{
-			ayd(a, length);
+			EnsureStringCapacity(a, length);
 			return;
 		}
 		long inside = (text != null && s >= text && s <= text + length) ? s - text : -1;
-		ayd(a, length + bytes);
+		EnsureStringCapacity(a, length + bytes);
 		text = *(sbyte**)(p + 12);
 		if (inside >= 0)
 		{
@@ -108,7 +108,7 @@ internal partial class Module1
 	/// <summary>
 	/// Cuts the text at pos; a position outside the text changes nothing.
 	/// </summary>
-	internal static unsafe void bkj(DString* a, int pos)
+	internal static unsafe void TruncateString(DString* a, int pos)
 	{
 		byte* p = (byte*)a;
 		int length = (*(sbyte**)(p + 12) != null) ? *(int*)(p + 4) : 0;
@@ -116,7 +116,7 @@ internal partial class Module1
 		{
 			return;
 		}
-		ayd(a, length);
+		EnsureStringCapacity(a, length);
 		(*(sbyte**)(p + 12))[pos] = 0;
 		*(int*)(p + 4) = pos;
 	}
@@ -124,7 +124,7 @@ internal partial class Module1
 	/// <summary>
 	/// Removes count bytes from pos (fewer when the text ends first).
 	/// </summary>
-	internal static unsafe void bkr(DString* a, int pos, int count)
+	internal static unsafe void RemoveRange(DString* a, int pos, int count)
 	{
 		byte* p = (byte*)a;
 		int length = (*(sbyte**)(p + 12) != null) ? *(int*)(p + 4) : 0;
@@ -136,7 +136,7 @@ internal partial class Module1
 		{
 			count = length - pos;
 		}
-		ayd(a, length);
+		EnsureStringCapacity(a, length);
 		sbyte* text = *(sbyte**)(p + 12);
 		memmove((void*)(text + pos), (void*)(text + pos + count), (uint)(length - pos - count + 1));
 		*(int*)(p + 4) = length - count;
@@ -145,7 +145,7 @@ internal partial class Module1
 	/// <summary>
 	/// Inserts the terminated text s at pos (clamped to the text).
 	/// </summary>
-	internal static unsafe void bkq(DString* a, sbyte* s, int pos)
+	internal static unsafe void InsertText(DString* a, sbyte* s, int pos)
 	{
 		if (s == null || *s == 0)
 		{
@@ -162,7 +162,7 @@ internal partial class Module1
 			pos = length;
 		}
 		int n = (int)MeasureNarrowLength(s);
-		ayd(a, length + n);
+		EnsureStringCapacity(a, length + n);
 		sbyte* text = *(sbyte**)(p + 12);
 		memmove((void*)(text + pos + n), (void*)(text + pos), (uint)(length - pos + 1));
 		memmove((void*)(text + pos), (void*)s, (uint)n);
@@ -172,7 +172,7 @@ internal partial class Module1
 	/// <summary>
 	/// Removes trailing spaces and 9 to 13.
 	/// </summary>
-	internal static unsafe void bks(DString* a)
+	internal static unsafe void TrimTrailing(DString* a)
 	{
 		byte* p = (byte*)a;
 		sbyte* text = *(sbyte**)(p + 12);
@@ -188,7 +188,7 @@ internal partial class Module1
 		}
 		if (end < length)
 		{
-			ayd(a, length);
+			EnsureStringCapacity(a, length);
 			(*(sbyte**)(p + 12))[end] = 0;
 			*(int*)(p + 4) = end;
 		}
@@ -206,14 +206,14 @@ internal partial class Module1
 	{
 		byte* p = (byte*)a;
 		int length = (*(sbyte**)(p + 12) != null) ? *(int*)(p + 4) : 0;
-		ayd(a, length);
+		EnsureStringCapacity(a, length);
 		(*(sbyte**)(p + 12))[length] = 0;
 	}
 
 	/// <summary>
 	/// Copies other's text (its whole length) into a.
 	/// </summary>
-	internal static unsafe void AssignFinish(DString* a, DString* other)
+	internal static unsafe void AssignStringFrom(DString* a, DString* other)
 	{
 		sbyte* text = *(sbyte**)((byte*)other + 12);
 		AssignString(a, text, (text != null) ? *(int*)((byte*)other + 4) : 0);
@@ -239,7 +239,7 @@ internal partial class Module1
 		long needed = 0;
 		dtssUtf8Encode2(null, 0, ws, cNum, &needed);
 		*(int*)((byte*)a + 4) = 0;
-		ayd(a, (int)needed);
+		EnsureStringCapacity(a, (int)needed);
 		sbyte* text = *(sbyte**)((byte*)a + 12);
 		*(int*)((byte*)a + 4) = dtssUtf8Encode2(text, (int)needed + 1, ws, cNum, null);
 	}
@@ -306,7 +306,7 @@ internal partial class Module1
 	/// <summary>
 	/// Inserts the terminated text s at pos (clamped to the text).
 	/// </summary>
-	internal static unsafe void bmr(DWString* a, char* s, int pos)
+	internal static unsafe void InsertTextWide(DWString* a, char* s, int pos)
 	{
 		if (s == null || *s == 0)
 		{
@@ -332,7 +332,7 @@ internal partial class Module1
 	/// <summary>
 	/// Removes count units from pos (fewer when the text ends first).
 	/// </summary>
-	internal static unsafe void bms(DWString* a, int pos, int count)
+	internal static unsafe void RemoveRangeWide(DWString* a, int pos, int count)
 	{
 		char* text = *(char**)a;
 		int length = *(int*)((byte*)a + 4);
@@ -351,7 +351,7 @@ internal partial class Module1
 	/// <summary>
 	/// Removes leading spaces and 9 to 13.
 	/// </summary>
-	internal static unsafe void bmt(DWString* a)
+	internal static unsafe void TrimLeadingWide(DWString* a)
 	{
 		char* text = *(char**)a;
 		if (text == null)
@@ -363,13 +363,13 @@ internal partial class Module1
 		{
 			count++;
 		}
-		bms(a, 0, count);
+		RemoveRangeWide(a, 0, count);
 	}
 
 	/// <summary>
 	/// Removes trailing spaces and 9 to 13.
 	/// </summary>
-	internal static unsafe void bmu(DWString* a)
+	internal static unsafe void TrimTrailingWide(DWString* a)
 	{
 		char* text = *(char**)a;
 		if (text == null)
@@ -389,7 +389,7 @@ internal partial class Module1
 	/// EnsureWideCapacity that reports a failed allocation as false instead of throwing.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool bsv(WideBuffer* a, int newSize, int dataCount)
+	internal static unsafe bool TryEnsureWideCapacity(WideBuffer* a, int newSize, int dataCount)
 	{
 		try
 		{
@@ -553,7 +553,7 @@ internal partial class Module1
 	/// <summary>
 	/// Removes item i; later items move down one place.
 	/// </summary>
-	internal static unsafe void bqi(DStringSet* a, int i)
+	internal static unsafe void RemoveStringAt(DStringSet* a, int i)
 	{
 		byte* p = (byte*)a;
 		sbyte* item = GetStringAt(a, i);
@@ -599,7 +599,7 @@ internal partial class Module1
 	/// Replaces the items with those of a block in list form (len bytes; below 0: up to its empty
 	/// item); a null block empties the set. The block may be the set's own buffer.
 	/// </summary>
-	internal static unsafe void bpr(DStringSet* a, sbyte* buf, int len)
+	internal static unsafe void AssignStringBlock(DStringSet* a, sbyte* buf, int len)
 	{
 		byte* p = (byte*)a;
 		sbyte* buffer = *(sbyte**)(p + 12);
@@ -631,7 +631,7 @@ internal partial class Module1
 	{
 		if (a != other)
 		{
-			bpr(a, *(sbyte**)((byte*)other + 12), *(int*)((byte*)other + 4));
+			AssignStringBlock(a, *(sbyte**)((byte*)other + 12), *(int*)((byte*)other + 4));
 		}
 	}
 
@@ -744,7 +744,7 @@ internal partial class Module1
 	/// <summary>
 	/// Adds text in the ANSI code page, converted to UTF-16.
 	/// </summary>
-	internal static unsafe void bwf(DWStringSet* a, sbyte* s)
+	internal static unsafe void AddAnsiString(DWStringSet* a, sbyte* s)
 	{
 		if (s == null)
 		{
@@ -776,16 +776,16 @@ internal partial class Module1
 		return IsRelativePath(s) ? 0 : 1;
 	}
 
-	internal static unsafe void bnn(DFilename* a, DString* tail)
+	internal static unsafe void AssignFilenameTail(DFilename* a, DString* tail)
 	{
-		AssignFinish((DString*)a, tail);
+		AssignStringFrom((DString*)a, tail);
 	}
 
 	/// <summary>
 	/// Replaces the folder part of the name (up to its last separator) with path, adding a
 	/// separator between them when path does not end in one.
 	/// </summary>
-	internal static unsafe void bnw(DFilename* a, DString* path)
+	internal static unsafe void SetFilenameFolder(DFilename* a, DString* path)
 	{
 		DString* name = (DString*)a;
 		sbyte* text = *(sbyte**)((byte*)name + 12);
@@ -800,7 +800,7 @@ internal partial class Module1
 					last = i;
 				}
 			}
-			bkr(name, 0, last + 1);
+			RemoveRange(name, 0, last + 1);
 		}
 		sbyte* folder = *(sbyte**)((byte*)path + 12);
 		int folderLength = (folder != null) ? *(int*)((byte*)path + 4) : 0;
@@ -814,9 +814,9 @@ internal partial class Module1
 			sbyte* separator = stackalloc sbyte[2];
 			separator[0] = (sbyte)((strchr(folder, 47) != null && strchr(folder, 92) == null) ? 47 : 92);
 			separator[1] = 0;
-			bkq(name, separator, 0);
+			InsertText(name, separator, 0);
 		}
-		bkq(name, folder, 0);
+		InsertText(name, folder, 0);
 	}
 
 	// Holders and records.

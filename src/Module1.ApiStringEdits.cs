@@ -71,7 +71,7 @@ internal partial class Module1 {
         sbyte* buffer = (sbyte*)*(int*)((nint)str + 12);
         sbyte* found = strstr(buffer, text);
         if (found != null) {
-            bkr(str, (int)(found - buffer), sstrlen(text));
+            RemoveRange(str, (int)(found - buffer), sstrlen(text));
         }
     }
 
@@ -79,7 +79,7 @@ internal partial class Module1 {
         sbyte* buffer = (sbyte*)*(int*)((nint)str + 12);
         sbyte* found = strchr(buffer, (int)ch);
         if (found != null) {
-            bkr(str, (int)(found - buffer), 1);
+            RemoveRange(str, (int)(found - buffer), 1);
         }
     }
 
@@ -96,7 +96,7 @@ internal partial class Module1 {
             count++;
         }
         if (count > 0) {
-            bkr(str, 0, count);
+            RemoveRange(str, 0, count);
         }
     }
 
@@ -115,12 +115,12 @@ internal partial class Module1 {
             }
         }
         if (count > 0) {
-            bkr(str, 0, count);
+            RemoveRange(str, 0, count);
         }
     }
 
     internal static unsafe void Trim(DString* str) {
-        bks(str);
+        TrimTrailing(str);
         TrimStart(str);
     }
 
@@ -169,8 +169,8 @@ internal partial class Module1 {
             // The buffer pointer is read again on each pass because the removal and insertion
             // above may move it.
             int pos = (int)(found - (sbyte*)*(int*)((nint)str + 12));
-            bkr(str, pos, fromLength);
-            bkq(str, to, pos);
+            RemoveRange(str, pos, fromLength);
+            InsertText(str, to, pos);
             // The next search starts just past the inserted text, so a replacement that contains
             // the searched text is not matched again and the loop ends. Example: replacing "a"
             // with "aa" in "ab" gives "aab".
@@ -179,7 +179,7 @@ internal partial class Module1 {
     }
 
     internal static unsafe DString* Reserve(DString* str, int i) {
-        ayd(str, i);
+        EnsureStringCapacity(str, i);
         return str;
     }
 
@@ -253,7 +253,7 @@ internal partial class Module1 {
         }
         WideBuffer* buffer = (WideBuffer*)((nint)str + 12);
         // On failure the cached pointer and capacity are left as they were.
-        if (!bsv(buffer, newLen + 1, *(int*)((nint)str + 4))) {
+        if (!TryEnsureWideCapacity(buffer, newLen + 1, *(int*)((nint)str + 4))) {
             return false;
         }
         *(int*)str = *(int*)((nint)str + 16);
@@ -281,8 +281,8 @@ internal partial class Module1 {
         char* found = wcsstr((char*)*(int*)str, from);
         while (found != null) {
             int pos = (int)(found - (char*)*(int*)str);
-            bms(str, pos, fromLength);
-            bmr(str, to, pos);
+            RemoveRangeWide(str, pos, fromLength);
+            InsertTextWide(str, to, pos);
             // The search resumes after the inserted text so replacement text is never rescanned;
             // the position is rebuilt from the current buffer, which the edits may have moved.
             found = wcsstr((char*)*(int*)str + pos + toLength, from);
@@ -297,8 +297,8 @@ internal partial class Module1 {
         char* found = wcsstr((char*)*(int*)str, from);
         if (found != null) {
             int pos = (int)(found - (char*)*(int*)str);
-            bms(str, pos, fromLength);
-            bmr(str, to, pos);
+            RemoveRangeWide(str, pos, fromLength);
+            InsertTextWide(str, to, pos);
         }
     }
 
@@ -311,8 +311,8 @@ internal partial class Module1 {
     }
 
     internal static unsafe void TrimWide(DWString* str) {
-        bmu(str);
-        bmt(str);
+        TrimTrailingWide(str);
+        TrimLeadingWide(str);
     }
 
     internal static unsafe DWString* ReserveWide(DWString* str, int i) {
@@ -363,7 +363,7 @@ internal partial class Module1 {
             int pos = (int)(found - buffer);
             // The offset of a found character is never negative, so this test always passes.
             if (pos > -1) {
-                bkj((DString*)fileName, pos);
+                TruncateString((DString*)fileName, pos);
             }
         }
     }
@@ -419,8 +419,8 @@ internal partial class Module1 {
     }
 
     internal static unsafe void AssignPathAndTail(DFilename* fileName, DString* path, DString* tail) {
-        bnn(fileName, tail);
-        bnw(fileName, path);
+        AssignFilenameTail(fileName, tail);
+        SetFilenameFolder(fileName, path);
     }
 
     internal static unsafe int IsUncPathWide(char* path) {
@@ -614,8 +614,8 @@ internal partial class Module1 {
 
     internal static unsafe void AddNamePairToWideSet(DWStringSet* set, sbyte* name, sbyte* value) {
         if (!strIsBlank(name) && !strIsBlank(value)) {
-            bwf(set, name);
-            bwf(set, value);
+            AddAnsiString(set, name);
+            AddAnsiString(set, value);
         }
     }
 
@@ -739,13 +739,13 @@ internal partial class Module1 {
     internal static unsafe DStringMap* CopyFrom(DStringMap* map, DStringMap* other) {
         // Only the other map's raw buffer is copied into this map's pair list; the tables are then
         // rebuilt from it instead of being copied.
-        bpr((DStringSet*)((nint)map + 40), (sbyte*)*(int*)((nint)other + 52), -1);
+        AssignStringBlock((DStringSet*)((nint)map + 40), (sbyte*)*(int*)((nint)other + 52), -1);
         BuildTables(map);
         return map;
     }
 
     internal static unsafe void AssignFrom(DStringMap* map, DStringMap* other) {
-        bpr((DStringSet*)((nint)map + 40), (sbyte*)*(int*)((nint)other + 52), -1);
+        AssignStringBlock((DStringSet*)((nint)map + 40), (sbyte*)*(int*)((nint)other + 52), -1);
         BuildTables(map);
     }
 
@@ -768,11 +768,11 @@ internal partial class Module1 {
         for (int i = 0; i < *(int*)((nint)map + 76); i++) {
             if (Ascii_stricmp((sbyte*)*(int*)GetNarrowVectorSlot((NarrowPairStore*)map, i), aName) == 0) {
                 DStringSet* pairs = (DStringSet*)((nint)map + 40);
-                bqi(pairs, i * 2);
+                RemoveStringAt(pairs, i * 2);
                 // Each entry is stored as two adjacent items, name at 2*i and value at 2*i+1, so
                 // the same index is removed twice: after the name goes, the value shifts down into
                 // that slot.
-                bqi(pairs, i * 2);
+                RemoveStringAt(pairs, i * 2);
                 // The lookup tables are rebuilt after removal because every later entry's slot
                 // index has just dropped by two.
                 BuildTables(map);

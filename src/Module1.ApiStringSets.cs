@@ -601,7 +601,7 @@ internal partial class Module1 {
     internal static unsafe void ReleaseAllocatorProxy(std.ProxyAllocator* a) {
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool IsSmallBuffer(std.StringValue* a) {
+    internal static unsafe bool IsLargeBuffer(std.StringValue* a) {
         return *(uint*)((byte*)a + 20) > 15u;
     }
     internal static unsafe std.CharAllocator* ProxyAsAllocator(std.ProxyAllocator* a) {
@@ -674,13 +674,13 @@ internal partial class Module1 {
         ReleaseMemory(*(void**)a);
         *(char**)a = null;
     }
-    internal static unsafe int TestFileNameAttrA(DFilename* a) {
+    internal static unsafe int IsFilenameAbsolute(DFilename* a) {
         return IsAbsolutePath(*(sbyte**)((byte*)a + 12));
     }
-    internal static unsafe int TestFileNameAttrB(DFilename* a) {
+    internal static unsafe int IsFilenameUnc(DFilename* a) {
         return IsUncPath(*(sbyte**)((byte*)a + 12)) ? 1 : 0;
     }
-    internal static unsafe int TestFileNameAttrC(DFilename* a) {
+    internal static unsafe int IsFilenameDrivePath(DFilename* a) {
         return IsDrivePath(*(sbyte**)((byte*)a + 12)) ? 1 : 0;
     }
     internal static int IsPathSeparatorNarrow(sbyte c) {
@@ -772,7 +772,7 @@ internal partial class Module1 {
         AppendCharacter(a, (sbyte)c);
         return a;
     }
-    internal static unsafe int GetWideLength2(DWString* a) {
+    internal static unsafe int GetWideCapacity(DWString* a) {
         return *(int*)((byte*)a + 8);
     }
     internal static unsafe char* GetWideData(DWString* a) {

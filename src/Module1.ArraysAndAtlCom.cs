@@ -979,7 +979,7 @@ internal partial class Module1
   [SpecialName]
   internal static unsafe DBitVector* hin(DBitVector* result, DBitVector* other)
   {
-    cje(result, *(int*) ((IntPtr) (void*) other + 4));
+    ResizeBitVector(result, *(int*) ((IntPtr) (void*) other + 4));
     int count;
     if ((count = *(int*) ((IntPtr) (void*) other + 4)) != 0)
       memmove((void*) *(int*) (void*) result, (void*) *(int*) (void*) other, (uint) ((count / 32 + 1) * 4));
@@ -988,7 +988,7 @@ internal partial class Module1
 
   internal static unsafe void hio(DBitVector* vector, DBitVector* other)
   {
-    cje(vector, *(int*) ((IntPtr) (void*) other + 4));
+    ResizeBitVector(vector, *(int*) ((IntPtr) (void*) other + 4));
     int count;
     if ((count = *(int*) ((IntPtr) (void*) other + 4)) == 0)
       return;

@@ -552,20 +552,20 @@ internal partial class Module1
     internal unsafe static void ece(DDataSourceBase* a, dtsDataSource* dest)
     {
         *(DDataSourceBase**)((nint)dest + 4) = a;
-        *(int*)((nint)dest + 8) = (int)dataSourceCallback1;
-        *(int*)((nint)dest + 12) = (int)dataSourceCallback2;
+        *(int*)((nint)dest + 8) = (int)RewindCallbackPtr;
+        *(int*)((nint)dest + 12) = (int)NextDocCallbackPtr;
         *(int*)((nint)dest + 24) = (int)((nint)a + 8);
     }
 
     internal unsafe static void eci(DDataSourceBase2* a, dtsDataSource* dest)
     {
         *(DDataSourceBase2**)((nint)dest + 4) = a;
-        *(int*)((nint)dest + 8) = (int)dataSourceCallback1;
-        *(int*)((nint)dest + 12) = (int)dataSourceCallback2;
+        *(int*)((nint)dest + 8) = (int)RewindCallbackPtr;
+        *(int*)((nint)dest + 12) = (int)NextDocCallbackPtr;
         *(int*)((nint)dest + 24) = (int)((nint)a + 8);
-        *(int*)((nint)dest + 32) = (int)dataSourceCallback3;
-        *(int*)((nint)dest + 36) = (int)dataSourceCallback4;
-        *(int*)((nint)dest + 40) = (int)dataSourceCallback5;
+        *(int*)((nint)dest + 32) = (int)DocInfoCallbackPtr;
+        *(int*)((nint)dest + 36) = (int)DocStreamCallbackPtr;
+        *(int*)((nint)dest + 40) = (int)DocNameCallbackPtr;
     }
 
     /// <summary>

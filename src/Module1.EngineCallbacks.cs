@@ -44,19 +44,19 @@ internal partial class Module1
 	// (+38 in the 74-byte record, +78 beside the 64-bit size at +86, +94 last); inferred.
 
 	/// <summary>Address of SeekMemoryStreamCallback (record +30).</summary>
-	internal static readonly unsafe int streamCallback1 = (int)(delegate*<void*, long, void>)&SeekMemoryStreamCallback;
+	internal static readonly unsafe int SeekStreamCallbackPtr = (int)(delegate*<void*, long, void>)&SeekMemoryStreamCallback;
 
 	/// <summary>Address of StreamFileInfoCallback (record +94).</summary>
-	internal static readonly unsafe int streamCallback2 = (int)(delegate*<void*, dtsFileInfo*, void>)&StreamFileInfoCallback;
+	internal static readonly unsafe int StreamFileInfoCallbackPtr = (int)(delegate*<void*, dtsFileInfo*, void>)&StreamFileInfoCallback;
 
 	/// <summary>Address of MemoryStreamPositionCallback (record +38).</summary>
-	internal static readonly unsafe int streamCallback3 = (int)(delegate*<void*, long>)&MemoryStreamPositionCallback;
+	internal static readonly unsafe int StreamPositionCallbackPtr = (int)(delegate*<void*, long>)&MemoryStreamPositionCallback;
 
 	/// <summary>Address of StreamSizeCallback (record +78).</summary>
-	internal static readonly unsafe int streamCallback4 = (int)(delegate*<void*, long>)&StreamSizeCallback;
+	internal static readonly unsafe int StreamSizeCallbackPtr = (int)(delegate*<void*, long>)&StreamSizeCallback;
 
 	/// <summary>Address of ReadMemoryStreamCallback (record +34).</summary>
-	internal static readonly unsafe int streamCallback5 = (int)(delegate*<void*, void*, int, int>)&ReadMemoryStreamCallback;
+	internal static readonly unsafe int ReadStreamCallbackPtr = (int)(delegate*<void*, void*, int, int>)&ReadMemoryStreamCallback;
 
 	/// <summary>
 	/// Moves the read position of the stream pData to where; a pointer that is not a stream is
@@ -133,19 +133,19 @@ internal partial class Module1
 	// gvh (file info), gvi (stream) and gvf (name) take, gvg switching +32 and +36 off; inferred.
 
 	/// <summary>Address of RewindDataSourceCallback (record +8).</summary>
-	internal static readonly unsafe int dataSourceCallback1 = (int)(delegate*<void*, int>)&RewindDataSourceCallback;
+	internal static readonly unsafe int RewindCallbackPtr = (int)(delegate*<void*, int>)&RewindDataSourceCallback;
 
 	/// <summary>Address of NextDocDataSourceCallback (record +12).</summary>
-	internal static readonly unsafe int dataSourceCallback2 = (int)(delegate*<void*, int>)&NextDocDataSourceCallback;
+	internal static readonly unsafe int NextDocCallbackPtr = (int)(delegate*<void*, int>)&NextDocDataSourceCallback;
 
 	/// <summary>Address of DocInfoDataSourceCallback (record +32).</summary>
-	internal static readonly unsafe int dataSourceCallback3 = (int)(delegate*<void*, dtsDataSourceFileInfo*, int>)&DocInfoDataSourceCallback;
+	internal static readonly unsafe int DocInfoCallbackPtr = (int)(delegate*<void*, dtsDataSourceFileInfo*, int>)&DocInfoDataSourceCallback;
 
 	/// <summary>Address of DocStreamDataSourceCallback (record +36).</summary>
-	internal static readonly unsafe int dataSourceCallback4 = (int)(delegate*<void*, dtsInputStream*, int>)&DocStreamDataSourceCallback;
+	internal static readonly unsafe int DocStreamCallbackPtr = (int)(delegate*<void*, dtsInputStream*, int>)&DocStreamDataSourceCallback;
 
 	/// <summary>Address of NameDataSourceCallback (record +40).</summary>
-	internal static readonly unsafe int dataSourceCallback5 = (int)(delegate*<void*, sbyte*, int>)&NameDataSourceCallback;
+	internal static readonly unsafe int DocNameCallbackPtr = (int)(delegate*<void*, sbyte*, int>)&NameDataSourceCallback;
 
 	/// <summary>
 	/// Starts the web data source pData over (WebSourceStartCrawl starts its crawl unless one is
@@ -224,7 +224,7 @@ internal partial class Module1
 	/// Runs the path conversion: the request is the engine's dtsConvertPathRequest, its flags
 	/// (+104) and site id (+120) set by the SetConvertPath* functions, each of which ends here.
 	/// </summary>
-	internal static unsafe void cgv(DConvertPathRequest* a)
+	internal static unsafe void RunConvertPath(DConvertPathRequest* a)
 	{
 		dtssConvertPath2((dtsConvertPathRequest*)a);
 	}
@@ -234,7 +234,7 @@ internal partial class Module1
 	/// texts +12, arguments +16 and +20, count +36) goes to OnJobError, and ShouldJobContinue
 	/// gives the answer; 0 when the record holds no message.
 	/// </summary>
-	internal static unsafe int ccy(DJobBase* job, dtsErrorInfo* info)
+	internal static unsafe int DispatchJobError(DJobBase* job, dtsErrorInfo* info)
 	{
 		byte* p = (byte*)info;
 		int count = *(int*)(p + 36);
@@ -255,19 +255,19 @@ internal partial class Module1
 	/// A job's handling of an engine message (HandleJobMessage): the OnJobMessage hook; 0, go on,
 	/// the answer ShouldJobContinue gives (the code shows no field of dtsMessage to decide on).
 	/// </summary>
-	internal static unsafe int ccz(DJobBase* job, dtsMessage* msg)
+	internal static unsafe int DispatchJobMessage(DJobBase* job, dtsMessage* msg)
 	{
 		OnJobMessage(job, msg);
 		return 0;
 	}
 
 	/// <summary>
-	/// A search job's handling of an engine message: the job's own (ccz). The search hooks
-	/// (OnSearchHit) would need fields of dtsMessage the code does not show.
+	/// A search job's handling of an engine message: the job's own (DispatchJobMessage). The search
+	/// hooks (OnSearchHit) would need fields of dtsMessage the code does not show.
 	/// </summary>
-	internal static unsafe int ceb(DSearchJob* job, dtsMessage* msg)
+	internal static unsafe int DispatchSearchJobMessage(DSearchJob* job, dtsMessage* msg)
 	{
-		return ccz((DJobBase*)job, msg);
+		return DispatchJobMessage((DJobBase*)job, msg);
 	}
 
 	/// <summary>
@@ -276,7 +276,7 @@ internal partial class Module1
 	/// cannot run it: the job's error record says so and the job ends failed; then OnJobFinished,
 	/// and the thread's flags +5 and +4 are set as ExitJobThread sets them.
 	/// </summary>
-	internal static unsafe void chj(void* pData)
+	internal static unsafe void RunJobThreadBody(void* pData)
 	{
 		DJobThread* thread = AsJobThread(pData);
 		if (thread == null)
@@ -308,7 +308,7 @@ internal partial class Module1
 	/// +8. initFlags is the thread creation flags word: with 4 (created suspended) the thread waits
 	/// for ResumeThread.
 	/// </summary>
-	internal static unsafe void chg(DJobThread* a, int initFlags)
+	internal static unsafe void CreateJobThread(DJobThread* a, int initFlags)
 	{
 		IntPtr block = (IntPtr)a;
 		Thread thread = new Thread(() => RunJobThreadEntry(block.ToPointer()));
@@ -321,30 +321,31 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Module initialization stages (InitializeModule): the default app domain (dda), this app
-	/// domain's exit list, marked initialized so DomainUnload runs the exit callbacks once, the
-	/// unload events; then the module counts as initialized (GetInitializedFlag).
+	/// Module initialization stages (InitializeModule): the default app domain
+	/// (InitializePerProcess), this app domain's exit list, marked initialized so DomainUnload runs
+	/// the exit callbacks once, the unload events; then the module counts as initialized
+	/// (GetInitializedFlag).
 	/// </summary>
-	internal static unsafe void ddo(g.LanguageSupport* _This)
+	internal static unsafe void RunModuleInitStages(g.LanguageSupport* _This)
 	{
 		InitializeDefaultAppDomain(_This);
 		_initatexit_app_domain();
 		ResetProgressCount();
 		WorkCount = 1;
 		RegisterUnloadEvents(_This);
-		avs = true;
+		ModuleInitialized = true;
 	}
 
 	/// <summary>
 	/// Initializes the per-process part once: the per-process exit list that OnModuleExit runs,
-	/// then avu, which OnModuleExit clears.
+	/// then ProcessInitialized, which OnModuleExit clears.
 	/// </summary>
-	internal static void dda()
+	internal static void InitializePerProcess()
 	{
-		if (!avu)
+		if (!ProcessInitialized)
 		{
 			_initatexit_m();
-			avu = true;
+			ProcessInitialized = true;
 		}
 	}
 
@@ -352,26 +353,27 @@ internal partial class Module1
 	/// Final uninitialization, when the last module of the domain unloads: the per-process exit
 	/// (OnModuleExit: exit list, flags, _cexit when due); the module is no longer initialized.
 	/// </summary>
-	internal static unsafe void ddr()
+	internal static unsafe void UninitializePerProcess()
 	{
 		OnModuleExit(null);
-		avs = false;
+		ModuleInitialized = false;
 	}
 
 	/// <summary>
-	/// True while a module startup has begun (InitializeModule counts it in avv before the stages
-	/// run); IsExecutingInheritedStartup pairs it with the per-process flag avu.
+	/// True while a module startup has begun (InitializeModule counts it in InitializedModuleCount
+	/// before the stages run); IsExecutingInheritedStartup pairs it with the per-process flag
+	/// ProcessInitialized.
 	/// </summary>
-	internal static bool dcw()
+	internal static bool IsAnyModuleInitialized()
 	{
-		return avv > 0;
+		return InitializedModuleCount > 0;
 	}
 
 	/// <summary>
 	/// True while native process attach runs (__scrt_native_dllmain_reason 1); no DllMain runs in
 	/// this assembly, so it stays false.
 	/// </summary>
-	internal static bool dcx()
+	internal static bool IsProcessAttaching()
 	{
 		return __scrt_native_dllmain_reason == 1;
 	}

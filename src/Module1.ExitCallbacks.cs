@@ -6,33 +6,34 @@ internal partial class Module1
 	/// <summary>
 	/// Returned by GetInitializedFlag.
 	/// </summary>
-	internal static bool avs;
+	internal static bool ModuleInitialized;
 
 	/// <summary>
-	/// Startup flags read by IsExecutingInheritedStartup; OnModuleExit clears avu and awb, and
-	/// clears avy once it has run _cexit.
+	/// Startup flags read by IsExecutingInheritedStartup; OnModuleExit clears ProcessInitialized
+	/// and awb, and clears CallCexitOnExit once it has run _cexit.
 	/// </summary>
-	internal static bool avu;
+	internal static bool ProcessInitialized;
 
 	internal static bool awb;
 
-	internal static bool avy;
+	internal static bool CallCexitOnExit;
 
 	/// <summary>
 	/// Number of initialized modules in this app domain, changed with Interlocked. The decrement
 	/// that reaches 0 does the last cleanup (DomainUnload, CleanupModule).
 	/// </summary>
-	internal static int avv;
+	internal static int InitializedModuleCount;
 
 	/// <summary>
-	/// Per-process exit list kept by _initatexit_m and _atexit_helper: awl and awp are the encoded
-	/// begin and end pointers, awm the capacity in entries.
+	/// Per-process exit list kept by _initatexit_m and _atexit_helper: ProcessExitListBegin and
+	/// ProcessExitListEnd are the encoded begin and end pointers, ProcessExitListSize the capacity
+	/// in entries.
 	/// </summary>
-	internal unsafe static delegate*<void>* awl;
+	internal unsafe static delegate*<void>* ProcessExitListBegin;
 
-	internal unsafe static delegate*<void>* awp;
+	internal unsafe static delegate*<void>* ProcessExitListEnd;
 
-	internal static uint awm;
+	internal static uint ProcessExitListSize;
 
 	/// <summary>
 	/// The DllMain reason being processed (0 detach, 1 attach). No DllMain runs in this assembly,
@@ -57,15 +58,15 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Runs the per-process exit list (awl to awp) the same way.
+	/// Runs the per-process exit list (ProcessExitListBegin to ProcessExitListEnd) the same way.
 	/// </summary>
 	internal unsafe static void _exit_callback()
 	{
-		delegate*<void>* begin = (delegate*<void>*)DecodePointer((void*)awl);
-		delegate*<void>* end = (delegate*<void>*)DecodePointer((void*)awp);
-		awl = null;
-		awp = null;
-		awm = 0u;
+		delegate*<void>* begin = (delegate*<void>*)DecodePointer((void*)ProcessExitListBegin);
+		delegate*<void>* end = (delegate*<void>*)DecodePointer((void*)ProcessExitListEnd);
+		ProcessExitListBegin = null;
+		ProcessExitListEnd = null;
+		ProcessExitListSize = 0u;
 		RunExitList(begin, end);
 	}
 
@@ -94,7 +95,7 @@ internal partial class Module1
 	/// <summary>
 	/// Makes value the lock object: a GCHandle to it is kept in AtExitLock.
 	/// </summary>
-	internal unsafe static void ded(object value)
+	internal unsafe static void StoreLockObject(object value)
 	{
 		AtExitLock = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 	}
@@ -102,7 +103,7 @@ internal partial class Module1
 	/// <summary>
 	/// The lock object, or null when there is none.
 	/// </summary>
-	internal unsafe static object dee()
+	internal unsafe static object GetLockObject()
 	{
 		if (AtExitLock == null)
 		{
@@ -114,7 +115,7 @@ internal partial class Module1
 	/// <summary>
 	/// Frees the lock object's handle; IsLockInitialized is false afterwards.
 	/// </summary>
-	internal unsafe static void def()
+	internal unsafe static void FreeLockObject()
 	{
 		if (AtExitLock != null)
 		{

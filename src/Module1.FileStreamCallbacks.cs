@@ -6,7 +6,8 @@ using System.Runtime.InteropServices;
 // buffer, count) -> count (EngineReadStream, hxz, hya). InputStreamFillRecord's only caller is
 // SpiderFileExportStream, for a CSpiderFile, which is a DFileInputStream (file +2000, handle +2008,
 // position +2160), so the callbacks serve that kind. +38, +78 and +94 get the same operations as
-// the API part's streamCallback3, 4 and 2 (position, size, file info); inferred, as there.
+// the API part's StreamPositionCallbackPtr, 4 and 2 (position, size, file info); inferred, as
+// there.
 internal partial class Module1
 {
 	/// <summary>Address of SeekFileStreamCallback (record +30).</summary>

@@ -890,7 +890,7 @@ partial class Module1
         *(sbyte*)((nint)a + 3) = (sbyte)(*(int*)((nint)t + 12));
     }
 
-    internal static unsafe DFile.dy* dwc(DFile.dy* a)
+    internal static unsafe DFile.FlagBlock* dwc(DFile.FlagBlock* a)
     {
         *(sbyte*)a = 0;
         *(sbyte*)((nint)a + 1) = 0;

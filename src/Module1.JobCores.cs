@@ -16,7 +16,7 @@ internal partial class Module1
 	/// Copies the text of an engine string handle into dest; a null handle gives an empty string.
 	/// With fReleaseHandle set, the handle is deleted afterwards.
 	/// </summary>
-	internal unsafe static void clh(DString* dest, void* hStr, int fReleaseHandle)
+	internal unsafe static void AssignFromStringHandle(DString* dest, void* hStr, int fReleaseHandle)
 	{
 		sbyte empty = 0;
 		if (hStr == null)
@@ -44,7 +44,7 @@ internal partial class Module1
 	/// Replaces the items of dest (size +0, count +4, data +8) with those of an engine int array
 	/// handle, then deletes the handle when fReleaseHandle is set.
 	/// </summary>
-	internal unsafe static void cla(DIntArray* dest, void* hArray, int fReleaseHandle)
+	internal unsafe static void AssignFromIntArrayHandle(DIntArray* dest, void* hArray, int fReleaseHandle)
 	{
 		int n = dtssIntArrayGetLength(hArray);
 		if (n < 0)
@@ -68,7 +68,7 @@ internal partial class Module1
 	/// <summary>
 	/// Appends *pValue to the buffer, growing its array (size +0, count +4, data +8) when full.
 	/// </summary>
-	internal unsafe static void cht(IntBuffer* a, int* pValue)
+	internal unsafe static void AddIntBufferValue(IntBuffer* a, int* pValue)
 	{
 		int count = *(int*)((byte*)a + 4);
 		int size = *(int*)a;
@@ -91,7 +91,7 @@ internal partial class Module1
 	/// Resizes a bit vector (bits +0, bit count +4) to ct bits, keeping the bits that fit. The array
 	/// holds ct / 32 + 1 ints, the size InitBitVector and AssignBitVector assume.
 	/// </summary>
-	internal unsafe static void cje(DBitVector* a, int ct)
+	internal unsafe static void ResizeBitVector(DBitVector* a, int ct)
 	{
 		if (ct < 0)
 		{
@@ -117,11 +117,11 @@ internal partial class Module1
 	/// <summary>
 	/// Sets bit n, first growing the vector when n lies past its count.
 	/// </summary>
-	internal unsafe static void cix(DBitVector* a, int n)
+	internal unsafe static void SetBitVectorBit(DBitVector* a, int n)
 	{
 		if (n >= *(int*)((byte*)a + 4) || *(int*)a == 0)
 		{
-			cje(a, n + 1);
+			ResizeBitVector(a, n + 1);
 		}
 		int element;
 		int mask;
@@ -133,7 +133,7 @@ internal partial class Module1
 	/// Marks a job as running before its engine call: running (+96) set, done (+100) and result
 	/// (+92) cleared. MarkJobCompleted writes the opposite state afterwards.
 	/// </summary>
-	internal unsafe static void cdf(DJobBase* a)
+	internal unsafe static void MarkJobRunning(DJobBase* a)
 	{
 		*(int*)((byte*)a + 92) = 0;
 		*(int*)((byte*)a + 100) = 0;
@@ -144,7 +144,7 @@ internal partial class Module1
 	/// Returns a job to its idle state: result, running and done cleared, and the error counters of
 	/// its error record at +8 reset.
 	/// </summary>
-	internal unsafe static void cdc(DJobBase* a)
+	internal unsafe static void ResetJobState(DJobBase* a)
 	{
 		*(int*)((byte*)a + 92) = 0;
 		*(int*)((byte*)a + 96) = 0;
@@ -156,7 +156,7 @@ internal partial class Module1
 	/// Clears an output record and stores its own size (136) in its first int, as the sized copies
 	/// expect.
 	/// </summary>
-	internal unsafe static void bzj(dtsOutputInfo* a)
+	internal unsafe static void InitOutputInfo(dtsOutputInfo* a)
 	{
 		for (int i = 0; i < 136; i++)
 		{
@@ -169,7 +169,7 @@ internal partial class Module1
 	/// Address of WriteOutputToBuffer, the callback UpdateOutputLimits puts in dtsOutputInfo.callback
 	/// (+436 of a DOutputBase) with the DOutputBase as its data (+440).
 	/// </summary>
-	internal unsafe static readonly int all = (int)(void*)(delegate*<void*, sbyte*, int, void>)&WriteOutputToBuffer;
+	internal unsafe static readonly int WriteOutputCallbackPtr = (int)(void*)(delegate*<void*, sbyte*, int, void>)&WriteOutputToBuffer;
 
 	/// <summary>
 	/// Receives each piece of output for a DOutputBase. In mode 1 (+556) the bytes are appended to
@@ -204,7 +204,7 @@ internal partial class Module1
 	/// Points the convert job's engine record (at +724) at the primary hit list held in the
 	/// IntBuffer at +3208: hits at +748, hit count at +752.
 	/// </summary>
-	internal unsafe static void cgc(DFileConvertJob* a)
+	internal unsafe static void UpdateConvertJobHits(DFileConvertJob* a)
 	{
 		IntBuffer* hits = (IntBuffer*)((byte*)a + 3208);
 		*(int*)((byte*)a + 748) = (int)GetIntBufferData(hits);
@@ -217,7 +217,7 @@ internal partial class Module1
 	/// (+744). The text is not copied, so it must stay valid until the conversion has run. The
 	/// record has no field for a name, so aFn is not passed on.
 	/// </summary>
-	internal unsafe static void cga(DFileConvertJob* a, sbyte* text, int len, sbyte* aFn, int aTypeId)
+	internal unsafe static void SetConvertJobText(DFileConvertJob* a, sbyte* text, int len, sbyte* aFn, int aTypeId)
 	{
 		*(int*)((byte*)a + 736) = (int)text;
 		*(int*)((byte*)a + 740) = len;
@@ -230,7 +230,7 @@ internal partial class Module1
 	/// set at +556 once; byte +516 marks them loaded until RefreshSearchResults clears it. An
 	/// unknown document leaves the set empty.
 	/// </summary>
-	internal unsafe static void cds(DSearchResults* a)
+	internal unsafe static void EnsureDocInfoLoaded(DSearchResults* a)
 	{
 		if (*((byte*)a + 516) != 0)
 		{
@@ -247,7 +247,7 @@ internal partial class Module1
 		{
 			dtsSR_GetDocInfoStrings(handle, item, buf, size);
 		}
-		bpr((DStringSet*)((byte*)a + 556), buf, -1);
+		AssignStringBlock((DStringSet*)((byte*)a + 556), buf, -1);
 		ReleaseMemory(buf);
 		*((sbyte*)a + 516) = (sbyte)1;
 	}
@@ -256,7 +256,7 @@ internal partial class Module1
 	/// Release of an owning ResultsSlot (pointer +0, owns flag +4): an owned DSearchResults is
 	/// destroyed and its 628 bytes freed; the slot is cleared either way.
 	/// </summary>
-	internal unsafe static void cig(ResultsSlot* slot)
+	internal unsafe static void ReleaseOwnedResults(ResultsSlot* slot)
 	{
 		if (*(byte*)((byte*)slot + 4) != 0)
 		{
@@ -277,7 +277,7 @@ internal partial class Module1
 	/// +20) as text in dest, one message a line, each followed by its non-null arguments separated
 	/// by spaces; the text is cut at maxLen bytes.
 	/// </summary>
-	internal unsafe static void cdj(DString* dest, dtsErrorInfo* info, int maxLen)
+	internal unsafe static void FormatErrorInfoText(DString* dest, dtsErrorInfo* info, int maxLen)
 	{
 		sbyte empty = 0;
 		AssignString(dest, &empty);
@@ -338,7 +338,7 @@ internal partial class Module1
 	/// through ReleaseDataSource, the DDataSourceBase destructor body, and is freed; the handle is
 	/// cleared either way.
 	/// </summary>
-	internal unsafe static void cka(DataSourceHandle* handle)
+	internal unsafe static void ReleaseOwnedDataSource(DataSourceHandle* handle)
 	{
 		if (*(byte*)((byte*)handle + 4) != 0)
 		{

@@ -262,7 +262,7 @@ internal partial class Module1
 	pData=(void*)(*((int*)((byte*)pErrorInfo+4)));
 	pJob=(AsJobBase(pData));
 	err=0;
-	if(pJob!=null) err=ccy(pJob,pErrorInfo);
+	if(pJob!=null) err=DispatchJobError(pJob,pErrorInfo);
 	return err;
 }
 
@@ -278,7 +278,7 @@ internal partial class Module1
 	int err;
 	pJob=(AsJobBase(pData));
 	err=0;
-	if(pJob!=null) err=ccz(pJob,msg);
+	if(pJob!=null) err=DispatchJobMessage(pJob,msg);
 	return err;
 }
 
@@ -292,7 +292,7 @@ internal partial class Module1
 	*((int*)((byte*)a+92))=aFailed;
 }
 
-	internal static unsafe int GetJobState(DJobBase* a){
+	internal static unsafe int IsJobRunning(DJobBase* a){
 	return *((int*)((byte*)a+96));
 }
 
@@ -301,7 +301,7 @@ internal partial class Module1
 }
 
 	internal static unsafe void GetJobErrorText(DJobBase* a,DString* dest){
-	cdj((DString*)dest,(dtsErrorInfo*)((byte*)a+8),65536);
+	FormatErrorInfoText((DString*)dest,(dtsErrorInfo*)((byte*)a+8),65536);
 }
 
 	/// <summary>
@@ -342,12 +342,12 @@ internal partial class Module1
 	// selected.
 	int n=*((int*)((byte*)a+488));
 	p=dtsSR_MakePdfWebHighlightFile((void*)*((int*)((byte*)a+4)),n,(sbyte*)0);
-	clh(dest,p,1);
+	AssignFromStringHandle(dest,p,1);
 }
 
 	internal static unsafe void GetSearchSelections(DSearchResults* a,DIntArray* dest){
 	void*p=dtsSR_GetSelections((void*)*((int*)((byte*)a+4)));
-	if(p!=null) cla(dest,p,1);
+	if(p!=null) AssignFromIntArrayHandle(dest,p,1);
 	else FreeIntBuffer((IntBuffer*)dest);
 }
 
@@ -357,7 +357,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void EnsureSearchFieldsLoaded(DSearchResults* a){
 	if(*((byte*)a+517)==0){
-		bpr((DStringSet*)((byte*)a+520),*((sbyte**)((byte*)a+207)),-1);
+		AssignStringBlock((DStringSet*)((byte*)a+520),*((sbyte**)((byte*)a+207)),-1);
 		*((sbyte*)a+517)=(sbyte)1;
 	}
 }
@@ -369,7 +369,7 @@ internal partial class Module1
 	// names go through the lazily loaded set at byte 520, which is filled the same way as in
 	// EnsureSearchFieldsLoaded.
 	if(*(fieldName)==95){
-		cds(a);
+		EnsureDocInfoLoaded(a);
 		n=FindStringSetIndex((DStringSetProperty*)((byte*)a+556),fieldName);
 		if(n> -1){
 			// The set stores names and values in alternating slots, so the value sits at n+1.
@@ -380,7 +380,7 @@ internal partial class Module1
 		return-1;
 	}
 	if(*((byte*)a+517)==0){
-		bpr((DStringSet*)((byte*)a+520),*((sbyte**)((byte*)a+207)),-1);
+		AssignStringBlock((DStringSet*)((byte*)a+520),*((sbyte**)((byte*)a+207)),-1);
 		*((sbyte*)a+517)=(sbyte)1;
 	}
 	pr=(DSearchResults*)((byte*)a+520);
@@ -489,7 +489,7 @@ internal partial class Module1
 	/// the failure value.
 	/// </summary>
 	internal static unsafe void RunIndexMergeJob(DIndexMergeJob* a){
-	cdf((DJobBase*)a);
+	MarkJobRunning((DJobBase*)a);
 	dtssMergeIndexes((dtsIndexMergeJob*)((byte*)a+184));
 	*((int*)((byte*)a+96))=0;
 	*((int*)((byte*)a+100))=1;
@@ -497,7 +497,7 @@ internal partial class Module1
 }
 
 	internal static unsafe void RunIndexVerifyJob(DIndexVerifyJob* a){
-	cdf((DJobBase*)a);
+	MarkJobRunning((DJobBase*)a);
 	dtssVerifyIndex((dtsIndexVerifyJob*)((byte*)a+176));
 	*((int*)((byte*)a+96))=0;
 	*((int*)((byte*)a+100))=1;
@@ -505,21 +505,21 @@ internal partial class Module1
 }
 
 	internal static unsafe void ResetOutputBase(DOutputBase* a){
-	bzj((dtsOutputInfo*)((byte*)a+420));
-	cdc((DJobBase*)a);
+	InitOutputInfo((dtsOutputInfo*)((byte*)a+420));
+	ResetJobState((DJobBase*)a);
 }
 
 	/// <summary>
 	/// Output mode at byte 556: any nonzero value installs the callback and its context. A
 	/// non-blank value at byte 380 forces mode 0 first, which overrides SetOutputMaxLength and
-	/// SetOutputModeTwo.
+	/// SetOutputToCallback.
 	/// </summary>
 	internal static unsafe void UpdateOutputLimits(DOutputBase* a){
 	if(!strIsBlank(*((sbyte**)((byte*)a+380))))
 		*((int*)((byte*)a+556))=0;
 	int m=*((int*)((byte*)a+556)),bufLen;
 	if(m!=0){
-		*((int*)((byte*)a+436))=all;
+		*((int*)((byte*)a+436))=WriteOutputCallbackPtr;
 		*((int*)((byte*)a+440))=(int)a;
 	}
 	if(m==1){
@@ -530,7 +530,7 @@ internal partial class Module1
 	}
 }
 
-	internal static unsafe void SetOutputModeTwo(DOutputBase* a){
+	internal static unsafe void SetOutputToCallback(DOutputBase* a){
 	*((int*)((byte*)a+556))=2;
 	UpdateOutputLimits(a);
 }
@@ -558,11 +558,11 @@ internal partial class Module1
 	if(0<ct){
 		int*p=hits;
 		for(int i=ct;i>0;i--){
-			cht((IntBuffer*)((byte*)a+3208),p);
+			AddIntBufferValue((IntBuffer*)((byte*)a+3208),p);
 			p ++;
 		}
 	}
-	cgc(a);
+	UpdateConvertJobHits(a);
 }
 
 	internal static unsafe void SetConvertHitsSecondary(DFileConvertJob* a,int*hits,int ct){
@@ -570,11 +570,11 @@ internal partial class Module1
 	if(0<ct){
 		int*p=hits;
 		for(int i=ct;i>0;i--){
-			cht((IntBuffer*)((byte*)a+3228),p);
+			AddIntBufferValue((IntBuffer*)((byte*)a+3228),p);
 			p ++;
 		}
 	}
-	cgc(a);
+	UpdateConvertJobHits(a);
 }
 
 	/// <summary>
@@ -587,7 +587,7 @@ internal partial class Module1
 		p++;
 	while(*(p)!=0);
 	int aTextLen=((int)(p-text));
-	cga((DFileConvertJob*)a,text,aTextLen,aFn,aTypeId);
+	SetConvertJobText((DFileConvertJob*)a,text,aTextLen,aFn,aTypeId);
 }
 
 	internal static unsafe void InitSearchReportOutput(DSearchReportJob* a){
@@ -616,7 +616,7 @@ internal partial class Module1
 	*((int*)((byte*)a+772))=n;
 }
 
-	internal static unsafe void EnableSearchReportFlag(DSearchReportJob* a){
+	internal static unsafe void SetSearchReportAllItems(DSearchReportJob* a){
 	*((int*)((byte*)a+768))=(*((int*)((byte*)a+768)))|4;
 }
 
@@ -628,13 +628,13 @@ internal partial class Module1
 	*((int*)((byte*)a+768))=((*((int*)((byte*)a+768)))&~4);
 	int n=nFirst;
 	if(nFirst<=nLast)do
-		cix((DBitVector*)((byte*)a+876),n);
+		SetBitVectorBit((DBitVector*)((byte*)a+876),n);
 	while((++n)<=nLast);
 }
 
 	internal static unsafe void SetConvertPathModeBasic(DConvertPathRequest* a){
 	*((int*)((byte*)a+104))=48;
-	cgv((DConvertPathRequest*)a);
+	RunConvertPath((DConvertPathRequest*)a);
 }
 
 	internal static unsafe void SetConvertPathSiteRegistry(DConvertPathRequest* a,int siteId,[MarshalAs(UnmanagedType.U1)] bool readFromRegistry){
@@ -643,19 +643,19 @@ internal partial class Module1
 	// direct variant.
 	if(readFromRegistry) *((int*)((byte*)a+104))=66;
 	*((int*)((byte*)a+120))=siteId;
-	cgv((DConvertPathRequest*)a);
+	RunConvertPath((DConvertPathRequest*)a);
 }
 
 	internal static unsafe void SetConvertPathSiteDirect(DConvertPathRequest* a,int siteId,[MarshalAs(UnmanagedType.U1)] bool readFromRegistry){
 	*((int*)((byte*)a+104))=1;
 	if(readFromRegistry) *((int*)((byte*)a+104))=65;
 	*((int*)((byte*)a+120))=siteId;
-	cgv((DConvertPathRequest*)a);
+	RunConvertPath((DConvertPathRequest*)a);
 }
 
 	internal static unsafe void SetConvertPathModeExtended(DConvertPathRequest* a){
 	*((int*)((byte*)a+104))=8;
-	cgv((DConvertPathRequest*)a);
+	RunConvertPath((DConvertPathRequest*)a);
 }
 
 	/// <summary>
@@ -697,7 +697,7 @@ internal partial class Module1
 }
 
 	internal static unsafe uint RunJobThreadEntry(void*pData){
-	chj(pData);
+	RunJobThreadBody(pData);
 	return 0u;
 }
 
@@ -710,7 +710,7 @@ internal partial class Module1
 }
 
 	internal static unsafe void StartJobThread(DJobThread* a){
-	chg((DJobThread*)a,0);
+	CreateJobThread((DJobThread*)a,0);
 }
 
 	internal static unsafe DCrashHandlerInfo* CopyCrashHandlerInfoTo(DCrashHandlerInfo* a,dtsCrashHandlerInfo* other){

@@ -499,7 +499,7 @@ internal partial class Module1
 	/// <summary>
 	/// Counts are refreshed before reading, so the value is current and not cached.
 	/// </summary>
-	internal unsafe static int GetSearchResultCount2(dtsSearchResults* a)
+	internal unsafe static int GetSearchResultFlags(dtsSearchResults* a)
 	{
 		RefreshSearchResultCounts(a, 0);
 		return *(int*)((byte*)a + 36);

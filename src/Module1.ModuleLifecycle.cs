@@ -64,13 +64,14 @@ unsafe partial class Module1
     }
 
     /// <summary>
-    /// The handle slot is cleared before czx runs, so the copy starts with no handle of its own.
+    /// The handle slot is cleared before CopyJobOptionsHandle runs, so the copy starts with no
+    /// handle of its own.
     /// </summary>
     [SpecialName]
     internal static unsafe dtsJobOptions* CopyConstructJobOptions(dtsJobOptions* a, dtsJobOptions* other)
     {
         *(int*)a = 0;
-        czx(a, other);
+        CopyJobOptionsHandle(a, other);
         return a;
     }
 
@@ -131,7 +132,7 @@ unsafe partial class Module1
     {
         // The target is sized from the source's count at offset 4. A count of zero skips the byte
         // copy.
-        cje(a, *(int*)((nint)other + 4));
+        ResizeBitVector(a, *(int*)((nint)other + 4));
         int num = *(int*)((nint)other + 4);
         if (num != 0)
         {
@@ -144,7 +145,7 @@ unsafe partial class Module1
     {
         // Same sequence as InitBitVector: resize to the source's count first, then copy only when
         // that count is non-zero.
-        cje(a, *(int*)((nint)other + 4));
+        ResizeBitVector(a, *(int*)((nint)other + 4));
         int num = *(int*)((nint)other + 4);
         if (num != 0)
         {
@@ -264,7 +265,7 @@ unsafe partial class Module1
 
     internal static unsafe DWFilename* InitFilename(DWFilename* a)
     {
-        bma((DWString*)a);
+        ConstructWideString((DWString*)a);
         return a;
     }
 
@@ -287,7 +288,7 @@ unsafe partial class Module1
 
     internal static unsafe DWString* AssignWideString(DWString* a, char* other)
     {
-        dbw(a, other);
+        SetWideStringText(a, other);
         return a;
     }
 
@@ -497,7 +498,7 @@ unsafe partial class Module1
     internal static bool IsExecutingInheritedStartup()
     {
         bool MayBeExecutingInheritedStartup;
-        if (((dcw() && !avu) || (dcx() && !awb && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)))
+        if (((IsAnyModuleInitialized() && !ProcessInitialized) || (IsProcessAttaching() && !awb && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized)))
         {
             MayBeExecutingInheritedStartup = true;
         }
@@ -512,7 +513,7 @@ unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool GetInitializedFlag()
     {
-        return avs;
+        return ModuleInitialized;
     }
 
     internal static void ResetWorkCount()
@@ -548,9 +549,9 @@ unsafe partial class Module1
     internal static unsafe void InitializeDefaultAppDomain(g.LanguageSupport* a)
     {
         // The stored string is the error message InitializeModule reports if a later step throws.
-        // It is set before dda so a failure there names this stage.
-        SetHandleString((ny*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        dda();
+        // It is set before InitializePerProcess so a failure there names this stage.
+        SetHandleString((StringHandleSlot*)a, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+        InitializePerProcess();
     }
 
     [SecurityCritical]
@@ -559,7 +560,7 @@ unsafe partial class Module1
     {
         // Names this stage before registering, so a failure while adding DomainUnload is reported
         // with this message.
-        SetHandleString((ny*)a, "The C++ module failed to load during registration for the unload events.\n");
+        SetHandleString((StringHandleSlot*)a, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(new EventHandler(DomainUnload));
     }
 
@@ -573,14 +574,14 @@ unsafe partial class Module1
     internal static unsafe int OnModuleExit(void* cookie)
     {
         _exit_callback();
-        avu = false;
-        if (avy)
+        ProcessInitialized = false;
+        if (CallCexitOnExit)
         {
-            // _cexit runs only when avy is set. The state then goes back to uninitialized, which
+            // _cexit runs only when CallCexitOnExit is set. The state then goes back to uninitialized, which
             // IsExecutingInheritedStartup reads.
             _cexit();
             __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-            avy = false;
+            CallCexitOnExit = false;
         }
 
         awb = false;
@@ -596,12 +597,13 @@ unsafe partial class Module1
         // 0, so exit callbacks run at most once, and only when WorkCount is non-zero.
         if (((WorkCount != 0) && (Interlocked.Exchange(ref ProgressCount, 1) == 0)))
         {
-            // avv counts loaded modules. Only the decrement that reaches zero runs ddr.
-            Boolean IsLastModuleInDomain = Interlocked.Decrement(ref avv) == 0;
+            // InitializedModuleCount counts loaded modules. Only the decrement that reaches zero
+            // runs UninitializePerProcess.
+            Boolean IsLastModuleInDomain = Interlocked.Decrement(ref InitializedModuleCount) == 0;
             AppExitCallback();
             if (IsLastModuleInDomain)
             {
-                ddr();
+                UninitializePerProcess();
             }
         }
     }
@@ -613,11 +615,11 @@ unsafe partial class Module1
     {
         try
         {
-            Boolean IsLastModuleInDomain = Interlocked.Decrement(ref avv) == 0;
+            Boolean IsLastModuleInDomain = Interlocked.Decrement(ref InitializedModuleCount) == 0;
             AppExitCallback();
             if (IsLastModuleInDomain)
             {
-                ddr();
+                UninitializePerProcess();
             }
         }
         catch (Exception x)
@@ -635,14 +637,14 @@ unsafe partial class Module1
     [SecurityCritical]
     internal static unsafe g.LanguageSupport* InitLanguageSupport(g.LanguageSupport* a)
     {
-        AllocHandle((ny*)a);
+        AllocHandle((StringHandleSlot*)a);
         return a;
     }
 
     [SecurityCritical]
     internal static unsafe void DestroyLanguageSupport(g.LanguageSupport* a)
     {
-        FreeHandle((ny*)a);
+        FreeHandle((StringHandleSlot*)a);
     }
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
@@ -655,19 +657,19 @@ unsafe partial class Module1
 
         try
         {
-            SetHandleString((ny*)_This, "The C++ module failed to load.\n");
+            SetHandleString((StringHandleSlot*)_This, "The C++ module failed to load.\n");
             // The increment and flag are set in a finally block of a constrained region. A thread
-            // abort then cannot split them, so cleanup decrements avv only if it was incremented.
+            // abort then cannot split them, so cleanup decrements InitializedModuleCount only if it was incremented.
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
             }
             finally
             {
-                Interlocked.Increment(ref avv);
+                Interlocked.Increment(ref InitializedModuleCount);
                 CleanupUninitFlag = true;
             }
-            ddo(_This);
+            RunModuleInitStages(_This);
         }
         catch (System.Exception x)
         {
@@ -677,7 +679,7 @@ unsafe partial class Module1
             }
             // The handle string holds the message for the last stage that started, so the error
             // names where loading stopped.
-            ThrowModuleLoadException(GetHandleString((ny*)_This), x);
+            ThrowModuleLoadException(GetHandleString((StringHandleSlot*)_This), x);
         }
         catch
         {
@@ -685,12 +687,12 @@ unsafe partial class Module1
             {
                 CleanupModule(_This, null);
             }
-            ThrowModuleLoadException(GetHandleString((ny*)_This), null);
+            ThrowModuleLoadException(GetHandleString((StringHandleSlot*)_This), null);
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe string GetHandleString(ny* a)
+    internal static unsafe string GetHandleString(StringHandleSlot* a)
     {
         // The slot keeps the GCHandle as a 32-bit int. This layout assumes a 32-bit process.
         var value = new IntPtr((void*)(*(int*)a));
@@ -700,7 +702,7 @@ unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe ny* SetHandleString(ny* a, string t)
+    internal static unsafe StringHandleSlot* SetHandleString(StringHandleSlot* a, string t)
     {
         var value = new IntPtr((void*)(*(int*)a));
         var item = (GCHandle)value;
@@ -710,7 +712,7 @@ unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void FreeHandle(ny* a)
+    internal static unsafe void FreeHandle(StringHandleSlot* a)
     {
         var value = new IntPtr((void*)(*(int*)a));
         var item = (GCHandle)value;
@@ -722,7 +724,7 @@ unsafe partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe ny* AllocHandle(ny* a)
+    internal static unsafe StringHandleSlot* AllocHandle(StringHandleSlot* a)
     {
         // Allocated with a null target. SetHandleString fills it in later, and the handle keeps
         // that string alive.
@@ -749,7 +751,7 @@ unsafe partial class Module1
     internal static unsafe void SetLockObject(object value)
     {
         AtExitLock = null;
-        ded(value);
+        StoreLockObject(value);
     }
 
     [SecurityCritical]
@@ -757,7 +759,7 @@ unsafe partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static Boolean IsLockInitialized()
     {
-        return dee() != null;
+        return GetLockObject() != null;
     }
 
     [DebuggerStepThrough]
@@ -781,8 +783,8 @@ unsafe partial class Module1
         AtExitLockRefCount = AtExitLockRefCount - 1;
         if (AtExitLockRefCount == 0)
         {
-            // def runs when the count drops to zero.
-            def();
+            // FreeLockObject runs when the count drops to zero.
+            FreeLockObject();
         }
     }
 
@@ -790,14 +792,14 @@ unsafe partial class Module1
     [DebuggerStepThrough]
     internal static void EnterLock()
     {
-        Monitor.Enter(dee());
+        Monitor.Enter(GetLockObject());
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static void ExitLock()
     {
-        Monitor.Exit(dee());
+        Monitor.Exit(GetLockObject());
     }
 
     [SecurityCritical]
@@ -945,9 +947,9 @@ unsafe partial class Module1
         {
             // 128 bytes hold 32 four-byte entries, matching the initial size of 32.
             IntPtr intPtr = Marshal.AllocHGlobal(128);
-            awl = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-            awp = awl;
-            awm = 32u;
+            ProcessExitListBegin = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+            ProcessExitListEnd = ProcessExitListBegin;
+            ProcessExitListSize = 32u;
             result = 1;
         }
         return result;

@@ -358,7 +358,7 @@ internal partial class Module1
 			return -1;
 		}
 		dtsInputStream* stream = (dtsInputStream*)((byte*)self + 4);
-		cmr(stream);
+		ResetInputStream(stream);
 		long size = 0;
 		SetFilePointerEx((void*)*(int*)((byte*)file + 8), default(_LARGE_INTEGER), (_LARGE_INTEGER*)&size, 2u);
 		*(int*)stream = *(int*)((byte*)file + 152);

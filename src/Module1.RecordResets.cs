@@ -16,7 +16,7 @@ internal partial class Module1
 	/// DOptions2 destructor body: releases the text of its 14 string properties (+908 to +1324),
 	/// the ones CopyOptions2From and CopySearchOptions fill.
 	/// </summary>
-	internal unsafe static void cwm(DOptions2* a)
+	internal unsafe static void ReleaseOptions2(DOptions2* a)
 	{
 		for (int offset = 908; offset <= 1324; offset += 32)
 		{
@@ -27,7 +27,7 @@ internal partial class Module1
 	/// <summary>
 	/// Clears a dtsOptions2 record and stores its size (908) in its first int.
 	/// </summary>
-	internal unsafe static void bxx(dtsOptions2* a)
+	internal unsafe static void InitOptions2(dtsOptions2* a)
 	{
 		for (int i = 0; i < 908; i++)
 		{
@@ -40,7 +40,7 @@ internal partial class Module1
 	/// CJobStatus destructor body: releases the seven progress strings (+288 to +408, 20 bytes
 	/// apart) and the name strings of the merge (+540) and verify (+672) blocks.
 	/// </summary>
-	internal unsafe static void csd(InternalApiIndexJob.CJobStatus* a)
+	internal unsafe static void ReleaseJobStatusText(InternalApiIndexJob.CJobStatus* a)
 	{
 		for (int offset = 288; offset <= 408; offset += 20)
 		{
@@ -82,28 +82,28 @@ internal partial class Module1
 	/// Sets a string property from UTF-16 text (AssignWide converts it), then refreshes the
 	/// property's bound pointer.
 	/// </summary>
-	internal unsafe static void cra(DStringProperty* a, char* s)
+	internal unsafe static void SetPropertyFromWide(DStringProperty* a, char* s)
 	{
 		AssignWide((DString*)a, s);
 		RefreshProperty(a);
 	}
 
 	/// <summary>
-	/// Sets a string property from text in the ANSI code page by way of UTF-16, as cra does for
-	/// wide text.
+	/// Sets a string property from text in the ANSI code page by way of UTF-16, as
+	/// SetPropertyFromWide does for wide text.
 	/// </summary>
-	internal unsafe static void ciw(DStringProperty* a, sbyte* s)
+	internal unsafe static void SetPropertyFromAnsi(DStringProperty* a, sbyte* s)
 	{
 		if (s == null || *s == 0)
 		{
-			cra(a, null);
+			SetPropertyFromWide(a, null);
 			return;
 		}
 		int n = MultiByteToWideChar(0u, 0u, s, -1, null, 0);
 		char* wide = (char*)@new((uint)((n + 1) * 2));
 		int written = MultiByteToWideChar(0u, 0u, s, -1, wide, n);
 		wide[(written > 0) ? written - 1 : 0] = '\0';
-		cra(a, wide);
+		SetPropertyFromWide(a, wide);
 		ReleaseMemory(wide);
 	}
 
@@ -111,7 +111,7 @@ internal partial class Module1
 	/// Reloads the index information (+4) for the path in the string property at +460 and returns
 	/// the engine's result code.
 	/// </summary>
-	internal unsafe static int cvs(DIndexInfo* a)
+	internal unsafe static int RefreshIndexInfo(DIndexInfo* a)
 	{
 		short result = 0;
 		*(int*)((byte*)a + 4) = 452;
@@ -123,7 +123,7 @@ internal partial class Module1
 	/// Document id (+139 of the item) of result i, read through dtsSR_GetDocInfo; -1 when the
 	/// engine fills no item.
 	/// </summary>
-	internal unsafe static int cdq(DSearchResults* a, int i)
+	internal unsafe static int GetSearchResultDocId(DSearchResults* a, int i)
 	{
 		byte* item = stackalloc byte[190];
 		*(int*)item = 190;
@@ -136,7 +136,7 @@ internal partial class Module1
 	/// DWString constructor: empty buffer (+12), then a one-character allocation so the text
 	/// pointer (+0) always holds a terminated string.
 	/// </summary>
-	internal unsafe static void bma(DWString* a)
+	internal unsafe static void ConstructWideString(DWString* a)
 	{
 		*(int*)a = 0;
 		*(int*)((byte*)a + 4) = 0;
@@ -149,7 +149,7 @@ internal partial class Module1
 	/// <summary>
 	/// DWString assignment from a terminated UTF-16 string; a null string leaves it empty.
 	/// </summary>
-	internal unsafe static void dbw(DWString* a, char* other)
+	internal unsafe static void SetWideStringText(DWString* a, char* other)
 	{
 		if (other != null && other == *(char**)a)
 		{
@@ -167,7 +167,7 @@ internal partial class Module1
 	/// Copy of a job options handle: the engine object behind other is read back into options and a
 	/// new engine object is made from them, so each handle is freed on its own.
 	/// </summary>
-	internal unsafe static void czx(dtsJobOptions* a, dtsJobOptions* other)
+	internal unsafe static void CopyJobOptionsHandle(dtsJobOptions* a, dtsJobOptions* other)
 	{
 		if (*(int*)other == 0)
 		{
@@ -183,7 +183,7 @@ internal partial class Module1
 	/// Makes the stream empty: all 142 bytes cleared and its size (142) stored at +54, so it has no
 	/// callbacks and IsInputStreamValid rejects it.
 	/// </summary>
-	internal unsafe static void cmr(dtsInputStream* a)
+	internal unsafe static void ResetInputStream(dtsInputStream* a)
 	{
 		for (int i = 0; i < 142; i++)
 		{
@@ -195,7 +195,7 @@ internal partial class Module1
 	/// <summary>
 	/// Highest level IsLoggerLevelEnabled accepts.
 	/// </summary>
-	internal static int akj;
+	internal static int MaxLoggerLevel;
 
 	/// <summary>
 	/// Non-zero while debugLog passes messages to the engine log.

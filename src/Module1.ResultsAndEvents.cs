@@ -38,19 +38,19 @@ internal partial class Module1
 
     internal static unsafe void ReleaseDataSourceHandle(DataSourceHandle* handle)
     {
-        cka(handle);
+        ReleaseOwnedDataSource(handle);
     }
 
 
     /// <summary>
-    /// Clears the slot first so cka sees nothing to release, then stores p. The handle owns p only
+    /// Clears the slot first so ReleaseOwnedDataSource sees nothing to release, then stores p. The handle owns p only
     /// when p is non-null.
     /// </summary>
     internal static unsafe DataSourceHandle* SetDataSourceHandle(DataSourceHandle* handle, DDataSourceBase* p)
     {
         *(sbyte*)(((nint)handle) + 4) = 0;
         *(int*)handle = 0;
-        cka(handle);
+        ReleaseOwnedDataSource(handle);
         *(int*)handle = (int)p;
         int owns;
         if (((nint)(p) == 0))
@@ -143,8 +143,8 @@ internal partial class Module1
     {
         if (!((nint)(p) == *(int*)(slot)))
         {
-            cig(slot);
-            cig(slot);
+            ReleaseOwnedResults(slot);
+            ReleaseOwnedResults(slot);
             *(int*)slot = (int)p;
             int owns;
             if (((nint)(p) == 0))
@@ -164,7 +164,7 @@ internal partial class Module1
 
     internal static unsafe void ReleaseSearchResultsHandle(ResultsSlot* slot)
     {
-        cig(slot);
+        ReleaseOwnedResults(slot);
     }
 
 
@@ -172,7 +172,7 @@ internal partial class Module1
     {
         *(sbyte*)(((nint)slot) + 4) = 0;
         *(int*)slot = 0;
-        cig(slot);
+        ReleaseOwnedResults(slot);
         *(int*)slot = (int)p;
         int owns;
         if (((nint)(p) == 0))
@@ -257,7 +257,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe DSearchResults* ReplaceSearchResultsHandle(ResultsSlot* slot, DSearchResults* p)
     {
-        cig(slot);
+        ReleaseOwnedResults(slot);
         *(int*)slot = (int)p;
         int owns;
         if (((nint)(p) == 0))
@@ -365,9 +365,10 @@ internal partial class Module1
     {
         int enabled;
         int level = *(int*)((nint)(logger) + 32);
-        // Enabled only when level is from 1 through akj; zero and negative levels are off.
+        // Enabled only when level is from 1 through MaxLoggerLevel; zero and negative levels are
+        // off.
         if (((level > 0)
-                    && (level <= akj)))
+                    && (level <= MaxLoggerLevel)))
         {
             enabled = 1;
         }
@@ -388,7 +389,7 @@ internal partial class Module1
 
     internal static unsafe void SetStringPropertyFromHandle(DStringProperty* property, void* hStr, int fReleaseHandle)
     {
-        clh((DString*)(property), hStr, fReleaseHandle);
+        AssignFromStringHandle((DString*)(property), hStr, fReleaseHandle);
         RefreshProperty(property);
     }
 
@@ -449,13 +450,13 @@ internal partial class Module1
 
 
     /// <summary>
-    /// Zeroes the pointer and count first so cje starts from an empty vector.
+    /// Zeroes the pointer and count first so ResizeBitVector starts from an empty vector.
     /// </summary>
     internal static unsafe DBitVector* InitBitVector(DBitVector* vector, int ct)
     {
         *(int*)vector = 0;
         *(int*)((nint)(vector) + 4) = 0;
-        cje(vector, ct);
+        ResizeBitVector(vector, ct);
         return vector;
     }
 
@@ -587,7 +588,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe DDataSourceBase* AssignDataSourceHandle(DataSourceHandle* handle, DDataSourceBase* p)
     {
-        cka(handle);
+        ReleaseOwnedDataSource(handle);
         *(int*)handle = (int)p;
         int owns;
         if (((nint)(p) == 0))
@@ -609,7 +610,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe DDataSourceBase* ReplaceDataSourceHandle(DataSourceHandle* handle, DDataSourceBase* p)
     {
-        cka(handle);
+        ReleaseOwnedDataSource(handle);
         *(sbyte*)(((nint)handle) + 4) = 0;
         *(int*)handle = (int)p;
         return p;
@@ -636,7 +637,7 @@ internal partial class Module1
         {
             slotAddress = (DIndexJob*)((nint)(job) + 3336);
             owningHandle = ((DataSourceHandle*)(slotAddress));
-            cka(owningHandle);
+            ReleaseOwnedDataSource(owningHandle);
             *(int*)owningHandle = (int)ds;
             int owns;
             if (((nint)(ds) == 0))
@@ -654,14 +655,14 @@ internal partial class Module1
         {
             slotAddress = (DIndexJob*)((nint)(job) + 3336);
             borrowedHandle = ((DataSourceHandle*)(slotAddress));
-            cka(borrowedHandle);
+            ReleaseOwnedDataSource(borrowedHandle);
             *(sbyte*)(((nint)borrowedHandle) + 4) = 0;
             *(int*)borrowedHandle = (int)ds;
         }
         if (!((nint)(ds) == 0))
         {
             source = (DDataSourceBase*)*(int*)(slotAddress);
-            *(int*)((nint)(job) + 3264) = bhk(source);
+            *(int*)((nint)(job) + 3264) = ExportDataSourceRecord(source);
         }
         else
         {
@@ -905,7 +906,7 @@ internal partial class Module1
     }
 
 
-    internal static unsafe int GetErrorInfoCode(dtsErrorInfo* error)
+    internal static unsafe int GetErrorMessageCount(dtsErrorInfo* error)
     {
         return *(int*)((nint)(error) + 36);
     }
@@ -976,7 +977,7 @@ internal partial class Module1
 
     internal static unsafe dtsOptionsReader* InitOptionsReader(dtsOptionsReader* reader)
     {
-        bxx((dtsOptions2*)reader);
+        InitOptions2((dtsOptions2*)reader);
         *(int*)((nint)(reader) + 908) = 0;
         *(int*)((nint)(reader) + 912) = 0;
         return reader;
@@ -1135,7 +1136,7 @@ internal partial class Module1
             int remaining;
             sbyte next;
             dtsFileInfo* defaultBuffer;
-            // A non-empty caller name wins. Otherwise the name comes from bza(aTypeId), and when
+            // A non-empty caller name wins. Otherwise the name comes from GetFileTypeName(aTypeId), and when
             // that is null the buffer becomes an empty string.
             if (((aTypeName != null) 
                         && (*aTypeName != 0)))
@@ -1170,7 +1171,7 @@ internal partial class Module1
             else
             {
                 defaultRemaining = 40;
-                defaultName = bza(aTypeId);
+                defaultName = GetFileTypeName(aTypeId);
                 defaultBuffer = (dtsFileInfo*)((nint)(info) + 1558);
                 defaultDest = (sbyte*)(defaultBuffer);
                 if ((defaultName != null))
@@ -1363,7 +1364,7 @@ internal partial class Module1
     internal static unsafe void AttachInputStream(dtsInputStreamReader* reader, dtsInputStream* aStream)
     {
         // A stream whose entry at offset 30 or 34 fails IsBadCodePtr is not copied; the embedded
-        // stream is passed to cmr instead. Either way the read position is reset to 0.
+        // stream is passed to ResetInputStream instead. Either way the read position is reset to 0.
         if (((IsBadCodePtr(*(int*)((nint)(aStream) + 30)) == 0) 
                     && (IsBadCodePtr(*(int*)((nint)(aStream) + 34)) == 0)))
         {
@@ -1371,7 +1372,7 @@ internal partial class Module1
         }
         else
         {
-            cmr((dtsInputStream*)((nint)(reader) + 4));
+            ResetInputStream((dtsInputStream*)((nint)(reader) + 4));
         }
         *(long*)((nint)(reader) + 146) = 0;
     }

@@ -119,7 +119,7 @@ internal partial class Module1
 				InternalApiIndexJob.CJobStatus* ptr = (InternalApiIndexJob.CJobStatus*)num;
 				*(int*)a = 0;
 				if (ptr != null) {
-					csd(ptr);
+					ReleaseJobStatusText(ptr);
 					// 712 is the size passed to delete for a CJobStatus.
 					delete((void*)ptr, 712U);
 				}
@@ -139,7 +139,7 @@ internal partial class Module1
 
 	internal static unsafe void* DestroyJobStatus(InternalApiIndexJob.CJobStatus* a, uint flags)
 	{
-		csd(a);
+		ReleaseJobStatusText(a);
 		// Bit 0 of flags selects destroy-and-free. Without it the destructor runs but the memory
 		// is kept, as for an object placed in storage it does not own.
 		if (((ulong)flags & 1UL) != 0UL) {
@@ -285,35 +285,35 @@ internal partial class Module1
 	internal static unsafe int SetIndexPathUtf8(DIndexInfo* a, sbyte* utf8Path)
 	{
 		SetPropertyValueAndRefresh((DStringProperty*)((byte*)a + 460), utf8Path);
-		return cvs(a);
+		return RefreshIndexInfo(a);
 	}
 
 	internal static unsafe int SetIndexPathAnsi(DIndexInfo* a, sbyte* ansiPath)
 	{
-		ciw((DStringProperty*)((byte*)a + 460), ansiPath);
-		return cvs(a);
+		SetPropertyFromAnsi((DStringProperty*)((byte*)a + 460), ansiPath);
+		return RefreshIndexInfo(a);
 	}
 
 	internal static unsafe void AssignWideText(DStringProperty* a, char* s)
 	{
-		cra(a, s);
+		SetPropertyFromWide(a, s);
 	}
 
 	internal static unsafe int SetIndexPathWide(DIndexInfo* a, char* indexPath)
 	{
-		cra((DStringProperty*)((byte*)a + 460), indexPath);
-		return cvs(a);
+		SetPropertyFromWide((DStringProperty*)((byte*)a + 460), indexPath);
+		return RefreshIndexInfo(a);
 	}
 
 	internal static unsafe void AssignWidePath(DStringProperty* a, char* ws)
 	{
-		cra(a, ws);
+		SetPropertyFromWide(a, ws);
 	}
 
 	internal static unsafe int SetIndexUnicodePath(DIndexInfo* a, char* wPath)
 	{
-		cra((DStringProperty*)((byte*)a + 460), wPath);
-		return cvs(a);
+		SetPropertyFromWide((DStringProperty*)((byte*)a + 460), wPath);
+		return RefreshIndexInfo(a);
 	}
 
 	/// <summary>
@@ -447,7 +447,7 @@ internal partial class Module1
 				DOptions2* ptr = (DOptions2*)num;
 				*(int*)a = 0;
 				if (ptr != null) {
-					cwm(ptr);
+					ReleaseOptions2(ptr);
 					// 1356 is the size passed to delete for a DOptions2.
 					delete((void*)ptr, 1356U);
 				}
@@ -459,7 +459,7 @@ internal partial class Module1
 
 	internal static unsafe void* DestroyOptions(DOptions2* a, uint flags)
 	{
-		cwm(a);
+		ReleaseOptions2(a);
 		if (((ulong)flags & 1UL) != 0UL) {
 			delete((void*)a, 1356U);
 		}
@@ -661,7 +661,7 @@ internal partial class Module1
 
 	internal static unsafe void ForwardSearchMessage(NetSearchJob* a, dtsMessage* msg)
 	{
-		ceb((DSearchJob*)a, msg);
+		DispatchSearchJobMessage((DSearchJob*)a, msg);
 	}
 
 	internal static unsafe void RaiseItemFound(NetSearchJob* a, int totalFiles, int totalHits, sbyte* name, int hitsInFile, dtsSearchResultsItem* item)
@@ -1026,12 +1026,12 @@ internal partial class Module1
 		*(sbyte*)((byte*)a + 3756) = 1;
 	}
 
-	internal static unsafe void SetReportJobField768(DSearchReportJob* a, int v)
+	internal static unsafe void SetSearchReportFlags(DSearchReportJob* a, int v)
 	{
 		*(int*)((byte*)a + 768) = v;
 	}
 
-	internal static unsafe int GetReportJobField768(DSearchReportJob* a)
+	internal static unsafe int GetSearchReportFlags(DSearchReportJob* a)
 	{
 		return *(int*)((byte*)a + 768);
 	}
@@ -1082,7 +1082,7 @@ internal partial class Module1
 
 	internal static unsafe int GetSearchResultsItemId(DSearchResults* a, int i)
 	{
-		return cdq(a, i);
+		return GetSearchResultDocId(a, i);
 	}
 
 	internal static unsafe void MakePdfHighlightFile(dtsSearchResults* a, int iItem, sbyte* fn, sbyte* tempFilename)

@@ -139,7 +139,7 @@ using System.Runtime.InteropServices;
 					// With no name given, the name comes from htj for the id; a null result leaves
 					// the field empty.
 					int remaining = 40;
-					sbyte* typeName = Module1.bza(aTypeId);
+					sbyte* typeName = Module1.GetFileTypeName(aTypeId);
 					sbyte* dest = (sbyte*)((byte*)info + 1558);
 					if (typeName != null)
 					{
@@ -311,7 +311,7 @@ using System.Runtime.InteropServices;
 			}
 			else
 			{
-				Module1.cmr((dtsInputStream*)((byte*)reader + 4));
+				Module1.ResetInputStream((dtsInputStream*)((byte*)reader + 4));
 			}
 			*(long*)((byte*)reader + 146) = 0L;
 		}

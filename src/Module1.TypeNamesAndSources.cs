@@ -4,7 +4,7 @@ using evveVan.Engine;
 
 internal partial class Module1
 {
-	/// <summary>Native copies of the type names bza handed out, by type id.</summary>
+	/// <summary>Native copies of the type names GetFileTypeName handed out, by type id.</summary>
 	private static readonly Dictionary<int, IntPtr> typeNames = new Dictionary<int, IntPtr>();
 
 	/// <summary>
@@ -12,7 +12,7 @@ internal partial class Module1
 	/// so a native copy of that member's name, made once per id and kept for the process; null
 	/// for an id TypeId does not name.
 	/// </summary>
-	internal static unsafe sbyte* bza(int typeId)
+	internal static unsafe sbyte* GetFileTypeName(int typeId)
 	{
 		string name = Enum.GetName(typeof(TypeId), typeId);
 		if (name == null)
@@ -37,7 +37,7 @@ internal partial class Module1
 		}
 	}
 
-	/// <summary>The dtsDataSource records bhk exported, by data source address.</summary>
+	/// <summary>The dtsDataSource records ExportDataSourceRecord exported, by data source address.</summary>
 	private static readonly Dictionary<int, IntPtr> exportedDataSources = new Dictionary<int, IntPtr>();
 
 	/// <summary>
@@ -48,7 +48,7 @@ internal partial class Module1
 	/// ExportDataSource/ExportExtendedDataSource, which fill a record the caller provides, and
 	/// the source layouts, which have no confirmed room for one.
 	/// </summary>
-	internal static unsafe int bhk(DDataSourceBase* source)
+	internal static unsafe int ExportDataSourceRecord(DDataSourceBase* source)
 	{
 		lock (exportedDataSources)
 		{

@@ -23,7 +23,7 @@ internal unsafe struct DFile
     /// Ten flag bytes, cleared together (dwc).
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 10)]
-    internal unsafe struct dy
+    internal unsafe struct FlagBlock
     {
     }
 }

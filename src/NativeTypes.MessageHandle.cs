@@ -5,6 +5,6 @@ using System.Runtime.InteropServices;
 /// (AllocHandle, SetHandleString, GetHandleString, FreeHandle).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal unsafe struct ny
+internal unsafe struct StringHandleSlot
 {
 }

@@ -103,7 +103,7 @@ namespace g
     }
 
     /// <summary>
-    /// Used as its ny slot: the GCHandle of the current load-stage message at +0.
+    /// Used as its StringHandleSlot: the GCHandle of the current load-stage message at +0.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal unsafe struct LanguageSupport

@@ -82,14 +82,14 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Registers func in the module's exit list (awl to awp, awm entries); 0 on success, -1 on
+	/// Registers func in the module's exit list (ProcessExitListBegin to ProcessExitListEnd, ProcessExitListSize entries); 0 on success, -1 on
 	/// failure.
 	/// </summary>
 	internal static int _atexit_m(delegate*<void> func)
 	{
-		fixed (uint* size = &awm)
-		fixed (delegate*<void>** end = &awp)
-		fixed (delegate*<void>** begin = &awl)
+		fixed (uint* size = &ProcessExitListSize)
+		fixed (delegate*<void>** end = &ProcessExitListEnd)
+		fixed (delegate*<void>** begin = &ProcessExitListBegin)
 		{
 			return _atexit_helper(func, size, end, begin);
 		}

@@ -70,7 +70,7 @@ namespace evveVan.Engine
     /// </summary>
     public unsafe void SelectAll()
     {
-      this.m_reportSettings.Add(job => Module1.EnableSearchReportFlag((DSearchReportJob*) job));
+      this.m_reportSettings.Add(job => Module1.SetSearchReportAllItems((DSearchReportJob*) job));
     }
 
     /// <summary>
@@ -176,13 +176,13 @@ namespace evveVan.Engine
       Module1.SetOutputFormat((DOutputBase*) job, (int) this.m_outputFormat);
       if (this.m_outputToString)
         Module1.SetOutputMaxLength((DOutputBase*) job, this.m_outputStringMaxSize);
-      Module1.EnableSearchReportFlag(job);
+      Module1.SetSearchReportAllItems(job);
       foreach (Action<IntPtr> setting in this.m_reportSettings)
         setting((IntPtr) job);
       Module1.InitSearchReportOutput(job);
-      Module1.cdf((DJobBase*) job);
+      Module1.MarkJobRunning((DJobBase*) job);
       Module1.MakeSearchReport((dtsSearchResults*) results, &job->report);
-      int failed = Module1.GetErrorInfoCode(Module1.GetJobErrorInfo((DJobBase*) job)) > 0 ? 1 : 0;
+      int failed = Module1.GetErrorMessageCount(Module1.GetJobErrorInfo((DJobBase*) job)) > 0 ? 1 : 0;
       Module1.MarkJobCompleted((DJobBase*) job, failed);
       this.Errors.Load(Module1.GetJobErrorInfo((DJobBase*) job));
       if (this.m_outputToString)

@@ -192,10 +192,10 @@ namespace evveVan.Engine
           }
           if (this.m_pIndexCache != (dtsIndexCache*) null)
             Module1.SetJobCache(job, Module1.GetCacheHandle(this.m_pIndexCache));
-          Module1.cdf((DJobBase*) job);
+          Module1.MarkJobRunning((DJobBase*) job);
           short result;
           Module1.dtssConvertFile2((dtsFileConvertJob2*) ((IntPtr) job + 724), &result);
-          failed = result != (short) 0 || Module1.GetErrorInfoCode(Module1.GetJobErrorInfo((DJobBase*) job)) > 0 ? 1 : 0;
+          failed = result != (short) 0 || Module1.GetErrorMessageCount(Module1.GetJobErrorInfo((DJobBase*) job)) > 0 ? 1 : 0;
           Module1.MarkJobCompleted((DJobBase*) job, failed);
         }
         finally
