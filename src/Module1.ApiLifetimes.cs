@@ -411,14 +411,15 @@ internal partial class Module1
 		*(uint*)(t + 16) = length;
 	}
 
-	// Input stream holders (pointer +0, owns flag +4) and the 002 stream layout: DInputStreamBase
-	// with its field set +4, marker 0x77776666 at +44, file info +48 (size field +1650) and
-	// strings +1812 (name), +1836 (error message) and +1864; DMemoryInputStream (1904 bytes) adds
-	// its buffer +1884 (size, data +1888, owns flag +1892), read position +1896 and length +1900;
-	// DFileInputStream adds a DFile at +1888.
+	// Input stream holders (pointer +0, owns flag +4) and the API part's stream layout:
+	// DInputStreamBase with its field set +4, marker 0x77776666 at +44, file info +48 (size field
+	// +1650) and strings +1812 (name), +1836 (error message) and +1864; DMemoryInputStream (1904
+	// bytes) adds its buffer +1884 (size, data +1888, owns flag +1892), read position +1896 and
+	// length +1900; DFileInputStream adds a DFile at +1888.
 
 	/// <summary>
-	/// DInputStreamBase destructor body (002 layout; 001 has its own DestroyInputStreamBase).
+	/// DInputStreamBase destructor body (the API part's layout; the crawler has its own
+	/// DestroyInputStreamBase).
 	/// </summary>
 	internal static unsafe void ReleaseInputStreamBase(DInputStreamBase* a)
 	{
@@ -522,7 +523,7 @@ internal partial class Module1
 		*((sbyte*)a + 4) = 0;
 	}
 
-	// DFile (002): handle +8 (-1 when closed), close flag +12, flags +13 and +28 to +37 (read
+	// DFile (API part): handle +8 (-1 when closed), close flag +12, flags +13 and +28 to +37 (read
 	// +31, write +32, create +33, truncate +34, share read +35, share write +36), access bits
 	// +16, error +40, position +48, creation date +64, last access date +71, size +112, name
 	// DString +120 (text +132).

@@ -3,10 +3,10 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	// The 002 string family. DString: length +4, capacity +8 (bytes, not counting the terminator),
-	// text +12, owns-text flag +16. DWString: text +0, length +4, capacity +8, WideBuffer +12
-	// (size +12, data +16, owns flag +20). A zeroed string is empty and has no text yet; every
-	// function that writes gives it text of its own.
+	// The API part's string family. DString: length +4, capacity +8 (bytes, not counting the
+	// terminator), text +12, owns-text flag +16. DWString: text +0, length +4, capacity +8,
+	// WideBuffer +12 (size +12, data +16, owns flag +20). A zeroed string is empty and has no text
+	// yet; every function that writes gives it text of its own.
 
 	/// <summary>
 	/// Makes room for newLen bytes and a terminator, keeping the text. Borrowed text (owns flag
@@ -449,8 +449,8 @@ internal partial class Module1
 		*(p + 8) = 1;
 	}
 
-	// DStringSet (002): count +0, bytes used +4 (every item with its terminator, plus the final
-	// empty item), capacity +8, buffer +12. The buffer is the engine's list form: items each
+	// DStringSet (API part): count +0, bytes used +4 (every item with its terminator, plus the
+	// final empty item), capacity +8, buffer +12. The buffer is the engine's list form: items each
 	// zero-terminated, an empty item last.
 
 	/// <summary>
@@ -635,8 +635,8 @@ internal partial class Module1
 		}
 	}
 
-	// DWStringSet (002): count +0, capacity +4 (units), units used +8 (with the final empty item),
-	// buffer +12, item pointers in the WidePointerVector at +16.
+	// DWStringSet (API part): count +0, capacity +4 (units), units used +8 (with the final empty
+	// item), buffer +12, item pointers in the WidePointerVector at +16.
 
 	/// <summary>
 	/// Adds len units of s (len below 0: up to its terminator) as a new last item.

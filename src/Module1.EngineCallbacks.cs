@@ -126,11 +126,11 @@ internal partial class Module1
 
 	// Callbacks of the data source record ExportDataSource and ExportExtendedDataSource fill
 	// (object at +4, its current document's info at +8 shown to the engine through +24); both parts
-	// lay the data sources out alike (markers +4 and +228), so 001 ece/eci use them too. The one
-	// data source kind in the library is the web data source (HttpReader.CWebDataSource, a
+	// lay the data sources out alike (markers +4 and +228), so the crawler's ece/eci use them too.
+	// The one data source kind in the library is the web data source (HttpReader.CWebDataSource, a
 	// DDataSourceBase2); no code calls these slots. +8 and +12 are the two operations the public
-	// DataSource declares, Rewind then GetNextDoc; +32, +36 and +40 take what the web source's
-	// gvh (file info), gvi (stream) and gvf (name) take, gvg switching +32 and +36 off; inferred.
+	// DataSource declares, Rewind then GetNextDoc; +32, +36 and +40 take what the web source's gvh
+	// (file info), gvi (stream) and gvf (name) take, gvg switching +32 and +36 off; inferred.
 
 	/// <summary>Address of RewindDataSourceCallback (record +8).</summary>
 	internal static readonly unsafe int RewindCallbackPtr = (int)(delegate*<void*, int>)&RewindDataSourceCallback;
@@ -214,9 +214,10 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The text a file name must contain for CloseFile (and 001 DFileClose) to delete the file
-	/// after closing it. The text is not in the code, and nothing in this library sets the DFile
-	/// +13 flag that makes CloseFile read it, so it stays null (IndexOfFrom and Find find nothing).
+	/// The text a file name must contain for CloseFile (and the crawler's DFileClose) to delete the
+	/// file after closing it. The text is not in the code, and nothing in this library sets the
+	/// DFile +13 flag that makes CloseFile read it, so it stays null (IndexOfFrom and Find find
+	/// nothing).
 	/// </summary>
 	internal static unsafe sbyte* TempFileMarker;
 

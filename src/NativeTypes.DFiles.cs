@@ -1,14 +1,14 @@
 using System.Runtime.InteropServices;
 
-// The D* file, stream, data-source and logging classes. As with the strings, the two parts lay
-// some of them out differently (their embedded strings differ in size); Size follows 001 and the
-// summary gives the 002 offsets. Where the code gives no full size, Size covers the fields it
-// uses; where it gives none at all, Size is left out.
+// The D* file, stream, data-source and logging classes. As with the strings, the two parts lay some
+// of them out differently (their embedded strings differ in size); Size follows the crawler and the
+// summary gives the API part's offsets. Where the code gives no full size, Size covers the fields
+// it uses; where it gives none at all, Size is left out.
 
 /// <summary>
-/// Handle +8, close flag +12, flag +13, access bits +16, flags +29 to +37, error +40, position
-/// +48, dates +64/+71, size +112, name DString +120 (001 text +152, 002 text +132). 160 bytes
-/// (001): CWriterToFile holds one at +72 and its next field at +232.
+/// Handle +8, close flag +12, flag +13, access bits +16, flags +29 to +37, error +40, position +48,
+/// dates +64/+71, size +112, name DString +120 (crawler text +152, API part text +132). 160 bytes
+/// (crawler): CWriterToFile holds one at +72 and its next field at +232.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 160)]
 internal unsafe struct DFile
@@ -29,8 +29,9 @@ internal unsafe struct DFile
 }
 
 /// <summary>
-/// 001: longs +0/+8/+24, kind +16, flag +20, message buffer +32 (512 bytes, length +544), name
-/// buffer +548 (length +1060); the size covers them. 002: message +32 (1024), name +1056 (512).
+/// Crawler: longs +0/+8/+24, kind +16, flag +20, message buffer +32 (512 bytes, length +544), name
+/// buffer +548 (length +1060); the size covers them. API part: message +32 (1024), name +1056
+/// (512).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 1064)]
 internal unsafe struct DFileException
@@ -78,9 +79,9 @@ internal unsafe struct DStreamBase
 }
 
 /// <summary>
-/// 001: marker 2004313702 at +108, dtsFileInfo +112, error code +1912 and message DString +1916,
-/// DString +1960; 1996 bytes, where DMemoryInputStream's own fields begin. 002: file info +48,
-/// DString +1864, derived fields from +1884.
+/// Crawler: marker 2004313702 at +108, dtsFileInfo +112, error code +1912 and message DString
+/// +1916, DString +1960; 1996 bytes, where DMemoryInputStream's own fields begin. API part: file
+/// info +48, DString +1864, derived fields from +1884.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 1996)]
 internal unsafe struct DInputStreamBase
@@ -88,8 +89,8 @@ internal unsafe struct DInputStreamBase
 }
 
 /// <summary>
-/// A DInputStreamBase, then its buffer (001 +1996, data +2000, +2008, +2012). Allocated as 2016
-/// bytes in 001 and 1904 in 002 (buffer +1884, data +1888).
+/// A DInputStreamBase, then its buffer (crawler +1996, data +2000, +2008, +2012). Allocated as 2016
+/// bytes in the crawler and 1904 in the API part (buffer +1884, data +1888).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 2016)]
 internal unsafe struct DMemoryInputStream
@@ -97,8 +98,8 @@ internal unsafe struct DMemoryInputStream
 }
 
 /// <summary>
-/// A DInputStreamBase, then a DFile (001 +2000, 002 +1888) and a 64-bit position (001 +2160);
-/// the size covers them.
+/// A DInputStreamBase, then a DFile (crawler +2000, API part +1888) and a 64-bit position (crawler
+/// +2160); the size covers them.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 2168)]
 internal unsafe struct DFileInputStream
@@ -131,8 +132,8 @@ internal unsafe struct DDataSourceBase2
 }
 
 /// <summary>
-/// dtsDataSourceFileInfo at +0 (size +8, dates +24/+31), then two DStringProperty: 001 at +76 and
-/// +124 (172 bytes), 002 at +76 and +108.
+/// dtsDataSourceFileInfo at +0 (size +8, dates +24/+31), then two DStringProperty: crawler at +76
+/// and +124 (172 bytes), API part at +76 and +108.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 172)]
 internal unsafe struct DDataSourceFileInfo

@@ -1,8 +1,9 @@
 using System.Runtime.InteropServices;
 
-// The D* job, options and results classes of the engine bridge (002 only), and the native parts
-// of the .NET job wrappers. Raw offsets are the ones the 002 functions use (its DStringProperty is
-// 32 bytes there). Where the code gives no full size, Size covers the fields it uses.
+// The D* job, options and results classes of the engine bridge (API part only), and the native
+// parts of the .NET job wrappers. Raw offsets are the ones the API part's functions use (its
+// DStringProperty is 32 bytes there). Where the code gives no full size, Size covers the fields it
+// uses.
 
 /// <summary>
 /// Job marker 1126240820 at +4, dtsErrorInfo at +8, failed +92, running +96, done +100, parent
@@ -154,8 +155,8 @@ internal unsafe struct DCrashHandlerInfo
 /// dtsSearchResults at +0 (handle +4, owned +8, counts +12 to +24, flags +36/+40); current item
 /// +44; request DStringProperty +452; refresh time +492; request buffer size/pointer +504/+508;
 /// loaded flags +516/+517; field DStringSet +520; "_" info DStringSetProperty +556; details
-/// DStringProperty +596. Allocated as 628 bytes. docRequest and docDetails are 20-byte 002
-/// strings (length +4, text +12); the DString struct is the 36-byte 001 layout, so its named
+/// DStringProperty +596. Allocated as 628 bytes. docRequest and docDetails are 20-byte API-part
+/// strings (length +4, text +12); the DString struct is the crawler's 36-byte layout, so its named
 /// fields do not apply to them.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 628)]
@@ -166,7 +167,7 @@ public unsafe struct DSearchResults
     [FieldOffset(239)] internal int* sortedHitList;
     /// <summary>
     /// No code reads the document name raw, so the code fixes no offset; +244 is in +243 to +452,
-    /// space no code uses. A 002 wide string (text +0, length +4).
+    /// space no code uses. An API-part wide string (text +0, length +4).
     /// </summary>
     [FieldOffset(244)] internal DWString docNameW;
     [FieldOffset(452)] internal DString docRequest;

@@ -1,15 +1,16 @@
 using System.Runtime.InteropServices;
 
-// The D* string family. The two parts lay these classes out differently: 001 uses a 36-byte
-// DString (embedded buffer, then length, capacity and text pointer), 002 a 20-byte one (length +4,
-// capacity +8, text +12, owns flag +16). Both reach the bytes raw; the named fields are the ones
-// the 001 code reads by name, at its offsets. Where the parts disagree, Size follows 001 and the
-// summary gives the 002 layout. Where the code gives no full size, Size covers the fields it uses.
+// The D* string family. The two parts lay these classes out differently: the crawler uses a 36-byte
+// DString (embedded buffer, then length, capacity and text pointer), the API part a 20-byte one
+// (length +4, capacity +8, text +12, owns flag +16). Both reach the bytes raw; the named fields are
+// the ones the crawler code reads by name, at its offsets. Where the parts disagree, Size follows
+// the crawler and the summary gives the API part's layout. Where the code gives no full size, Size
+// covers the fields it uses.
 
 /// <summary>
-/// 001: embedded buffer at +4 (capacity +12, data +16, owns flag +20), length +24, capacity +28,
-/// text +32; 36 bytes, the stride of the strings in CXmlSearchResultsItem and Utilities.Url.
-/// 002: length +4, capacity +8, text +12, owns flag +16; 20 bytes.
+/// Crawler: embedded buffer at +4 (capacity +12, data +16, owns flag +20), length +24, capacity
+/// +28, text +32; 36 bytes, the stride of the strings in CXmlSearchResultsItem and Utilities.Url.
+/// API part: length +4, capacity +8, text +12, owns flag +16; 20 bytes.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 36)]
 internal unsafe struct DString
@@ -23,8 +24,9 @@ internal unsafe struct DString
 }
 
 /// <summary>
-/// 001: buffer at +0 (capacity +8, data +12, owns flag +16), text +20, length +24, capacity +28;
-/// 32 bytes, the stride in IndexLibraryEntry. 002: text +0, length +4, capacity +8, buffer +12.
+/// Crawler: buffer at +0 (capacity +8, data +12, owns flag +16), text +20, length +24, capacity
+/// +28; 32 bytes, the stride in IndexLibraryEntry. API part: text +0, length +4, capacity +8,
+/// buffer +12.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 32)]
 internal unsafe struct DWString
@@ -35,8 +37,8 @@ internal unsafe struct DWString
 }
 
 /// <summary>
-/// Begins with a DString. 001: text at +32, 48 bytes (DDataSourceFileInfo holds two at +76 and
-/// +124). 002: text +12, bound pointer +20, 32 bytes (fourteen end DOptions at 7436).
+/// Begins with a DString. Crawler: text at +32, 48 bytes (DDataSourceFileInfo holds two at +76 and
+/// +124). API part: text +12, bound pointer +20, 32 bytes (fourteen end DOptions at 7436).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 48)]
 internal unsafe struct DStringProperty
@@ -44,8 +46,9 @@ internal unsafe struct DStringProperty
 }
 
 /// <summary>
-/// 001: buffer fields +8 to +24 (data length +24), +92, item count +96; 100 bytes, the stride in
-/// CFilenameFilter and CHttpCrawlSpec. 002: count at +0; 36 bytes (DSearchResults +520 to +556).
+/// Crawler: buffer fields +8 to +24 (data length +24), +92, item count +96; 100 bytes, the stride
+/// in CFilenameFilter and CHttpCrawlSpec. API part: count at +0; 36 bytes (DSearchResults +520 to
+/// +556).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 100)]
 internal unsafe struct DStringSet
@@ -53,8 +56,8 @@ internal unsafe struct DStringSet
 }
 
 /// <summary>
-/// Begins with a DStringSet; the size covers it (001). 002: 40 bytes (DSearchResults +556 to
-/// +596).
+/// Begins with a DStringSet; the size covers it (crawler). API part: 40 bytes (DSearchResults +556
+/// to +596).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 100)]
 internal unsafe struct DStringSetProperty
@@ -62,8 +65,8 @@ internal unsafe struct DStringSetProperty
 }
 
 /// <summary>
-/// 001: buffer fields +84 to +92, item count +96; the size covers them. 002: count +0, fields +4
-/// to +12, pointer vector +16.
+/// Crawler: buffer fields +84 to +92, item count +96; the size covers them. API part: count +0,
+/// fields +4 to +12, pointer vector +16.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 100)]
 internal unsafe struct DWStringSet
@@ -71,8 +74,8 @@ internal unsafe struct DWStringSet
 }
 
 /// <summary>
-/// 001: DStringSet at +40, int at +140; the size covers them. 002: pair store +20, DStringSet +40,
-/// ints +44 to +76.
+/// Crawler: DStringSet at +40, int at +140; the size covers them. API part: pair store +20,
+/// DStringSet +40, ints +44 to +76.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 144)]
 internal unsafe struct DStringMap
@@ -97,7 +100,7 @@ internal unsafe struct DStringBuilder
 }
 
 /// <summary>
-/// A DString (001 layout, 36 bytes: CXmlMaker's last member at +372 of 408).
+/// A DString (crawler layout, 36 bytes: CXmlMaker's last member at +372 of 408).
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 36)]
 internal unsafe struct DFilename
@@ -109,7 +112,7 @@ internal unsafe struct DFilename
 }
 
 /// <summary>
-/// A DWString, handed to the DWString functions; 001 reads +20 and +24.
+/// A DWString, handed to the DWString functions; the crawler reads +20 and +24.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 32)]
 internal unsafe struct DWFilename
@@ -117,8 +120,8 @@ internal unsafe struct DWFilename
 }
 
 /// <summary>
-/// A DString: text at +32 (001; 002 reads it at +12). Utilities.Url holds one at +0 and its next
-/// string at +36.
+/// A DString: text at +32 (crawler; the API part reads it at +12). Utilities.Url holds one at +0
+/// and its next string at +36.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 36)]
 internal unsafe struct DUrl
@@ -134,7 +137,7 @@ internal unsafe struct DUrl2
 }
 
 /// <summary>
-/// Destroyed as a DString; text at +32 (001), +12 (002).
+/// Destroyed as a DString; text at +32 (crawler), +12 (API part).
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Size = 36)]
 internal unsafe struct DUtf8StringFromUiString

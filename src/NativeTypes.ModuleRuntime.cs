@@ -61,8 +61,8 @@ namespace std
         }
     }
 
-    // Stream types of the stream externs in Module1.cs, only used through pointers; their sizes are
-    // not in the code.
+    // Stream types of the stream externs in Module1.Externs.cs, only used through pointers; their
+    // sizes are not in the code.
 
     internal unsafe struct StreamBase
     {
@@ -142,7 +142,8 @@ namespace PlacementTagsAlt
 }
 
 /// <summary>
-/// Only used through pointers by the exception externs in Module1.cs; its size is not in the code.
+/// Only used through pointers by the exception externs in Module1.Externs.cs; its size is not in
+/// the code.
 /// </summary>
 internal unsafe struct __std_exception_data
 {
